@@ -1,0 +1,10 @@
+namespace Com.Google.Android.Gms.Games.Stats
+{
+	public interface Stats
+	{
+		 /// <summary>
+		 /// Returns a PendingResult wrapping the load, not the PlayerStats themselves.
+		 /// </summary>
+		 Com.Google.Android.Gms.Common.Api.PendingResult<Stats_LoadPlayerStatsResultObject> loadPlayerStats (Com.Google.Android.Gms.Common.Api.GoogleApiClient arg_GoogleApiClient_1, bool arg_bool_2);
+	}
+}

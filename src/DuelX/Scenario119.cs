@@ -1,0 +1,141 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace DuelX
+{
+    /// <summary>
+    /// Rocket-skill lesson: same flow as the rolling lesson, with one passive enemy to aim at.
+    /// </summary>
+    public class Scenario119 : Scenario
+    {
+        private PlayFighterManager _playFighterManager;
+        private Fighter _player;
+        private int _rocketSkillIndex;
+        private const float PlayTime = 6.0f;
+        private float _playTime = PlayTime;
+
+        public override void ScenarioStart()
+        {
+            StateBase.SwitchState(GameState.Play);
+            CamControl.camControl.camMode = CamMode.Acceleration;
+            _playFighterManager = PlayFighterManager.instance;
+            bool hasRocket = false;
+
+            _player = PlayFighterManager.instance.player;
+            List<SkillKind> skillKinds = _player.planeInfo.skillKinds;
+            for (int i = 0; i < skillKinds.Count; i++)
+            {
+                if (skillKinds[i] == SkillKind.Rocket)
+                {
+                    hasRocket = true;
+                    _rocketSkillIndex = i;
+                    break;
+                }
+            }
+
+            // Without a rocket skill the player gets plane kind 1, and slot 0 is assumed to be the
+            // rocket.
+            if (!hasRocket)
+            {
+                _player.planeInfo = PlaneManager.instance.GetPlaneInfo(1);
+                _rocketSkillIndex = 0;
+            }
+
+            Joystick.joystick.Init();
+            Joystick.joystick.SetSkillSlotIsOpen(SkillKind.Rocket, true);
+        }
+
+        public override void NextPlayStep()
+        {
+            CamControl.camControl.camMode = CamMode.Normal;
+
+            DialogueGUI.instance.HideDialogueBox();
+
+            var scenario = _scenario[_scenarioIndex];
+
+            switch (scenario._dialogue)
+            {
+                case "Step1":
+                    {
+                        Joystick joystick = Joystick.joystick;
+                        TutorialGUI tutorialGUI = TutorialGUI.instance;
+
+                        UISprite[] uiSprites = joystick._skills[_rocketSkillIndex].GetComponentsInChildren<UISprite>();
+                        for (int i = 0; i < uiSprites.Length; i++)
+                        {
+                            uiSprites[i].depth += 200;
+                        }
+                        tutorialGUI._skillBtnAround.transform.position = joystick._skills[_rocketSkillIndex].transform.position;
+                        tutorialGUI._skillBtnAround.SetActive(true);
+                        tutorialGUI.ShowBtnArrow(Joystick.joystick._skills[_rocketSkillIndex].transform);
+                        
+                        _player.state = FighterState.Control;
+
+                        _player.EnableLauncher(true);
+                        var planeManager = PlaneManager.instance; 
+                        var planeInfo = new PlaneInfo(planeManager.GetPlaneInfo(1));
+                        // The enemy appears at a random corner of CenterSquare, one plane gap away
+                        // along z.
+                        var other = planeManager.CreateAIPlane(
+                            planeInfo,
+                            new Vector3(
+                                Random.Range(0, 2) != 0 ? Content.CenterSquare.x : -Content.CenterSquare.x,
+                                Random.Range(0, 2) != 0 ? Content.CenterSquare.y : -Content.CenterSquare.y,
+                                _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)),
+                            true);
+                        // The enemy is kept non-controlled so it acts only as a target.
+                        other.state = FighterState.NonControl;
+                        other.Init(false);
+                        _playFighterManager.AddEnemy(other, new FighterPlayInfo(other, string.Empty, 0));
+
+                        _playStepFunction = Step1;
+                        break;
+                    }
+            }
+        }
+
+        private void Update()
+        {
+            if (_playStepFunction == null)
+            {
+                return;
+            }
+
+            _playStepFunction();
+        }
+
+        private void Step1()
+        {
+            if (!_player.skills[_rocketSkillIndex]._isSkill)
+            {
+                DialogueGUI.instance.CloseDialogue();
+                TutorialGUI.instance.HideAll();
+                var texts = Joystick.joystick._skills[_rocketSkillIndex].GetComponentsInChildren<UISprite>();
+                for (int i = 0; i < texts.Length; i++)
+                {
+                    if (texts[i].depth >= 200)
+                    {
+                        texts[i].depth -= 200;
+                    }
+                }
+                _playStepFunction = Step1_Next1;
+            }
+        }
+
+        private void Step1_Next1()
+        {
+            // Counts down the 6-second free flight.
+            _playTime -= Time.deltaTime;
+            if (_playTime < 0.0f)
+            {
+                _successResult = true;
+                StepFinish(0);
+            }
+        }
+
+        public override void FinishArrange()
+        {
+            Joystick.joystick.Init();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using System.Collections;
+
+public class Explosion : MonoBehaviour {
+    public float _lifeTime;
+
+    void Start() {
+        StartCoroutine(Remove());
+    }
+
+    /// <summary>
+    /// Returns the effect to the pool _lifeTime seconds after Start.
+    /// </summary>
+    IEnumerator Remove() {
+        yield return new WaitForSeconds(_lifeTime);
+        gameObject.DestroyAPS();
+    }
+}

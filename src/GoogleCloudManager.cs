@@ -1,0 +1,141 @@
+using GooglePlayGames.BasicApi.SavedGame;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using System.Text;
+using GooglePlayGames;
+using System;
+
+/// <summary>
+/// Loads and saves share one open callback, and isSave decides what happens after opening. Two
+/// overlapping calls can therefore leave the first one acting as the second.
+/// </summary>
+public class GoogleCloudManager
+{
+    /// <summary>
+    /// Save and load always use this same file name.
+    /// </summary>
+    const string saveFileName = "GameSaveFile"; // 선언 할 경우 저장이나 로드시 같은 이름의 파일을 로드한다 함.
+
+    public delegate void OnLoadDataCallback(string data);
+    public OnLoadDataCallback loadDataCallback = null;
+    public OnLoadDataCallback loadDataFailCallback = null;
+
+    private bool isSave = false;
+    private string saveString = string.Empty;
+    private string loadString = string.Empty;
+
+    private bool Authenticated
+    {
+        get
+        {
+            return Social.Active.localUser.authenticated;
+        }
+    }
+
+    private void ProccessCloudData(byte[] cloudData)
+    {
+        if (cloudData == null)
+        {
+            if (loadDataFailCallback != null)
+                loadDataFailCallback("EmptySaveDataError");
+            return;
+        }
+
+        string s = FromBytes(cloudData);
+        MergeWith(s);
+
+        if (loadDataCallback != null) loadDataCallback(loadString);
+    }
+
+    /// <summary>
+    /// When the user is not signed in nothing happens and no callback fires.
+    /// </summary>
+    public void LoadFromCloud()
+    {
+        if (Authenticated)
+        {
+            isSave = false;
+            ((PlayGamesPlatform)Social.Active).SavedGame.OpenWithAutomaticConflictResolution(saveFileName,
+                         GooglePlayGames.BasicApi.DataSource.ReadCacheOrNetwork,
+                         ConflictResolutionStrategy.UseLongestPlaytime, SavedGameOpend);
+        }
+    }
+
+    /// <summary>
+    /// The data is stored even when not signed in but is not sent; a later save replaces it.
+    /// </summary>
+    public void SaveToCloud(string _saveData)
+    {
+        saveString = _saveData;
+
+        if (Authenticated)
+        {
+            isSave = true;
+            ((PlayGamesPlatform)Social.Active).SavedGame.OpenWithAutomaticConflictResolution(saveFileName,
+                                     GooglePlayGames.BasicApi.DataSource.ReadCacheOrNetwork,
+                                     ConflictResolutionStrategy.UseLongestPlaytime, SavedGameOpend);
+        }
+    }
+    
+    /// <summary>
+    /// A failed open is ignored, so a load whose open fails never calls either callback.
+    /// </summary>
+    void SavedGameOpend(SavedGameRequestStatus status, ISavedGameMetadata meta)
+    {
+        if (status == SavedGameRequestStatus.Success)
+        {
+            if (isSave)
+            {
+                byte[] data = ToBytes();
+                SavedGameMetadataUpdate update = new SavedGameMetadataUpdate.Builder().Build();
+
+                ((PlayGamesPlatform)Social.Active).SavedGame.CommitUpdate(meta, update, data, SavedGameWritten);
+            }
+            else
+            {
+                ((PlayGamesPlatform)Social.Active).SavedGame.ReadBinaryData(meta, SavedGameLoaded);
+            }
+        }
+    }
+
+    void SavedGameLoaded(SavedGameRequestStatus status, byte[] data)
+    {
+        if (status == SavedGameRequestStatus.Success)
+        {
+            ProccessCloudData(data);
+        }
+        else
+        {
+            if (loadDataFailCallback != null)
+                loadDataFailCallback("NetworkError");
+        }
+    }
+
+    void SavedGameWritten(SavedGameRequestStatus status, ISavedGameMetadata meta)
+    {
+    }
+
+    /// <summary>
+    /// An empty cloud string keeps the earlier loadString, so the success callback can pass on
+    /// stale data.
+    /// </summary>
+    private void MergeWith(string other)
+    {
+        if (!other.Equals(string.Empty))
+        {
+            loadString = other;
+        }
+    }
+
+    private byte[] ToBytes()
+    {
+        byte[] bytes = Encoding.UTF8.GetBytes(saveString);
+        return bytes;
+    }
+
+    private string FromBytes(byte[] bytes)
+    {
+        string s = Encoding.UTF8.GetString(bytes);
+        return s;
+    }
+}

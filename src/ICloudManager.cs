@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty placeholder class with no members.
+/// </summary>
+public class ICloudManager
+{
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum PlaneType
+{
+    I,
+    G,
+    D   
+}

@@ -1,0 +1,168 @@
+using UnityEngine;
+using DuelX;
+
+/// <summary>
+/// Same two-wave flow as Scenario186, without the escort ship, and the spawn is on the second
+/// dialogue entry.
+/// </summary>
+public class Scenario187 : Scenario
+{
+	private PlayFighterManager _playFighterManager;
+	private DuelX.Fighter _player;
+	private int _enemyNextKillCount;
+
+	public Scenario187()
+	{
+	}
+
+	public override void ScenarioStart()
+	{
+		StateBase.SwitchState(GameState.Play);
+		_playFighterManager = PlayFighterManager.instance;
+		_player = _playFighterManager.player;
+		Joystick.joystick.SetJoysticCondition(isMove: true, isShotMG: true, isShotMissile: false, isEvasion: true);
+	}
+
+	public override void NextPlayStep()
+	{
+		DialogueGUI.instance.CloseDialogue();
+		PlaneManager instance = PlaneManager.instance;
+		switch (_scenario[_scenarioIndex]._dialogue)
+		{
+		case "Step1":
+			// The first dialogue entry only advances at once; the planes spawn on "Step2".
+			StepFinish(0f);
+			break;
+		case "Step2":
+		{
+			CamControl.camControl.camMode = CamMode.Normal;
+			_player.state = FighterState.Control;
+			PlaneInfo info = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
+			DuelX.Fighter fighter = instance.CreateAIPlane(info, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)));
+			fighter.state = FighterState.Control;
+			fighter.Init(isPlayer: false);
+			// The nearest plane attacks first; the three behind it hold their interval to the
+			// player with launchers off until they are woken.
+			fighter.EnableLauncher(isEnable: true);
+			_playFighterManager.AddEnemy(fighter, new FighterPlayInfo(fighter, string.Empty, 0));
+			PlaneInfo info2 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
+			DuelX.Fighter fighter2 = instance.CreateAIPlane(info2, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)));
+			fighter2.state = FighterState.Control;
+			fighter2.SetIntervalPreservation(isIP: true, _player);
+			fighter2.Init(isPlayer: false);
+			fighter2.EnableLauncher(isEnable: false);
+			_playFighterManager.AddEnemy(fighter2, new FighterPlayInfo(fighter2, string.Empty, 0));
+			PlaneInfo info3 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
+			DuelX.Fighter fighter3 = instance.CreateAIPlane(info3, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)));
+			fighter3.state = FighterState.Control;
+			fighter3.SetIntervalPreservation(isIP: true, _player);
+			fighter3.Init(isPlayer: false);
+			fighter3.EnableLauncher(isEnable: false);
+			_playFighterManager.AddEnemy(fighter3, new FighterPlayInfo(fighter3, string.Empty, 0));
+			PlaneInfo info4 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
+			DuelX.Fighter fighter4 = instance.CreateAIPlane(info4, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(3)));
+			fighter4.state = FighterState.Control;
+			fighter4.SetIntervalPreservation(isIP: true, _player);
+			fighter4.Init(isPlayer: false);
+			fighter4.EnableLauncher(isEnable: false);
+			_playFighterManager.AddEnemy(fighter4, new FighterPlayInfo(fighter4, string.Empty, 0));
+			SetLevelOfDifficultyEnemys(_playFighterManager, isPro: false);
+			// Four enemies, so the first target is 3; each kill lowers the target by one until
+			// zero starts the second wave.
+			_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
+			_player.EnableLauncher(isEnable: true);
+			_playStepFunction = Step1;
+			break;
+		}
+		}
+	}
+
+	private void Update()
+	{
+		if (_playStepFunction == null)
+		{
+			return;
+		}
+		// A missing player is a loss and is checked before the current step runs each frame.
+		if (_playFighterManager.player == null)
+		{
+			_successResult = false;
+			SetResultScenario();
+			StepFinish(2f);
+		}
+		else
+		{
+			_playStepFunction();
+		}
+	}
+
+	private void Step1()
+	{
+		// Matches only on exact equality; a double kill in one frame skips the target and stalls
+		// the step.
+		if (_playFighterManager.lifeEnemyCount != _enemyNextKillCount)
+		{
+			return;
+		}
+		PlaneManager instance = PlaneManager.instance;
+		if (_playFighterManager.lifeEnemyCount == 0)
+		{
+			// Nulled before spawning so Update does nothing until Step2 is assigned at the end.
+			_playStepFunction = null;
+			PlaneInfo info = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
+			DuelX.Fighter fighter = instance.CreateAIPlane(info, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? 25f : (-25f), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)));
+			fighter.state = FighterState.Control;
+			fighter.Init(isPlayer: false);
+			fighter.EnableLauncher(isEnable: true);
+			fighter._isPlayDataCalculator = true;
+			_playFighterManager.AddEnemy(fighter, new FighterPlayInfo(fighter, string.Empty, 0));
+			PlaneInfo info2 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
+			DuelX.Fighter fighter2 = instance.CreateAIPlane(info2, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? 25f : (-25f), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)));
+			fighter2.state = FighterState.Control;
+			fighter2.SetIntervalPreservation(isIP: true, _player);
+			fighter2.Init(isPlayer: false);
+			fighter2.EnableLauncher(isEnable: false);
+			_playFighterManager.AddEnemy(fighter2, new FighterPlayInfo(fighter2, string.Empty, 0));
+			PlaneInfo info3 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
+			DuelX.Fighter fighter3 = instance.CreateAIPlane(info3, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? 25f : (-25f), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)));
+			fighter3.state = FighterState.Control;
+			fighter3.SetIntervalPreservation(isIP: true, _player);
+			fighter3.Init(isPlayer: false);
+			fighter3.EnableLauncher(isEnable: false);
+			_playFighterManager.AddEnemy(fighter3, new FighterPlayInfo(fighter3, string.Empty, 0));
+			// Three new planes are alive, so the target becomes 2.
+			_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
+			_playStepFunction = Step2;
+		}
+		else
+		{
+			_enemyNextKillCount--;
+			// Assumes the dead plane has left enemys, so index 0 is a plane still waiting.
+			DuelX.Fighter fighter4 = _playFighterManager.enemys[0];
+			fighter4.SetIntervalPreservation(isIP: false);
+			fighter4.EnableLauncher(isEnable: true);
+			fighter4._isPlayDataCalculator = true;
+		}
+	}
+
+	private void Step2()
+	{
+		if (_playFighterManager.lifeEnemyCount != _enemyNextKillCount)
+		{
+			return;
+		}
+		if (_playFighterManager.lifeEnemyCount == 0)
+		{
+			// The second wave is cleared, so the mission succeeds after a 2-second delay.
+			_successResult = true;
+			SetResultScenario();
+			StepFinish(2f);
+			return;
+		}
+		_enemyNextKillCount--;
+		DuelX.Fighter fighter = _playFighterManager.enemys[0];
+		fighter.SetIntervalPreservation(isIP: false);
+		fighter.EnableLauncher(isEnable: true);
+		fighter._isPlayDataCalculator = true;
+	}
+}

@@ -1,0 +1,126 @@
+using UnityEngine;
+using DuelX;
+
+public class ScenarioChallenge : Scenario {
+	
+	public override void ScenarioStart () {
+		ChallengeManager.instance.Init();
+		StateBase.SwitchState(GameState.Play);
+		Joystick.joystick.SetJoysticCondition(true, true, true, true);
+		_playFighterManager = PlayFighterManager.instance;
+	}
+	
+	public override void NextPlayStep() {
+		DialogueGUI.instance.CloseDialogue();
+		DialogueInfo di = _scenario[_scenarioIndex];		
+		if(di._dialogue != null) {
+			switch (di._dialogue)
+			{
+			
+			case "Step1":
+				CamControl.camControl.camMode = CamMode.Normal;
+				PlayFighterManager.instance.player.state = FighterState.Control;
+				bsl.Init(false);
+				bsl.EnableLauncher(true);
+				_playStepFunction = new EventCall(Step1);
+				break;
+			}
+		}
+	}
+	
+	
+	void Update () {
+		if(_playStepFunction != null) {
+			_playStepFunction();
+			// A null launcher means the player's launcher is gone, which this mode treats as
+			// success.
+			if(bsl == null) {
+				_successResult = true;
+				SetResultScenario();
+				StepFinish(2f);
+			}
+		}
+	}
+	
+	void ResultPVPList() {
+		_playStepFunction = new EventCall(Step1);	
+	}
+	
+	void Step1() {
+		// Runs every frame until the current enemy is null. Clearing the step function first stops
+		// a second opponent from spawning while the announcement is open.
+		if(_enemyPlayer == null) {
+			_playStepFunction = null;
+			if(bsl != null) {
+				bsl.EnableLauncher(false);
+				bsl._isPlayDataCalculator = false;
+			}
+	
+			
+			SetActorPlayer(ChallengeManager.instance.GetActorPlayer());
+		}
+	}
+	
+	void SetActorPlayer(ActorPlayerInfo actor) {
+
+		
+		MessageBox.instance.PVPPlayerNicname(Brasavel.Profile.instance.currentNickname,  actor.name, 3f, new EventCall(ClosePVPalyerWindow));
+		AIDataAI(actor);
+	}
+	
+	void AIDataAI(ActorPlayerInfo actorInfo) {
+		Vector3 pos = bsl.thisTrans.position;
+		// The player is moved to z = 0 and the enemy spawns one plane gap ahead of that position.
+		pos.z = 0f;
+		bsl.SetPosition(pos);
+		CamControl.camControl.Init(-10f);
+		BackgroundManager.instance._square.Reset(true);
+		
+		// Each axis picks a random sign, so the enemy appears at one of four corners of
+		// CenterSquare.
+		Fighter temp = PlaneManager.instance.CreateAIAcePlane(actorInfo, new Vector3((Random.Range(0, 2) != 0 ? Content.CenterSquare.x : -Content.CenterSquare.x)
+					, (Random.Range(0, 2) != 0 ? Content.CenterSquare.y : -Content.CenterSquare.y)
+					, PlayFighterManager.instance.player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), false, null);		
+		
+		temp.state = FighterState.Control;
+		temp.Init(false);
+		// The enemy stays inert until the announcement closes.
+		temp.EnableLauncher(false);
+		temp._isPlayDataCalculator = false;
+		_enemyPlayer = temp;
+
+		_playFighterManager.AddEnemy(temp, new FighterPlayInfo(temp, actorInfo.name, actorInfo.level));
+		
+	}
+	
+	/// <summary>
+	/// Called when the name announcement closes: both fighters are armed and polling for the next
+	/// opponent resumes.
+	/// </summary>
+	void ClosePVPalyerWindow() {
+		
+		
+		_enemyPlayer.EnableLauncher(true);
+		_enemyPlayer._isPlayDataCalculator = true;
+		_playStepFunction = new EventCall(Step1);
+		bsl._isPlayDataCalculator = true;
+		bsl.EnableLauncher(true);
+		
+	}
+	
+	
+	void LastPVPFinishPlay() {
+		_successResult = true;
+		SetResultScenario();
+		StepFinish(2f);
+	}
+	
+	public override void FinishArrange () {
+		
+	}
+	
+	
+	
+	PlayFighterManager _playFighterManager;
+	Fighter _enemyPlayer;
+}
