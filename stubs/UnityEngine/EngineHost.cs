@@ -1,0 +1,94 @@
+// Not Unity: the driver the host program and the tests use to run the engine stand-in (frames, input, scenes, messages).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+	public static class EngineHost
+	{
+		/// <summary>A fresh engine: no objects or assets, time 0, PlayerPrefs read from the new folder.</summary>
+		public static void Reset(string persistentDataPath, float step = 1f / 30f)
+		{
+			World.Reset();
+			Resources.Clear();
+			SceneManager.Reset();
+			Time.Reset(step);
+			Input.Reset();
+			Application.persistentDataPath = persistentDataPath;
+			Application.quitRequested = false;
+			PlayerPrefs.Unload();
+			Social.Active = null;
+		}
+
+		public static void RegisterScene(int index, Action build)
+		{
+			SceneManager.builders[index] = build;
+		}
+
+		public static void Frame()
+		{
+			World.Frame();
+		}
+
+		/// <summary>Runs ceil(seconds / step) frames, stopping early once Application.Quit was called.</summary>
+		public static void Run(float seconds)
+		{
+			int frames = (int)Math.Ceiling(seconds / Time.step - 1e-4);
+			for (int i = 0; i < frames && !Application.quitRequested; i++)
+				World.Frame();
+		}
+
+		/// <summary>A touch: GetMouseButtonDown(0) is true during the next frame.</summary>
+		public static void Tap()
+		{
+			Input.tapPending = true;
+		}
+
+		/// <summary>The Android back key: GetKeyUp(KeyCode.Escape) is true during the next frame.</summary>
+		public static void Back()
+		{
+			Input.backPending = true;
+		}
+
+		public static bool QuitRequested { get { return Application.quitRequested; } }
+
+		public static List<Exception> Exceptions { get { return World.exceptions; } }
+
+		/// <summary>Calls method on every component of the active object of that name that has it, with arg converted to its parameter type.</summary>
+		public static bool SendMessage(string objectName, string method, string arg)
+		{
+			GameObject go = GameObject.Find(objectName);
+			if (go is null) return false;
+			bool received = false;
+			World.Outside(() =>
+			{
+				foreach (Component c in go.components.ToArray())
+				{
+					if (!(c is MonoBehaviour b) || b.destroyed) continue;
+					MethodInfo m = World.FindMethod(b.GetType(), method, arg is null ? 0 : 1)
+						?? World.FindMethod(b.GetType(), method, arg is null ? 1 : 0);
+					if (m is null) continue;
+					received = true;
+					ParameterInfo[] ps = m.GetParameters();
+					object[] args = ps.Length == 1 ? new object[] { Convert(arg, ps[0].ParameterType) } : null;
+					if (World.Call(b, m, args) is IEnumerator routine)
+						Coroutines.Start(b, routine);
+				}
+			});
+			return received;
+		}
+
+		static object Convert(string arg, Type type)
+		{
+			if (arg is null) return type.IsValueType ? Activator.CreateInstance(type) : null;
+			if (type == typeof(string) || type == typeof(object)) return arg;
+			if (type.IsEnum) return Enum.Parse(type, arg, true);
+			if (type == typeof(bool)) return bool.Parse(arg);
+			return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
+		}
+	}
+}
