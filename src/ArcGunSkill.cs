@@ -40,7 +40,7 @@ public class ArcGunSkill : Skill
 	public override void SkillOn(Fighter player)
 	{
 		// Fires only at or before PhaseIng; later phases cannot trigger the arc gun.
-		if(_isSkill && player.phaseState <= FighterPhaseState.PhaseIng)
+		if(_isSkill && player.phaseState <= PhaseState.PhaseIng)
 		{
 			player.sp -= _consumeSp;
 			_isSkill = false;
@@ -115,7 +115,7 @@ public class ArcGunSkill : Skill
 
 	public override bool SkillEnable(Fighter player)
 	{
-		return _isSkill && player.phaseState <= FighterPhaseState.PhaseIng;
+		return _isSkill && player.phaseState <= PhaseState.PhaseIng;
 	}
 
 	void Fire(Fighter player)

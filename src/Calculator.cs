@@ -16,7 +16,7 @@ public class Calculator {
 		return level += 1;
 	}
 
-	public static float GetPlaneGapDistance(int dirValue){
+	public static float GetPlaneGapDistance(float dirValue){
 		// Centres each step of 30 half a step toward zero: 1 gives 15, 2 gives 45, 0 gives -15 and
 		// -1 gives -15.
 		return dirValue * 30f + (dirValue >= 0? -15f : 15f);

@@ -37,7 +37,7 @@ public class ConcentratedFireSkill : Skill
 	
 	public override void SkillOn(Fighter player)
 	{
-		if(_isSkill && player.phaseState <= FighterPhaseState.PhaseIng)
+		if(_isSkill && player.phaseState <= PhaseState.PhaseIng)
 		{
 			player.sp -= _consumeSp;
 			_isSkill = false;
@@ -89,7 +89,7 @@ public class ConcentratedFireSkill : Skill
 	
 	public override bool SkillEnable(Fighter player)
 	{
-		return _isSkill && player.phaseState <= FighterPhaseState.PhaseIng;
+		return _isSkill && player.phaseState <= PhaseState.PhaseIng;
 	}
 	
 	void Fire(Fighter player)

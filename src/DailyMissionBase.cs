@@ -90,15 +90,15 @@ public abstract class DailyMissionBase
     {
     }
 
-    public virtual void AddUseBreak(int count)
+    public virtual void AddUseBreak(int count = 1)
     {
     }
 
-    public virtual void AddUseBooster(int count)
+    public virtual void AddUseBooster(int count = 1)
     {
     }
 
-    public virtual void AddUseSkill(int count)
+    public virtual void AddUseSkill(int count = 1)
     {
     }
 

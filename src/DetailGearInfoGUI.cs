@@ -223,7 +223,7 @@ public class DetailGearInfoGUI : MonoBehaviour, IPopup
 		
 		SkillKind skillKind = _planeInfo.skillKinds[skillIndex];
 		
-		if(skillKind != SkillKind.None)
+		if(skillKind != SkillKind.Empty)
 		{
 			SkillInfo skillInfo = SkillManager.instance.GetSkillInfo(skillKind);
 			_skillName.text = TextLanguage.GetText(skillKind.ToString());

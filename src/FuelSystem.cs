@@ -284,7 +284,7 @@ public class FuelSystem : MonoBehaviour
 		if(!pause)
 		{
 			//게임 메인 상태가 아닐경우 취소
-			if(DuelX.StateBase.gameState == DuelX.State.eGameMode.None)
+			if(DuelX.StateBase.gameState == GameState.Account)
 				return;
 
 			if(_fuelCount < 10)

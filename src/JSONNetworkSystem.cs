@@ -256,7 +256,7 @@ public class JSONNetworkSystem : MonoBehaviour
 	/// <summary>
 	/// Data 
 	/// </summary>
-	public void DataSet(string key, string tier, string guid, bool isPublic, EventRequestResult callback = null) {
+	public void DataSet(string key, string tier, string guid, bool isPublic = false, EventRequestResult callback = null) {
 		Dictionary<string, object> json = new Dictionary<string, object> ();
 		PublicParameter (json, Command.DATA_SET, guid);
 		json ["KEY"] = key;

@@ -13,7 +13,7 @@ public class Logo : MonoBehaviour
     void Awake()
     {
         // The language is set in Awake so localized text is ready before any Start runs.
-        DuelX.TextLanguage.Init(Application.systemLanguage);
+        TextLanguage.Init(Application.systemLanguage);
     }
 
     void Start()

@@ -6,5 +6,6 @@ using UnityEngine;
 public enum MoneyKind
 {
     Gold,
-    Jewel
+    Jewel,
+    Fuel
 }

@@ -87,7 +87,7 @@ public class ObstacleManager : MonoBehaviour {
 			// 프리팹 설정.
 			SetObstaclePrefabs(obstacleKind);
 			// 밑은 장애물이 존재해야지 실행되도록 함.
-			if (obstacleKind != ObstacleKind.NoObstacle) {
+			if (obstacleKind != ObstacleKind.Null) {
 				// Pooled obstacles are parented here, so a single Destroy clears them all on a
 				// kind change.
 				_objectsRoot = new GameObject("objs").transform;
@@ -99,7 +99,7 @@ public class ObstacleManager : MonoBehaviour {
 	public void ObstacleUpdate(Transform target) {
 	    // NoObstacle leaves _obstaclePrefabs unchanged by SetObstaclePrefabs, so this early return
 	    // keeps it from being used.
-	    if (_obstacleKind == ObstacleKind.NoObstacle) {
+	    if (_obstacleKind == ObstacleKind.Null) {
 			return;
 		}
 		// 현재 행려기능이 유효하고 생성 상태일때 오브젝트 생성& 삭제

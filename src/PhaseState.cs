@@ -10,5 +10,14 @@ public enum PhaseState
     SideDefence,
     Defence,
     OneOnOne,
-    Null
+    Null,
+    // Names the code compares against, placed by what each comparison means: the offensive
+    // phases (target ahead) come first, the tail-chase phases (target behind) from SideDefence.
+    Offense = Mark,
+    FightCount = SideMark,
+    PhaseIng = SideMark,
+    OnTheTail = SideDefence,
+    PHASE3 = SideDefence,
+    MagicSpaceIn = SideDefence,
+    Finish1 = SideDefence
 }

@@ -44,7 +44,7 @@ public class RankingCell : MonoBehaviour {
 	}
 
 	// isPlayer : 플레이어 자신의 셀일 경우
-	public void SetRankingCell( Ranker data, bool isPlayer, bool isTopCount ) {
+	public void SetRankingCell( Ranker data, bool isPlayer = false, bool isTopCount = false ) {
 		_scoreTail.text = TextLanguage.GetText( "ScoreTh" );
 		if( data != null ) {
 			_boardRanking = data.boardRank;

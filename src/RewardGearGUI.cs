@@ -31,7 +31,7 @@ public class RewardGearGUI : MonoBehaviour , IPopup {
 		}
 		if( Input.GetKeyUp( KeyCode.Escape ) ) {
 			// Escape does not close the popup while a story scenario is playing.
-			if( ScenarioManager.instance.isPlay && ScenarioManager.instance.currentMission.scenarioKind == ScenarioKindType.Story ) {
+			if( ScenarioManager.instance.isPlay && ScenarioManager.instance.currentMission.scenarioKind == ScenarioKind.Story ) {
 				return;
 			}
 			Close();

@@ -206,7 +206,7 @@ public abstract class Scenario : MonoBehaviour {
 	/// resume it. In that case the scenario does not advance until FailToEnd calls StepFinish
 	/// again.
 	/// </summary>
-	protected void StepFinish(float finishDelay)
+	protected void StepFinish(float finishDelay = 0f)
 	{
 		if(_isContinueGUI)
 		{
@@ -584,7 +584,7 @@ public abstract class Scenario : MonoBehaviour {
 				enemy.SetIntervalPreservation(true, playFighterMgr.player);
 			}
 			enemy.EnableLauncher(enableLauncher);
-			playFighterMgr.AddEnemy(enemy, null);
+			playFighterMgr.AddEnemy(enemy);
 			enemy._isPlayDataCalculator = true;
 			dirGap *= -1;
 		}

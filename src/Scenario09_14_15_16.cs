@@ -112,7 +112,7 @@ public class Scenario165 : Scenario {
             fighter.EnableLauncher(true); //25.10.3
 
             //플레이어 관리군에 등록
-            _playFighterManager.AddEnemy(fighter, new FighterPlayInfo(fighter, string.Empty, BossEnemy.None)); //이 경우에는 None
+            _playFighterManager.AddEnemy(fighter, new FighterPlayInfo(fighter, string.Empty, 0)); //이 경우에는 None
             fighter._isPlayDataCalculator = true; //계산 포함 24.2.28
             
             // The target is reset only after the new fighter is registered, so it reflects the
@@ -229,7 +229,7 @@ public class Scenario166 : Scenario {
         fighter.EnableLauncher(true); //25.10.3
 
         //플레이어 관리군에 등록
-        _playFighterManager.AddEnemy(fighter, new FighterPlayInfo(fighter, string.Empty, BossEnemy.None)); //이 경우에는 None
+        _playFighterManager.AddEnemy(fighter, new FighterPlayInfo(fighter, string.Empty, 0)); //이 경우에는 None
         fighter._isPlayDataCalculator = true; //계산 포함 24.2.28
 
         _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
@@ -265,7 +265,7 @@ public class Scenario167 : Scenario {
             fighter.EnableLauncher(true); //25.10.3
 
             //플레이어 관리군에 등록
-            _playFighterManager.AddEnemy(fighter, new FighterPlayInfo(fighter, string.Empty, BossEnemy.None)); //이 경우에는 None
+            _playFighterManager.AddEnemy(fighter, new FighterPlayInfo(fighter, string.Empty, 0)); //이 경우에는 None
             fighter._isPlayDataCalculator = true; //계산 포함 24.2.28
 
             //두 번째 적기
@@ -279,7 +279,7 @@ public class Scenario167 : Scenario {
             fighter2.SetIntervalPreservation(true, _player);
 
             //플레이어 관리군에 등록
-            _playFighterManager.AddEnemy(fighter2, new FighterPlayInfo(fighter2, string.Empty, BossEnemy.None)); //이 경우에는 None
+            _playFighterManager.AddEnemy(fighter2, new FighterPlayInfo(fighter2, string.Empty, 0)); //이 경우에는 None
             // Waiting enemies are left out of play-data calculation until they are promoted.
             fighter2._isPlayDataCalculator = false;
 
@@ -292,7 +292,7 @@ public class Scenario167 : Scenario {
             fighter3.SetIntervalPreservation(true, _player);
 
             //플레이어 관리군에 등록
-            _playFighterManager.AddEnemy(fighter3, new FighterPlayInfo(fighter3, string.Empty, BossEnemy.None)); //이 경우에는 None
+            _playFighterManager.AddEnemy(fighter3, new FighterPlayInfo(fighter3, string.Empty, 0)); //이 경우에는 None
             fighter3._isPlayDataCalculator = false;
 
             //네 번째 적기
@@ -305,7 +305,7 @@ public class Scenario167 : Scenario {
             fighter4.SetIntervalPreservation(true, _player);
 
             //플레이어 관리군에 등록
-            _playFighterManager.AddEnemy(fighter4, new FighterPlayInfo(fighter4, string.Empty, BossEnemy.None)); //이 경우에는 None
+            _playFighterManager.AddEnemy(fighter4, new FighterPlayInfo(fighter4, string.Empty, 0)); //이 경우에는 None
             fighter4._isPlayDataCalculator = false;
             
             //마른 수건 쥐어짜기
@@ -584,7 +584,7 @@ public class Scenario168 : Scenario {
         fighter.EnableLauncher(true); //25.10.3
 
         //플레이어 관리군에 등록
-        _playFighterManager.AddEnemy(fighter, new FighterPlayInfo(fighter, string.Empty, BossEnemy.None)); //이 경우에는 None
+        _playFighterManager.AddEnemy(fighter, new FighterPlayInfo(fighter, string.Empty, 0)); //이 경우에는 None
         fighter._isPlayDataCalculator = true; //계산 포함 24.2.28
         
         info = new PlaneInfo(plnMgr.GetPlaneInfo(GetPlaneKind())); //구적기
@@ -595,7 +595,7 @@ public class Scenario168 : Scenario {
         fighter2.SetIntervalPreservation(true, _player);
 
         //플레이어 관리군에 등록
-        _playFighterManager.AddEnemy(fighter2, new FighterPlayInfo(fighter2, string.Empty, BossEnemy.None)); //이 경우에는 None
+        _playFighterManager.AddEnemy(fighter2, new FighterPlayInfo(fighter2, string.Empty, 0)); //이 경우에는 None
         // Unlike the waiting enemies in Scenario167, this waiting enemy already counts toward
         // play-data calculation.
         fighter2._isPlayDataCalculator = true;

@@ -103,6 +103,6 @@ public class Scenario1 : Scenario {
 		fighter.Init(false);
 		fighter.EnableLauncher(true);
 		fighter.SetIntervalPreservation(true, _playFighterManager.player);
-		_playFighterManager.AddEnemy(fighter, null);
+		_playFighterManager.AddEnemy(fighter);
 	}
 }

@@ -49,7 +49,7 @@ public class Scenario110 : Scenario
 		Joystick.joystick.SetJoysticCondition (true, true, false, true);	// ジョイスティックを自由に操作できるように	
 		
 		// プレイヤー修正
-		PlaneInfo playerInfo = new PlaneInfo(PlaneManager.instance.GetPlaneInfo((int)V_Fighter9.V_Fighter9Knight));
+		PlaneInfo playerInfo = new PlaneInfo(PlaneManager.instance.GetPlaneInfo(122));
 		List<SkillKind> fighter6Skills = new List<SkillKind> 
 		{
 			SkillKind.BlackHole,

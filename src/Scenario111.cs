@@ -35,7 +35,7 @@ public class Scenario111 : Scenario
 		Joystick.joystick.SetJoysticCondition (true, true, false, true);	// ジョイスティックを自由に操作できるように	
 		
 		// プレイヤー修正
-		PlaneInfo playerInfo = new PlaneInfo(PlaneManager.instance.GetPlaneInfo((int)V_Fighter9.V_Fighter9Knight));
+		PlaneInfo playerInfo = new PlaneInfo(PlaneManager.instance.GetPlaneInfo(122));
 		// The HP is set on the copied plane info before it is assigned to the player.
 		playerInfo.SetHp(12);
 		
@@ -192,7 +192,7 @@ public class Scenario111 : Scenario
 		
 		PlaneManager planeMgr = PlaneManager.instance;
 		DuelX.Fighter ai = planeMgr.CreateAIPlane
-			(new PlaneInfo(planeMgr.GetPlaneInfo((int)V_Fighter9.V_Fighter9Knight)), 
+			(new PlaneInfo(planeMgr.GetPlaneInfo(122)), 
 				new Vector3(
 				Random.Range(0,2) != 0 ? Content.CenterSquare.x : -Content.CenterSquare.x, 
 				25.0f, 	// 高さは25で固定
@@ -258,7 +258,7 @@ public class Scenario111 : Scenario
 		
 		{
 			DuelX.Fighter ai = planeMgr.CreateAIPlane
-			(new PlaneInfo(planeMgr.GetPlaneInfo((int)V_Fighter9.V_Fighter9Knight)), 
+			(new PlaneInfo(planeMgr.GetPlaneInfo(122)), 
 				new Vector3(
 					Random.Range(0,2) != 0 ? Content.CenterSquare.x : -Content.CenterSquare.x, 
 					Random.Range(0,2) != 0 ? Content.CenterSquare.y : -Content.CenterSquare.y, 
@@ -276,7 +276,7 @@ public class Scenario111 : Scenario
 		
 		{
 			DuelX.Fighter ai = planeMgr.CreateAIPlane
-			(new PlaneInfo(planeMgr.GetPlaneInfo((int)V_Fighter9.V_Fighter9Knight)), 
+			(new PlaneInfo(planeMgr.GetPlaneInfo(122)), 
 				new Vector3(
 					Random.Range(0,2) != 0 ? Content.CenterSquare.x : -Content.CenterSquare.x, 
 					Random.Range(0,2) != 0 ? Content.CenterSquare.y : -Content.CenterSquare.y, 
@@ -293,7 +293,7 @@ public class Scenario111 : Scenario
 		
 		{
 			DuelX.Fighter ai = planeMgr.CreateAIPlane
-			(new PlaneInfo(planeMgr.GetPlaneInfo((int)V_Fighter9.V_Fighter9Knight)), 
+			(new PlaneInfo(planeMgr.GetPlaneInfo(122)), 
 				new Vector3(
 					Random.Range(0,2) != 0 ? Content.CenterSquare.x : -Content.CenterSquare.x, 
 					Random.Range(0,2) != 0 ? Content.CenterSquare.y : -Content.CenterSquare.y, 

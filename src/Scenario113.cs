@@ -91,7 +91,7 @@ public class Scenario113 : Scenario
                 initEnemy1.SetMoveTarget(Vector2.zero);
                 initEnemy1.Init();
                 this._enemy = initEnemy1;
-                this._playFighterManager.AddEnemy(initEnemy1, null);
+                this._playFighterManager.AddEnemy(initEnemy1);
 
                 Joystick.joystick.EnableJoystick(false);
 

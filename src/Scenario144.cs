@@ -54,7 +54,7 @@ public class Scenario144 : Scenario
                 CamControl.camControl.camMode = CamMode.Normal;
                 _player.state = FighterState.Control;
                 PlaneManager planeManager = PlaneManager.instance;
-                PlaneInfo planeInfo = new PlaneInfo(planeManager.GetPlaneInfo(EnmKind.Target));
+                PlaneInfo planeInfo = new PlaneInfo(planeManager.GetPlaneInfo(126));
                 // Each axis independently picks the positive or negative edge of the centre
                 // square, giving one of four corners.
                 Vector3 pos = new Vector3(Random.Range(0, 2) != 0 ? Content.CenterSquare.x : -Content.CenterSquare.x,

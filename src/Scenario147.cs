@@ -50,7 +50,7 @@ public class Scenario147 : Scenario
                 PlaneManager planeManager = PlaneManager.instance;
                 // The special ship is not added through AddEnemy, so it does not count toward
                 // lifeEnemyCount.
-                _specialShip = planeManager.CreateAISpecialShip(new PlaneInfo(planeManager.GetPlaneInfo(EnmKind.SpecialShipEnemy3)), new Vector3(15.0f, 0.0f, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true, null);
+                _specialShip = planeManager.CreateAISpecialShip(new PlaneInfo(planeManager.GetPlaneInfo(129)), new Vector3(15.0f, 0.0f, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true, null);
                 _specialShip.state = FighterState.Continue;
                 _specialShip.EnableLauncher(false);
                 _specialShip.SetIntervalPreservation(true, _player);

@@ -67,7 +67,7 @@ public class Scenario148 : Scenario
                     PlaneManager planeManager = PlaneManager.instance;  // 取得飞机管理器
                     // A copy of the plane info is made, so changes to this ship do not alter the
                     // shared entry held by the manager.
-                    PlaneInfo info = new PlaneInfo(planeManager.GetPlaneInfo((int)PlaneKind.para92wyvern));
+                    PlaneInfo info = new PlaneInfo(planeManager.GetPlaneInfo(127));
                     _specialShip = planeManager.CreateAISpecialShip(
                           info
                         , new Vector3(0, 25, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2))

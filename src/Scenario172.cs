@@ -32,8 +32,8 @@ public class Scenario172 : Scenario {
 		DialogueInfo info = _scenario[_scenarioIndex];
 		switch (info._dialogue) {
 		case "Step1":
-			DuelX.CamControl.camControl.camMode = DuelX.CamMode.Normal;
-			_player.state = DuelX.FighterState.Control;
+			DuelX.CamControl.camControl.camMode = CamMode.Normal;
+			_player.state = FighterState.Control;
 			
 			CreateEnemy();
 			
@@ -87,7 +87,7 @@ public class Scenario172 : Scenario {
 				_enemyNextKillCount--;
 				// Assumes the surviving enemy sits at index 0 once the other one is removed.
 				DuelX.Fighter enemy = _playFighterManager.enemys[0];
-				enemy.state = DuelX.FighterState.Control;
+				enemy.state = FighterState.Control;
 				enemy.SetIntervalPreservation(false, null);
 				enemy.EnableLauncher(true);
 				enemy._isPlayDataCalculator = true;
@@ -112,7 +112,7 @@ public class Scenario172 : Scenario {
 		DuelX.Fighter Q = planeManager.CreateAIPlane(new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind())),
 		                                             new Vector3((Random.Range(0, 2) != 0) ? 25.0f : -25.0f, (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), true);
 		
-		Q.state = DuelX.FighterState.Control;
+		Q.state = FighterState.Control;
 		Q.Init(false);
 		Q.EnableLauncher(true);
 		_playFighterManager.AddEnemy(Q, new FighterPlayInfo(Q, string.Empty, 0));
@@ -123,7 +123,7 @@ public class Scenario172 : Scenario {
 		                                              new Vector3((Random.Range(0, 2) != 0) ? 25.0f : -25.0f, (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true);
 		// The second enemy stays passive and keeps its interval to the player until the first one
 		// is killed.
-		Q2.state = DuelX.FighterState.NonControl;
+		Q2.state = FighterState.NonControl;
 		Q2.Init(false);
 		Q2.EnableLauncher(false);
 		Q2.SetIntervalPreservation( true, _player );

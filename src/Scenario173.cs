@@ -34,14 +34,14 @@ public class Scenario173 : Scenario {
 		DialogueInfo info = _scenario[_scenarioIndex];
 		switch (info._dialogue) {
 		case "Step1":		// ◀━━━ のセリフ名
-			DuelX.CamControl.camControl.camMode = DuelX.CamMode.Normal;
-			_player.state = DuelX.FighterState.Control;
+			DuelX.CamControl.camControl.camMode = CamMode.Normal;
+			_player.state = FighterState.Control;
 			
 			PlaneManager planeManager = PlaneManager.instance;
 			
 			DuelX.Fighter Q = planeManager.CreateAIPlane(new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind())),
 			                                             new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x, (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), true);
-			Q.state = DuelX.FighterState.Control;
+			Q.state = FighterState.Control;
 			Q.Init(false);
 			// Every first-wave launcher starts disabled so nobody fires during the cutscene; Step2
 			// arms only the first enemy.
@@ -50,7 +50,7 @@ public class Scenario173 : Scenario {
 			
 			DuelX.Fighter Q2 = planeManager.CreateAIPlane(new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind())),
 			                                             new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x, (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true);
-			Q2.state = DuelX.FighterState.Control;
+			Q2.state = FighterState.Control;
 			Q2.SetIntervalPreservation( true, _player );
 			Q2.Init(false);
 			Q2.EnableLauncher(false);
@@ -58,7 +58,7 @@ public class Scenario173 : Scenario {
 			
 			DuelX.Fighter Q3 = planeManager.CreateAIPlane(new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind())),
 			                                              new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x, (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true);
-			Q3.state = DuelX.FighterState.Control;
+			Q3.state = FighterState.Control;
 			Q3.SetIntervalPreservation( true, _player );
 			Q3.Init(false);
 			Q3.EnableLauncher(false);
@@ -66,7 +66,7 @@ public class Scenario173 : Scenario {
 			
 			DuelX.Fighter Q4 = planeManager.CreateAIPlane(new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind())),
 			                                              new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x, (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(3)), true);
-			Q4.state = DuelX.FighterState.Control;
+			Q4.state = FighterState.Control;
 			Q4.SetIntervalPreservation( true, _player );
 			Q4.Init(false);
 			Q4.EnableLauncher(false);
@@ -75,11 +75,11 @@ public class Scenario173 : Scenario {
 			var specialGindo 		= Object.Instantiate(Resources.Load<GameObject>("Prefab/SpecialShip"));
 			var specialGindoPrefab	= Object.Instantiate(Resources.Load<GameObject>("Prefab/Plane/BCUHorus2"));
 			var skills = new List<Skill>();
-			var _DefenceSkill = SkillManager.instance.GetSkillInstance(DuelX.SkillKind.PlasmaShield) as PlasmaShieldSkill;
+			var _DefenceSkill = SkillManager.instance.GetSkillInstance(SkillKind.PlasmaShield) as PlasmaShieldSkill;
 			// The shield is configured here before being handed to the ship, which uses it as
 			// skills[0] in Direction.
 			_DefenceSkill.shieldRadius = 30.0f;
-			_DefenceSkill.SetSkillInfo(new DuelX.SkillInfo(DuelX.SkillType.Defence, 0, 20.0f, 20.0f, 0, 1));
+			_DefenceSkill.SetSkillInfo(new SkillInfo(SkillType.Defence, 0, 20.0f, 20.0f, 0, 1));
 			
 			skills.Add(_DefenceSkill);
 			
@@ -89,7 +89,7 @@ public class Scenario173 : Scenario {
 			_horus.SetIntervalPreservation( true, _player );
 			// Unlike the enemies, the ship is not counted in lifeEnemyCount, so the kill logic
 			// never waits on it.
-			_horus.state = DuelX.FighterState.Continue;
+			_horus.state = FighterState.Continue;
 			
 			// Moved five gap distances away before Direction fires from it.
 			_attackGround.distance = Calculator.GetPlaneGapDistance(5);
@@ -135,7 +135,7 @@ public class Scenario173 : Scenario {
 		cam.SetStopCam (cam._thisTrans.position, _horus.thisTrans);	
 		yield return new WaitForSeconds(4.0f);
 		
-		cam.camMode = DuelX.CamMode.Normal;
+		cam.camMode = CamMode.Normal;
 		cam.SetTarget(_player);
 		// Zero delay: the dialogue moves on at once, which leads to the "Step2" case.
 		StepFinish(0.0f);		
@@ -165,7 +165,7 @@ public class Scenario173 : Scenario {
 				// is the only one spawned armed.
 				DuelX.Fighter Q2 = planeManager.CreateAIPlane(new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind())),
 				                                              new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x, (Random.Range(0, 2) != 0) ? 25.0f : -25.0f, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), true);
-				Q2.state = DuelX.FighterState.Control;
+				Q2.state = FighterState.Control;
 				Q2.Init(false);
 				Q2.EnableLauncher(true);
 				Q2._isPlayDataCalculator = true;
@@ -174,7 +174,7 @@ public class Scenario173 : Scenario {
 				
 				DuelX.Fighter Q = planeManager.CreateAIPlane(new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind())),
 				                                             new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x, (Random.Range(0, 2) != 0) ? 25.0f : -25.0f, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true);
-				Q.state = DuelX.FighterState.Control;
+				Q.state = FighterState.Control;
 				Q.SetIntervalPreservation( true, _player );
 				Q.Init(false);
 				Q.EnableLauncher(false);
@@ -183,7 +183,7 @@ public class Scenario173 : Scenario {
 				
 				DuelX.Fighter Q3 = planeManager.CreateAIPlane(new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind())),
 				                                              new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x, (Random.Range(0, 2) != 0) ? 25.0f : -25.0f, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true);
-				Q3.state = DuelX.FighterState.Control;
+				Q3.state = FighterState.Control;
 				Q3.SetIntervalPreservation( true, _player );
 				Q3.Init(false);
 				Q3.EnableLauncher(false);
@@ -219,7 +219,7 @@ public class Scenario173 : Scenario {
 				enemy.SetIntervalPreservation(false, null);
 				enemy.EnableLauncher(true);
 				enemy._isPlayDataCalculator = true;
-				enemy.state = DuelX.FighterState.Control;
+				enemy.state = FighterState.Control;
 			}
 		}
 	}

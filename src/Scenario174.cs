@@ -27,14 +27,14 @@ public class Scenario174 : Scenario {
 		DialogueInfo info = _scenario[_scenarioIndex];
 		switch (info._dialogue) {
 		case "Step1":		// ◀━━━ のセリフ名
-			DuelX.CamControl.camControl.camMode = DuelX.CamMode.Normal;
-			_player.state = DuelX.FighterState.Control;
+			DuelX.CamControl.camControl.camMode = CamMode.Normal;
+			_player.state = FighterState.Control;
 			
 			PlaneManager planeManager = PlaneManager.instance;
 			
 			DuelX.Fighter Q = planeManager.CreateAIPlane(new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind())),
 			                                             new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x, (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), true);
-			Q.state = DuelX.FighterState.Control;
+			Q.state = FighterState.Control;
 			Q.Init(false);
 			// Only the first enemy is armed; the other three keep their interval to the player
 			// until kills activate them.
@@ -43,7 +43,7 @@ public class Scenario174 : Scenario {
 			
 			DuelX.Fighter Q2 = planeManager.CreateAIPlane(new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind())),
 			                                             new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x, (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true);
-			Q2.state = DuelX.FighterState.Control;
+			Q2.state = FighterState.Control;
 			Q2.SetIntervalPreservation( true, _player );
 			Q2.Init(false);
 			Q2.EnableLauncher(false);
@@ -51,7 +51,7 @@ public class Scenario174 : Scenario {
 			
 			DuelX.Fighter Q3 = planeManager.CreateAIPlane(new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind())),
 			                                              new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x, (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true);
-			Q3.state = DuelX.FighterState.Control;
+			Q3.state = FighterState.Control;
 			Q3.SetIntervalPreservation( true, _player );
 			Q3.Init(false);
 			Q3.EnableLauncher(false);
@@ -59,7 +59,7 @@ public class Scenario174 : Scenario {
 			
 			DuelX.Fighter Q4 = planeManager.CreateAIPlane(new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind())),
 			                                              new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x, (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(3)), true);
-			Q4.state = DuelX.FighterState.Control;
+			Q4.state = FighterState.Control;
 			Q4.SetIntervalPreservation( true, _player );
 			Q4.Init(false);
 			Q4.EnableLauncher(false);
@@ -74,7 +74,7 @@ public class Scenario174 : Scenario {
 			_horus.SetIntervalPreservation( true, _player );
 			// The ship is not added through AddEnemy, so it has no effect on lifeEnemyCount and
 			// the win check.
-			_horus.state = DuelX.FighterState.Continue;
+			_horus.state = FighterState.Continue;
 			
 			SetLevelOfDifficultyEnemys(_playFighterManager);
 			
@@ -113,7 +113,7 @@ public class Scenario174 : Scenario {
 				// Second wave spawns at y = ±25; only this first plane is armed on arrival.
 				DuelX.Fighter Q2 = planeManager.CreateAIPlane(new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind())),
 				                                              new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x, (Random.Range(0, 2) != 0) ? 25.0f : -25.0f, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), true);
-				Q2.state = DuelX.FighterState.Control;
+				Q2.state = FighterState.Control;
 				Q2.Init(false);
 				Q2.EnableLauncher(true);
 				Q2._isPlayDataCalculator = true;
@@ -122,7 +122,7 @@ public class Scenario174 : Scenario {
 				
 				DuelX.Fighter Q = planeManager.CreateAIPlane(new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind())),
 				                                             new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x, (Random.Range(0, 2) != 0) ? 25.0f : -25.0f, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true);
-				Q.state = DuelX.FighterState.Control;
+				Q.state = FighterState.Control;
 				Q.SetIntervalPreservation( true, _player );
 				Q.Init(false);
 				Q.EnableLauncher(false);
@@ -131,7 +131,7 @@ public class Scenario174 : Scenario {
 				
 				DuelX.Fighter Q3 = planeManager.CreateAIPlane(new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind())),
 				                                              new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x, (Random.Range(0, 2) != 0) ? 25.0f : -25.0f, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true);
-				Q3.state = DuelX.FighterState.Control;
+				Q3.state = FighterState.Control;
 				Q3.SetIntervalPreservation( true, _player );
 				Q3.Init(false);
 				Q3.EnableLauncher(false);

@@ -36,16 +36,16 @@ public class Scenario182 : Scenario
 		switch (dialogue._dialogue)
 		{
 		case "Step1":
-			DuelX.CamControl.camControl.camMode = DuelX.CamMode.Normal;
+			DuelX.CamControl.camControl.camMode = CamMode.Normal;
 
-			_player.state = DuelX.FighterState.Control;
+			_player.state = FighterState.Control;
 
 			PlaneManager pm = PlaneManager.instance;
 			PlaneInfo planeInfo = new PlaneInfo(pm.GetPlaneInfo(GetPlaneKind()));
 			// Each spawn corner is picked at random as plus or minus CenterSquare on x and y,
 			// placed ahead of the player by a gap rank from Calculator.
 			DuelX.Fighter enemy1 = pm.CreateAIPlane(planeInfo, new Vector3((Random.Range(0, 2) == 1 ? Content.CenterSquare.x : -Content.CenterSquare.x), (Random.Range(0, 2) == 1 ? Content.CenterSquare.y : -Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), true);
-			enemy1.state = DuelX.FighterState.Control;
+			enemy1.state = FighterState.Control;
 			enemy1.Init();
 			// Only the first enemy fires from the start; the others are held with
 			// SetIntervalPreservation and launchers off.
@@ -54,7 +54,7 @@ public class Scenario182 : Scenario
 
 			PlaneInfo planeInfo1 = new PlaneInfo(pm.GetPlaneInfo(GetPlaneKind()));
 			DuelX.Fighter enemy2 = pm.CreateAIPlane(planeInfo1, new Vector3((Random.Range(0, 2) == 1 ? Content.CenterSquare.x : -Content.CenterSquare.x), (Random.Range(0, 2) == 1 ? Content.CenterSquare.y : -Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true);
-			enemy2.state = DuelX.FighterState.Control;
+			enemy2.state = FighterState.Control;
 			enemy2.SetIntervalPreservation(true, _player);
 			enemy2.Init();
 			enemy2.EnableLauncher(false);
@@ -62,7 +62,7 @@ public class Scenario182 : Scenario
 
 			PlaneInfo planeInfo2 = new PlaneInfo(pm.GetPlaneInfo(GetPlaneKind()));
 			DuelX.Fighter enemy3 = pm.CreateAIPlane(planeInfo2, new Vector3((Random.Range(0, 2) == 1 ? Content.CenterSquare.x : -Content.CenterSquare.x), (Random.Range(0, 2) == 1 ? Content.CenterSquare.y : -Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true);
-			enemy3.state = DuelX.FighterState.Control;
+			enemy3.state = FighterState.Control;
 			enemy3.SetIntervalPreservation(true, _player);
 			enemy3.Init();
 			enemy3.EnableLauncher(false);
@@ -70,13 +70,13 @@ public class Scenario182 : Scenario
 
 			PlaneInfo planeInfo3 = new PlaneInfo(pm.GetPlaneInfo(GetPlaneKind()));
 			DuelX.Fighter enemy4 = pm.CreateAIPlane(planeInfo3, new Vector3((Random.Range(0, 2) == 1 ? Content.CenterSquare.x : -Content.CenterSquare.x), (Random.Range(0, 2) == 1 ? Content.CenterSquare.y : -Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(3)), true);
-			enemy4.state = DuelX.FighterState.Control;
+			enemy4.state = FighterState.Control;
 			enemy4.SetIntervalPreservation(true, _player);
 			enemy4.Init();
 			enemy4.EnableLauncher(false);
 			_playFighterManager.AddEnemy(enemy4, new FighterPlayInfo(enemy4, string.Empty));
 
-			SetLevelOfDifficultyEnemys(_playFighterManager, false, DuelX.FighterState.Control);
+			SetLevelOfDifficultyEnemys(_playFighterManager, false, FighterState.Control);
 
 			// With four spawned this is 3, so the first kill is what triggers the release of the
 			// next enemy.
@@ -126,7 +126,7 @@ public class Scenario182 : Scenario
 				// Second wave uses a fixed 25 on y instead of CenterSquare.y.
 				DuelX.Fighter enemy1 = pm.CreateAIPlane(planeInfo, new Vector3((Random.Range(0, 2) == 1 ? Content.CenterSquare.x : -Content.CenterSquare.x), (Random.Range(0, 2) == 1 ? 25f : -25f),
 					_player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), true);
-				enemy1.state = DuelX.FighterState.Control;
+				enemy1.state = FighterState.Control;
 				enemy1.Init();
 				enemy1.EnableLauncher(true);
 				enemy1._isPlayDataCalculator = true;
@@ -135,7 +135,7 @@ public class Scenario182 : Scenario
 				PlaneInfo planeInfo1 = new PlaneInfo(pm.GetPlaneInfo(GetPlaneKind()));
 				DuelX.Fighter enemy2 = pm.CreateAIPlane(planeInfo1, new Vector3((Random.Range(0, 2) == 1 ? Content.CenterSquare.x : -Content.CenterSquare.x), (Random.Range(0, 2) == 1 ? 25f : -25f),
 					_player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true);
-				enemy2.state = DuelX.FighterState.Control;
+				enemy2.state = FighterState.Control;
 				enemy2.SetIntervalPreservation(true, _player);
 				enemy2.Init();
 				enemy2.EnableLauncher(false);
@@ -144,7 +144,7 @@ public class Scenario182 : Scenario
 				PlaneInfo planeInfo2 = new PlaneInfo(pm.GetPlaneInfo(GetPlaneKind()));
 				DuelX.Fighter enemy3 = pm.CreateAIPlane(planeInfo2, new Vector3((Random.Range(0, 2) == 1 ? Content.CenterSquare.x : -Content.CenterSquare.x), (Random.Range(0, 2) == 1 ? 25f : -25f),
 					_player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true);
-				enemy3.state = DuelX.FighterState.Control;
+				enemy3.state = FighterState.Control;
 				enemy3.SetIntervalPreservation(true, _player);
 				enemy3.Init();
 				enemy3.EnableLauncher(false);

@@ -40,17 +40,17 @@ public class Scenario183 : Scenario
 		switch (dialogue._dialogue)
 		{
 		case "Step1":
-			DuelX.CamControl.camControl.camMode = DuelX.CamMode.Normal;
+			DuelX.CamControl.camControl.camMode = CamMode.Normal;
 
-			_player.state = DuelX.FighterState.Control;
+			_player.state = FighterState.Control;
 
 			PlaneManager pm = PlaneManager.instance;
 			PlaneInfo planeInfo = new PlaneInfo(pm.GetPlaneInfo(127));
 			// Plane kind 127 is spawned as the special ship with rocket missiles only. It is never
 			// passed to AddEnemy, so lifeEnemyCount does not include it.
 			DuelX.Fighter enemy1 = pm.CreateAISpecialShip(planeInfo, new Vector3((Random.Range(0, 2) == 1 ? Content.CenterSquare.x : -Content.CenterSquare.x), (Random.Range(0, 2) == 1 ? Content.CenterSquare.y : -Content.CenterSquare.y),
-				_player.thisTrans.position.z + Calculator.GetPlaneGapDistance(3)), true, new string[] { DuelX.BulletKind.RocketMissile.ToString() });
-			enemy1.state = DuelX.FighterState.Control;
+				_player.thisTrans.position.z + Calculator.GetPlaneGapDistance(3)), true, new string[] { BulletKind.RocketMissile.ToString() });
+			enemy1.state = FighterState.Control;
 			enemy1.Init();
 			enemy1.SetIntervalPreservation(true, _player);
 			enemy1.SetTarget(_player);
@@ -62,7 +62,7 @@ public class Scenario183 : Scenario
 
 			CreateEnemy();
 
-			SetLevelOfDifficultyEnemys(_playFighterManager, false, DuelX.FighterState.Control);
+			SetLevelOfDifficultyEnemys(_playFighterManager, false, FighterState.Control);
 
 			// Recomputed after CreateEnemy already set it; both give live count minus one.
 			_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
@@ -178,7 +178,7 @@ public class Scenario183 : Scenario
 				DuelX.Fighter enePlane = _playFighterManager.enemys[0];
 				// Held enemies from CreateEnemy start as NonControl, so control is handed over
 				// here on release.
-				enePlane.state = DuelX.FighterState.Control;
+				enePlane.state = FighterState.Control;
 				enePlane.SetIntervalPreservation(false);
 				enePlane.EnableLauncher(true);
 				enePlane._isPlayDataCalculator = true;
@@ -204,7 +204,7 @@ public class Scenario183 : Scenario
 		PlaneInfo planeInfo1 = new PlaneInfo(pm.GetPlaneInfo(GetPlaneKind()));
 		DuelX.Fighter enemy1 = pm.CreateAIPlane(planeInfo1, new Vector3((Random.Range(0, 2) == 1 ? 25f : -25f), (Random.Range(0, 2) == 1 ? Content.CenterSquare.y : -Content.CenterSquare.y),
 			_player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), true);
-		enemy1.state = DuelX.FighterState.Control;
+		enemy1.state = FighterState.Control;
 		enemy1.Init();
 		enemy1.EnableLauncher(true);
 		_playFighterManager.AddEnemy(enemy1, new FighterPlayInfo(enemy1, string.Empty));
@@ -213,7 +213,7 @@ public class Scenario183 : Scenario
 		PlaneInfo planeInfo2 = new PlaneInfo(pm.GetPlaneInfo(GetPlaneKind()));
 		DuelX.Fighter enemy2 = pm.CreateAIPlane(planeInfo2, new Vector3((Random.Range(0, 2) == 1 ? 25f : -25f), (Random.Range(0, 2) == 1 ? Content.CenterSquare.y : -Content.CenterSquare.y),
 			_player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true);
-		enemy2.state = DuelX.FighterState.NonControl;
+		enemy2.state = FighterState.NonControl;
 		enemy2.Init();
 		enemy2.EnableLauncher(false);
 		enemy2.SetIntervalPreservation(true, _player);

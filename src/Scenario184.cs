@@ -39,15 +39,15 @@ public class Scenario184 : Scenario
 		switch (dialogue._dialogue)
 		{
 		case "Step1":
-			DuelX.CamControl.camControl.camMode = DuelX.CamMode.Normal;
+			DuelX.CamControl.camControl.camMode = CamMode.Normal;
 
-			_player.state = DuelX.FighterState.Control;
+			_player.state = FighterState.Control;
 
 			PlaneManager pm = PlaneManager.instance;
 			PlaneInfo planeInfo = new PlaneInfo(pm.GetPlaneInfo(127));
 			DuelX.Fighter enemy1 = pm.CreateAISpecialShip(planeInfo, new Vector3((Random.Range(0, 2) == 1 ? Content.CenterSquare.x : -Content.CenterSquare.x), (Random.Range(0, 2) == 1 ? Content.CenterSquare.y : -Content.CenterSquare.y),
-				_player.thisTrans.position.z + Calculator.GetPlaneGapDistance(3)), true, new string[] { DuelX.BulletKind.RocketMissile.ToString(), DuelX.BulletKind.LaserCannonBullet.ToString() });
-			enemy1.state = DuelX.FighterState.Control;
+				_player.thisTrans.position.z + Calculator.GetPlaneGapDistance(3)), true, new string[] { BulletKind.RocketMissile.ToString(), BulletKind.LaserCannonBullet.ToString() });
+			enemy1.state = FighterState.Control;
 			enemy1.Init();
 			enemy1.SetIntervalPreservation(true, _player);
 			enemy1.SetTarget(_player);
@@ -59,7 +59,7 @@ public class Scenario184 : Scenario
 
 			CreateEnemy();
 
-			SetLevelOfDifficultyEnemys(_playFighterManager, false, DuelX.FighterState.Control);
+			SetLevelOfDifficultyEnemys(_playFighterManager, false, FighterState.Control);
 
 			_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
@@ -159,7 +159,7 @@ public class Scenario184 : Scenario
 				_enemyNextKillCount--;
 
 				DuelX.Fighter enePlane = _playFighterManager.enemys[0];
-				enePlane.state = DuelX.FighterState.Control;
+				enePlane.state = FighterState.Control;
 				enePlane.SetIntervalPreservation(false);
 				enePlane.EnableLauncher(true);
 				enePlane._isPlayDataCalculator = true;
@@ -178,7 +178,7 @@ public class Scenario184 : Scenario
 					enemys[i].EnableLauncher(true);
 					// Continue state is set on all enemies left, whether still held or already
 					// active.
-					enemys[i].state = DuelX.FighterState.Continue;
+					enemys[i].state = FighterState.Continue;
 					enemys[i].SetIntervalPreservation(false);
 				}
 			}
@@ -233,7 +233,7 @@ public class Scenario184 : Scenario
 		PlaneInfo planeInfo1 = new PlaneInfo(pm.GetPlaneInfo(GetPlaneKind()));
 		DuelX.Fighter enemy1 = pm.CreateAIPlane(planeInfo1, new Vector3((Random.Range(0, 2) == 1 ? 25f : -25f), (Random.Range(0, 2) == 1 ? Content.CenterSquare.y : -Content.CenterSquare.y),
 			_player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), true);
-		enemy1.state = DuelX.FighterState.Control;
+		enemy1.state = FighterState.Control;
 		enemy1.Init();
 		enemy1.EnableLauncher(true);
 		_playFighterManager.AddEnemy(enemy1, new FighterPlayInfo(enemy1, string.Empty));
@@ -242,7 +242,7 @@ public class Scenario184 : Scenario
 		PlaneInfo planeInfo2 = new PlaneInfo(pm.GetPlaneInfo(GetPlaneKind()));
 		DuelX.Fighter enemy2 = pm.CreateAIPlane(planeInfo2, new Vector3((Random.Range(0, 2) == 1 ? 25f : -25f), (Random.Range(0, 2) == 1 ? Content.CenterSquare.y : -Content.CenterSquare.y),
 			_player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true);
-		enemy2.state = DuelX.FighterState.NonControl;
+		enemy2.state = FighterState.NonControl;
 		enemy2.Init();
 		enemy2.EnableLauncher(false);
 		enemy2.SetIntervalPreservation(true, _player);

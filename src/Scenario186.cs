@@ -21,7 +21,7 @@ public class Scenario186 : Scenario
 		StateBase.SwitchState(GameState.Play);
 		_playFighterManager = PlayFighterManager.instance;
 		_player = _playFighterManager.player;
-		Joystick.joystick.SetJoysticCondition(isMove: true, isShotMG: true, isShotMissile: false, isEvasion: true);
+		Joystick.joystick.SetJoysticCondition(true, true, false, true);
 	}
 
 	public override void NextPlayStep()
@@ -39,11 +39,11 @@ public class Scenario186 : Scenario
 			// a plane spawns at one of four corners ahead of the player.
 			DuelX.Fighter fighter = instance.CreateAISpecialShip(info, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(3)));
 			fighter.state = FighterState.Control;
-			fighter.Init(isPlayer: false);
+			fighter.Init(false);
 			// Set before Init, unlike the wave planes, which set it after; the escort holds its
 			// interval to the player with its launcher off.
-			fighter.SetIntervalPreservation(isIP: true, _player);
-			fighter.EnableLauncher(isEnable: false);
+			fighter.SetIntervalPreservation(true, _player);
+			fighter.EnableLauncher(false);
 			fighter.tag = "Enemy";
 			// Kept so FinishArrange can destroy it; it is not in the enemy list and would
 			// otherwise outlive the mission.
@@ -51,39 +51,39 @@ public class Scenario186 : Scenario
 			PlaneInfo info2 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
 			DuelX.Fighter fighter2 = instance.CreateAIPlane(info2, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)));
 			fighter2.state = FighterState.Control;
-			fighter2.Init(isPlayer: false);
-			fighter2.EnableLauncher(isEnable: true);
+			fighter2.Init(false);
+			fighter2.EnableLauncher(true);
 			// Only this first wave plane fires and holds no interval; the others wait until Step1
 			// wakes them.
 			_playFighterManager.AddEnemy(fighter2, new FighterPlayInfo(fighter2, string.Empty, 0));
 			PlaneInfo info3 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
 			DuelX.Fighter fighter3 = instance.CreateAIPlane(info3, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)));
 			fighter3.state = FighterState.Control;
-			fighter3.SetIntervalPreservation(isIP: true, _player);
-			fighter3.Init(isPlayer: false);
-			fighter3.EnableLauncher(isEnable: false);
+			fighter3.SetIntervalPreservation(true, _player);
+			fighter3.Init(false);
+			fighter3.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter3, new FighterPlayInfo(fighter3, string.Empty, 0));
 			PlaneInfo info4 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
 			DuelX.Fighter fighter4 = instance.CreateAIPlane(info4, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)));
 			fighter4.state = FighterState.Control;
-			fighter4.SetIntervalPreservation(isIP: true, _player);
-			fighter4.Init(isPlayer: false);
-			fighter4.EnableLauncher(isEnable: false);
+			fighter4.SetIntervalPreservation(true, _player);
+			fighter4.Init(false);
+			fighter4.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter4, new FighterPlayInfo(fighter4, string.Empty, 0));
 			PlaneInfo info5 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
 			DuelX.Fighter fighter5 = instance.CreateAIPlane(info5, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(3)));
 			fighter5.state = FighterState.Control;
-			fighter5.SetIntervalPreservation(isIP: true, _player);
-			fighter5.Init(isPlayer: false);
-			fighter5.EnableLauncher(isEnable: false);
+			fighter5.SetIntervalPreservation(true, _player);
+			fighter5.Init(false);
+			fighter5.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter5, new FighterPlayInfo(fighter5, string.Empty, 0));
 			// Called after every first-wave enemy is added, so all four receive the difficulty
 			// setting.
-			SetLevelOfDifficultyEnemys(_playFighterManager, isPro: false);
+			SetLevelOfDifficultyEnemys(_playFighterManager, false);
 			// One below the live count, so Step1 reacts on the first kill; with four enemies the
 			// target is 3.
 			_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
-			_player.EnableLauncher(isEnable: true);
+			_player.EnableLauncher(true);
 			_playStepFunction = Step1;
 			break;
 		}
@@ -133,23 +133,23 @@ public class Scenario186 : Scenario
 			// The second wave uses a fixed height of plus or minus 25 in place of CenterSquare.y.
 			DuelX.Fighter fighter = instance.CreateAIPlane(info, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? 25f : (-25f), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)));
 			fighter.state = FighterState.Control;
-			fighter.Init(isPlayer: false);
-			fighter.EnableLauncher(isEnable: true);
+			fighter.Init(false);
+			fighter.EnableLauncher(true);
 			fighter._isPlayDataCalculator = true;
 			_playFighterManager.AddEnemy(fighter, new FighterPlayInfo(fighter, string.Empty, 0));
 			PlaneInfo info2 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
 			DuelX.Fighter fighter2 = instance.CreateAIPlane(info2, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? 25f : (-25f), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)));
 			fighter2.state = FighterState.Control;
-			fighter2.SetIntervalPreservation(isIP: true, _player);
-			fighter2.Init(isPlayer: false);
-			fighter2.EnableLauncher(isEnable: false);
+			fighter2.SetIntervalPreservation(true, _player);
+			fighter2.Init(false);
+			fighter2.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter2, new FighterPlayInfo(fighter2, string.Empty, 0));
 			PlaneInfo info3 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
 			DuelX.Fighter fighter3 = instance.CreateAIPlane(info3, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? 25f : (-25f), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)));
 			fighter3.state = FighterState.Control;
-			fighter3.SetIntervalPreservation(isIP: true, _player);
-			fighter3.Init(isPlayer: false);
-			fighter3.EnableLauncher(isEnable: false);
+			fighter3.SetIntervalPreservation(true, _player);
+			fighter3.Init(false);
+			fighter3.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter3, new FighterPlayInfo(fighter3, string.Empty, 0));
 			// Three spawned, so the target becomes 2.
 			_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
@@ -161,8 +161,8 @@ public class Scenario186 : Scenario
 			// Assumes the kill has been taken out of enemys, so index 0 is a surviving waiting
 			// plane that becomes the new attacker.
 			DuelX.Fighter fighter4 = _playFighterManager.enemys[0];
-			fighter4.SetIntervalPreservation(isIP: false);
-			fighter4.EnableLauncher(isEnable: true);
+			fighter4.SetIntervalPreservation(false);
+			fighter4.EnableLauncher(true);
 			fighter4._isPlayDataCalculator = true;
 		}
 	}
@@ -183,8 +183,8 @@ public class Scenario186 : Scenario
 		}
 		_enemyNextKillCount--;
 		DuelX.Fighter fighter = _playFighterManager.enemys[0];
-		fighter.SetIntervalPreservation(isIP: false);
-		fighter.EnableLauncher(isEnable: true);
+		fighter.SetIntervalPreservation(false);
+		fighter.EnableLauncher(true);
 		fighter._isPlayDataCalculator = true;
 	}
 

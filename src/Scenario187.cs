@@ -20,7 +20,7 @@ public class Scenario187 : Scenario
 		StateBase.SwitchState(GameState.Play);
 		_playFighterManager = PlayFighterManager.instance;
 		_player = _playFighterManager.player;
-		Joystick.joystick.SetJoysticCondition(isMove: true, isShotMG: true, isShotMissile: false, isEvasion: true);
+		Joystick.joystick.SetJoysticCondition(true, true, false, true);
 	}
 
 	public override void NextPlayStep()
@@ -40,37 +40,37 @@ public class Scenario187 : Scenario
 			PlaneInfo info = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
 			DuelX.Fighter fighter = instance.CreateAIPlane(info, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)));
 			fighter.state = FighterState.Control;
-			fighter.Init(isPlayer: false);
+			fighter.Init(false);
 			// The nearest plane attacks first; the three behind it hold their interval to the
 			// player with launchers off until they are woken.
-			fighter.EnableLauncher(isEnable: true);
+			fighter.EnableLauncher(true);
 			_playFighterManager.AddEnemy(fighter, new FighterPlayInfo(fighter, string.Empty, 0));
 			PlaneInfo info2 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
 			DuelX.Fighter fighter2 = instance.CreateAIPlane(info2, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)));
 			fighter2.state = FighterState.Control;
-			fighter2.SetIntervalPreservation(isIP: true, _player);
-			fighter2.Init(isPlayer: false);
-			fighter2.EnableLauncher(isEnable: false);
+			fighter2.SetIntervalPreservation(true, _player);
+			fighter2.Init(false);
+			fighter2.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter2, new FighterPlayInfo(fighter2, string.Empty, 0));
 			PlaneInfo info3 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
 			DuelX.Fighter fighter3 = instance.CreateAIPlane(info3, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)));
 			fighter3.state = FighterState.Control;
-			fighter3.SetIntervalPreservation(isIP: true, _player);
-			fighter3.Init(isPlayer: false);
-			fighter3.EnableLauncher(isEnable: false);
+			fighter3.SetIntervalPreservation(true, _player);
+			fighter3.Init(false);
+			fighter3.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter3, new FighterPlayInfo(fighter3, string.Empty, 0));
 			PlaneInfo info4 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
 			DuelX.Fighter fighter4 = instance.CreateAIPlane(info4, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(3)));
 			fighter4.state = FighterState.Control;
-			fighter4.SetIntervalPreservation(isIP: true, _player);
-			fighter4.Init(isPlayer: false);
-			fighter4.EnableLauncher(isEnable: false);
+			fighter4.SetIntervalPreservation(true, _player);
+			fighter4.Init(false);
+			fighter4.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter4, new FighterPlayInfo(fighter4, string.Empty, 0));
-			SetLevelOfDifficultyEnemys(_playFighterManager, isPro: false);
+			SetLevelOfDifficultyEnemys(_playFighterManager, false);
 			// Four enemies, so the first target is 3; each kill lowers the target by one until
 			// zero starts the second wave.
 			_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
-			_player.EnableLauncher(isEnable: true);
+			_player.EnableLauncher(true);
 			_playStepFunction = Step1;
 			break;
 		}
@@ -112,23 +112,23 @@ public class Scenario187 : Scenario
 			PlaneInfo info = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
 			DuelX.Fighter fighter = instance.CreateAIPlane(info, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? 25f : (-25f), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)));
 			fighter.state = FighterState.Control;
-			fighter.Init(isPlayer: false);
-			fighter.EnableLauncher(isEnable: true);
+			fighter.Init(false);
+			fighter.EnableLauncher(true);
 			fighter._isPlayDataCalculator = true;
 			_playFighterManager.AddEnemy(fighter, new FighterPlayInfo(fighter, string.Empty, 0));
 			PlaneInfo info2 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
 			DuelX.Fighter fighter2 = instance.CreateAIPlane(info2, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? 25f : (-25f), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)));
 			fighter2.state = FighterState.Control;
-			fighter2.SetIntervalPreservation(isIP: true, _player);
-			fighter2.Init(isPlayer: false);
-			fighter2.EnableLauncher(isEnable: false);
+			fighter2.SetIntervalPreservation(true, _player);
+			fighter2.Init(false);
+			fighter2.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter2, new FighterPlayInfo(fighter2, string.Empty, 0));
 			PlaneInfo info3 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
 			DuelX.Fighter fighter3 = instance.CreateAIPlane(info3, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? 25f : (-25f), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)));
 			fighter3.state = FighterState.Control;
-			fighter3.SetIntervalPreservation(isIP: true, _player);
-			fighter3.Init(isPlayer: false);
-			fighter3.EnableLauncher(isEnable: false);
+			fighter3.SetIntervalPreservation(true, _player);
+			fighter3.Init(false);
+			fighter3.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter3, new FighterPlayInfo(fighter3, string.Empty, 0));
 			// Three new planes are alive, so the target becomes 2.
 			_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
@@ -139,8 +139,8 @@ public class Scenario187 : Scenario
 			_enemyNextKillCount--;
 			// Assumes the dead plane has left enemys, so index 0 is a plane still waiting.
 			DuelX.Fighter fighter4 = _playFighterManager.enemys[0];
-			fighter4.SetIntervalPreservation(isIP: false);
-			fighter4.EnableLauncher(isEnable: true);
+			fighter4.SetIntervalPreservation(false);
+			fighter4.EnableLauncher(true);
 			fighter4._isPlayDataCalculator = true;
 		}
 	}
@@ -161,8 +161,8 @@ public class Scenario187 : Scenario
 		}
 		_enemyNextKillCount--;
 		DuelX.Fighter fighter = _playFighterManager.enemys[0];
-		fighter.SetIntervalPreservation(isIP: false);
-		fighter.EnableLauncher(isEnable: true);
+		fighter.SetIntervalPreservation(false);
+		fighter.EnableLauncher(true);
 		fighter._isPlayDataCalculator = true;
 	}
 }

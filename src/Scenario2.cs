@@ -40,7 +40,7 @@ public class Scenario2 : Scenario {
 				DuelX.CamControl.camControl.camMode = CamMode.Normal;
 				
 				//	플레이어 셋팅
-				DuelX.PlayFighterManager.instance.player.state = FighterState.Control;
+				PlayFighterManager.instance.player.state = FighterState.Control;
 				
 				// Set before CreateEnemy so Update starts checking on the very next frame.
 				_playStepFunction = Step1;

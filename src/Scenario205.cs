@@ -51,7 +51,7 @@ public class Scenario205 : Scenario
         {
         case "Step1":
             
-	        DuelX.CamControl.camControl.camMode = DuelX.CamMode.Normal;
+	        DuelX.CamControl.camControl.camMode = CamMode.Normal;
             _player.state = FighterState.Control;
 
             // 撃墜する敵４機ここから

@@ -67,7 +67,7 @@ public class Scenario206 : Scenario
         // released one per kill.
         case "Step1":
         
-   	        DuelX.CamControl.camControl.camMode = DuelX.CamMode.Normal;
+   	        DuelX.CamControl.camControl.camMode = CamMode.Normal;
             _player.state = FighterState.Control;
 
             // 撃墜する敵４機ここから

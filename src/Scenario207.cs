@@ -70,7 +70,7 @@ public class Scenario207 : Scenario
         {
         case "Step1":
         
-   	        DuelX.CamControl.camControl.camMode = DuelX.CamMode.Normal;
+   	        DuelX.CamControl.camControl.camMode = CamMode.Normal;
             _player.state = FighterState.Control;
 
             // 撃墜する敵４機ここから

@@ -42,7 +42,7 @@ public class Scenario214 : Scenario
 		switch (info._dialogue)
 		{
 		case "Step1":
-			DuelX.CamControl.camControl.camMode = DuelX.CamMode.Normal;
+			DuelX.CamControl.camControl.camMode = CamMode.Normal;
 			_player.state = FighterState.Control;
 
 			PlaneManager planeManager = PlaneManager.instance;

@@ -47,7 +47,7 @@ public class Scenario215 : Scenario
 		switch (info._dialogue)
 		{
 		case "Step1":
-			DuelX.CamControl.camControl.camMode = DuelX.CamMode.Normal;
+			DuelX.CamControl.camControl.camMode = CamMode.Normal;
 			_player.state = FighterState.Control;
 
 			// Difficulty is applied after the first wave exists; later waves made by CreateEnemy

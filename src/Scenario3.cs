@@ -53,7 +53,7 @@ public class Scenario3 : Scenario
 			aIFighter._boosterBreakSelfControl = false;
 			// No FighterPlayInfo is passed. The enemy info panel is filled on the next lines from
 			// its plane info.
-			_playFighterManager.AddEnemy(aIFighter, null);
+			_playFighterManager.AddEnemy(aIFighter);
 			_enemy = aIFighter;
 			DuelX.PlayGUI.playGUI.InitEnemyInfoGUI(_playFighterManager.GetPlaneInfoToFighterPlayInfo(aIFighter.planeInfo));
 			StartCoroutine(Direction());

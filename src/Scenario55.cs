@@ -37,8 +37,8 @@ public class Scenario55 : Scenario
                     PlaneInfo planeInfo = new PlaneInfo(planeMgr.GetPlaneInfo(GetPlaneKind()));
                     // Each coordinate is picked at random as plus or minus the CenterSquare value,
                     // so the plane starts in one of four corners; z is set relative to the player.
-                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.x : -P2T.Content.CenterSquare.x,
-                        (UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.y : -P2T.Content.CenterSquare.y,
+                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x,
+                        (UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y,
                         _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)));
                     // The state is chosen by mission level from these three options;
                     // SetLevelOfDifficultyEnemys below may adjust the enemies again.
@@ -55,8 +55,8 @@ public class Scenario55 : Scenario
                 // 정찰유닛 2
                 {
                     PlaneInfo planeInfo = new PlaneInfo(planeMgr.GetPlaneInfo(GetPlaneKind()));
-                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.x : -P2T.Content.CenterSquare.x,
-                        (UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.y : -P2T.Content.CenterSquare.y,
+                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x,
+                        (UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y,
                         _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)));
                     ai.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.ContinueAttack,
                         FighterState.NoControlAttack, FighterState.Control);
@@ -72,8 +72,8 @@ public class Scenario55 : Scenario
                 // 정찰유닛 3
                 {
                     PlaneInfo planeInfo = new PlaneInfo(planeMgr.GetPlaneInfo(GetPlaneKind()));
-                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.x : -P2T.Content.CenterSquare.x,
-                        (UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.y : -P2T.Content.CenterSquare.y,
+                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x,
+                        (UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y,
                         _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)));
                     ai.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.ContinueAttack,
                         FighterState.NoControlAttack, FighterState.Control);
@@ -87,8 +87,8 @@ public class Scenario55 : Scenario
                 // 정찰유닛 4
                 {
                     PlaneInfo planeInfo = new PlaneInfo(planeMgr.GetPlaneInfo(GetPlaneKind()));
-                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.x : -P2T.Content.CenterSquare.x,
-                        (UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.y : -P2T.Content.CenterSquare.y,
+                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x,
+                        (UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y,
                         _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-1)));
                     ai.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.ContinueAttack,
                         FighterState.NoControlAttack, FighterState.Control);

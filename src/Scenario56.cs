@@ -38,8 +38,8 @@ public class Scenario56 : Scenario
                 PlaneManager planeMgr = PlaneManager.instance;
                 {
                     PlaneInfo planeInfo = new PlaneInfo(planeMgr.GetPlaneInfo(GetPlaneKind()));
-                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.x : -P2T.Content.CenterSquare.x,
-                        (UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.y : -P2T.Content.CenterSquare.y,
+                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x,
+                        (UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y,
                         _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)));
                     // The first two options are the same here, so the result is NoControlAttack
                     // unless the mission level picks the third option.
@@ -53,8 +53,8 @@ public class Scenario56 : Scenario
 
                 {
                     PlaneInfo planeInfo = new PlaneInfo(planeMgr.GetPlaneInfo(GetPlaneKind()));
-                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.x : -P2T.Content.CenterSquare.x,
-                        (UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.y : -P2T.Content.CenterSquare.y,
+                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x,
+                        (UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y,
                         _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)));
                     ai.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.NoControlAttack,
                         FighterState.NoControlAttack, FighterState.Control);
@@ -67,8 +67,8 @@ public class Scenario56 : Scenario
 
                 {
                     PlaneInfo planeInfo = new PlaneInfo(planeMgr.GetPlaneInfo(GetPlaneKind()));
-                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.x : -P2T.Content.CenterSquare.x,
-                        (UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.y : -P2T.Content.CenterSquare.y,
+                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x,
+                        (UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y,
                         _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)));
                     ai.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.NoControlAttack,
                         FighterState.NoControlAttack, FighterState.Control);
@@ -81,8 +81,8 @@ public class Scenario56 : Scenario
 
                 {
                     PlaneInfo planeInfo = new PlaneInfo(planeMgr.GetPlaneInfo(GetPlaneKind()));
-                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.x : -P2T.Content.CenterSquare.x,
-                        (UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.y : -P2T.Content.CenterSquare.y,
+                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x,
+                        (UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y,
                         _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)));
                     ai.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.NoControlAttack,
                         FighterState.NoControlAttack, FighterState.Control);       

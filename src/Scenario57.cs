@@ -41,8 +41,8 @@ public class Scenario57 : Scenario
                 PlaneManager planeMgr = PlaneManager.instance;
                 {
                     PlaneInfo planeInfo = new PlaneInfo(planeMgr.GetPlaneInfo(GetPlaneKind()));
-                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.x : -P2T.Content.CenterSquare.x,
-                        (UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.y : -P2T.Content.CenterSquare.y,
+                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x,
+                        (UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y,
                         _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)));
                     ai.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.ContinueAttack,
                         FighterState.NoControlAttack, FighterState.Control);
@@ -54,8 +54,8 @@ public class Scenario57 : Scenario
 
                 {
                     PlaneInfo planeInfo = new PlaneInfo(planeMgr.GetPlaneInfo(GetPlaneKind()));
-                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.x : -P2T.Content.CenterSquare.x,
-                        (UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.y : -P2T.Content.CenterSquare.y,
+                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x,
+                        (UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y,
                         _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)));
                     ai.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.ContinueAttack,
                         FighterState.NoControlAttack, FighterState.Control);
@@ -67,8 +67,8 @@ public class Scenario57 : Scenario
                 }
                 {
                     PlaneInfo planeInfo = new PlaneInfo(planeMgr.GetPlaneInfo(GetPlaneKind()));
-                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.x : -P2T.Content.CenterSquare.x,
-                        (UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.y : -P2T.Content.CenterSquare.y,
+                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x,
+                        (UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y,
                         _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-1)));
                     ai.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.ContinueAttack,
                         FighterState.NoControlAttack, FighterState.Control);
@@ -81,8 +81,8 @@ public class Scenario57 : Scenario
 
                 {
                     PlaneInfo planeInfo = new PlaneInfo(planeMgr.GetPlaneInfo(GetPlaneKind()));
-                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.x : -P2T.Content.CenterSquare.x,
-                        (UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.y : -P2T.Content.CenterSquare.y,
+                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x,
+                        (UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y,
                         _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)));
                     ai.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.ContinueAttack,
                         FighterState.NoControlAttack, FighterState.Control);
@@ -147,8 +147,8 @@ public class Scenario57 : Scenario
         // Uses plane kind 2 directly instead of GetPlaneKind(), so the missile plane's type does
         // not follow the level.
         PlaneInfo planeInfo = new PlaneInfo(planeMgr.GetPlaneInfo(2));
-        var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.x : -P2T.Content.CenterSquare.x,
-            (UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.y : -P2T.Content.CenterSquare.y,
+        var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x,
+            (UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y,
             _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-3)));
         // The state is fixed to Control and not chosen by mission level, and
         // SetLevelOfDifficultyEnemys is not applied to this plane.

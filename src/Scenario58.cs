@@ -39,8 +39,8 @@ public class Scenario58 : Scenario
                 PlaneManager planeMgr = PlaneManager.instance;              // 부스터킹 창조.
                 {
                     PlaneInfo planeInfo = new PlaneInfo(planeMgr.GetPlaneInfo(GetPlaneKind()));
-                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.x : -P2T.Content.CenterSquare.x,
-                        (UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.y : -P2T.Content.CenterSquare.y,
+                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x,
+                        (UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y,
                         _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)));
                     ai.state = FighterState.Control;
                     ai.Init();

@@ -34,8 +34,8 @@ public class Scenario59 : Scenario
                 // 기본유닛 3대
                 {
                     PlaneInfo planeInfo = new PlaneInfo(planeMgr.GetPlaneInfo(GetPlaneKind()));
-                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.x : -P2T.Content.CenterSquare.x,
-                        (UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.y : -P2T.Content.CenterSquare.y,
+                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x,
+                        (UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y,
                         _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-1)));
                     ai.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.ContinueAttack,
                         FighterState.NoControlAttack, FighterState.Control);
@@ -47,8 +47,8 @@ public class Scenario59 : Scenario
 
                 {
                     PlaneInfo planeInfo = new PlaneInfo(planeMgr.GetPlaneInfo(GetPlaneKind()));
-                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.x : -P2T.Content.CenterSquare.x,
-                        (UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.y : -P2T.Content.CenterSquare.y,
+                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x,
+                        (UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y,
                         _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-1)));
                     ai.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.ContinueAttack,
                         FighterState.NoControlAttack, FighterState.Control);
@@ -62,8 +62,8 @@ public class Scenario59 : Scenario
                 
                 {
                     PlaneInfo planeInfo = new PlaneInfo(planeMgr.GetPlaneInfo(GetPlaneKind()));
-                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.x : -P2T.Content.CenterSquare.x,
-                        (UnityEngine.Random.Range(0, 2) != 0) ? P2T.Content.CenterSquare.y : -P2T.Content.CenterSquare.y,
+                    var ai = planeMgr.CreateAIPlane(planeInfo, new UnityEngine.Vector3((UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.x : -Content.CenterSquare.x,
+                        (UnityEngine.Random.Range(0, 2) != 0) ? Content.CenterSquare.y : -Content.CenterSquare.y,
                         _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-2)));
                     ai.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.ContinueAttack,
                         FighterState.NoControlAttack, FighterState.Control);

@@ -14,7 +14,7 @@ public class Scenario68 : Scenario
 		DuelX.StateBase.SwitchState(GameState.Play);
 		_playFighterManager = PlayFighterManager.instance;
 		_player = _playFighterManager.player;
-		Joystick.joystick.SetJoysticCondition(isBoostKey: true, isAttackKey: true, isLockOnKey: false, isBoarding: true);
+		Joystick.joystick.SetJoysticCondition(true, true, false, true);
 	}
 
 	public override void NextPlayStep()
@@ -32,67 +32,67 @@ public class Scenario68 : Scenario
 			// Each spawn picks one of four corners at random (±CenterSquare.x, ±CenterSquare.y),
 			// placed ahead of the player by a gap tier. Tiers 1, 2 and 3 put the groups in three
 			// bands.
-			DuelX.Fighter fighter4 = pMana.CreateAIPlane(planeInfo, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), isAppear: true, null);
+			DuelX.Fighter fighter4 = pMana.CreateAIPlane(planeInfo, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), true, null);
 			// The mission level decides whether the fighter only attacks or is fully
 			// AI-controlled.
 			fighter4.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.NoControlAttack, FighterState.NoControlAttack, FighterState.Control);
-			fighter4.Init(skillInit: false);
-			fighter4.EnableLauncher(isEnableLauncher: true);
+			fighter4.Init(false);
+			fighter4.EnableLauncher(true);
 			// Only this first fighter gets the player as its target and an armed launcher. It is
 			// the opening attacker.
 			fighter4.SetTarget(_player);
 			_playFighterManager.AddEnemy(fighter4, new FighterPlayInfo(fighter4, string.Empty));
 			PlaneInfo planeInfo2 = new PlaneInfo(pMana.GetPlaneInfo(GetPlaneKind()));
-			DuelX.Fighter fighter5 = pMana.CreateAIPlane(planeInfo2, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), isAppear: true, null);
+			DuelX.Fighter fighter5 = pMana.CreateAIPlane(planeInfo2, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), true, null);
 			fighter5.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.NoControlAttack, FighterState.NoControlAttack, FighterState.Control);
 			// The escorts hold a set distance from the player, unarmed, until Step1 releases them.
 			fighter5.SetIntervalPreservation(true, _player);
-			fighter5.Init(skillInit: false);
-			fighter5.EnableLauncher(isEnableLauncher: false);
+			fighter5.Init(false);
+			fighter5.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter5, new FighterPlayInfo(fighter5, string.Empty));
 			PlaneInfo planeInfo3 = new PlaneInfo(pMana.GetPlaneInfo(GetPlaneKind()));
-			DuelX.Fighter fighter6 = pMana.CreateAIPlane(planeInfo3, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), isAppear: true, null);
+			DuelX.Fighter fighter6 = pMana.CreateAIPlane(planeInfo3, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), true, null);
 			fighter6.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.NoControlAttack, FighterState.NoControlAttack, FighterState.Control);
 			fighter6.SetIntervalPreservation(true, _player);
-			fighter6.Init(skillInit: false);
-			fighter6.EnableLauncher(isEnableLauncher: false);
+			fighter6.Init(false);
+			fighter6.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter6, new FighterPlayInfo(fighter6, string.Empty));
 			PlaneInfo planeInfo4 = new PlaneInfo(pMana.GetPlaneInfo(GetPlaneKind()));
-			DuelX.Fighter fighter7 = pMana.CreateAIPlane(planeInfo4, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), isAppear: true, null);
+			DuelX.Fighter fighter7 = pMana.CreateAIPlane(planeInfo4, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true, null);
 			fighter7.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.NoControlAttack, FighterState.NoControlAttack, FighterState.Control);
 			fighter7.SetIntervalPreservation(true, _player);
-			fighter7.Init(skillInit: false);
-			fighter7.EnableLauncher(isEnableLauncher: false);
+			fighter7.Init(false);
+			fighter7.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter7, new FighterPlayInfo(fighter7, string.Empty));
 			PlaneInfo planeInfo5 = new PlaneInfo(pMana.GetPlaneInfo(GetPlaneKind()));
-			DuelX.Fighter fighter8 = pMana.CreateAIPlane(planeInfo5, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), isAppear: true, null);
+			DuelX.Fighter fighter8 = pMana.CreateAIPlane(planeInfo5, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true, null);
 			fighter8.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.NoControlAttack, FighterState.NoControlAttack, FighterState.Control);
 			fighter8.SetIntervalPreservation(true, _player);
-			fighter8.Init(skillInit: false);
-			fighter8.EnableLauncher(isEnableLauncher: false);
+			fighter8.Init(false);
+			fighter8.EnableLauncher(false);
 			// Wing mission: eight fighters appear ahead of the player. One attacks straight away
 			// and the rest escort with launchers off until Step1 releases them one per kill.
 			_playFighterManager.AddEnemy(fighter8, new FighterPlayInfo(fighter8, string.Empty));
 			PlaneInfo planeInfo6 = new PlaneInfo(pMana.GetPlaneInfo(GetPlaneKind()));
-			DuelX.Fighter fighter9 = pMana.CreateAIPlane(planeInfo6, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), isAppear: true, null);
+			DuelX.Fighter fighter9 = pMana.CreateAIPlane(planeInfo6, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true, null);
 			fighter9.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.NoControlAttack, FighterState.NoControlAttack, FighterState.Control);
 			fighter9.SetIntervalPreservation(true, _player);
-			fighter9.Init(skillInit: false);
-			fighter9.EnableLauncher(isEnableLauncher: false);
+			fighter9.Init(false);
+			fighter9.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter9, new FighterPlayInfo(fighter9, string.Empty));
 			PlaneInfo planeInfo7 = new PlaneInfo(pMana.GetPlaneInfo(GetPlaneKind()));
-			DuelX.Fighter fighter10 = pMana.CreateAIPlane(planeInfo7, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(3)), isAppear: true, null);
+			DuelX.Fighter fighter10 = pMana.CreateAIPlane(planeInfo7, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(3)), true, null);
 			fighter10.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.NoControlAttack, FighterState.NoControlAttack, FighterState.Control);
 			fighter10.SetIntervalPreservation(true, _player);
-			fighter10.Init(skillInit: false);
-			fighter10.EnableLauncher(isEnableLauncher: false);
+			fighter10.Init(false);
+			fighter10.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter10, new FighterPlayInfo(fighter10, string.Empty));
 			PlaneInfo planeInfo8 = new PlaneInfo(pMana.GetPlaneInfo(GetPlaneKind()));
-			DuelX.Fighter fighter11 = pMana.CreateAIPlane(planeInfo8, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(3)), isAppear: true, null);
+			DuelX.Fighter fighter11 = pMana.CreateAIPlane(planeInfo8, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(3)), true, null);
 			fighter11.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.NoControlAttack, FighterState.NoControlAttack, FighterState.Control);
 			fighter11.SetIntervalPreservation(true, _player);
-			fighter11.Init(skillInit: false);
-			fighter11.EnableLauncher(isEnableLauncher: false);
+			fighter11.Init(false);
+			fighter11.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter11, new FighterPlayInfo(fighter11, string.Empty));
 			// Must run after every AddEnemy so the difficulty setting reaches all spawned
 			// fighters.
@@ -100,7 +100,7 @@ public class Scenario68 : Scenario
 			// The threshold starts one below the live count because one attacker is already free.
 			// With 8 live enemies it is 7, so the first kill releases the next fighter.
 			_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
-			_player.EnableLauncher(isEnableLauncher: true);
+			_player.EnableLauncher(true);
 			// Step1 only starts running once this is set. Until then Update does nothing.
 			_playStepFunction = Step1;
 			break;
@@ -148,7 +148,7 @@ public class Scenario68 : Scenario
 				// duty and arm.
 				DuelX.Fighter fighter = _playFighterManager.enemys[0];
 				fighter.SetIntervalPreservation(false, null);
-				fighter.EnableLauncher(isEnableLauncher: true);
+				fighter.EnableLauncher(true);
 			}
 		}
 	}

@@ -17,7 +17,7 @@ public class Scenario69 : Scenario
 		DuelX.StateBase.SwitchState(GameState.Play);
 		_playFighterManager = PlayFighterManager.instance;
 		_player = _playFighterManager.player;
-		Joystick.joystick.SetJoysticCondition(isBoostKey: true, isAttackKey: true, isLockOnKey: false, isBoarding: true);
+		Joystick.joystick.SetJoysticCondition(true, true, false, true);
 	}
 
 	public override void NextPlayStep()
@@ -34,55 +34,55 @@ public class Scenario69 : Scenario
 			PlaneInfo planeInfo = new PlaneInfo(pMana.GetPlaneInfo(GetPlaneKind()));
 			// Random corner from ±CenterSquare on both axes, placed ahead of the player by gap
 			// tier 1.
-			DuelX.Fighter fighter4 = pMana.CreateAIPlane(planeInfo, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), isAppear: true, null);
+			DuelX.Fighter fighter4 = pMana.CreateAIPlane(planeInfo, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), true, null);
 			fighter4.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.NoControlAttack, FighterState.NoControlAttack, FighterState.Control);
-			fighter4.Init(skillInit: false);
-			fighter4.EnableLauncher(isEnableLauncher: true);
+			fighter4.Init(false);
+			fighter4.EnableLauncher(true);
 			// Only this fighter starts armed and aimed at the player. The others wait in escort.
 			fighter4.SetTarget(_player);
 			_playFighterManager.AddEnemy(fighter4, new FighterPlayInfo(fighter4, string.Empty));
 			PlaneInfo planeInfo2 = new PlaneInfo(pMana.GetPlaneInfo(GetPlaneKind()));
-			DuelX.Fighter fighter5 = pMana.CreateAIPlane(planeInfo2, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), isAppear: true, null);
+			DuelX.Fighter fighter5 = pMana.CreateAIPlane(planeInfo2, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), true, null);
 			fighter5.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.NoControlAttack, FighterState.NoControlAttack, FighterState.Control);
 			// Escorts hold distance from the player and stay unarmed until released.
 			fighter5.SetIntervalPreservation(true, _player);
-			fighter5.Init(skillInit: false);
-			fighter5.EnableLauncher(isEnableLauncher: false);
+			fighter5.Init(false);
+			fighter5.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter5, new FighterPlayInfo(fighter5, string.Empty));
 			PlaneInfo planeInfo3 = new PlaneInfo(pMana.GetPlaneInfo(GetPlaneKind()));
-			DuelX.Fighter fighter6 = pMana.CreateAIPlane(planeInfo3, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), isAppear: true, null);
+			DuelX.Fighter fighter6 = pMana.CreateAIPlane(planeInfo3, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), true, null);
 			fighter6.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.NoControlAttack, FighterState.NoControlAttack, FighterState.Control);
 			fighter6.SetIntervalPreservation(true, _player);
-			fighter6.Init(skillInit: false);
-			fighter6.EnableLauncher(isEnableLauncher: false);
+			fighter6.Init(false);
+			fighter6.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter6, new FighterPlayInfo(fighter6, string.Empty));
 			PlaneInfo planeInfo4 = new PlaneInfo(pMana.GetPlaneInfo(GetPlaneKind()));
-			DuelX.Fighter fighter7 = pMana.CreateAIPlane(planeInfo4, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), isAppear: true, null);
+			DuelX.Fighter fighter7 = pMana.CreateAIPlane(planeInfo4, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true, null);
 			fighter7.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.NoControlAttack, FighterState.NoControlAttack, FighterState.Control);
 			fighter7.SetIntervalPreservation(true, _player);
-			fighter7.Init(skillInit: false);
-			fighter7.EnableLauncher(isEnableLauncher: false);
+			fighter7.Init(false);
+			fighter7.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter7, new FighterPlayInfo(fighter7, string.Empty));
 			PlaneInfo planeInfo5 = new PlaneInfo(pMana.GetPlaneInfo(GetPlaneKind()));
-			DuelX.Fighter fighter8 = pMana.CreateAIPlane(planeInfo5, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), isAppear: true, null);
+			DuelX.Fighter fighter8 = pMana.CreateAIPlane(planeInfo5, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true, null);
 			fighter8.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.NoControlAttack, FighterState.NoControlAttack, FighterState.Control);
 			fighter8.SetIntervalPreservation(true, _player);
-			fighter8.Init(skillInit: false);
-			fighter8.EnableLauncher(isEnableLauncher: false);
+			fighter8.Init(false);
+			fighter8.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter8, new FighterPlayInfo(fighter8, string.Empty));
 			PlaneInfo planeInfo6 = new PlaneInfo(pMana.GetPlaneInfo(GetPlaneKind()));
-			DuelX.Fighter fighter9 = pMana.CreateAIPlane(planeInfo6, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), isAppear: true, null);
+			DuelX.Fighter fighter9 = pMana.CreateAIPlane(planeInfo6, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true, null);
 			fighter9.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.NoControlAttack, FighterState.NoControlAttack, FighterState.Control);
 			fighter9.SetIntervalPreservation(true, _player);
-			fighter9.Init(skillInit: false);
-			fighter9.EnableLauncher(isEnableLauncher: false);
+			fighter9.Init(false);
+			fighter9.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter9, new FighterPlayInfo(fighter9, string.Empty));
 			// Runs after all spawns so every enemy gets the difficulty setting.
 			SetLevelOfDifficultyEnemys(_playFighterManager, false, FighterState.Control);
 			// One below the live count because the first attacker is already free. With 6 live
 			// enemies the threshold is 5.
 			_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
-			_player.EnableLauncher(isEnableLauncher: true);
+			_player.EnableLauncher(true);
 			_playStepFunction = Step1;
 			break;
 		}
@@ -128,7 +128,7 @@ public class Scenario69 : Scenario
 				// Takes the first listed enemy as the next one to free and arm.
 				DuelX.Fighter fighter = _playFighterManager.enemys[0];
 				fighter.SetIntervalPreservation(false, null);
-				fighter.EnableLauncher(isEnableLauncher: true);
+				fighter.EnableLauncher(true);
 			}
 		}
 	}

@@ -22,7 +22,7 @@ public class Scenario7 : Scenario
 		_playFighterManager = PlayFighterManager.instance;
 		DuelX.StateBase.SwitchState(GameState.Play);
 		// Boost is off on the joystick because Step1 drives the player's boost itself.
-		Joystick.joystick.SetJoysticCondition(isBoostKey: false, isAttackKey: true, isLockOnKey: true, isBoarding: false);
+		Joystick.joystick.SetJoysticCondition(false, true, true, false);
 		Joystick.joystick.OpenOnlyDefenceSkillTypeSlot();
 		DuelX.PlayGUI.playGUI.ShowTimeUI(isShow: true);
 		_player = _playFighterManager.player;
@@ -42,15 +42,15 @@ public class Scenario7 : Scenario
 			DuelX.CamControl.camControl.camMode = CamMode.Normal;
 			fighter.state = FighterState.Control;
 			PlaneManager planeMana = PlaneManager.instance;
-			DuelX.AIFighter aIFighter = planeMana.CreateAIPlane(new PlaneInfo(planeMana.GetPlaneInfo(GetPlaneKind())), new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), fighter.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), isAppear: true, null);
+			DuelX.AIFighter aIFighter = planeMana.CreateAIPlane(new PlaneInfo(planeMana.GetPlaneInfo(GetPlaneKind())), new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), fighter.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), true, null);
 			aIFighter.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.NonControl, FighterState.NoControlAttack, FighterState.Control);
-			aIFighter.Init(skillInit: false);
-			aIFighter.EnableLauncher(isEnableLauncher: false);
+			aIFighter.Init(false);
+			aIFighter.EnableLauncher(false);
 			_playFighterManager.AddEnemy(aIFighter, new FighterPlayInfo(aIFighter, TextLanguage.GetText("DarkGear")));
 			// Boosting for this fighter is triggered from Step1 by setting _boostbutton.
 			aIFighter._boosterBreakSelfControl = false;
 			_enemy = aIFighter;
-			fighter.EnableLauncher(isEnableLauncher: false);
+			fighter.EnableLauncher(false);
 			// Step1 is only assigned after the camera intro, so the race clock stays still during
 			// it.
 			StartCoroutine(Direction());
@@ -84,7 +84,7 @@ public class Scenario7 : Scenario
 		yield return new WaitForSeconds(3f);
 		cam.camMode = CamMode.ZoomInPlay;
 		cam.SetTarget(_player);
-		_enemy.EnableLauncher(isEnableLauncher: true);
+		_enemy.EnableLauncher(true);
 		_playStepFunction = Step1;
 		_enemy._isPlayDataCalculator = false;
 	}

@@ -19,7 +19,7 @@ public class Scenario70 : Scenario
 		DuelX.StateBase.SwitchState(GameState.Play);
 		_playFighterManager = PlayFighterManager.instance;
 		_player = _playFighterManager.player;
-		Joystick.joystick.SetJoysticCondition(isBoostKey: true, isAttackKey: true, isLockOnKey: false, isBoarding: true);
+		Joystick.joystick.SetJoysticCondition(true, true, false, true);
 	}
 
 	public override void NextPlayStep()
@@ -36,26 +36,26 @@ public class Scenario70 : Scenario
 			PlaneInfo planeInfo = new PlaneInfo(pMana.GetPlaneInfo(GetPlaneKind()));
 			// Negative gap tiers spawn the fighters behind the player. The lead uses tier -1 and
 			// the flankers use tier -2.
-			DuelX.Fighter fighter = pMana.CreateAIPlane(planeInfo, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-1)), isAppear: true, null);
+			DuelX.Fighter fighter = pMana.CreateAIPlane(planeInfo, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-1)), true, null);
 			fighter.SetMoveTarget(Vector2.zero);
 			fighter.SetIntervalPreservation(true, _player);
-			fighter.Init(skillInit: false);
-			fighter.EnableLauncher(isEnableLauncher: false);
+			fighter.Init(false);
+			fighter.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter, new FighterPlayInfo(fighter, string.Empty));
 			PlaneInfo planeInfo2 = new PlaneInfo(pMana.GetPlaneInfo(GetPlaneKind()));
-			DuelX.Fighter fighter2 = pMana.CreateAIPlane(planeInfo2, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-2)), isAppear: true, null);
+			DuelX.Fighter fighter2 = pMana.CreateAIPlane(planeInfo2, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-2)), true, null);
 			// The two flankers take the right and left targets and the lead takes the centre.
 			fighter2.SetMoveTarget(Vector2.right);
 			fighter2.SetIntervalPreservation(true, _player);
-			fighter2.Init(skillInit: false);
-			fighter2.EnableLauncher(isEnableLauncher: false);
+			fighter2.Init(false);
+			fighter2.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter2, new FighterPlayInfo(fighter2, string.Empty));
 			PlaneInfo planeInfo3 = new PlaneInfo(pMana.GetPlaneInfo(GetPlaneKind()));
-			DuelX.Fighter fighter3 = pMana.CreateAIPlane(planeInfo3, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-2)), isAppear: true, null);
+			DuelX.Fighter fighter3 = pMana.CreateAIPlane(planeInfo3, new Vector3((Random.Range(0, 2) != 0) ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), (Random.Range(0, 2) != 0) ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-2)), true, null);
 			fighter3.SetMoveTarget(Vector2.left);
 			fighter3.SetIntervalPreservation(true, _player);
-			fighter3.Init(skillInit: false);
-			fighter3.EnableLauncher(isEnableLauncher: false);
+			fighter3.Init(false);
+			fighter3.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter3, new FighterPlayInfo(fighter3, string.Empty));
 			// The fighters enter MoveTargetFinish when they arrive, which Direction waits for.
 			SetLevelOfDifficultyEnemys(_playFighterManager, false, FighterState.MoveTargetFinish);
@@ -63,7 +63,7 @@ public class Scenario70 : Scenario
 			// branch runs at once and lowers the threshold. After that, each kill releases the
 			// first listed enemy.
 			_enemyNextKillCount = _playFighterManager.lifeEnemyCount;
-			_player.EnableLauncher(isEnableLauncher: false);
+			_player.EnableLauncher(false);
 			// Direction ends with StepFinish, which leads on to Step2.
 			StartCoroutine(Direction());
 			break;
@@ -76,9 +76,9 @@ public class Scenario70 : Scenario
 			// Release and arm the first listed enemy as the opening attacker.
 			DuelX.Fighter fighter4 = _playFighterManager.enemys[0];
 			fighter4.SetIntervalPreservation(false, null);
-			fighter4.EnableLauncher(isEnableLauncher: true);
+			fighter4.EnableLauncher(true);
 			_player.state = FighterState.Control;
-			_player.EnableLauncher(isEnableLauncher: true);
+			_player.EnableLauncher(true);
 			_playStepFunction = Step2;
 			break;
 		}
@@ -153,7 +153,7 @@ public class Scenario70 : Scenario
 				_enemyNextKillCount--;
 				DuelX.Fighter fighter = _playFighterManager.enemys[0];
 				fighter.SetIntervalPreservation(false, null);
-				fighter.EnableLauncher(isEnableLauncher: true);
+				fighter.EnableLauncher(true);
 			}
 		}
 	}

@@ -33,8 +33,8 @@ public class Scenario76 : Scenario
             case "Step1":
 #region AI
                 {
-                    DuelX.CamControl.camControl.camMode = DuelX.CamMode.Normal;
-                    _player.state = DuelX.FighterState.Control;
+                    DuelX.CamControl.camControl.camMode = CamMode.Normal;
+                    _player.state = FighterState.Control;
                     PlaneManager tempManager = PlaneManager.instance;
                     // The actor info and its plane info are both copied before use, so
                     // SetPlaneInfo changes only this mission's copy and not the entry held by

@@ -32,10 +32,10 @@ public class Scenario77 : Scenario
         {
             case "Step1":
                 {
-                    DuelX.CamControl.camControl.camMode = DuelX.CamMode.Normal;
+                    DuelX.CamControl.camControl.camMode = CamMode.Normal;
                     // The player is held with NonControl until the cut-in ends, when Direction
                     // hands control back.
-                    _player.state = DuelX.FighterState.NonControl;
+                    _player.state = FighterState.NonControl;
                     PlaneManager tempManager = PlaneManager.instance;
                     string planeName = TextLanguage.GetText("GuardingPlane");
                     PlaneInfo tempEnemy1Info = new PlaneInfo(tempManager.GetPlaneInfo(GetPlaneKind()));

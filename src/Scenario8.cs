@@ -33,8 +33,8 @@ public class Scenario8 : Scenario
         {
             case "Step1":
                 DuelX.Fighter playerTemp = PlayFighterManager.instance.player;
-                DuelX.CamControl.camControl.camMode = DuelX.CamMode.Normal;
-                playerTemp.state = DuelX.FighterState.Control;
+                DuelX.CamControl.camControl.camMode = CamMode.Normal;
+                playerTemp.state = FighterState.Control;
                 PlaneManager tempManager = PlaneManager.instance;
                 {
                     DuelX.Fighter tempEnemy1 = tempManager.CreateAIPlane(new PlaneInfo(tempManager.GetPlaneInfo(GetPlaneKind())), new Vector3(Random.Range(0,2) != 0 ? Content.CenterSquare.x : -Content.CenterSquare.x, 

@@ -8,6 +8,7 @@ public class ScenarioChallenge : Scenario {
 		StateBase.SwitchState(GameState.Play);
 		Joystick.joystick.SetJoysticCondition(true, true, true, true);
 		_playFighterManager = PlayFighterManager.instance;
+		bsl = _playFighterManager.player;
 	}
 	
 	public override void NextPlayStep() {
@@ -123,4 +124,5 @@ public class ScenarioChallenge : Scenario {
 	
 	PlayFighterManager _playFighterManager;
 	Fighter _enemyPlayer;
+	Fighter bsl;
 }

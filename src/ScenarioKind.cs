@@ -8,5 +8,9 @@ public enum ScenarioKind
     Tutorial,
     Mission,
     Event,
-    PVP
+    PVP,
+    // Other names the code checks: a battle or normal scenario is a mission, a story one an event.
+    Battle = Mission,
+    Normal = Mission,
+    Story = Event
 }

@@ -47,7 +47,7 @@ public class ScenarioStepCell : MonoBehaviour
 				
 				if(isLevelOfDifficulty[i] == true)
 				{
-					for(MissionLevel curMissionLevel = MissionLevel.Trainee ; curMissionLevel <= MissionLevel.J_Ace ; curMissionLevel++)
+					for(MissionLevel curMissionLevel = MissionLevel.Trainee ; curMissionLevel <= MissionLevel.Hero ; curMissionLevel++)
 					{
 						starCount += (int)(long)data[i]._starScores[curMissionLevel.ToString()];
 					}

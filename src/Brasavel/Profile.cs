@@ -905,9 +905,9 @@ namespace Brasavel
 
                 Dictionary<string, object> rankDict = new Dictionary<string, object>();
 
-                // A new entry gets every level from Trainee to Pro, with 0 for all levels except
+                // A new entry gets every level from Trainee to Hero, with 0 for all levels except
                 // the given one. This relies on the MissionLevel values being contiguous.
-                for (MissionLevel level = MissionLevel.Trainee; level <= MissionLevel.Pro; ++level)
+                for (MissionLevel level = MissionLevel.Trainee; level <= MissionLevel.Hero; ++level)
                 {
                     if (level == missionLevel)
                     {

@@ -319,7 +319,7 @@ namespace DuelX
                 // From Finish1 on, the fighter wanders toward a random point within 5 units of the
                 // origin. Copying its own z keeps depth out of the normalized vector, so the
                 // Vector2 it becomes has length 1.
-                if (phase.phase >= GamePhase.Finish1)
+                if (phase.phase >= PhaseState.Finish1)
                 {
                     Vector3 targetPos = Random.insideUnitCircle * 5.0f;
                     targetPos.z = _thisTrans.GetPositionZ();

@@ -102,7 +102,7 @@ namespace DuelX
         /// Resets zoom and snaps only the Z axis; X and Y are still eased toward the target by the
         /// update modes.
         /// </summary>
-        public void Init(float zPosition)
+        public void Init(float zPosition = -10f)
         {
             _currentTargetToCamDistance = _targetDistance;
             _thisTrans.position = new Vector3(_thisTrans.position.x, _thisTrans.position.y, zPosition);

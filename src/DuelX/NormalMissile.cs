@@ -70,7 +70,7 @@ namespace DuelX
       if (null != _player)
       {
         // Enum order matters here: every phase declared before MagicSpaceIn takes this branch.
-        if (_player.phaseState < Fighter.PhaseState.MagicSpaceIn)
+        if (_player.phaseState < PhaseState.MagicSpaceIn)
         {
           _currentSpeed = _player._forwardSpeed;
           _launchTrail.startWidth -= deltaTime * 4.0f;

@@ -468,7 +468,7 @@ namespace DuelX
                 _stateDialogue.PlayEventDialogue(playerName, isPlayer, TextLanguage.GetText(string.Format("KillDialogue{0}", UnityEngine.Random.Range(1, 5))), 3f);
         }
 
-        public void SkillEventDialogue(string playerName, bool isPlayer)
+        public void SkillEventDialogue(string playerName, bool isPlayer = true)
         {
             // Fixed 20% chance. Range(1, 3) picks SkillDialogue1 or SkillDialogue2.
             if (UnityEngine.Random.Range(0, 100) < 20)

@@ -280,13 +280,13 @@ namespace DuelX
 					_moveTargetPoint = currentPointToVect2 + moveDir * _moveRange;
 				}
 
-				if(ObsManager._obstacleKind != ObstacleType.Zero)
+				if(ObsManager._obstacleKind != ObstacleKind.Null)
 				{
 					_moveTargetPoint = ObstacleSensorCheckToDirection(_moveTargetPoint);
 				}
 			}
 
-			if(ObsManager._obstacleKind != ObstacleType.Zero)
+			if(ObsManager._obstacleKind != ObstacleKind.Null)
 			{
 				_currentSensroTime += deltaTime;
 				if(_currentSensroTime >= _sensorTime)

@@ -54,6 +54,15 @@ namespace UnityEngine
 			Input.backPending = true;
 		}
 
+		/// <summary>A scene object whose data is missing: FindChild and GetComponent on it make what is asked for, as on the blank objects of scene references.</summary>
+		public static GameObject Blank(string name, Transform parent = null)
+		{
+			GameObject go = new GameObject(name);
+			go.blank = true;
+			if (parent is not null) go.transform.SetParent(parent, false);
+			return go;
+		}
+
 		public static bool QuitRequested { get { return Application.quitRequested; } }
 
 		public static List<Exception> Exceptions { get { return World.exceptions; } }
@@ -88,6 +97,12 @@ namespace UnityEngine
 			if (type == typeof(string) || type == typeof(object)) return arg;
 			if (type.IsEnum) return Enum.Parse(type, arg, true);
 			if (type == typeof(bool)) return bool.Parse(arg);
+			if (type == typeof(Vector2) || type == typeof(Vector3))
+			{
+				string[] p = arg.Split(',');
+				Vector3 v = new Vector3(float.Parse(p[0], CultureInfo.InvariantCulture), float.Parse(p[1], CultureInfo.InvariantCulture), p.Length > 2 ? float.Parse(p[2], CultureInfo.InvariantCulture) : 0f);
+				return type == typeof(Vector2) ? (object)(Vector2)v : v;
+			}
 			return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
 		}
 	}

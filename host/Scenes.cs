@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using DuelX;
+using Exploder.Utils;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The game's two scenes, which are not in the source: the builders make the objects the code
+/// expects to find there and link what blank objects can't stand in for.
+/// </summary>
+public static class Scenes
+{
+	/// <summary>Starts the game as Unity would: a fresh engine on the data folder, then scene 0.</summary>
+	public static void Start(string dataPath)
+	{
+		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		EngineHost.Reset(dataPath);
+		EngineHost.RegisterScene(0, BuildLogo);
+		EngineHost.RegisterScene(1, BuildGame);
+		SceneManager.LoadScene(0);
+	}
+
+	static void BuildLogo()
+	{
+		GameObject logo = new GameObject("Logo");
+		PermissionTest permission = logo.AddComponent<PermissionTest>();
+		// The permissions the scene asks for at start.
+		permission.permissions = new[] { "android.permission.WRITE_EXTERNAL_STORAGE" };
+		permission.needPermissions = permission.permissions;
+		logo.AddComponent<Logo>();
+	}
+
+	static void BuildGame()
+	{
+		GameObject camera = new GameObject("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		camera.AddComponent<CamControl>();
+		new GameObject("Exploder").AddComponent<ExploderSingleton>();
+
+		// What the game's prefabs carry that the code reaches through a base class or another
+		// component's Awake rather than by asking for it.
+		GameObject ai = Resources.Load<GameObject>("Prefab/AI");
+		ai.AddComponent<AIFighter>();
+		ai.AddComponent<Radar>();
+		Resources.Load<GameObject>("Prefab/SpecialShip").AddComponent<SpecialShip>();
+
+		// Scene objects that register themselves in Awake.
+		foreach (Type type in new[] { typeof(BackgroundManager), typeof(TutorialGUI), typeof(RewardGearGUI), typeof(HomeShopingGUI) })
+			EngineHost.Blank(type.Name).AddComponent(type);
+
+		StateManager manager = EngineHost.Blank("StateManager").AddComponent<StateManager>();
+		List<StateBase> states = new List<StateBase>();
+		foreach (GameState state in Enum.GetValues(typeof(GameState)))
+		{
+			GameObject go = EngineHost.Blank(state.ToString(), manager.transform);
+			go.SetActive(false);
+			states.Add((StateBase)go.AddComponent(typeof(StateBase).Assembly.GetType("DuelX." + state)));
+		}
+		manager._states = states.ToArray();
+		// The play screen and the hangar's plane list live in their states.
+		EngineHost.Blank("PlayGUI", states[(int)GameState.Play].transform).AddComponent<PlayGUI>();
+		EngineHost.Blank("PlayResultView", states[(int)GameState.Play].transform).AddComponent<PlayResultView>();
+		EngineHost.Blank("PlaneListScrollView", states[(int)GameState.Info].transform).AddComponent<PlaneListScrollView>();
+
+		// TitleIntro finds the login view by name, and the view hides its buttons through their labels.
+		AccountLoginView view = ((Account)states[(int)GameState.Account])._accountLoginView;
+		view.gameObject.name = "AccountView";
+		foreach (UILabel label in new[] { view._otherAccountLogin, view._facebookLogin, view._backGo })
+			label.transform.parent = EngineHost.Blank(label.name + "Button", view.transform).AddComponent<UISprite>().transform;
+
+		new GameObject("GameManager").AddComponent<GameManager>();
+	}
+}

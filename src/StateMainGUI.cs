@@ -1,0 +1,131 @@
+// The game's own menu frame (missing from the sources): the money and fuel bar, the option, ranking and cloud buttons, and the exchange popup.
+using UnityEngine;
+using DuelX;
+
+/// <summary>
+/// The frame the menu states share. The bar shows gold, jewels, fuel and the time to the next
+/// fuel, kept current by the wallet and fuel events. The buttons lead to the Option and Rank
+/// states and to the cloud-save popup; the exchange popup is opened by the screens that need it.
+/// </summary>
+public class StateMainGUI : MonoBehaviour
+{
+	private static StateMainGUI _instance;
+
+	public static StateMainGUI instance
+	{
+		get
+		{
+			if (_instance == null)
+			{
+				_instance = new GameObject("StateMainGUI").AddComponent<StateMainGUI>();
+			}
+			return _instance;
+		}
+	}
+
+	public GameObject _topBar;
+	public UILabel _goldLabel;
+	public UILabel _jewelLabel;
+	public UILabel _fuelLabel;
+	public UILabel _fuelTimeLabel;
+
+	public GameObject _buttons;
+
+	public ShopExchangeGUI _shopExchange;
+
+	void Awake()
+	{
+		_goldLabel.transform.parent = _topBar.transform;
+		_jewelLabel.transform.parent = _topBar.transform;
+		_fuelLabel.transform.parent = _topBar.transform;
+		_fuelTimeLabel.transform.parent = _topBar.transform;
+		_shopExchange.gameObject.SetActive(false);
+
+		EventFunction.goldUpdate = SetGold;
+		EventFunction.jewelUpdate = SetJewel;
+		EventFunction.playEnableCountUpdate = SetFuel;
+		FuelSystem.instance.setAddFuelNextTime = SetFuelTime;
+
+		ShowGUI(false);
+	}
+
+	public void ShowGUI(bool show)
+	{
+		_topBar.SetActive(show);
+		_buttons.SetActive(show);
+		if (show)
+		{
+			int value;
+			MoneySystem.instance.Money.TryGetValue(MoneyKind.Gold, out value);
+			SetGold(value);
+			MoneySystem.instance.Money.TryGetValue(MoneyKind.Jewel, out value);
+			SetJewel(value);
+			SetFuel(FuelSystem.instance.fuelCount);
+			SetFuelTime(FuelSystem.instance.addFuelNextTime);
+		}
+	}
+
+	void SetGold(int gold)
+	{
+		_goldLabel.text = gold.ToString();
+	}
+
+	void SetJewel(int jewel)
+	{
+		_jewelLabel.text = jewel.ToString();
+	}
+
+	void SetFuel(int fuel)
+	{
+		_fuelLabel.text = string.Format("{0}/{1}", fuel, Content.FuelMaxCount);
+	}
+
+	/// <summary>Minutes and seconds to the next fuel; empty when the tank is not refilling.</summary>
+	void SetFuelTime(int seconds)
+	{
+		_fuelTimeLabel.text = seconds > 0 ? string.Format("{0:D2}:{1:D2}", seconds / 60, seconds % 60) : string.Empty;
+	}
+
+	public void OptionButton()
+	{
+		SwitchFromMenu(GameState.Option);
+	}
+
+	public void RankButton()
+	{
+		SwitchFromMenu(GameState.Rank);
+	}
+
+	void SwitchFromMenu(GameState state)
+	{
+		if (!_buttons.activeSelf || StateBase.gameState == state)
+		{
+			return;
+		}
+		SoundManager.instance.PlayButtonSound();
+		StateBase.SwitchState(state);
+	}
+
+	/// <summary>Opens the cloud-save popup over the current screen, which resumes when it closes.</summary>
+	public void CloudButton()
+	{
+		if (!_buttons.activeSelf)
+		{
+			return;
+		}
+		SoundManager.instance.PlayButtonSound();
+
+		GameObject obj = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/GUI/PlatformCloudGUI"));
+		Transform objTrans = obj.transform;
+		objTrans.parent = transform.parent;
+		objTrans.localPosition = Vector3.zero;
+		objTrans.localScale = Vector3.one;
+
+		StateBase.currentState.Pause();
+		ShowGUI(false);
+		obj.GetComponent<PlatformCloudGUI>().ShowPlatformCloudGUI(() => {
+			StateBase.currentState.Resume();
+			ShowGUI(true);
+		});
+	}
+}
