@@ -61,9 +61,13 @@ public static class Scenes
 			states.Add((StateBase)go.AddComponent(typeof(StateBase).Assembly.GetType("DuelX." + state)));
 		}
 		manager._states = states.ToArray();
-		// The play screen and the hangar's plane list live in their states.
+		// The play screen and the hangar's plane list live in their states; the result view outlives the paused play.
 		EngineHost.Blank("PlayGUI", states[(int)GameState.Play].transform).AddComponent<PlayGUI>();
-		EngineHost.Blank("PlayResultView", states[(int)GameState.Play].transform).AddComponent<PlayResultView>();
+		PlayResultView result = EngineHost.Blank("PlayResultView").AddComponent<PlayResultView>();
+		result._starScore.star = Children(result._starScore, "Star", 3);
+		result._rewardSlots = Children<UISprite>(result, "RewardSlot", 4);
+		result._rewardCountLabels = Children<UILabel>(result, "RewardCount", 4);
+		result._itemInfoLabels = Children<UILabel>(result, "ItemInfo", 4);
 		EngineHost.Blank("PlaneListScrollView", states[(int)GameState.Info].transform).AddComponent<PlaneListScrollView>();
 
 		// TitleIntro finds the login view by name, and the view hides its buttons through their labels.
@@ -73,5 +77,19 @@ public static class Scenes
 			label.transform.parent = EngineHost.Blank(label.name + "Button", view.transform).AddComponent<UISprite>().transform;
 
 		new GameObject("GameManager").AddComponent<GameManager>();
+	}
+
+	/// <summary>The blank children that stand in for a serialised array of scene objects.</summary>
+	static GameObject[] Children(Component owner, string name, int count)
+	{
+		GameObject[] children = new GameObject[count];
+		for (int i = 0; i < count; i++)
+			children[i] = EngineHost.Blank(name + i, owner.transform);
+		return children;
+	}
+
+	static T[] Children<T>(Component owner, string name, int count) where T : Component
+	{
+		return Array.ConvertAll(Children(owner, name, count), child => child.GetComponent<T>());
 	}
 }

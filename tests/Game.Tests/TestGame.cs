@@ -31,4 +31,35 @@ static class TestGame
 		EngineHost.Tap();
 		EngineHost.Frame();
 	}
+
+	/// <summary>A new player's first steps: the account view, then a guest profile.</summary>
+	public static string StartAsGuest()
+	{
+		string dataPath = StartToAccountView();
+		Send("AccountView", "GuestButton");
+		EngineHost.Run(3);
+		return dataPath;
+	}
+
+	/// <summary>A guest who skipped the intro movie and cleared the first tutorial (113) with the debug hook.</summary>
+	public static string StartPastFirstTutorial()
+	{
+		string dataPath = StartAsGuest();
+		Send("Clipping", "Close");
+		EngineHost.Run(3);
+		Send("GameManager", "MissionClear");
+		EngineHost.Run(3);
+		Tap();
+		EngineHost.Run(6);
+		Send("PlayResultView", "NextButton");
+		EngineHost.Run(3);
+		return dataPath;
+	}
+
+	/// <summary>A message to an active object, as an NGUI button sends it, then one frame.</summary>
+	public static void Send(string objectName, string method, string arg = null)
+	{
+		Assert.True(EngineHost.SendMessage(objectName, method, arg), objectName + " " + method);
+		EngineHost.Frame();
+	}
 }
