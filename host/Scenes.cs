@@ -76,7 +76,18 @@ public static class Scenes
 		foreach (UILabel label in new[] { view._otherAccountLogin, view._facebookLogin, view._backGo })
 			label.transform.parent = EngineHost.Blank(label.name + "Button", view.transform).AddComponent<UISprite>().transform;
 
+		LinkMainMenu();
+
 		new GameObject("GameManager").AddComponent<GameManager>();
+	}
+
+	/// <summary>The main menu's prefabs: the week attendance popup's seven day checks, which start hidden.</summary>
+	static void LinkMainMenu()
+	{
+		WeekAttendanceGUI week = Resources.Load<GameObject>("Prefab/GUI/WeekAttendanceGUI").AddComponent<WeekAttendanceGUI>();
+		week._checkIcon = Children(week, "CheckIcon", 7);
+		foreach (GameObject icon in week._checkIcon)
+			icon.SetActive(false);
 	}
 
 	/// <summary>The blank children that stand in for a serialised array of scene objects.</summary>
