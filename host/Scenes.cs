@@ -76,7 +76,16 @@ public static class Scenes
 		foreach (UILabel label in new[] { view._otherAccountLogin, view._facebookLogin, view._backGo })
 			label.transform.parent = EngineHost.Blank(label.name + "Button", view.transform).AddComponent<UISprite>().transform;
 
+		LinkAccountList(view._accountListGUI);
+
 		new GameObject("GameManager").AddComponent<GameManager>();
+	}
+
+	/// <summary>The account list's cells are made from the cell prefab into a grid inside the drop-down.</summary>
+	static void LinkAccountList(AccountListGUI list)
+	{
+		list._accountCellPrefab.name = "AccountCell";
+		list._grid.transform.parent = list._popupObj.transform;
 	}
 
 	/// <summary>The blank children that stand in for a serialised array of scene objects.</summary>

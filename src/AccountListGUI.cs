@@ -129,9 +129,14 @@ public class AccountListGUI : MonoBehaviour
         if (Profile.GetProfileCount() > 0)
         {
             // The cells from the deleted slot onward are renamed to match their new indices. For
-            // example, after deleting Profile1 of three, the old Profile2 becomes Profile1.
+            // example, after deleting Profile1 of three, the old Profile2 becomes Profile1. The
+            // selection moves with its cell.
             for (int i = k; i < _accountCells.Count; i++)
+            {
+                if (_accountCells[i].profileName == _currentProfileName)
+                    _currentProfileName = "Profile" + i;
                 _accountCells[i].SetAccountCell("Profile" + i, this);
+            }
         }
         else
         {
@@ -146,6 +151,7 @@ public class AccountListGUI : MonoBehaviour
         if (_currentProfileName == "") return;
 
         Profile prof = Profile.instance;
+        prof.currentProfileName = _currentProfileName;
         AccountType type = Profile.instance.GetProfileNameToAccountType(_currentProfileName);
 
         switch (type)

@@ -259,8 +259,7 @@ namespace Brasavel
             if (profileIndex + 1 < GetProfileCount())
             {
                 // Copies from lower to higher index, so each slot is read before it is
-                // overwritten. ItemList, Money, Shop, Gamble and cltGaIds are not part of this
-                // copy.
+                // overwritten.
                 for (int i = profileIndex; i < GetProfileCount() - 1; ++i)
                 {
                     string currentPrefixName = "Profile" + i.ToString();
@@ -276,6 +275,11 @@ namespace Brasavel
                     PlayerPrefsElite.SetString(currentPrefixName + "PlaneList", PlayerPrefs.GetString(nextPrefixName + "PlaneList"), 0);
                     PlayerPrefsElite.SetString(currentPrefixName + "CrtGearID", PlayerPrefs.GetString(nextPrefixName + "CrtGearID"), 0);
                     PlayerPrefsElite.SetString(currentPrefixName + "SceanrioData", PlayerPrefs.GetString(nextPrefixName + "SceanrioData"), 0);
+                    PlayerPrefsElite.SetString(currentPrefixName + "ItemList", PlayerPrefs.GetString(nextPrefixName + "ItemList"), 0);
+                    PlayerPrefsElite.SetString(currentPrefixName + "Money", PlayerPrefs.GetString(nextPrefixName + "Money"), 0);
+                    PlayerPrefsElite.SetString(currentPrefixName + "Shop", PlayerPrefs.GetString(nextPrefixName + "Shop"), 0);
+                    PlayerPrefsElite.SetString(currentPrefixName + "Gamble", PlayerPrefs.GetString(nextPrefixName + "Gamble"), 0);
+                    PlayerPrefsElite.SetString(currentPrefixName + "cltGaIds", PlayerPrefs.GetString(nextPrefixName + "cltGaIds"), 0);
                     PlayerPrefsElite.SetInt(currentPrefixName + "CloudSave", PlayerPrefs.GetInt(nextPrefixName + "CloudSave"), 0);
                 }
             }
@@ -291,7 +295,7 @@ namespace Brasavel
             PlayerPrefsElite.SetInt(deleteName + "FuelCount", 0, 0);
             PlayerPrefsElite.SetString(deleteName + "LastPlayCountTime", string.Empty, 0);
 
-            string runningPrefix = "Profile" + profileIndex.ToString();
+            string runningPrefix = deleteName;
             PlayerPrefsElite.SetString(runningPrefix + "SceanrioData", string.Empty, 0);
             PlayerPrefsElite.SetString(runningPrefix + "ItemList", string.Empty, 0);
             PlayerPrefsElite.SetString(runningPrefix + "Money", string.Empty, 0);
