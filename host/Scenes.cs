@@ -77,6 +77,7 @@ public static class Scenes
 			label.transform.parent = EngineHost.Blank(label.name + "Button", view.transform).AddComponent<UISprite>().transform;
 
 		LinkMainMenu();
+		LinkAccountList(view._accountListGUI);
 
 		new GameObject("GameManager").AddComponent<GameManager>();
 	}
@@ -88,6 +89,13 @@ public static class Scenes
 		week._checkIcon = Children(week, "CheckIcon", 7);
 		foreach (GameObject icon in week._checkIcon)
 			icon.SetActive(false);
+	}
+
+	/// <summary>The account list's cells are made from the cell prefab into a grid inside the drop-down.</summary>
+	static void LinkAccountList(AccountListGUI list)
+	{
+		list._accountCellPrefab.name = "AccountCell";
+		list._grid.transform.parent = list._popupObj.transform;
 	}
 
 	/// <summary>The blank children that stand in for a serialised array of scene objects.</summary>
