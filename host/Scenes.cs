@@ -61,14 +61,13 @@ public static class Scenes
 			states.Add((StateBase)go.AddComponent(typeof(StateBase).Assembly.GetType("DuelX." + state)));
 		}
 		manager._states = states.ToArray();
-		// The play screen and the hangar's plane list live in their states; the result view outlives the paused play.
+		// The play screen lives in its state; the result view outlives the paused play.
 		EngineHost.Blank("PlayGUI", states[(int)GameState.Play].transform).AddComponent<PlayGUI>();
 		PlayResultView result = EngineHost.Blank("PlayResultView").AddComponent<PlayResultView>();
 		result._starScore.star = Children(result._starScore, "Star", 3);
 		result._rewardSlots = Children<UISprite>(result, "RewardSlot", 4);
 		result._rewardCountLabels = Children<UILabel>(result, "RewardCount", 4);
 		result._itemInfoLabels = Children<UILabel>(result, "ItemInfo", 4);
-		EngineHost.Blank("PlaneListScrollView", states[(int)GameState.Info].transform).AddComponent<PlaneListScrollView>();
 
 		// TitleIntro finds the login view by name, and the view hides its buttons through their labels.
 		AccountLoginView view = ((Account)states[(int)GameState.Account])._accountLoginView;
@@ -76,7 +75,35 @@ public static class Scenes
 		foreach (UILabel label in new[] { view._otherAccountLogin, view._facebookLogin, view._backGo })
 			label.transform.parent = EngineHost.Blank(label.name + "Button", view.transform).AddComponent<UISprite>().transform;
 
+		LinkHangar((Info)states[(int)GameState.Info]);
+
 		new GameObject("GameManager").AddComponent<GameManager>();
+	}
+
+	/// <summary>
+	/// The hangar: the skill slots of its panels show four icons; the gear list prefab has pages of
+	/// three by three cells; the detail prefab has three grade rows.
+	/// </summary>
+	static void LinkHangar(Info info)
+	{
+		SkillIcons(info._gearInfoGUI._skillSlot);
+		foreach (MixSubGearCellGUI cell in info._mixGUI._mainGearView._subGearCell)
+			SkillIcons(cell._skillSlotInfoGUI);
+		SkillIcons(info._mixGUI._mainGearView._mainGearCell._skillSlotInfoGUI);
+
+		GearListView gearList = Resources.Load<GameObject>("Prefab/GUI/GearListView").AddComponent<GearListView>();
+		gearList._tableWidthCellCount = 3;
+		gearList._tableHeightCellCount = 3;
+		SkillIcons(gearList._cellPrefab.AddComponent<PlaneCell>()._skillSlotInfoGUI);
+
+		DetailGearInfoGUI detail = Resources.Load<GameObject>("Prefab/GUI/DetailGearInfo").AddComponent<DetailGearInfoGUI>();
+		detail._gradeStats = Children<StatValueGUI>(detail, "GradeStat", 3);
+		SkillIcons(detail._skillSlot);
+	}
+
+	static void SkillIcons(SkillSlotInfoGUI slot)
+	{
+		slot._skillIcon = Children<UISprite>(slot, "SkillIcon", 4);
 	}
 
 	/// <summary>The blank children that stand in for a serialised array of scene objects.</summary>
