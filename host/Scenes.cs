@@ -82,19 +82,21 @@ public static class Scenes
 
 	/// <summary>
 	/// The hangar: the skill slots of its panels show four icons; the gear list prefab has pages of
-	/// three by three cells; the detail prefab has three grade rows.
+	/// three by three cells, whose "chosen" mark starts hidden; the detail prefab has three grade rows.
 	/// </summary>
 	static void LinkHangar(Info info)
 	{
 		SkillIcons(info._gearInfoGUI._skillSlot);
-		foreach (MixSubGearCellGUI cell in info._mixGUI._mainGearView._subGearCell)
-			SkillIcons(cell._skillSlotInfoGUI);
+		foreach (MixSubGearCellGUI subGear in info._mixGUI._mainGearView._subGearCell)
+			SkillIcons(subGear._skillSlotInfoGUI);
 		SkillIcons(info._mixGUI._mainGearView._mainGearCell._skillSlotInfoGUI);
 
 		GearListView gearList = Resources.Load<GameObject>("Prefab/GUI/GearListView").AddComponent<GearListView>();
 		gearList._tableWidthCellCount = 3;
 		gearList._tableHeightCellCount = 3;
-		SkillIcons(gearList._cellPrefab.AddComponent<PlaneCell>()._skillSlotInfoGUI);
+		PlaneCell cell = gearList._cellPrefab.AddComponent<PlaneCell>();
+		cell._choiceGUI.SetActive(false);
+		SkillIcons(cell._skillSlotInfoGUI);
 
 		DetailGearInfoGUI detail = Resources.Load<GameObject>("Prefab/GUI/DetailGearInfo").AddComponent<DetailGearInfoGUI>();
 		detail._gradeStats = Children<StatValueGUI>(detail, "GradeStat", 3);

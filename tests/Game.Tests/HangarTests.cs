@@ -116,4 +116,161 @@ public class HangarTests
 		Assert.Equal(2, plane.skillOpenCount);
 		Assert.Equal(1f, plane.upgradeStat[0]._skillCoolTimeBonus);
 	}
+
+	[Fact]
+	public void HangarShowsTheCurrentPlaneAndBackReturnsToMain()
+	{
+		StartInHangar();
+		Info info = (Info)StateBase.currentState;
+		Assert.Equal(GameState.Info, StateBase.gameState);
+		Assert.Equal("Hangar", info._titleLabel.text);
+		Assert.Same(PlaneInventory.instance.currentPlaneInfo, info._gearInfoGUI.planeInfo);
+		Assert.Equal("Sparrow Mk.III", info._gearInfoGUI._planeName.text);
+		// The only plane is the first: no left arrow, and right finds nothing further.
+		Assert.False(info._left.activeSelf);
+		TestGame.Send("Info", "RightButton");
+		Assert.Same(PlaneInventory.instance.currentPlaneInfo, info._gearInfoGUI.planeInfo);
+
+		TestGame.Send("Info", "ViewButton");
+		Assert.False(info._infoGUIAll.activeSelf);
+		TestGame.Send("Info", "ViewButton");
+		Assert.True(info._infoGUIAll.activeSelf);
+
+		TestGame.Send("Info", "BackButton");
+		Assert.Equal(GameState.Main, StateBase.gameState);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void GearListSortsByLevelTypeAndAssemblyAndReportsTheChosenPlane()
+	{
+		StartInHangar();
+		PlaneInfo low = new PlaneInfo(PlaneManager.instance.GetPlaneInfo(3));
+		PlaneInfo high = new PlaneInfo(PlaneManager.instance.GetPlaneInfo(2));
+		high.AddWorkmanship(500f);
+		PlaneInfo assembled = new PlaneInfo(PlaneManager.instance.GetPlaneInfo(51));
+		assembled.AddWorkmanship(200f);
+		assembled.assembleCount = 2;
+		Dictionary<int, PlaneInfo> planes = new Dictionary<int, PlaneInfo> { { 1, low }, { 2, assembled }, { 3, high } };
+		PlaneInfo chosen = null;
+
+		GearListView list = GearListView.instance;
+		list.ShowGearListGUI(planes, new List<PlaneInfo>(), plane => chosen = plane, null);
+		EngineHost.Run(0.2f);
+		Assert.Equal(new[] { high, assembled, low }, Shown(list));
+
+		list.AssembleSort();
+		EngineHost.Run(0.2f);
+		Assert.Equal(new[] { assembled, high, low }, Shown(list));
+
+		list.TypeSort();
+		EngineHost.Run(0.2f);
+		List<PlaneInfo> byType = Shown(list);
+		for (int i = 1; i < byType.Count; i++)
+			Assert.True(byType[i - 1].planeType >= byType[i].planeType);
+
+		list.LevelSort();
+		EngineHost.Run(0.2f);
+		PlaneCell second = list._uiGrid.transform.GetChild(1).GetComponent<PlaneCell>();
+		Tap(second);
+		Assert.Same(assembled, chosen);
+		Assert.False(list.gameObject.activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	/// <summary>A tap on one of several buttons of the same name, as NGUI delivers it.</summary>
+	static void Tap(Component button)
+	{
+		foreach (EventDelegate onClick in button.GetComponent<UIButton>().onClick.ToArray())
+			onClick.Execute();
+		EngineHost.Frame();
+	}
+
+	static List<PlaneInfo> Shown(GearListView list)
+	{
+		List<PlaneInfo> shown = new List<PlaneInfo>();
+		for (int i = 0; i < list._uiGrid.transform.childCount; i++)
+		{
+			PlaneCell cell = list._uiGrid.transform.GetChild(i).GetComponent<PlaneCell>();
+			if (cell) shown.Add(cell.planeInfo);
+		}
+		return shown;
+	}
+
+	[Fact]
+	public void MixOpensOnlyForALevel10MainGearAndAsksForTwoSubGears()
+	{
+		StartInHangar();
+		Info info = (Info)StateBase.currentState;
+		TestGame.Send("Info", "MixButton");
+		Assert.False(info._mixGUI.gameObject.activeSelf);
+		Assert.Equal("The gear must reach level 10 first.", MessageBox.instance._yesNoPopup._message.text);
+
+		TestGame.Send("GameManager", "SetGearEXPMax");
+		TestGame.Send("Info", "MixButton");
+		MixMainGearView view = info._mixGUI._mainGearView;
+		Assert.True(info._mixGUI.gameObject.activeSelf);
+		Assert.Same(PlaneInventory.instance.currentPlaneInfo, AssembleManager.instance.mainGear);
+		Assert.Equal("10", view._mainGearCell._level.text);
+
+		TestGame.Send("_mainGearView", "AssembleButton");
+		Assert.False(view._assembleCostPopup.activeSelf);
+		Assert.Equal("Please choose a gear.", MessageBox.instance._messageLabel.text);
+
+		// The only plane is the main gear: the list offers nothing to pick.
+		Tap(view._subGearCell[0]);
+		Assert.True(GearListView.instance.gameObject.activeSelf);
+		Assert.Single(Shown(GearListView.instance));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void SubGearsMustBeLevel10AndAssemblyCostsGoldOrJewels()
+	{
+		StartInHangar();
+		TestGame.Send("GameManager", "SetGearEXPMax");
+		TestGame.Send("Info", "MixButton");
+		MixMainGearView view = ((Info)StateBase.currentState)._mixGUI._mainGearView;
+
+		PlaneInfo young = new PlaneInfo(PlaneManager.instance.GetPlaneInfo(2));
+		young.AddWorkmanship(890f);
+		view._subGearCell[0].SetSelectGear(young);
+		Assert.Null(view._subGearCell[0].planeInfo);
+		Assert.Equal("You need player level 10.", MessageBox.instance._messageLabel.text);
+		TestGame.Tap();
+
+		PlaneInfo first = new PlaneInfo(PlaneManager.instance.GetPlaneInfo(2));
+		first.AddWorkmanship(900f);
+		PlaneInfo second = new PlaneInfo(first);
+		view._subGearCell[0].SetSelectGear(first);
+		view._subGearCell[1].SetSelectGear(second);
+		Assert.True(AssembleManager.instance.enableAssemble);
+
+		TestGame.Send("_mainGearView", "AssembleButton");
+		Assert.True(view._assembleCostPopup.activeSelf);
+		Assert.Equal("1000", view._goldCost.text);
+		Assert.Equal("10", view._jewelCost.text);
+
+		// 50 gold and no jewels pay for neither: the popup stays for the other currency.
+		TestGame.Send("_mainGearView", "AssembleGoldButton");
+		TestGame.Send("_mainGearView", "AssembleJewelButton");
+		Assert.True(view._assembleCostPopup.activeSelf);
+		Assert.False(view._assembleEffect.activeSelf);
+		Assert.Equal(50, MoneySystem.instance.GetMoney(MoneyKind.Gold));
+		Assert.Equal(0, PlaneInventory.instance.currentPlaneInfo.assembleCount);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void CollectionWaitsForMission3()
+	{
+		TestGame.StartPastFirstTutorial();
+		TestGame.Send("ScenarioMap", "BackButton");
+		EngineHost.Exceptions.Clear();
+		TestGame.Send("Main", "CollectionButton");
+		Assert.Equal(GameState.Main, StateBase.gameState);
+		Assert.True(StateBase.currentState.gameObject.activeSelf);
+		Assert.Equal("Clear mission 3 to open this.", MessageBox.instance._yesNoPopup._message.text);
+		Assert.Empty(EngineHost.Exceptions);
+	}
 }
