@@ -76,7 +76,15 @@ public static class Scenes
 		foreach (UILabel label in new[] { view._otherAccountLogin, view._facebookLogin, view._backGo })
 			label.transform.parent = EngineHost.Blank(label.name + "Button", view.transform).AddComponent<UISprite>().transform;
 
+		LinkRanking(states);
+
 		new GameObject("GameManager").AddComponent<GameManager>();
+	}
+
+	/// <summary>The ranking screen's season reward panel waits hidden until the reward check shows it.</summary>
+	static void LinkRanking(List<StateBase> states)
+	{
+		((Rank)states[(int)GameState.Rank])._rewardGUI.gameObject.SetActive(false);
 	}
 
 	/// <summary>The blank children that stand in for a serialised array of scene objects.</summary>

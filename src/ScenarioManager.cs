@@ -330,7 +330,8 @@ public class ScenarioManager : MonoBehaviour
 
 	/// <summary>
 	/// Records the result of the current mission: the level's star count kept at its best, the best
-	/// score, the success or fail count, and the first clear. The profile keeps a copy.
+	/// score, the success or fail count, and the first clear. The profile keeps a copy, and a new
+	/// best of a story mission is sent to the ranking board.
 	/// </summary>
 	public void SetCurrentScenarioSuccessResult(bool success, int missionScore, int starScore, MissionLevel level)
 	{
@@ -338,6 +339,7 @@ public class ScenarioManager : MonoBehaviour
 
 		ScenarioData data = _currentScenarioData;
 		if(data == null) return;
+		int oldBest = data._score;
 
 		string levelKey = level.ToString();
 		long bestStar = starScore;
@@ -359,5 +361,15 @@ public class ScenarioManager : MonoBehaviour
 		}
 
 		Brasavel.Profile.instance.SetScenarioData(currentMissionID, level, data._score, bestStar, data._rewardCompletion, data._successCount, data._failCount);
+
+		// The story board ranks the sum of the best mission scores. It keeps the score last sent,
+		// as the PVP board does, so the sum goes whenever a story mission's best rises.
+		if(data._score > oldBest && _currentMission.scenarioKind == ScenarioKind.Mission)
+		{
+			int total = 0;
+			foreach(ScenarioData each in _scenarioData.Values)
+				total += each._score;
+			RankingSystem.instance.UpdateScenarioScore(total);
+		}
 	}
 }

@@ -1,11 +1,12 @@
-// The game's own menu frame (missing from the sources): the money and fuel bar, the option, ranking and cloud buttons, and the exchange popup.
+// The game's own menu frame (missing from the sources): the money and fuel bar, the option, ranking, cloud and invite buttons, and the exchange popup.
 using UnityEngine;
 using DuelX;
 
 /// <summary>
 /// The frame the menu states share. The bar shows gold, jewels, fuel and the time to the next
 /// fuel, kept current by the wallet and fuel events. The buttons lead to the Option and Rank
-/// states and to the cloud-save popup; the exchange popup is opened by the screens that need it.
+/// states and to the cloud-save and invite popups; the exchange popup is opened by the screens
+/// that need it.
 /// </summary>
 public class StateMainGUI : MonoBehaviour
 {
@@ -124,6 +125,29 @@ public class StateMainGUI : MonoBehaviour
 		StateBase.currentState.Pause();
 		ShowGUI(false);
 		obj.GetComponent<PlatformCloudGUI>().ShowPlatformCloudGUI(() => {
+			StateBase.currentState.Resume();
+			ShowGUI(true);
+		});
+	}
+
+	/// <summary>Opens the list of Facebook friends to invite over the current screen, which resumes when it closes.</summary>
+	public void InviteButton()
+	{
+		if (!_buttons.activeSelf)
+		{
+			return;
+		}
+		SoundManager.instance.PlayButtonSound();
+
+		GameObject obj = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/GUI/InviteListGUI"));
+		Transform objTrans = obj.transform;
+		objTrans.parent = transform.parent;
+		objTrans.localPosition = Vector3.zero;
+		objTrans.localScale = Vector3.one;
+
+		StateBase.currentState.Pause();
+		ShowGUI(false);
+		obj.GetComponent<InviteListGUI>().ShowInviteGUI(() => {
 			StateBase.currentState.Resume();
 			ShowGUI(true);
 		});
