@@ -78,6 +78,7 @@ public static class Scenes
 		LinkMainMenu();
 		LinkAccountList(view._accountListGUI);
 		LinkHangar((Info)states[(int)GameState.Info]);
+		LinkRanking(states);
 
 		new GameObject("GameManager").AddComponent<GameManager>();
 	}
@@ -124,6 +125,12 @@ public static class Scenes
 	static void SkillIcons(SkillSlotInfoGUI slot)
 	{
 		slot._skillIcon = Children<UISprite>(slot, "SkillIcon", 4);
+	}
+
+	/// <summary>The ranking screen's season reward panel waits hidden until the reward check shows it.</summary>
+	static void LinkRanking(List<StateBase> states)
+	{
+		((Rank)states[(int)GameState.Rank])._rewardGUI.gameObject.SetActive(false);
 	}
 
 	/// <summary>The blank children that stand in for a serialised array of scene objects.</summary>

@@ -26,6 +26,9 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
+			// As when the player quits: every object gets OnDisable and OnDestroy.
+			foreach (GameObject go in objects.ToArray())
+				if (!go.destroyed && go.transform.parentRaw is null) DestroyNow(go);
 			foreach (GameObject go in objects) MarkDestroyed(go);
 			objects.Clear();
 			behaviours.Clear();

@@ -251,12 +251,14 @@ public class HangarTests
 		Assert.Equal("1000", view._goldCost.text);
 		Assert.Equal("10", view._jewelCost.text);
 
-		// 50 gold and no jewels pay for neither: the popup stays for the other currency.
+		// Less than 1000 gold and no jewels pay for neither: the popup stays for the other currency.
+		int gold = MoneySystem.instance.GetMoney(MoneyKind.Gold);
+		Assert.True(gold < 1000 && MoneySystem.instance.GetMoney(MoneyKind.Jewel) < 10);
 		TestGame.Send("_mainGearView", "AssembleGoldButton");
 		TestGame.Send("_mainGearView", "AssembleJewelButton");
 		Assert.True(view._assembleCostPopup.activeSelf);
 		Assert.False(view._assembleEffect.activeSelf);
-		Assert.Equal(50, MoneySystem.instance.GetMoney(MoneyKind.Gold));
+		Assert.Equal(gold, MoneySystem.instance.GetMoney(MoneyKind.Gold));
 		Assert.Equal(0, PlaneInventory.instance.currentPlaneInfo.assembleCount);
 		Assert.Empty(EngineHost.Exceptions);
 	}

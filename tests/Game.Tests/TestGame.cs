@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -13,6 +14,10 @@ static class TestGame
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "duelx-test-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dataPath);
+		// As in a fresh process: no Facebook session and no handler in the game's static callback slots.
+		Facebook.Unity.FB.LogOut();
+		foreach (FieldInfo slot in typeof(EventFunction).GetFields(BindingFlags.Public | BindingFlags.Static))
+			slot.SetValue(null, null);
 		Scenes.Start(dataPath);
 		return dataPath;
 	}
