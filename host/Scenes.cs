@@ -68,6 +68,7 @@ public static class Scenes
 		result._rewardSlots = Children<UISprite>(result, "RewardSlot", 4);
 		result._rewardCountLabels = Children<UILabel>(result, "RewardCount", 4);
 		result._itemInfoLabels = Children<UILabel>(result, "ItemInfo", 4);
+		LinkPlayResult(result);
 		EngineHost.Blank("PlaneListScrollView", states[(int)GameState.Info].transform).AddComponent<PlaneListScrollView>();
 
 		// TitleIntro finds the login view by name, and the view hides its buttons through their labels.
@@ -76,7 +77,103 @@ public static class Scenes
 		foreach (UILabel label in new[] { view._otherAccountLogin, view._facebookLogin, view._backGo })
 			label.transform.parent = EngineHost.Blank(label.name + "Button", view.transform).AddComponent<UISprite>().transform;
 
+		LinkScenarioMap((ScenarioMap)states[(int)GameState.ScenarioMap]);
+		LinkPlayReady((PlayReady)states[(int)GameState.PlayReady]);
+
 		new GameObject("GameManager").AddComponent<GameManager>();
+	}
+
+	/// <summary>
+	/// The mission map: the step list's thirteen cells (a cell's button selects its step), and one
+	/// stage per step holding a node per mission of that step, named "step-n" as the map labels them.
+	/// The stage panel starts hidden.
+	/// </summary>
+	static void LinkScenarioMap(ScenarioMap map)
+	{
+		ScenarioStageGUI stage = map._chapter1;
+		// The stage panel ("Scenarios_Stage", where Awake finds its background) holds the stage's
+		// labels, map and info panel.
+		Transform stagePanel = stage._scenarioStages.transform;
+		stagePanel.name = "Scenarios_Stage";
+		foreach (Component part in new Component[] { stage._stageStepTitleLabel, stage._stageStepLevelLabel, stage._scenarioInfoGUI,
+			stage._mapDragAear, stage._mapScrollView, stage._stageMapGrid, stage._stageMapBackground, stage._mapTouchEvent })
+			part.transform.parent = stagePanel;
+		stage._choiceNodeGUI.transform.parent = stagePanel;
+		stage._scenarioStages.SetActive(false);
+		int stepCount = (int)ScenarioStep.Other;
+		ScenarioStepCell[] cells = new ScenarioStepCell[stepCount];
+		for (int i = 0; i < stepCount; i++)
+		{
+			cells[i] = EngineHost.Blank(((ScenarioStep)i).ToString(), stage._scenarioSteps.transform).AddComponent<ScenarioStepCell>();
+			cells[i]._step = (ScenarioStep)i;
+			EventDelegate select = new EventDelegate(stage, "SelectScenarioStep");
+			select.parameters[0].obj = cells[i];
+			cells[i].gameObject.AddComponent<UIButton>().onClick.Add(select);
+		}
+		stage._scenarioSteps.cells = cells;
+
+		Dictionary<string, object> table = (Dictionary<string, object>)((Dictionary<string, object>)Brasavel.MsJson.Deserialize(
+			Resources.Load<TextAsset>("XML/GameData/DualX_Design_Database - D_Scenario").text))[Content.SCENARIO_TABLE_KEY];
+		GameObject[] stages = Children(stage._stageMapGrid, "Stage", stepCount);
+		int[] nodeCount = new int[stepCount];
+		List<string> ids = new List<string>(table.Keys);
+		ids.Sort((a, b) => int.Parse(a).CompareTo(int.Parse(b)));
+		foreach (string id in ids)
+		{
+			ScenarioStep step = Calculator.EnumPars<ScenarioStep>((string)((Dictionary<string, object>)table[id])[Content.SCENARIO_STEP_KIND]);
+			if (step == ScenarioStep.Other) continue;
+			string label = ((int)step + 1) + "-" + (++nodeCount[(int)step]);
+			EngineHost.Blank(label, stages[(int)step].transform).AddComponent<ScenarioNode>()._scenarioID = id;
+		}
+		foreach (GameObject go in stages)
+			go.SetActive(false);
+		stage._scenarioStageList = stages;
+		stage._scenarioInfoGUI._rewardSlots = Children<UISprite>(stage._scenarioInfoGUI, "RewardSlot", 4);
+		stage._scenarioInfoGUI._rewardCountLabels = Children<UILabel>(stage._scenarioInfoGUI, "RewardCount", 4);
+		// The difficulty view is made from its prefab when a mission has levels.
+		UnityEngine.Object.Destroy(stage._scenarioInfoGUI._lodView.gameObject);
+		stage._scenarioInfoGUI._lodView = null;
+		Resources.Load<GameObject>("Prefab/GUI/LevelOfDifficultySelectView").AddComponent<LevelOfDifficultySelectView>();
+	}
+
+	/// <summary>
+	/// The result view's panel ("PlayResult", where the code finds its buttons) holds the view's
+	/// labels, stars and slots, and starts hidden until a result is shown.
+	/// </summary>
+	static void LinkPlayResult(PlayResultView result)
+	{
+		Transform panel = result._view.transform;
+		panel.name = "PlayResult";
+		List<Transform> children = new List<Transform>();
+		for (int i = 0; i < result.transform.childCount; i++)
+			children.Add(result.transform.GetChild(i));
+		foreach (Transform child in children)
+			if (child != panel)
+				child.parent = panel;
+		result._view.SetActive(false);
+	}
+
+	/// <summary>
+	/// The ready screen's item buttons, one per bonus item, named after it; a button's click goes to
+	/// the item view with the button. The tutorial points at the workmanship item's button.
+	/// </summary>
+	static void LinkPlayReady(PlayReady ready)
+	{
+		ItemSelectView view = EngineHost.Blank("ItemSelectView", ready._readyGUI.transform).AddComponent<ItemSelectView>();
+		List<ItemChoiceButton> buttons = new List<ItemChoiceButton>();
+		foreach (NewItemKind kind in Enum.GetValues(typeof(NewItemKind)))
+		{
+			if (kind == NewItemKind.AssembleItem) continue;
+			ItemChoiceButton button = EngineHost.Blank(kind.ToString(), view.transform).AddComponent<ItemChoiceButton>();
+			button._itemKind = kind;
+			EventDelegate choice = new EventDelegate(view, "ChoiceItem");
+			choice.parameters[0].obj = button;
+			button.gameObject.AddComponent<UIButton>().onClick.Add(choice);
+			buttons.Add(button);
+		}
+		ready._itemChoiceButtons = buttons.ToArray();
+		UnityEngine.Object.Destroy(ready._workmanshipItemBtn.gameObject);
+		ready._workmanshipItemBtn = buttons.Find(b => b._itemKind == NewItemKind.Workmanship100).transform;
 	}
 
 	/// <summary>The blank children that stand in for a serialised array of scene objects.</summary>
