@@ -255,7 +255,7 @@ public class ScenarioManager : MonoBehaviour
 	/// <summary>
 	/// Plays mission id: 113-124 are tutorials, 127 is PVP, the rest are missions. The scenario
 	/// switches to the state it needs itself. A mission with a skill lesson not yet completed
-	/// plays the lesson instead.
+	/// plays the lesson instead. The player takes the items chosen on the ready screen.
 	/// </summary>
 	public void PlayMission(string id)
 	{
@@ -283,6 +283,10 @@ public class ScenarioManager : MonoBehaviour
 		_scenarioData.TryGetValue(id, out _currentScenarioData);
 		_backgroundKind = Calculator.EnumPars<BackgroundKind>(_currentScenarioInfo.backgroundName);
 		isPlay = true;
+
+		// The items chosen on the ready screen fly with the player and are used up (tutorials keep them).
+		PlayFighterManager.instance.playerPlayInfo.SetSelectItem(ItemManager.instance.selectItems);
+		ItemManager.instance.ConsumePlayReadyItems();
 
 		StartScenario(type, id, kind);
 	}
