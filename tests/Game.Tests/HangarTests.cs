@@ -11,7 +11,7 @@ public class HangarTests
 	static void StartInHangar()
 	{
 		TestGame.StartPastFirstTutorial();
-		TestGame.Send("ScenarioMap", "BackButton");
+		TestGame.BackToMain();
 		EngineHost.Run(1);
 		// What the map did on the way is the map's own business (its tests); from here on the hangar's.
 		EngineHost.Exceptions.Clear();
@@ -267,7 +267,7 @@ public class HangarTests
 	public void CollectionWaitsForMission3()
 	{
 		TestGame.StartPastFirstTutorial();
-		TestGame.Send("ScenarioMap", "BackButton");
+		TestGame.BackToMain();
 		EngineHost.Exceptions.Clear();
 		TestGame.Send("Main", "CollectionButton");
 		Assert.Equal(GameState.Main, StateBase.gameState);

@@ -54,7 +54,7 @@ public class MainMenuTests
 		string dataPath = TestGame.StartPastFirstTutorial();
 		// The map screen has its own faults (another job's): only the lobby's part is checked here.
 		EngineHost.Exceptions.Clear();
-		TestGame.Send("ScenarioMap", "BackButton");
+		TestGame.BackToMain();
 		EngineHost.Run(1);
 		Assert.Equal(GameState.Main, StateBase.gameState);
 		return dataPath;
@@ -127,7 +127,7 @@ public class MainMenuTests
 		string dataPath = TestGame.StartPastFirstTutorial();
 		int[] before = Holdings();
 		EngineHost.Exceptions.Clear();
-		TestGame.Send("ScenarioMap", "BackButton");
+		TestGame.BackToMain();
 		EngineHost.Run(1);
 
 		YesNoPopup popup = MessageBox.instance._yesNoPopup;
@@ -226,7 +226,7 @@ public class MainMenuTests
 		TestGame.Send("PlayResultView", "NextButton");
 		EngineHost.Run(3);
 		EngineHost.Exceptions.Clear();
-		TestGame.Send("ScenarioMap", "BackButton");
+		TestGame.BackToMain();
 		EngineHost.Run(1);
 		CloseDailyBonus();
 

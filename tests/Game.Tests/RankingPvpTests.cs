@@ -15,7 +15,7 @@ public class RankingPvpTests
 		TestGame.StartPastFirstTutorial();
 		// The map screen has its own faults (another job's): only what follows is checked here.
 		EngineHost.Exceptions.Clear();
-		TestGame.Send("ScenarioMap", "BackButton");
+		TestGame.BackToMain();
 		EngineHost.Run(1);
 		Assert.Equal(GameState.Main, StateBase.gameState);
 	}

@@ -1,4 +1,5 @@
 using System;
+using DuelX;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -66,5 +67,12 @@ static class TestGame
 	{
 		Assert.True(EngineHost.SendMessage(objectName, method, arg), objectName + " " + method);
 		EngineHost.Frame();
+	}
+
+	/// <summary>From the mission map to Main with its back button: the first press closes an open stage.</summary>
+	public static void BackToMain()
+	{
+		for (int i = 0; i < 2 && StateBase.gameState == GameState.ScenarioMap; i++)
+			Send("ScenarioMap", "BackButton");
 	}
 }
