@@ -242,6 +242,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>No keys are ever set: evaluates as the straight line 0..1, clamped.</summary>
+	[Serializable]
 	public class AnimationCurve
 	{
 		public float Evaluate(float time)
