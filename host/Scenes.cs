@@ -47,6 +47,7 @@ public static class Scenes
 		ai.AddComponent<AIFighter>();
 		ai.AddComponent<Radar>();
 		Resources.Load<GameObject>("Prefab/SpecialShip").AddComponent<SpecialShip>();
+		LinkCombat();
 
 		// Scene objects that register themselves in Awake.
 		foreach (Type type in new[] { typeof(BackgroundManager), typeof(TutorialGUI), typeof(RewardGearGUI), typeof(HomeShopingGUI) })
@@ -77,6 +78,55 @@ public static class Scenes
 			label.transform.parent = EngineHost.Blank(label.name + "Button", view.transform).AddComponent<UISprite>().transform;
 
 		new GameObject("GameManager").AddComponent<GameManager>();
+	}
+
+	/// <summary>
+	/// What the combat prefabs carry: each plane model a launcher, each projectile its class on the
+	/// Missile layer, and the fighters a collider on the Gear layer that the rounds look for.
+	/// </summary>
+	static void LinkCombat()
+	{
+		// Models of template IDs up to 130 load from either folder; higher IDs use template 1's.
+		for (int id = 1; id <= 130; id++)
+			foreach (string folder in new[] { "Prefab/Plane/", "LoadBundle/Prefab/Plane/" })
+			{
+				GameObject model = Resources.Load<GameObject>(folder + Calculator.TemplateIDToPrefabName(id));
+				Launcher launcher = EngineHost.Blank("Launcher", model.transform).AddComponent<Launcher>();
+				model.AddComponent<PlaneModel>()._launcher = new[] { launcher };
+			}
+
+		foreach (string name in new[] { "Prefab/Player", "Prefab/AI", "Prefab/SpecialShip" })
+		{
+			GameObject fighter = Resources.Load<GameObject>(name);
+			fighter.layer = LayerMask.NameToLayer("Gear");
+			fighter.AddComponent<BoxCollider>();
+		}
+
+		// In BulletKind order; the plasma gatling's rounds fly as machine-gun rounds.
+		Type[] bullets = { typeof(NormalMissile), typeof(AroundPointMissile), typeof(RocketMissile), typeof(FireBlindlyMissile),
+			typeof(MachinGunBullet), typeof(MachinGunBullet), typeof(SpinDivisionMissile), typeof(LaserCannonBullet), typeof(ArcGunBullet) };
+		foreach (BulletKind kind in Enum.GetValues(typeof(BulletKind)))
+		{
+			GameObject bullet = Resources.Load<GameObject>(kind.ToString());
+			bullet.layer = LayerMask.NameToLayer("Missile");
+			bullet.AddComponent<BoxCollider>();
+			bullet.AddComponent(bullets[(int)kind]);
+		}
+		Resources.Load<GameObject>("SkyMine").AddComponent<SkyMine>();
+
+		// The obstacles the obstacle manager spawns, each with its kind of Obstacle.
+		Resources.Load<GameObject>("Prefab/Obstacle/GArcPillar").AddComponent<ObstacleGArc>();
+		foreach (string name in new[] { "Pillar", "Wall", "LaserRot" })
+			Resources.Load<GameObject>("Prefab/Obstacle/" + name).AddComponent<ObstacleRotaionRandom>();
+
+		// The HUD's pop-ups: a move, then two scale steps.
+		foreach (string name in new[] { "Prefab/EnemyHpLabelEffect", "Prefab/KillLabelEffect" })
+		{
+			GameObject effect = Resources.Load<GameObject>(name);
+			effect.AddComponent<TweenPosition>();
+			effect.AddComponent<TweenScale>();
+			effect.AddComponent<TweenScale>();
+		}
 	}
 
 	/// <summary>The blank children that stand in for a serialised array of scene objects.</summary>

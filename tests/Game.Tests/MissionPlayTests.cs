@@ -1,0 +1,263 @@
+using System;
+using Brasavel;
+using DuelX;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Jobs 33, 34 and 36: missions played from their start to their end with the player's controls,
+/// and the hit and damage rules the fights rest on. Missions start through
+/// ScenarioManager.PlayMission, as the play-ready screen's start button does.
+/// </summary>
+public class MissionPlayTests
+{
+	/// <summary>A guest past the first tutorial, with the exceptions of the screens before play cleared.</summary>
+	static void StartMission(string id)
+	{
+		TestGame.StartPastFirstTutorial();
+		EngineHost.Exceptions.Clear();
+		ScenarioManager.instance.PlayMission(id);
+		EngineHost.Run(1);
+	}
+
+	/// <summary>
+	/// Plays as a player holding the attack button: skips each dialogue, closes each message, gives
+	/// up when a continue is offered, and boosts or brakes toward an enemy out of reach. Ends when
+	/// the mission's result is recorded.
+	/// </summary>
+	static void PlayToTheEnd(float maxSeconds)
+	{
+		for (float t = 0; t < maxSeconds && ScenarioManager.instance.isPlay; t += 1f)
+		{
+			if (DialogueGUI.instance.isOpenDialogue)
+				TestGame.Send("DialogueGUI", "SkipButton");
+			else if (MessageBox.instance._messageBox.activeSelf)
+				TestGame.Send("MessageBox", "MessageBoxButton");
+			else if (GameObject.Find("_yesNoPopup"))
+				TestGame.Send("_yesNoPopup", "YesButton");
+			else if (GameObject.Find("_attack"))
+			{
+				TestGame.Send("_attack", "OnPress", "true");
+				PlayFighterManager fighters = PlayFighterManager.instance;
+				if (fighters.player != null && fighters.player._attackTarget == null && fighters.enemys.Count > 0)
+				{
+					string button = fighters.enemys[0].thisTrans.position.z < fighters.player.thisTrans.position.z ? "_break" : "_booster";
+					TestGame.Send(button, "OnPress", "true");
+					TestGame.Send(button, "OnPress", "false");
+				}
+			}
+			EngineHost.Run(1f);
+		}
+	}
+
+	static ScenarioData Data(string id)
+	{
+		return ScenarioManager.instance.scenarioData[id];
+	}
+
+	[Fact]
+	public void MissionOneIsWonWithTheStickAndTheAttackButton()
+	{
+		StartMission("1");
+		Assert.True(DialogueGUI.instance.isOpenDialogue);
+		TestGame.Tap();
+		EngineHost.Run(1);
+		TestGame.Send("DialogueGUI", "SkipButton");
+		EngineHost.Run(1);
+
+		Fighter player = PlayFighterManager.instance.player;
+		Assert.Equal(FighterState.Control, player.state);
+		Assert.Single(PlayFighterManager.instance.enemys);
+		float x = player.thisTrans.position.x;
+		TestGame.Send("Joystick", "OnPress", "true");
+		TestGame.Send("Joystick", "OnDrag", "-100,0");
+		EngineHost.Run(0.5f);
+		Assert.True(player.thisTrans.position.x < x);
+		TestGame.Send("Joystick", "OnPress", "false");
+
+		PlayToTheEnd(120);
+
+		Assert.False(ScenarioManager.instance.isPlay);
+		Assert.True(ScenarioManager.instance.currentMission.successResult);
+		Assert.Equal(2, PlayFighterManager.instance.playerPlayInfo.killCount);
+		Assert.Equal(1, Data("1")._successCount);
+		Assert.True(Data("1")._rewardCompletion);
+		Assert.Equal(3, ScenarioManager.instance.GetStarScore("1", MissionLevel.Trainee));
+		Assert.Contains("\"1\"", Profile.instance.ScenarioDatas);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void TheRaceMissionIsLostByAPlayerWhoNeverBoosts()
+	{
+		// Mission 3: ahead of the enemy when the minute is up, or lost.
+		StartMission("3");
+		PlayToTheEnd(10);
+		Fighter enemy = PlayFighterManager.instance.enemys[0];
+		for (float t = 0; t < 120 && ScenarioManager.instance.isPlay; t += 1f)
+		{
+			if (DialogueGUI.instance.isOpenDialogue)
+				TestGame.Send("DialogueGUI", "SkipButton");
+			else if (GameObject.Find("_yesNoPopup"))
+				TestGame.Send("_yesNoPopup", "YesButton");
+			EngineHost.Run(1f);
+		}
+
+		Assert.False(ScenarioManager.instance.isPlay);
+		Assert.False(ScenarioManager.instance.currentMission.successResult);
+		Assert.Equal(0f, ScenarioManager.instance.currentMission.remainTime);
+		Assert.Equal(1, Data("3")._failCount);
+		Assert.Equal(0, Data("3")._successCount);
+		Assert.Equal(0, ScenarioManager.instance.GetStarScore("3", MissionLevel.Trainee));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void TheTunnelMissionIsWonBySurvivingItsTime()
+	{
+		StartMission("84");
+		PlayToTheEnd(30);
+		Assert.Equal(ObstacleKind.Tunnel, BackgroundManager.instance._obstacleManager._obstacleKind);
+		Assert.True(ScenarioManager.instance.isPlay);
+
+		PlayToTheEnd(200);
+
+		Assert.False(ScenarioManager.instance.isPlay);
+		Assert.True(ScenarioManager.instance.currentMission.successResult);
+		Assert.Equal(0f, ScenarioManager.instance.currentMission.remainTime);
+		Assert.Equal(1, Data("84")._successCount);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void TheSkillButtonFiresTheLessonsRocketsForItsSp()
+	{
+		// Mission 22 first plays its rocket lesson, 119, which opens the rocket's slot.
+		StartMission("22");
+		Assert.Equal("119", ScenarioManager.instance.currentMissionID);
+		for (int i = 0; i < 20 && DialogueGUI.instance.isOpenDialogue; i++)
+		{
+			TestGame.Tap();
+			EngineHost.Run(0.5f);
+		}
+		Fighter player = PlayFighterManager.instance.player;
+		Assert.Equal(SkillKind.Rocket, player.planeInfo.skillKinds[0]);
+		int sp = player.sp;
+
+		TestGame.Send("Skill1", "OnPress", "true");
+		TestGame.Send("Skill1", "OnPress", "false");
+		EngineHost.Run(1);
+
+		Assert.True(player.sp < sp);
+		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<RocketMissile>());
+		EngineHost.Run(10);
+		Assert.True(ScenarioManager.instance.CheckMissionCompleteState("119"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void TheEventAfterMission79PlaysAndReturnsToTheMap()
+	{
+		StartMission("79");
+		PlayToTheEnd(120);
+		Assert.True(ScenarioManager.instance.currentMission.successResult);
+
+		// The result's next button goes back through Play.ScenarioMapButton.
+		TestGame.Send("PlayResultView", "NextButton");
+		Assert.IsType<EventScenario79>(ScenarioManager.instance.currentMission);
+		for (int i = 0; i < 60 && StateBase.gameState != GameState.ScenarioMap; i++)
+		{
+			TestGame.Tap();
+			EngineHost.Run(1);
+		}
+
+		Assert.Equal(GameState.ScenarioMap, StateBase.gameState);
+		Assert.Equal(1, Data("79")._successCount);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	/// <summary>The first enemy of mission 1, in play, with the player.</summary>
+	static Fighter FirstEnemy()
+	{
+		StartMission("1");
+		TestGame.Send("DialogueGUI", "SkipButton");
+		EngineHost.Run(0.5f);
+		return PlayFighterManager.instance.enemys[0];
+	}
+
+	[Fact]
+	public void AMissileHitsWithinHalfAUnitAndTheFifthHitKills()
+	{
+		Fighter enemy = FirstEnemy();
+		Fighter player = PlayFighterManager.instance.player;
+		Bullet missile = PoolingSystem.Instance.InstantiateAPS("NormalMissile").GetComponent<Bullet>();
+		missile.Init(player.thisTrans.position, player, enemy, SkillType.Induction);
+
+		Assert.False(missile.HitCheck(0.6f));
+		Assert.Equal(5, enemy.hp);
+		Assert.True(missile.HitCheck(0.5f));
+		Assert.Equal(MissileState.Explosion, missile.state);
+		Assert.Equal(4, enemy.hp);
+		Assert.Equal(1, PlayFighterManager.instance.playerPlayInfo.hitCount);
+
+		for (int i = 0; i < 4; i++)
+			enemy.Damage(player);
+		EngineHost.Frame();
+
+		Assert.Equal(1, PlayFighterManager.instance.playerPlayInfo.killCount);
+		Assert.Empty(PlayFighterManager.instance.enemys);
+		Assert.True(enemy == null);
+		// A dead plane takes no more damage.
+		Assert.Equal(0, PlayFighterManager.instance.lifeEnemyCount);
+	}
+
+	[Fact]
+	public void DamageCountsOnlyWhilePlayIsBeingScored()
+	{
+		Fighter enemy = FirstEnemy();
+		enemy._isPlayDataCalculator = false;
+		enemy.Damage(PlayFighterManager.instance.player);
+		Assert.Equal(5, enemy.hp);
+
+		enemy._isPlayDataCalculator = true;
+		enemy.Damage(null, 2);
+		Assert.Equal(3, enemy.hp);
+		Assert.Equal(0, PlayFighterManager.instance.playerPlayInfo.hitCount);
+	}
+
+	[Fact]
+	public void MachineGunRoundsHitTheOtherSideOnly()
+	{
+		Fighter enemy = FirstEnemy();
+		Fighter player = PlayFighterManager.instance.player;
+		MachinGunBullet round = (MachinGunBullet)PoolingSystem.Instance.InstantiateAPS("MachineGunBullet").GetComponent<Bullet>();
+		EngineHost.Frame();
+		// A round gains 2 units a frame on a plane: fired 2 units behind it, it meets it in the next.
+		Vector3 behind = enemy.thisTrans.position + Vector3.back * 2f;
+		round.Init(behind, enemy, player, SkillType.Induction);
+		EngineHost.Frame();
+		Assert.Equal(5, enemy.hp);
+		Assert.True(round.gameObject.activeSelf);
+
+		round.Init(enemy.thisTrans.position + Vector3.back * 2f, player, enemy, SkillType.Induction);
+		EngineHost.Frame();
+		Assert.Equal(4, enemy.hp);
+	}
+
+	[Fact]
+	public void AMissileAtThePlayerCanOnlyBeDodgedWithTheStick()
+	{
+		Fighter enemy = FirstEnemy();
+		Fighter player = PlayFighterManager.instance.player;
+		Assert.True(Mathf.Abs(player.currentHorizontal) < 0.1f && Mathf.Abs(player.currentVertical) < 0.1f);
+
+		// Whatever the dodge roll of the mission (40% here), a plane flying straight is hit.
+		for (int i = 1; i <= 3; i++)
+		{
+			Bullet missile = PoolingSystem.Instance.InstantiateAPS("NormalMissile").GetComponent<Bullet>();
+			missile.Init(enemy.thisTrans.position, enemy, player, SkillType.Induction);
+			Assert.True(missile.HitCheck(0.1f, true));
+			Assert.Equal(5 - i, player.hp);
+		}
+	}
+}
