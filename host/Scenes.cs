@@ -76,7 +76,94 @@ public static class Scenes
 		foreach (UILabel label in new[] { view._otherAccountLogin, view._facebookLogin, view._backGo })
 			label.transform.parent = EngineHost.Blank(label.name + "Button", view.transform).AddComponent<UISprite>().transform;
 
+		LinkShop((Shop)states[(int)GameState.Shop]);
+		LinkGamble((Gamble)states[(int)GameState.Gamble]);
+		LinkPlayReady((PlayReady)states[(int)GameState.PlayReady]);
+		LinkMissionOffers();
+
 		new GameObject("GameManager").AddComponent<GameManager>();
+	}
+
+	/// <summary>
+	/// The shop's six gear slots; each slot's button hands its plane to BuyPopup, as the scene binds
+	/// it. The buy popup starts hidden.
+	/// </summary>
+	static void LinkShop(Shop shop)
+	{
+		shop._gearSlotGUI = Children<ShopGearSlotGUI>(shop, "GearSlot", 6);
+		foreach (ShopGearSlotGUI slot in shop._gearSlotGUI)
+		{
+			EventDelegate buy = new EventDelegate(shop, "BuyPopup");
+			buy.parameters[0].obj = slot;
+			buy.parameters[0].field = "_planeInfo";
+			EventDelegate.Add(slot.GetComponent<UIButton>().onClick, buy);
+		}
+		shop._buyPopupGUI.gameObject.SetActive(false);
+	}
+
+	/// <summary>
+	/// The lucky shop's two gear and two item slots: a frame holding the contain, whose buy button
+	/// passes the contain to BuyGear or BuyItem. The second contain of each kind waits behind the lock.
+	/// </summary>
+	static void LinkGamble(Gamble gamble)
+	{
+		gamble._gambleGear = Children<UILabel>(gamble, "GambleGear", 2);
+		gamble._gambleGearPrice = Children<UILabel>(gamble, "GambleGearPrice", 2);
+		gamble._gambleItem = Children<UILabel>(gamble, "GambleItem", 2);
+		gamble._gambleItemPrice = Children<UILabel>(gamble, "GambleItemPrice", 2);
+		gamble._gambleGearContain = new GameObject[2];
+		gamble._gambleItemContain = new GameObject[2];
+		gamble._buy = new UILabel[4];
+		for (int i = 0; i < 2; i++)
+		{
+			gamble._gambleGearContain[i] = GambleSlot(gamble, "Gear", i, "BuyGear", out gamble._buy[i]);
+			gamble._gambleItemContain[i] = GambleSlot(gamble, "Item", i, "BuyItem", out gamble._buy[2 + i]);
+		}
+		gamble._gambleGearContain[1].SetActive(false);
+		gamble._gambleItemContain[1].SetActive(false);
+	}
+
+	static GameObject GambleSlot(Gamble gamble, string kind, int index, string handler, out UILabel buyLabel)
+	{
+		GameObject frame = EngineHost.Blank(kind + "Slot" + index, gamble.transform);
+		frame.AddComponent<UISprite>();
+		GameObject contain = EngineHost.Blank(kind + "Contain" + index, frame.transform);
+		GameObject button = EngineHost.Blank(kind + "Buy" + index, contain.transform);
+		button.AddComponent<UISprite>();
+		EventDelegate buy = new EventDelegate(gamble, handler);
+		buy.parameters[0].obj = contain;
+		EventDelegate.Add(button.AddComponent<UIButton>().onClick, buy);
+		buyLabel = EngineHost.Blank("BuyLabel", button.transform).AddComponent<UILabel>();
+		return contain;
+	}
+
+	/// <summary>The reward gear and home shopping popups stay hidden until the game shows them.</summary>
+	static void LinkMissionOffers()
+	{
+		UnityEngine.Object.FindObjectOfType<RewardGearGUI>()._guiObj.SetActive(false);
+		UnityEngine.Object.FindObjectOfType<HomeShopingGUI>()._guiObj.SetActive(false);
+	}
+
+	/// <summary>
+	/// The ready screen's item view: one button per bonus item, named after it, whose click hands the
+	/// button to ChoiceItem. Its buy popup starts hidden.
+	/// </summary>
+	static void LinkPlayReady(PlayReady ready)
+	{
+		ItemSelectView view = EngineHost.Blank("ItemSelectView", ready._readyGUI.transform).AddComponent<ItemSelectView>();
+		List<ItemChoiceButton> buttons = new List<ItemChoiceButton>();
+		foreach (NewItemKind kind in Enum.GetValues(typeof(NewItemKind)))
+		{
+			if (kind == NewItemKind.AssembleItem) continue;
+			ItemChoiceButton button = EngineHost.Blank(kind.ToString(), view.transform).AddComponent<ItemChoiceButton>();
+			button._itemKind = kind;
+			EventDelegate choice = new EventDelegate(view, "ChoiceItem");
+			choice.parameters[0].obj = button;
+			EventDelegate.Add(button.gameObject.AddComponent<UIButton>().onClick, choice);
+			buttons.Add(button);
+		}
+		ready._itemChoiceButtons = buttons.ToArray();
+		view._itemInfoPopup.gameObject.SetActive(false);
 	}
 
 	/// <summary>The blank children that stand in for a serialised array of scene objects.</summary>

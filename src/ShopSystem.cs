@@ -593,8 +593,8 @@ public class ShopSystem : MonoBehaviour
 
     public void Refresh()
     {
-        // Reloads through Init, so the six-hour and clock-error checks run again on the refreshed
-        // data.
-        Init(MsJson.Deserialize(Profile.instance.RefreshShopPlane()) as Dictionary<string, object>);
+        // Reloads through InitLocalAndCloudData, so the six-hour and clock-error checks run again on
+        // the refreshed data.
+        InitLocalAndCloudData(MsJson.Deserialize(Profile.instance.RefreshShopPlane()) as Dictionary<string, object>);
     }
 }

@@ -11,6 +11,8 @@ public class EventDelegate
 	public class Parameter
 	{
 		public UnityEngine.Object obj;
+		/// <summary>When set, the value of this field of obj is passed instead of obj (how a scene binds a member).</summary>
+		public string field;
 		public Type expectedType;
 
 		public Parameter()
@@ -66,7 +68,7 @@ public class EventDelegate
 		Parameter[] pars = parameters;
 		var args = new object[pars.Length];
 		for (int i = 0; i < pars.Length; i++)
-			args[i] = pars[i] != null ? pars[i].obj : null;
+			args[i] = Argument(pars[i]);
 		try
 		{
 			method.Invoke(_target, args);
@@ -76,6 +78,14 @@ public class EventDelegate
 			ExceptionDispatchInfo.Capture(e.InnerException).Throw();
 		}
 		return true;
+	}
+
+	static object Argument(Parameter par)
+	{
+		if (par == null || string.IsNullOrEmpty(par.field) || !par.obj)
+			return par != null ? par.obj : null;
+		FieldInfo info = par.obj.GetType().GetField(par.field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+		return info != null ? info.GetValue(par.obj) : null;
 	}
 
 	MethodInfo FindMethod()
