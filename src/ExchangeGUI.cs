@@ -16,8 +16,10 @@ public class ExchangeGUI : MonoBehaviour
 	/// <summary>The jewel packs of InAppPurchaseSystem's store products.</summary>
 	static readonly int[] JewelPacks = { 20, 50, 160, 400 };
 
-	// Gold and fuel for jewels, {amount, jewels}. The game's code and data hold no rates; these
-	// take 1 jewel = 100 gold (Content.AssembleCostGold / AssembleCostJewel) and 5 jewels a fuel.
+	// Gold and fuel for jewels, {amount, jewels}. Gold goes at the one price the code gives in both
+	// units, assembling for 1000 gold or 10 jewels (Content.AssembleCost*). Fuel has no price in the
+	// code: 5 jewels a fuel sits in what the daily rewards weigh one fuel against (5 or 10 jewels).
+	// Tutorial 122 buys the fourth fuel row as 10 fuel.
 	static readonly int[,] GoldOffers = { { 1000, 10 }, { 3000, 30 }, { 5000, 50 }, { 10000, 100 } };
 	static readonly int[,] FuelOffers = { { 1, 5 }, { 3, 15 }, { 5, 25 }, { 10, 50 } };
 

@@ -41,6 +41,13 @@ public class ShopTests
 		MoneySystem.instance.AddMoney(MoneyKind.Jewel, jewels);
 	}
 
+	/// <summary>The daily bonus may have given jewels already; some cases need an exact purse.</summary>
+	static void SetJewels(int jewels)
+	{
+		MoneySystem.instance.ConsumeMoney(MoneyKind.Jewel, Jewels);
+		MoneySystem.instance.AddMoney(MoneyKind.Jewel, jewels);
+	}
+
 	static string YesNoMessage { get { return MessageBox.instance._yesNoPopup._message.text; } }
 
 	/// <summary>The yes/no popup's right-hand button: OK, or the offer to get more money.</summary>
@@ -121,7 +128,7 @@ public class ShopTests
 	public void ShopRefreshCostsDoublingJewelsAndThenOffersTheJewelExchange()
 	{
 		StartPastMission3();
-		Give(0, 300);
+		SetJewels(300);
 		TestGame.Send("Main", "ShopButton");
 
 		TestGame.Send("Shop", "RefreshButton");
@@ -186,6 +193,314 @@ public class ShopTests
 		Assert.Equal(gold - 500, Gold);
 		Assert.Equal(ShopSystem.instance.planeInfos[5], ((Shop)StateBase.currentState)._gearSlotGUI[5]._planeInfo);
 		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	/// <summary>From the gamble's "not enough jewels" popup, as a player without jewels gets there.</summary>
+	static void OpenJewelExchangeFromGamble()
+	{
+		TestGame.Send("Main", "GambleButton");
+		TestGame.Send("GearBuy0", "OnClick");
+		AnswerRight();
+		Assert.Equal(TextLanguage.GetText("JewelErrorMessage"), YesNoMessage);
+		AnswerRight();
+	}
+
+	static string RowText(GameObject list, string row, string label)
+	{
+		return list.transform.FindChild(row + "/" + label).GetComponent<UILabel>().text;
+	}
+
+	[Fact]
+	public void ExchangeTurnsJewelsIntoGoldAndFuelButBillingAddsNoJewels()
+	{
+		StartPastMission3();
+		OpenJewelExchangeFromGamble();
+		Assert.True(Exchange._exchangeGUI._jewelListObj.activeSelf);
+		SetJewels(0);
+
+		TestGame.Send("_exchangeGUI", "Buy", "2");
+		AnswerRight();
+		EngineHost.Run(1);
+		Assert.Equal(0, Jewels);
+		Assert.Equal(TextLanguage.GetText("BuyFi"), MessageBox.instance._messageLabel.text);
+		TestGame.Tap();
+
+		Give(0, 60);
+		int gold = Gold, fuel = FuelSystem.instance.fuelCount;
+		TestGame.Send("_shopExchange", "GoldButton");
+		TestGame.Send("_exchangeGUI", "Buy", "1");
+		AnswerRight();
+		TestGame.Tap();
+		TestGame.Send("_shopExchange", "FuelButton");
+		TestGame.Send("_exchangeGUI", "Buy", "4");
+		AnswerRight();
+		TestGame.Tap();
+
+		Assert.Equal(gold + 1000, Gold);
+		Assert.Equal(fuel + 10, FuelSystem.instance.fuelCount);
+		Assert.Equal(0, Jewels);
+		Assert.Equal("0", StateMainGUI.instance._jewelLabel.text);
+		TestGame.Send("_shopExchange", "Close");
+		Assert.False(Exchange.gameObject.activeSelf);
+		Assert.Equal(GameState.Gamble, StateBase.gameState);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void ExchangeRatesFollowTheAssembleCostAndTheFuelTutorial()
+	{
+		StartPastMission3();
+		OpenJewelExchangeFromGamble();
+		ExchangeGUI exchange = Exchange._exchangeGUI;
+
+		// Gold at the assemble cost's 1000 gold for 10 jewels.
+		Assert.Equal(Content.AssembleCostGold / Content.AssembleCostJewel, int.Parse(RowText(exchange._goldListObj, "Gold_list1", "Amount")) / int.Parse(RowText(exchange._goldListObj, "Gold_list1", "Price")));
+		// Tutorial 122 buys the fourth fuel row as 10 fuel.
+		Assert.Equal("10", RowText(exchange._fuelListObj, "Energy_list4", "Amount"));
+		Assert.Equal(new[] { "20", "50", "160", "400" }, Enumerable.Range(1, 4).Select(n => RowText(exchange._jewelListObj, "Jewel_list" + n, "Amount")));
+	}
+
+	[Fact]
+	public void ExchangeWithTooFewJewelsTakesNothingAndOffersJewels()
+	{
+		StartPastMission3();
+		OpenJewelExchangeFromGamble();
+		SetJewels(4);
+		int fuel = FuelSystem.instance.fuelCount;
+
+		TestGame.Send("_shopExchange", "FuelButton");
+		TestGame.Send("_exchangeGUI", "Buy", "1");
+		AnswerRight();
+		Assert.Equal(TextLanguage.GetText("JewelErrorMessage"), YesNoMessage);
+		AnswerRight();
+
+		Assert.Equal(4, Jewels);
+		Assert.Equal(fuel, FuelSystem.instance.fuelCount);
+		Assert.True(Exchange._exchangeGUI._jewelListObj.activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void APaidJewelPurchaseAddsItsPack()
+	{
+		StartPastMission3();
+		OpenJewelExchangeFromGamble();
+		SetJewels(0);
+
+		GoogleIAB.SetNextPurchaseSucceeds();
+		TestGame.Send("_exchangeGUI", "Buy", "3");
+		AnswerRight();
+		EngineHost.Run(1);
+		Assert.Equal(160, Jewels);
+		Assert.Equal(TextLanguage.GetText("BuyScs"), MessageBox.instance._messageLabel.text);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	/// <summary>Main, the map's next button, then the ready screen with its item buttons.</summary>
+	static void OpenPlayReady()
+	{
+		TestGame.Send("Main", "PlayButton");
+		EngineHost.Run(1);
+		TestGame.Send("ScenarioMap", "NextButton");
+		EngineHost.Run(1);
+		// The map's own faults belong to the missions' jobs.
+		EngineHost.Exceptions.Clear();
+		Assert.Equal(GameState.PlayReady, StateBase.gameState);
+	}
+
+	[Fact]
+	public void ItemsAreBoughtForGoldBeforeAMission()
+	{
+		StartPastMission3();
+		OpenPlayReady();
+		Give(500, 0);
+		int gold = Gold;
+
+		TestGame.Send("Exp100", "OnClick");
+		Assert.Equal(TextLanguage.GetText("Exp100"), Object.FindObjectOfType<ItemInfoPopupGUI>()._itemName.text);
+		TestGame.Send("_itemInfoPopup", "BuyItem");
+		AnswerRight();
+		TestGame.Send("_itemInfoPopup", "BuyItem");
+		AnswerRight();
+
+		Assert.Equal(2, ItemManager.instance.GetItemCount(NewItemKind.Exp100));
+		Assert.Equal(gold - 2 * 100, Gold);
+		Assert.Contains("\"Exp100\":2", Profile.instance.ItemList);
+		TestGame.Send("_itemInfoPopup", "Close");
+		TestGame.Send("Exp100", "OnClick");
+		Assert.Equal(new[] { NewItemKind.Exp100 }, ItemManager.instance.selectItems);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void ItemWithTooLittleGoldOpensTheGoldExchange()
+	{
+		StartPastMission3();
+		OpenPlayReady();
+		MoneySystem.instance.ConsumeMoney(MoneyKind.Gold, Gold);
+		MoneySystem.instance.AddMoney(MoneyKind.Gold, 199);
+
+		TestGame.Send("Exp200", "OnClick");
+		Assert.Equal("200", Object.FindObjectOfType<ItemInfoPopupGUI>()._goldPrice.text);
+		TestGame.Send("_itemInfoPopup", "BuyItem");
+		Assert.Equal(TextLanguage.GetText("GoldErrorMessage"), YesNoMessage);
+		AnswerRight();
+
+		Assert.True(Exchange._exchangeGUI._goldListObj.activeSelf);
+		Assert.Equal(0, ItemManager.instance.GetItemCount(NewItemKind.Exp200));
+		Assert.Equal(199, Gold);
+		TestGame.Send("_shopExchange", "Close");
+		Assert.Equal(GameState.PlayReady, StateBase.gameState);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	static void SpendFuel(int count)
+	{
+		FuelSystem.instance.AddPlayCount(count);
+		for (int i = 0; i < count; i++)
+			FuelSystem.instance.ConsumePlayCount(1);
+	}
+
+	[Fact]
+	public void AfterTenFuelSpentAndMission18AWonMissionRewardsABOrSPlane()
+	{
+		StartPastMission3();
+		SpendFuel(10);
+		int planes = PlaneInventory.instance.planes.Count;
+		WinMission("2");
+		Assert.Equal(planes, PlaneInventory.instance.planes.Count);
+		var before = PlaneInventory.instance.planes.Keys.ToList();
+
+		WinMission("18");
+
+		PlaneInfo reward = PlaneInventory.instance.planes.Where(p => !before.Contains(p.Key)).Single().Value;
+		Assert.Contains(reward.gearClass, new[] { GearClass.B, GearClass.S });
+		Assert.True(RewardGearGUI.instance._guiObj.activeSelf);
+		Assert.Equal(0, FuelSystem.instance.totalConsumeFuel);
+		TestGame.Send("RewardGearGUI", "Close");
+		Assert.False(RewardGearGUI.instance._guiObj.activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void NoRewardPlaneBeforeAnyFuelIsSpentOrOnMission3()
+	{
+		StartPastMission3();
+		int planes = PlaneInventory.instance.planes.Count;
+		WinMission("18");
+		SpendFuel(10);
+		WinMission("3");
+
+		Assert.Equal(planes, PlaneInventory.instance.planes.Count);
+		Assert.Equal(10, FuelSystem.instance.totalConsumeFuel);
+		Assert.False(RewardGearGUI.instance._guiObj.activeSelf);
+	}
+
+	[Fact]
+	public void HomeShoppingOffersAPlaneAt70PercentFromLevel20()
+	{
+		StartPastMission3();
+		for (int i = 0; i < 6; i++)
+			WinMission("2");
+		Assert.False(HomeShopingGUI.Instance._guiObj.activeSelf);
+
+		RaiseLevel(20);
+		for (int i = 0; i < 40 && !HomeShopingGUI.Instance._guiObj.activeSelf; i++)
+			WinMission("2");
+		Assert.True(HomeShopingGUI.Instance._guiObj.activeSelf);
+
+		Give(20000, 500);
+		int gold = Gold, jewels = Jewels, planes = PlaneInventory.instance.planes.Count;
+		int price = int.Parse(HomeShopingGUI.Instance._price.text);
+		TestGame.Send("HomeShopingGUI", "BuyButton");
+		AnswerRight();
+
+		Assert.Equal((int)(price * 0.7f), (gold - Gold) + (jewels - Jewels));
+		Assert.Equal(planes + 1, PlaneInventory.instance.planes.Count);
+		Assert.False(HomeShopingGUI.Instance._guiObj.activeSelf);
+		Assert.Equal(1, Profile.instance.GetRandomeShopOpenCount());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void GambleDrawsAPlaneForJewelsAndItemsForGold()
+	{
+		StartPastMission3();
+		Give(300, 40);
+		int gold = Gold, jewels = Jewels, planes = PlaneInventory.instance.planes.Count;
+		int items = System.Enum.GetValues(typeof(NewItemKind)).Cast<NewItemKind>().Sum(k => ItemManager.instance.GetItemCount(k));
+		TestGame.Send("Main", "GambleButton");
+		Assert.Equal(GameState.Gamble, StateBase.gameState);
+		GambleResultGUI result = ((Gamble)StateBase.currentState)._gambleResultGUI;
+
+		for (int i = 0; i < 2; i++)
+		{
+			TestGame.Send("GearBuy0", "OnClick");
+			AnswerRight();
+			Assert.True(result._gearResult.activeSelf);
+			Assert.False(string.IsNullOrEmpty(result._gearName.text));
+			TestGame.Send("_gambleResultGUI", "IdentifyButton");
+			TestGame.Send("ItemBuy0", "OnClick");
+			AnswerRight();
+			Assert.True(result._itemResult.activeSelf);
+			TestGame.Send("_gambleResultGUI", "IdentifyButton");
+		}
+
+		Assert.Equal(jewels - 40, Jewels);
+		Assert.Equal(gold - 300, Gold);
+		Assert.Equal(planes + 2, PlaneInventory.instance.planes.Count);
+		Assert.True(System.Enum.GetValues(typeof(NewItemKind)).Cast<NewItemKind>().Sum(k => ItemManager.instance.GetItemCount(k)) >= items + 2);
+		Assert.Contains("\"G1OpenState\":1", Profile.instance.GambleData);
+		Assert.Contains("\"GearOpenCount\":2", Profile.instance.GambleData);
+		Assert.False(result.gameObject.activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void GambleRefreshDoublesAndTheLockOpensAtLevel35ForGold()
+	{
+		StartPastMission3();
+		SetJewels(3);
+		Give(100, 0);
+		int gold = Gold;
+		TestGame.Send("Main", "GambleButton");
+		Gamble gamble = (Gamble)StateBase.currentState;
+
+		TestGame.Send("Gamble", "RefreshButton");
+		AnswerRight();
+		TestGame.Send("Gamble", "RefreshButton");
+		Assert.Equal(string.Format(TextLanguage.GetText("RefreshMessage"), 2, 0), YesNoMessage);
+		AnswerRight();
+		Assert.Equal(0, Jewels);
+		Assert.Equal(2, GambleSystem.instance.refreshCount);
+
+		TestGame.Send("Gamble", "LockButton");
+		Assert.Equal(string.Format(TextLanguage.GetText("MsgPlayerLevelShort"), 35), YesNoMessage);
+		TestGame.Send("_yesNoPopup", "IdentifyButton");
+		Assert.False(gamble._gambleGearContain[1].activeSelf);
+		RaiseLevel(35);
+		TestGame.Send("Gamble", "LockButton");
+		AnswerRight();
+
+		Assert.False(GambleSystem.instance.isLock);
+		Assert.Equal(gold - 50, Gold);
+		Assert.True(gamble._gambleGearContain[1].activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void GambleGearClassesFollowTheirOdds()
+	{
+		StartPastMission3();
+		var counts = new Dictionary<GearClass, int>();
+		for (int i = 0; i < 1000; i++)
+			GambleSystem.instance.OpenGearGamble(0, plane => counts[plane.gearClass] = counts.GetValueOrDefault(plane.gearClass) + 1);
+
+		// B 50%, S 38%, G 10%, P 2%, each bound four spreads away over 1000 draws.
+		Assert.InRange(counts[GearClass.B], 430, 570);
+		Assert.InRange(counts[GearClass.S], 320, 440);
+		Assert.InRange(counts[GearClass.G], 62, 138);
+		Assert.InRange(counts[GearClass.P], 3, 40);
 	}
 
 	static void RaiseLevel(int level)
