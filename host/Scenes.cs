@@ -137,11 +137,21 @@ public static class Scenes
 		return contain;
 	}
 
-	/// <summary>The reward gear and home shopping popups stay hidden until the game shows them.</summary>
+	/// <summary>
+	/// The reward gear and home shopping popups: their labels and model point are parts of the window,
+	/// which stays hidden until the game shows it.
+	/// </summary>
 	static void LinkMissionOffers()
 	{
-		UnityEngine.Object.FindObjectOfType<RewardGearGUI>()._guiObj.SetActive(false);
-		UnityEngine.Object.FindObjectOfType<HomeShopingGUI>()._guiObj.SetActive(false);
+		RewardGearGUI reward = UnityEngine.Object.FindObjectOfType<RewardGearGUI>();
+		HomeShopingGUI home = UnityEngine.Object.FindObjectOfType<HomeShopingGUI>();
+		foreach ((Component popup, GameObject window) in new (Component, GameObject)[] { (reward, reward._guiObj), (home, home._guiObj) })
+		{
+			for (int i = popup.transform.childCount - 1; i >= 0; i--)
+				if (popup.transform.GetChild(i) != window.transform)
+					popup.transform.GetChild(i).parent = window.transform;
+			window.SetActive(false);
+		}
 	}
 
 	/// <summary>
