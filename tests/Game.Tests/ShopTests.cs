@@ -489,6 +489,27 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void GambleResetsOnlyAfterEightWholeHours()
+	{
+		StartPastMission3();
+		System.DateTime now = System.DateTime.Now;
+
+		foreach ((double hours, bool reset) in new[] { (7.99, false), (8.0, true) })
+		{
+			var data = MsJson.Deserialize(Profile.instance.GambleData) as Dictionary<string, object>;
+			var gamble = (Dictionary<string, object>)data["Gamble"];
+			gamble["GambleLastRfrsTime"] = now.AddHours(-hours).ToString("yyyy-MM-dd HH:mm:ss");
+			gamble["GambleRefreshCount"] = 2L;
+			gamble["G1OpenState"] = 1L;
+			GambleSystem.instance.InitLocalAndCloudData(data);
+
+			Assert.Equal(reset ? 0 : 2, GambleSystem.instance.refreshCount);
+			Assert.Equal(!reset, GambleSystem.instance.isGearOpen1);
+		}
+		Assert.Equal(now.Hour / 8 * 8, GambleSystem.instance.lastRefreshTime.Hour);
+	}
+
+	[Fact]
 	public void GambleGearClassesFollowTheirOdds()
 	{
 		StartPastMission3();
