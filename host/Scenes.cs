@@ -83,6 +83,9 @@ public static class Scenes
 		LinkRanking(states);
 		LinkScenarioMap((ScenarioMap)states[(int)GameState.ScenarioMap]);
 		LinkPlayReady((PlayReady)states[(int)GameState.PlayReady]);
+		LinkShop((Shop)states[(int)GameState.Shop]);
+		LinkGamble((Gamble)states[(int)GameState.Gamble]);
+		LinkMissionOffers();
 
 		new GameObject("GameManager").AddComponent<GameManager>();
 	}
@@ -208,8 +211,78 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// The ready screen's item buttons, one per bonus item, named after it; a button's click goes to
-	/// the item view with the button. The tutorial points at the workmanship item's button.
+	/// The shop's six gear slots; each slot's button hands its plane to BuyPopup, as the scene binds
+	/// it. The buy popup starts hidden.
+	/// </summary>
+	static void LinkShop(Shop shop)
+	{
+		shop._gearSlotGUI = Children<ShopGearSlotGUI>(shop, "GearSlot", 6);
+		foreach (ShopGearSlotGUI slot in shop._gearSlotGUI)
+		{
+			EventDelegate buy = new EventDelegate(shop, "BuyPopup");
+			buy.parameters[0].obj = slot;
+			buy.parameters[0].field = "_planeInfo";
+			EventDelegate.Add(slot.GetComponent<UIButton>().onClick, buy);
+		}
+		shop._buyPopupGUI.gameObject.SetActive(false);
+	}
+
+	/// <summary>
+	/// The lucky shop's two gear and two item slots: a frame holding the contain, whose buy button
+	/// passes the contain to BuyGear or BuyItem. The second contain of each kind waits behind the lock.
+	/// </summary>
+	static void LinkGamble(Gamble gamble)
+	{
+		gamble._gambleGear = Children<UILabel>(gamble, "GambleGear", 2);
+		gamble._gambleGearPrice = Children<UILabel>(gamble, "GambleGearPrice", 2);
+		gamble._gambleItem = Children<UILabel>(gamble, "GambleItem", 2);
+		gamble._gambleItemPrice = Children<UILabel>(gamble, "GambleItemPrice", 2);
+		gamble._gambleGearContain = new GameObject[2];
+		gamble._gambleItemContain = new GameObject[2];
+		gamble._buy = new UILabel[4];
+		for (int i = 0; i < 2; i++)
+		{
+			gamble._gambleGearContain[i] = GambleSlot(gamble, "Gear", i, "BuyGear", out gamble._buy[i]);
+			gamble._gambleItemContain[i] = GambleSlot(gamble, "Item", i, "BuyItem", out gamble._buy[2 + i]);
+		}
+		gamble._gambleGearContain[1].SetActive(false);
+		gamble._gambleItemContain[1].SetActive(false);
+	}
+
+	static GameObject GambleSlot(Gamble gamble, string kind, int index, string handler, out UILabel buyLabel)
+	{
+		GameObject frame = EngineHost.Blank(kind + "Slot" + index, gamble.transform);
+		frame.AddComponent<UISprite>();
+		GameObject contain = EngineHost.Blank(kind + "Contain" + index, frame.transform);
+		GameObject button = EngineHost.Blank(kind + "Buy" + index, contain.transform);
+		button.AddComponent<UISprite>();
+		EventDelegate buy = new EventDelegate(gamble, handler);
+		buy.parameters[0].obj = contain;
+		EventDelegate.Add(button.AddComponent<UIButton>().onClick, buy);
+		buyLabel = EngineHost.Blank("BuyLabel", button.transform).AddComponent<UILabel>();
+		return contain;
+	}
+
+	/// <summary>
+	/// The reward gear and home shopping popups: their labels and model point are parts of the window,
+	/// which stays hidden until the game shows it.
+	/// </summary>
+	static void LinkMissionOffers()
+	{
+		RewardGearGUI reward = UnityEngine.Object.FindObjectOfType<RewardGearGUI>();
+		HomeShopingGUI home = UnityEngine.Object.FindObjectOfType<HomeShopingGUI>();
+		foreach ((Component popup, GameObject window) in new (Component, GameObject)[] { (reward, reward._guiObj), (home, home._guiObj) })
+		{
+			for (int i = popup.transform.childCount - 1; i >= 0; i--)
+				if (popup.transform.GetChild(i) != window.transform)
+					popup.transform.GetChild(i).parent = window.transform;
+			window.SetActive(false);
+		}
+	}
+
+	/// <summary>
+	/// The ready screen's item view: one button per bonus item, named after it, whose click hands the
+	/// button to ChoiceItem. Its buy popup starts hidden; the tutorial points at the workmanship item's button.
 	/// </summary>
 	static void LinkPlayReady(PlayReady ready)
 	{
@@ -228,6 +301,7 @@ public static class Scenes
 		ready._itemChoiceButtons = buttons.ToArray();
 		UnityEngine.Object.Destroy(ready._workmanshipItemBtn.gameObject);
 		ready._workmanshipItemBtn = buttons.Find(b => b._itemKind == NewItemKind.Workmanship100).transform;
+		view._itemInfoPopup.gameObject.SetActive(false);
 	}
 
 	/// <summary>
