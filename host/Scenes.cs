@@ -76,7 +76,27 @@ public static class Scenes
 		foreach (UILabel label in new[] { view._otherAccountLogin, view._facebookLogin, view._backGo })
 			label.transform.parent = EngineHost.Blank(label.name + "Button", view.transform).AddComponent<UISprite>().transform;
 
+		LinkOption((Option)states[(int)GameState.Option]);
+		LinkBackKey(states[(int)GameState.Play], result);
+
 		new GameObject("GameManager").AddComponent<GameManager>();
+	}
+
+	/// <summary>The option screen hides its help button through the help label's parent widget.</summary>
+	static void LinkOption(Option option)
+	{
+		option._helpLabel.transform.parent = EngineHost.Blank("HelpButton", option.transform).AddComponent<UISprite>().transform;
+	}
+
+	/// <summary>
+	/// The back key answers the pause view in play, the result panel and the reward gear popup only
+	/// while they show, so they start hidden.
+	/// </summary>
+	static void LinkBackKey(StateBase play, PlayResultView result)
+	{
+		play.transform.FindChild("PlayGUI").GetComponent<PlayGUI>()._stopOptionView.SetActive(false);
+		result._view.SetActive(false);
+		GameObject.Find("RewardGearGUI").GetComponent<RewardGearGUI>()._guiObj.SetActive(false);
 	}
 
 	/// <summary>The blank children that stand in for a serialised array of scene objects.</summary>

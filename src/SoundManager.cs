@@ -79,6 +79,8 @@ public class SoundManager : MonoBehaviour
 		_guiAudioSource.playOnAwake = false;
 		_bgmAudioSource.playOnAwake = false;
 		_bgmAudioSource.loop = true;
+
+		EventFunction.effectSoundEnable = SetEffectSound;
 	}
 
 	static AudioClip Clip(AudioClip clip, string path)
@@ -148,9 +150,17 @@ public class SoundManager : MonoBehaviour
 		bool sound = PlayerPrefs.GetInt("Sound") == 0;
 
 		_bgmAudioSource.mute = !music;
-		_guiAudioSource.mute = !sound;
-
 		_audioMixer.SetFloat("bgmVolume", music ? 0 : -80);
-		_audioMixer.SetFloat("effectVolume", sound ? -5 : -80);
+
+		SetEffectSound(sound);
+	}
+
+	/// <summary>
+	/// Effect sounds on or off, as Option's sound button reports through EventFunction.effectSoundEnable.
+	/// </summary>
+	void SetEffectSound(bool enable)
+	{
+		_guiAudioSource.mute = !enable;
+		_audioMixer.SetFloat("effectVolume", enable ? -5 : -80);
 	}
 }

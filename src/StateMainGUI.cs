@@ -1,4 +1,4 @@
-// The game's own menu frame (missing from the sources): the money and fuel bar, the option, ranking and cloud buttons, and the exchange popup.
+// The game's own menu frame (missing from the sources): the money and fuel bar, the option, ranking and cloud buttons, the exchange popup and the back key outside play.
 using UnityEngine;
 using DuelX;
 
@@ -33,6 +33,8 @@ public class StateMainGUI : MonoBehaviour
 
 	public ShopExchangeGUI _shopExchange;
 
+	private IPopup _topPopup;
+
 	void Awake()
 	{
 		_goldLabel.transform.parent = _topBar.transform;
@@ -47,6 +49,23 @@ public class StateMainGUI : MonoBehaviour
 		FuelSystem.instance.setAddFuelNextTime = SetFuelTime;
 
 		ShowGUI(false);
+	}
+
+	/// <summary>
+	/// The back key outside play closes the top popup, as its close button does. Play, the result
+	/// screen and the reward gear popup answer the key themselves; a top that changed since the last
+	/// frame was closed by one of them.
+	/// </summary>
+	void Update()
+	{
+		IPopup top = PopupManager.getInstance.GetTop();
+		if (Input.GetKeyUp(KeyCode.Escape) && top != null && top == _topPopup && StateBase.gameState != GameState.Play
+			&& !(top is PlayResultView) && !(top is RewardGearGUI))
+		{
+			top.Close();
+			top = PopupManager.getInstance.GetTop();
+		}
+		_topPopup = top;
 	}
 
 	public void ShowGUI(bool show)
