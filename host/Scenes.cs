@@ -86,6 +86,8 @@ public static class Scenes
 		LinkShop((Shop)states[(int)GameState.Shop]);
 		LinkGamble((Gamble)states[(int)GameState.Gamble]);
 		LinkMissionOffers();
+		LinkOption((Option)states[(int)GameState.Option]);
+		LinkBackKey(states[(int)GameState.Play]);
 
 		new GameObject("GameManager").AddComponent<GameManager>();
 	}
@@ -351,6 +353,18 @@ public static class Scenes
 			effect.AddComponent<TweenScale>();
 			effect.AddComponent<TweenScale>();
 		}
+	}
+
+	/// <summary>The option screen hides its help button through the help label's parent widget.</summary>
+	static void LinkOption(Option option)
+	{
+		option._helpLabel.transform.parent = EngineHost.Blank("HelpButton", option.transform).AddComponent<UISprite>().transform;
+	}
+
+	/// <summary>The back key answers the pause view in play only while it shows, so it starts hidden.</summary>
+	static void LinkBackKey(StateBase play)
+	{
+		play.transform.FindChild("PlayGUI").GetComponent<PlayGUI>()._stopOptionView.SetActive(false);
 	}
 
 	/// <summary>The blank children that stand in for a serialised array of scene objects.</summary>

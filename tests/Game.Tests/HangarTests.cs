@@ -252,8 +252,11 @@ public class HangarTests
 		Assert.Equal("10", view._jewelCost.text);
 
 		// Less than 1000 gold and no jewels pay for neither: the popup stays for the other currency.
-		int gold = MoneySystem.instance.GetMoney(MoneyKind.Gold);
-		Assert.True(gold < 1000 && MoneySystem.instance.GetMoney(MoneyKind.Jewel) < 10);
+		// The daily bonus is random: the purse is set to 50 gold and no jewels.
+		MoneySystem money = MoneySystem.instance;
+		money.ConsumeMoney(MoneyKind.Gold, money.GetMoney(MoneyKind.Gold) - 50);
+		money.ConsumeMoney(MoneyKind.Jewel, money.GetMoney(MoneyKind.Jewel));
+		int gold = 50;
 		TestGame.Send("_mainGearView", "AssembleGoldButton");
 		TestGame.Send("_mainGearView", "AssembleJewelButton");
 		Assert.True(view._assembleCostPopup.activeSelf);

@@ -29,7 +29,7 @@ public class MissionScreenTests
 
 		TestGame.Send("1-2", "ChoiceNode");
 		EngineHost.Run(1);
-		Assert.False(stage._scenarioInfoGUI.gameObject.activeSelf);
+		Assert.NotEqual("2", ScenarioManager.instance.currentMissionID);
 		TestGame.Send("1-1", "ChoiceNode");
 		EngineHost.Run(1);
 		ScenarioInfoGUI info = stage._scenarioInfoGUI;
