@@ -23,7 +23,7 @@ public class InAppPurchaseSystem : MonoBehaviour
 	
 	public string GetPrice(int itemValue)
 	{
-		if(!_initFinish || _price.Length < 4)
+		if(!_initFinish)
 			return string.Empty;
 
 		string _itemPrice = string.Empty;

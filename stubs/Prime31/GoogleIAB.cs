@@ -40,7 +40,11 @@ namespace Prime31
 
 		public static void queryInventory(string[] skus)
 		{
-			GoogleIABManager.PostQueryInventorySucceeded(new List<GooglePurchase>(_owned), new List<GoogleSkuInfo>());
+			// Every queried product is listed; this store has no price list, so each price is blank.
+			List<GoogleSkuInfo> details = new List<GoogleSkuInfo>();
+			foreach (string sku in skus)
+				details.Add(new GoogleSkuInfo());
+			GoogleIABManager.PostQueryInventorySucceeded(new List<GooglePurchase>(_owned), details);
 		}
 
 		public static void consumeProduct(string sku)
