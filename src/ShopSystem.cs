@@ -254,7 +254,7 @@ public class ShopSystem : MonoBehaviour
     public void BuyRequest(PlaneInfo planeInfo, MoneyKind moneyKind, EventCall callback)
     {
         DailyMissionSystem.instance.dailyMission.AddBuyShopGear(1);
-        PlaneInventory.instance.AddPlane(planeInfo);
+        PlaneInventory.instance.AddPlane(new PlaneInfo(planeInfo));
         
         if (moneyKind == MoneyKind.Gold)
         {
