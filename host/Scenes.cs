@@ -110,7 +110,8 @@ public static class Scenes
 
 	/// <summary>
 	/// The hangar: the skill slots of its panels show four icons; the gear list prefab has pages of
-	/// three by three cells, whose "chosen" mark starts hidden; the detail prefab has three grade rows.
+	/// three by three cells ("GearCell"), whose "chosen" mark starts hidden; the detail prefab has three
+	/// grade rows.
 	/// </summary>
 	static void LinkHangar(Info info)
 	{
@@ -122,6 +123,7 @@ public static class Scenes
 		GearListView gearList = Resources.Load<GameObject>("Prefab/GUI/GearListView").AddComponent<GearListView>();
 		gearList._tableWidthCellCount = 3;
 		gearList._tableHeightCellCount = 3;
+		gearList._cellPrefab.name = "GearCell";
 		PlaneCell cell = gearList._cellPrefab.AddComponent<PlaneCell>();
 		cell._choiceGUI.SetActive(false);
 		SkillIcons(cell._skillSlotInfoGUI);
@@ -129,6 +131,19 @@ public static class Scenes
 		DetailGearInfoGUI detail = Resources.Load<GameObject>("Prefab/GUI/DetailGearInfo").AddComponent<DetailGearInfoGUI>();
 		detail._gradeStats = Children<StatValueGUI>(detail, "GradeStat", 3);
 		SkillIcons(detail._skillSlot);
+
+		// The collection has pages of three by three cells; a cell's level and assembly badges, which
+		// the collection hides, sit on their own frames; the stats panel shows only for a chosen cell.
+		CollectionViewGUI collection = Resources.Load<GameObject>("Prefab/GUI/CollectionViewGUI").AddComponent<CollectionViewGUI>();
+		collection._tableWidthCellCount = 3;
+		collection._tableHeightCellCount = 3;
+		collection._gearinfo.SetActive(false);
+		collection._cellPrefab.name = "CollectionCell";
+		PlaneCell entry = collection._cellPrefab.AddComponent<PlaneCell>();
+		entry._choiceGUI.SetActive(false);
+		SkillIcons(entry._skillSlotInfoGUI);
+		entry._level.transform.parent = EngineHost.Blank("LevelBadge", entry.transform).transform;
+		entry._assembleCountText.transform.parent = EngineHost.Blank("AssembleBadge", entry.transform).transform;
 	}
 
 	static void SkillIcons(SkillSlotInfoGUI slot)

@@ -253,6 +253,14 @@ public class PlaneInventory : MonoBehaviour {
                 _collectionIds.Add((int)((long)(collectionList[i])));
             }
         }
+        else
+        {
+            // As Init does when the server has no list: the owned planes' kinds seed the collection.
+            for (int i = 0; i < _planeIndexList.Count; i++)
+            {
+                CheckCollectionUpdate(_planeList[_planeIndexList[i]].planeKind);
+            }
+        }
     }
 
     /// <summary>
