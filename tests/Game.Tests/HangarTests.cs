@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Brasavel;
 using DuelX;
 using UnityEngine;
@@ -19,11 +20,91 @@ public class HangarTests
 		EngineHost.Run(2);
 	}
 
+	/// <summary>Host input lines, one after the other (README).</summary>
+	static void Play(params string[] lines)
+	{
+		foreach (string line in lines)
+		{
+			string[] words = line.Split(' ');
+			if (words[0] == "wait") EngineHost.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
+			else if (words[0] == "tap") TestGame.Tap();
+			else TestGame.Send(words[0], words[1], words.Length > 2 ? words[2] : null);
+		}
+	}
+
+	/// <summary>
+	/// A new player past tutorial 113 wins missions 1 to 3 from the map with the debug hook (the item,
+	/// dodge and booster lessons on the way) and goes back to Main, where the shop opens.
+	/// </summary>
+	static string StartPastMission3()
+	{
+		string dataPath = TestGame.StartPastFirstTutorial();
+		string[] win = { "GameManager MissionClear", "wait 3", "tap", "wait 6", "PlayResultView NextButton", "wait 3" };
+		Play("1-1 ChoiceNode", "wait 1", "ScenarioMap NextButton", "wait 3", "tap", "wait 1", "Workmanship100 OnClick", "wait 5",
+			"PlayResultView NextButton", "wait 2", "PlayReady GameStartButton", "wait 3", "tap", "wait 2");
+		Play(win);
+		Play("tap", "wait 2");
+		Play(win);
+		Play("tap", "wait 1", "ScenarioMap NextButton", "wait 3", "PlayReady GameStartButton", "wait 3", "tap", "wait 2");
+		Play(win);
+		Play("tap", "wait 1", "ScenarioMap NextButton", "wait 3", "PlayReady GameStartButton", "wait 3", "tap", "wait 3", "tap", "wait 2");
+		Play(win);
+		// Mission 3's race starts its clock three seconds after the opening line.
+		Play("tap", "wait 4");
+		Play(win);
+		// Closes the score upload's offline answer.
+		Play("tap");
+		Assert.True(ScenarioManager.instance.scenarioData["3"]._rewardCompletion);
+		TestGame.BackToMain();
+		EngineHost.Run(2);
+		EngineHost.Exceptions.Clear();
+		return dataPath;
+	}
+
+	/// <summary>
+	/// The shop of this period offers the given planes; the player, with gold for them (the daily
+	/// bonus and more missions would pay it), buys them from its first slots and goes back to Main.
+	/// </summary>
+	static void BuyPlanes(params int[] kinds)
+	{
+		var data = MsJson.Deserialize(Profile.instance.ShopData) as Dictionary<string, object>;
+		((Dictionary<string, object>)data["Shop"])["ShopPlaneList"] = kinds.Concat(new[] { 41, 42, 43, 44, 45, 46 }).Take(6).ToList();
+		Profile.instance.ShopData = MsJson.Serialize(data);
+		ShopSystem.instance.InitLocalAndCloudData(MsJson.Deserialize(Profile.instance.ShopData) as Dictionary<string, object>);
+		MoneySystem.instance.AddMoney(MoneyKind.Gold, kinds.Sum(kind => PlaneManager.instance.GetPlaneInfo(kind).goldPrice));
+
+		Play("Main ShopButton");
+		for (int i = 0; i < kinds.Length; i++)
+			Play("GearSlot" + i + " OnClick", "_buyPopupGUI BuyButton", "tap");
+		Play("Shop BackButton", "wait 1");
+	}
+
+	static PlaneInfo Current { get { return PlaneInventory.instance.currentPlaneInfo; } }
+
+	static int Gold { get { return MoneySystem.instance.GetMoney(MoneyKind.Gold); } }
+
 	/// <summary>The saved copy of a plane in the profile's plane list.</summary>
 	static Dictionary<string, object> SavedPlane(int uid)
 	{
 		Dictionary<string, object> list = (Dictionary<string, object>)MsJson.Deserialize(Profile.instance.planeList);
 		return (Dictionary<string, object>)list[uid.ToString()];
+	}
+
+	/// <summary>The planes on the gear list's page, in order.</summary>
+	static List<PlaneInfo> Shown(GearListView list)
+	{
+		List<PlaneInfo> shown = new List<PlaneInfo>();
+		for (int i = 0; i < list._uiGrid.transform.childCount; i++)
+		{
+			PlaneCell cell = list._uiGrid.transform.GetChild(i).GetComponent<PlaneCell>();
+			if (cell) shown.Add(cell.planeInfo);
+		}
+		return shown;
+	}
+
+	static int[] Kinds(IEnumerable<PlaneInfo> planes)
+	{
+		return planes.Select(plane => plane.planeKind).ToArray();
 	}
 
 	[Fact]
@@ -118,151 +199,190 @@ public class HangarTests
 	}
 
 	[Fact]
-	public void HangarShowsTheCurrentPlaneAndBackReturnsToMain()
+	public void ArrowsAndTheListChangeTheCurrentPlaneAndTheProfileKeepsIt()
 	{
-		StartInHangar();
+		string dataPath = StartPastMission3();
+		// Sparrow Mk.I and Mk.II join the starter, Sparrow Mk.III.
+		BuyPlanes(1, 2);
+		PlaneInventory inventory = PlaneInventory.instance;
+		Play("Main InfoButton", "wait 2");
 		Info info = (Info)StateBase.currentState;
-		Assert.Equal(GameState.Info, StateBase.gameState);
-		Assert.Equal("Hangar", info._titleLabel.text);
-		Assert.Same(PlaneInventory.instance.currentPlaneInfo, info._gearInfoGUI.planeInfo);
 		Assert.Equal("Sparrow Mk.III", info._gearInfoGUI._planeName.text);
-		// The only plane is the first: no left arrow, and right finds nothing further.
 		Assert.False(info._left.activeSelf);
-		TestGame.Send("Info", "RightButton");
-		Assert.Same(PlaneInventory.instance.currentPlaneInfo, info._gearInfoGUI.planeInfo);
 
-		TestGame.Send("Info", "ViewButton");
-		Assert.False(info._infoGUIAll.activeSelf);
-		TestGame.Send("Info", "ViewButton");
+		Play("Info RightButton", "Info RightButton", "wait 1");
+		Assert.Equal(2, Current.planeKind);
+		Assert.Same(Current, PlayFighterManager.instance.player.planeInfo);
+		Assert.Equal("Sparrow Mk.II", info._gearInfoGUI._planeName.text);
+		Assert.Equal(inventory.PlaneInfoToUID(Current), Profile.instance.currentPlaneUID);
+		Assert.False(info._right.activeSelf);
+		Play("Info LeftButton", "wait 1");
+		Assert.Equal(1, Current.planeKind);
+		Assert.True(info._left.activeSelf && info._right.activeSelf);
+
+		// The list opens in level order: the starter, with the missions' workmanship, comes first.
+		Play("Info ShowPlaneListView", "wait 1", "GearCell(Clone) OnClick", "wait 1");
+		Assert.Equal(3, Current.planeKind);
+		Assert.Equal("Sparrow Mk.III", info._gearInfoGUI._planeName.text);
+		Assert.Equal(inventory.PlaneInfoToUID(Current), Profile.instance.currentPlaneUID);
 		Assert.True(info._infoGUIAll.activeSelf);
-
-		TestGame.Send("Info", "BackButton");
+		Play("Info ViewButton");
+		Assert.False(info._infoGUIAll.activeSelf);
+		Play("Info ViewButton", "Info BackButton");
 		Assert.Equal(GameState.Main, StateBase.gameState);
 		Assert.Empty(EngineHost.Exceptions);
+
+		// The next session starts with the same plane.
+		Scenes.Start(dataPath);
+		Play("wait 5", "tap", "wait 3");
+		Assert.Equal(new[] { 3, 1, 2 }, Kinds(PlaneInventory.instance.planes.Values));
+		Assert.Equal(3, Current.planeKind);
 	}
 
 	[Fact]
-	public void GearListSortsByLevelTypeAndAssemblyAndReportsTheChosenPlane()
+	public void GearListSortsTheOwnedPlanesAndTheChosenOneBecomesCurrent()
 	{
-		StartInHangar();
-		PlaneInfo low = new PlaneInfo(PlaneManager.instance.GetPlaneInfo(3));
-		PlaneInfo high = new PlaneInfo(PlaneManager.instance.GetPlaneInfo(2));
-		high.AddWorkmanship(500f);
-		PlaneInfo assembled = new PlaneInfo(PlaneManager.instance.GetPlaneInfo(51));
-		assembled.AddWorkmanship(200f);
-		assembled.assembleCount = 2;
-		Dictionary<int, PlaneInfo> planes = new Dictionary<int, PlaneInfo> { { 1, low }, { 2, assembled }, { 3, high } };
-		PlaneInfo chosen = null;
-
+		StartPastMission3();
+		BuyPlanes(1, 2);
+		// Sparrow Mk.I (type G) goes to level 10; Sparrow Mk.II (type D, level 1) stays current.
+		Play("Main InfoButton", "wait 2", "Info RightButton", "GameManager SetGearEXPMax", "Info RightButton", "wait 1");
+		Play("Info ShowPlaneListView", "wait 1");
 		GearListView list = GearListView.instance;
-		list.ShowGearListGUI(planes, new List<PlaneInfo>(), plane => chosen = plane, null);
-		EngineHost.Run(0.2f);
-		Assert.Equal(new[] { high, assembled, low }, Shown(list));
+		// Level order: 900, 130 and no workmanship; the current plane is marked.
+		Assert.Equal(new[] { 1, 3, 2 }, Kinds(Shown(list)));
+		Assert.True(list._uiGrid.transform.GetChild(2).GetComponent<PlaneCell>()._choiceGUI.activeSelf);
 
-		list.AssembleSort();
-		EngineHost.Run(0.2f);
-		Assert.Equal(new[] { assembled, high, low }, Shown(list));
+		// Type order D, G, I: the marked current plane comes first and can't be chosen.
+		Play("GearListView(Clone) TypeSort", "wait 1");
+		Assert.Equal(new[] { 2, 1, 3 }, Kinds(Shown(list)));
+		Play("GearCell(Clone) OnClick");
+		Assert.True(list.gameObject.activeSelf);
+		Assert.Equal(2, Current.planeKind);
 
-		list.TypeSort();
-		EngineHost.Run(0.2f);
-		List<PlaneInfo> byType = Shown(list);
-		for (int i = 1; i < byType.Count; i++)
-			Assert.True(byType[i - 1].planeType >= byType[i].planeType);
-
-		list.LevelSort();
-		EngineHost.Run(0.2f);
-		PlaneCell second = list._uiGrid.transform.GetChild(1).GetComponent<PlaneCell>();
-		Tap(second);
-		Assert.Same(assembled, chosen);
+		Play("GearListView(Clone) LevelSort", "wait 1", "GearCell(Clone) OnClick", "wait 1");
 		Assert.False(list.gameObject.activeSelf);
+		Assert.Equal(1, Current.planeKind);
+		Assert.Equal("10", ((Info)StateBase.currentState)._gearInfoGUI._level.text);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	/// <summary>A tap on one of several buttons of the same name, as NGUI delivers it.</summary>
-	static void Tap(Component button)
+	static int StatSum(PlaneInfo plane)
 	{
-		foreach (EventDelegate onClick in button.GetComponent<UIButton>().onClick.ToArray())
-			onClick.Execute();
-		EngineHost.Frame();
-	}
-
-	static List<PlaneInfo> Shown(GearListView list)
-	{
-		List<PlaneInfo> shown = new List<PlaneInfo>();
-		for (int i = 0; i < list._uiGrid.transform.childCount; i++)
-		{
-			PlaneCell cell = list._uiGrid.transform.GetChild(i).GetComponent<PlaneCell>();
-			if (cell) shown.Add(cell.planeInfo);
-		}
-		return shown;
+		return plane.totalHp + plane.totalSp + plane.totalMissileMinimum + plane.totalMissileFullCount + (int)plane.totalSkillCoolTimeBonus;
 	}
 
 	[Fact]
-	public void MixOpensOnlyForALevel10MainGearAndAsksForTwoSubGears()
+	public void AssemblySpendsItsCostRaisesTheMainGearAndUsesUpBothSubGears()
 	{
-		StartInHangar();
-		Info info = (Info)StateBase.currentState;
-		TestGame.Send("Info", "MixButton");
-		Assert.False(info._mixGUI.gameObject.activeSelf);
-		Assert.Equal("The gear must reach level 10 first.", MessageBox.instance._yesNoPopup._message.text);
+		StartPastMission3();
+		BuyPlanes(1, 2, 4);
+		// Each plane in turn to level 10; the last, Kestrel Mk.I, stays current as the main gear.
+		Play("Main InfoButton", "wait 2", "GameManager SetGearEXPMax");
+		for (int i = 0; i < 3; i++)
+			Play("Info RightButton", "GameManager SetGearEXPMax");
+		Play("wait 1", "Info MixButton");
+		PlaneInventory inventory = PlaneInventory.instance;
+		int mainUID = inventory.PlaneInfoToUID(Current);
+		int stats = StatSum(Current);
+		MixGUI mix = ((Info)StateBase.currentState)._mixGUI;
+		MixMainGearView view = mix._mainGearView;
+		Assert.Equal("Kestrel Mk.I", view._mainGearCell._name.text);
 
-		TestGame.Send("GameManager", "SetGearEXPMax");
-		TestGame.Send("Info", "MixButton");
-		MixMainGearView view = info._mixGUI._mainGearView;
-		Assert.True(info._mixGUI.gameObject.activeSelf);
-		Assert.Same(PlaneInventory.instance.currentPlaneInfo, AssembleManager.instance.mainGear);
-		Assert.Equal("10", view._mainGearCell._level.text);
+		// The list opens in level order (the starter first), then by type (Sparrow Mk.II first).
+		Play("SubGearCell0 OnClick", "wait 1", "GearCell(Clone) OnClick");
+		Play("SubGearCell1 OnClick", "wait 1", "GearListView(Clone) TypeSort", "wait 1", "GearCell(Clone) OnClick");
+		Assert.Equal(new[] { 3, 2 }, Kinds(view._subGearCell.Select(cell => cell.planeInfo)));
 
-		TestGame.Send("_mainGearView", "AssembleButton");
-		Assert.False(view._assembleCostPopup.activeSelf);
-		Assert.Equal("Please choose a gear.", MessageBox.instance._messageLabel.text);
-
-		// The only plane is the main gear: the list offers nothing to pick.
-		Tap(view._subGearCell[0]);
-		Assert.True(GearListView.instance.gameObject.activeSelf);
-		Assert.Single(Shown(GearListView.instance));
-		Assert.Empty(EngineHost.Exceptions);
-	}
-
-	[Fact]
-	public void SubGearsMustBeLevel10AndAssemblyCostsGoldOrJewels()
-	{
-		StartInHangar();
-		TestGame.Send("GameManager", "SetGearEXPMax");
-		TestGame.Send("Info", "MixButton");
-		MixMainGearView view = ((Info)StateBase.currentState)._mixGUI._mainGearView;
-
-		PlaneInfo young = new PlaneInfo(PlaneManager.instance.GetPlaneInfo(2));
-		young.AddWorkmanship(890f);
-		view._subGearCell[0].SetSelectGear(young);
-		Assert.Null(view._subGearCell[0].planeInfo);
-		Assert.Equal("You need player level 10.", MessageBox.instance._messageLabel.text);
-		TestGame.Tap();
-
-		PlaneInfo first = new PlaneInfo(PlaneManager.instance.GetPlaneInfo(2));
-		first.AddWorkmanship(900f);
-		PlaneInfo second = new PlaneInfo(first);
-		view._subGearCell[0].SetSelectGear(first);
-		view._subGearCell[1].SetSelectGear(second);
-		Assert.True(AssembleManager.instance.enableAssemble);
-
-		TestGame.Send("_mainGearView", "AssembleButton");
-		Assert.True(view._assembleCostPopup.activeSelf);
+		Play("_mainGearView AssembleButton");
 		Assert.Equal("1000", view._goldCost.text);
 		Assert.Equal("10", view._jewelCost.text);
-
-		// Less than 1000 gold and no jewels pay for neither: the popup stays for the other currency.
-		// The daily bonus is random: the purse is set to 50 gold and no jewels.
-		MoneySystem money = MoneySystem.instance;
-		money.ConsumeMoney(MoneyKind.Gold, money.GetMoney(MoneyKind.Gold) - 50);
-		money.ConsumeMoney(MoneyKind.Jewel, money.GetMoney(MoneyKind.Jewel));
-		int gold = 50;
-		TestGame.Send("_mainGearView", "AssembleGoldButton");
-		TestGame.Send("_mainGearView", "AssembleJewelButton");
+		// Without jewels the popup stays for the gold.
+		MoneySystem.instance.ConsumeMoney(MoneyKind.Jewel, MoneySystem.instance.GetMoney(MoneyKind.Jewel));
+		MoneySystem.instance.AddMoney(MoneyKind.Gold, 1000);
+		int gold = Gold;
+		Play("_mainGearView AssembleJewelButton", "tap");
 		Assert.True(view._assembleCostPopup.activeSelf);
-		Assert.False(view._assembleEffect.activeSelf);
-		Assert.Equal(gold, MoneySystem.instance.GetMoney(MoneyKind.Gold));
-		Assert.Equal(0, PlaneInventory.instance.currentPlaneInfo.assembleCount);
+		Play("_mainGearView AssembleGoldButton", "wait 3");
+
+		Assert.True(mix._mixResultView.activeSelf);
+		Assert.Equal(gold - 1000, Gold);
+		Assert.Equal(1, Current.assembleCount);
+		Assert.Equal(GearGrade.Red, Current.gearGrade);
+		Assert.True(StatSum(Current) > stats);
+		Assert.Equal("1", mix._resultAssembleCount.text);
+		Dictionary<string, object> saved = SavedPlane(mainUID);
+		Assert.Equal(1L, saved["AssembleCount"]);
+		Assert.Equal((long)GearGrade.Red, saved["GearGrade"]);
+		Assert.Equal(new[] { 1, 4 }, Kinds(inventory.planes.Values));
+		Assert.Equal(2, ((Dictionary<string, object>)MsJson.Deserialize(Profile.instance.planeList)).Count);
+		// The used-up kinds stay collected.
+		Assert.Equal(new[] { 1, 2, 3, 4 }, inventory.collectionList);
+
+		// The gear list reopens in the type order (both type G: owned order); the assembly order puts
+		// the assembled gear first.
+		Play("_mixGUI CloseMixResult", "_mainGearView CloseButton", "Info ShowPlaneListView", "wait 1");
+		Assert.Equal(new[] { 1, 4 }, Kinds(Shown(GearListView.instance)));
+		Play("GearListView(Clone) AssembleSort", "wait 1");
+		Assert.Equal(new[] { 4, 1 }, Kinds(Shown(GearListView.instance)));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void MixWantsALevel10MainGearAndRefusesASubGearBelowLevel10()
+	{
+		StartPastMission3();
+		BuyPlanes(1);
+		Play("Main InfoButton", "wait 2", "Info MixButton");
+		MixGUI mix = ((Info)StateBase.currentState)._mixGUI;
+		Assert.False(mix.gameObject.activeSelf);
+		Assert.Equal("The gear must reach level 10 first.", MessageBox.instance._yesNoPopup._message.text);
+
+		Play("_yesNoPopup IdentifyButton", "GameManager SetGearEXPMax", "Info MixButton");
+		MixMainGearView view = mix._mainGearView;
+		Assert.True(mix.gameObject.activeSelf);
+		Assert.Equal("10", view._mainGearCell._level.text);
+		Play("_mainGearView AssembleButton");
+		Assert.False(view._assembleCostPopup.activeSelf);
+		Assert.Equal("Please choose a gear.", MessageBox.instance._messageLabel.text);
+		Play("tap");
+
+		// By type Sparrow Mk.I (G, level 1) comes before the main gear (I).
+		Play("SubGearCell0 OnClick", "wait 1", "GearListView(Clone) TypeSort", "wait 1", "GearCell(Clone) OnClick");
+		Assert.Null(view._subGearCell[0].planeInfo);
+		Assert.Equal("You need player level 10.", MessageBox.instance._messageLabel.text);
+		Assert.False(mix.gameObject.activeSelf);
+		Play("tap");
+		Assert.True(mix.gameObject.activeSelf);
+		Assert.False(AssembleManager.instance.enableAssemble);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void CollectionShowsEveryKindWithItsOwnStatsAndKeepsTheCollectedOnes()
+	{
+		StartPastMission3();
+		// Sparrow Mk.I, bought and raised to level 10, and an S-class gear, Kestrel Mk.II.
+		BuyPlanes(1, 52);
+		Play("Main InfoButton", "wait 2", "Info RightButton", "GameManager SetGearEXPMax", "Info BackButton", "wait 1");
+		Assert.Equal(new[] { 1, 3, 52 }, PlaneInventory.instance.collectionList);
+		Assert.Equal("[1,3,52]", Profile.instance.collectionGearList);
+
+		Play("Main CollectionButton", "wait 1");
+		CollectionViewGUI collection = CollectionViewGUI.instance;
+		Assert.False(StateBase.currentState.gameObject.activeSelf);
+		PlaneCell[] cells = collection._uiGrid.GetComponentsInChildren<PlaneCell>();
+		Assert.Equal(Enumerable.Range(1, 9), cells.Select(cell => cell.planeInfo.planeKind));
+		// A cell shows the kind's stats, not those of the player's raised plane.
+		Play("CollectionCell(Clone) OnClick");
+		Assert.True(collection._gearinfo.activeSelf);
+		Assert.Equal("5", collection._hpvalue.text);
+		Assert.Equal("100", collection._spvalue.text);
+		Play("CollectionViewGUI(Clone) GearInfoClose", "CollectionViewGUI(Clone) SClassSort", "wait 1");
+		Assert.Equal(Enumerable.Range(51, 9), collection._uiGrid.GetComponentsInChildren<PlaneCell>().Select(cell => cell.planeInfo.planeKind));
+
+		Play("CollectionViewGUI(Clone) Close", "wait 1");
+		Assert.Equal(GameState.Main, StateBase.gameState);
+		Assert.True(StateBase.currentState.gameObject.activeSelf);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
