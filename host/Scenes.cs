@@ -48,6 +48,7 @@ public static class Scenes
 		ai.AddComponent<Radar>();
 		Resources.Load<GameObject>("Prefab/SpecialShip").AddComponent<SpecialShip>();
 		LinkCombat();
+		LinkMissionPlay();
 
 		// Scene objects that register themselves in Awake.
 		foreach (Type type in new[] { typeof(BackgroundManager), typeof(TutorialGUI), typeof(RewardGearGUI), typeof(HomeShopingGUI) })
@@ -353,6 +354,33 @@ public static class Scenes
 			effect.AddComponent<TweenScale>();
 			effect.AddComponent<TweenScale>();
 		}
+	}
+
+	/// <summary>
+	/// What the fighters and the around-point missile carry for mission play: each fighter's outline
+	/// renderer sits on a pivot of its own (the radar shows and hides the pivot, a rolling skill turns
+	/// it); the missile's flight values, which only its prefab holds: four rings ten units apart,
+	/// twenty across at the widest, and a speed above a plane's forty.
+	/// </summary>
+	static void LinkMissionPlay()
+	{
+		foreach (Fighter fighter in new Fighter[] { Resources.Load<GameObject>("Prefab/Player").GetComponent<PlayerFighter>(),
+			Resources.Load<GameObject>("Prefab/AI").GetComponent<AIFighter>(), Resources.Load<GameObject>("Prefab/SpecialShip").GetComponent<SpecialShip>() })
+			fighter._outLineRenderer.transform.parent = EngineHost.Blank("OutLine", fighter.transform).transform;
+
+		AroundPointMissile missile = Resources.Load<GameObject>(BulletKind.AroundPointMissile.ToString()).GetComponent<AroundPointMissile>();
+		missile._maxSpeed = 70f;
+		missile._minSpeed = 55f;
+		missile._horizontalSpeed = 0.3f;
+		missile._verticalSpeed = 0.3f;
+		missile._forwadSpeed = 1f;
+		missile._zControlAcceleration = 2f;
+		missile._aroundDivisionCount = 4f;
+		missile._aroundDivisionDistance = 10f;
+		missile._aroundDivisionMaxCircle = 20f;
+		missile._backMoveDistance = 15f;
+		missile._targetPointGUIMaxSize = 3f;
+		missile._targetPointGUIMinSize = 1f;
 	}
 
 	/// <summary>The option screen hides its help button through the help label's parent widget.</summary>

@@ -56,7 +56,6 @@ public class Joystick : MonoBehaviour
 	private bool[] _slotOpen = new bool[SkillSlotCount];
 
 	private Vector2 _dragOffset;
-	private bool _isFire;
 	private Scenario _mission;
 
 	public bool enableAttackBtn
@@ -316,13 +315,12 @@ public class Joystick : MonoBehaviour
 		_moveDragTrans.localPosition = _moveCenterTrans.localPosition + (Vector3)offset;
 	}
 
+	/// <summary>
+	/// Passes each press and release on to the launchers, which forget a held fire when a scenario
+	/// re-inits the plane.
+	/// </summary>
 	void Fire(bool isFire)
 	{
-		if (_isFire == isFire)
-		{
-			return;
-		}
-		_isFire = isFire;
 		Fighter player = PlayFighterManager.instance.player;
 		if (player != null)
 		{

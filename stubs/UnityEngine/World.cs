@@ -288,7 +288,7 @@ namespace UnityEngine
 				Time.Advance();
 				Input.BeginFrame();
 				RunStarts();
-				if (Time.timeScale > 0f) RunPhase(m => m.FixedUpdate);
+				if (Time.timeScale > 0f) { RunPhase(m => m.FixedUpdate); ProcessDestroys(); }
 				RunStarts();
 				RunPhase(m => m.Update);
 				Coroutines.RunFrame();

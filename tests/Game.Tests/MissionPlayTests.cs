@@ -6,8 +6,9 @@ using Xunit;
 
 /// <summary>
 /// Jobs 33, 34 and 36: missions played from their start to their end with the player's controls,
-/// and the hit and damage rules the fights rest on. Missions start through
-/// ScenarioManager.PlayMission, as the play-ready screen's start button does.
+/// and the hit and damage rules the fights rest on. Mission 1 is reached from the map as a new
+/// player reaches it; the others start through ScenarioManager.PlayMission, as the play-ready
+/// screen's start button does.
 /// </summary>
 public class MissionPlayTests
 {
@@ -51,21 +52,61 @@ public class MissionPlayTests
 		}
 	}
 
+	/// <summary>Plays as a player who neither steers nor fires: skips each dialogue and gives up when a continue is offered.</summary>
+	static void FlyToTheEnd(float maxSeconds)
+	{
+		for (float t = 0; t < maxSeconds && ScenarioManager.instance.isPlay; t += 1f)
+		{
+			if (DialogueGUI.instance.isOpenDialogue)
+				TestGame.Send("DialogueGUI", "SkipButton");
+			else if (GameObject.Find("_yesNoPopup"))
+				TestGame.Send("_yesNoPopup", "YesButton");
+			EngineHost.Run(1f);
+		}
+	}
+
 	static ScenarioData Data(string id)
 	{
 		return ScenarioManager.instance.scenarioData[id];
 	}
 
 	[Fact]
-	public void MissionOneIsWonWithTheStickAndTheAttackButton()
+	public void MissionOneIsWonFromTheMapAfterTheItemAndDodgeLessons()
 	{
-		StartMission("1");
-		Assert.True(DialogueGUI.instance.isOpenDialogue);
+		TestGame.StartPastFirstTutorial();
+		Assert.Equal(GameState.ScenarioMap, StateBase.gameState);
+		TestGame.Send("1-1", "ChoiceNode");
+		EngineHost.Run(1);
+		TestGame.Send("ScenarioMap", "NextButton");
+		EngineHost.Run(3);
+
+		// The item lesson (114) on the ready screen: the workmanship item it points at.
+		Assert.IsType<Scenario114>(ScenarioManager.instance.currentMission);
 		TestGame.Tap();
 		EngineHost.Run(1);
-		TestGame.Send("DialogueGUI", "SkipButton");
+		TestGame.Send("Workmanship100", "OnClick");
+		EngineHost.Run(5);
+		TestGame.Send("PlayResultView", "NextButton");
+		EngineHost.Run(2);
+
+		// The dodge lesson (115): an enemy's missile closes in, then ten seconds under its volley.
+		TestGame.Send("PlayReady", "GameStartButton");
+		EngineHost.Run(3);
+		Assert.IsType<Scenario115>(ScenarioManager.instance.currentMission);
+		for (int i = 0; i < 80 && !GameObject.Find("PlayResult"); i++)
+		{
+			TestGame.Tap();
+			EngineHost.Run(0.5f);
+		}
+		Assert.True(ScenarioManager.instance.CheckMissionCompleteState("115"));
+		TestGame.Send("PlayResultView", "NextButton");
 		EngineHost.Run(1);
 
+		// Mission 1 follows: its line, then the stick and the attack button.
+		Assert.IsType<Scenario1>(ScenarioManager.instance.currentMission);
+		Assert.True(DialogueGUI.instance.isOpenDialogue);
+		TestGame.Send("DialogueGUI", "SkipButton");
+		EngineHost.Run(1);
 		Fighter player = PlayFighterManager.instance.player;
 		Assert.Equal(FighterState.Control, player.state);
 		Assert.Single(PlayFighterManager.instance.enemys);
@@ -88,21 +129,47 @@ public class MissionPlayTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	/// <summary>
+	/// Mission 17: the escorts come one at a time, each released as the one before falls, then the
+	/// special ship; an escort that drops behind the player stays in the fight.
+	/// </summary>
+	[Fact]
+	public void TheSpecialShipMissionIsWonOnceItsEscortsFall()
+	{
+		StartMission("17");
+		PlayToTheEnd(240);
+
+		Assert.False(ScenarioManager.instance.isPlay);
+		Assert.True(ScenarioManager.instance.currentMission.successResult);
+		Assert.Equal(4, PlayFighterManager.instance.playerPlayInfo.killCount);
+		Assert.Equal(1, Data("17")._successCount);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	/// <summary>Mission 109 flies over the G-Arc: a player who neither steers nor fires does not last.</summary>
+	[Fact]
+	public void TheGArcMissionIsLostByAPlayerWhoNeitherSteersNorFires()
+	{
+		StartMission("109");
+		FlyToTheEnd(10);
+		Assert.Equal(ObstacleKind.GArc, BackgroundManager.instance._obstacleManager._obstacleKind);
+
+		FlyToTheEnd(240);
+
+		Assert.False(ScenarioManager.instance.isPlay);
+		Assert.False(ScenarioManager.instance.currentMission.successResult);
+		Assert.True(PlayFighterManager.instance.player == null);
+		Assert.Equal(1, Data("109")._failCount);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	[Fact]
 	public void TheRaceMissionIsLostByAPlayerWhoNeverBoosts()
 	{
 		// Mission 3: ahead of the enemy when the minute is up, or lost.
 		StartMission("3");
 		PlayToTheEnd(10);
-		Fighter enemy = PlayFighterManager.instance.enemys[0];
-		for (float t = 0; t < 120 && ScenarioManager.instance.isPlay; t += 1f)
-		{
-			if (DialogueGUI.instance.isOpenDialogue)
-				TestGame.Send("DialogueGUI", "SkipButton");
-			else if (GameObject.Find("_yesNoPopup"))
-				TestGame.Send("_yesNoPopup", "YesButton");
-			EngineHost.Run(1f);
-		}
+		FlyToTheEnd(120);
 
 		Assert.False(ScenarioManager.instance.isPlay);
 		Assert.False(ScenarioManager.instance.currentMission.successResult);
@@ -177,6 +244,37 @@ public class MissionPlayTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	/// <summary>
+	/// The event after mission 54 goes on with the mission's dark gear and smoking ship, so it follows
+	/// a mission whose fight has begun (won here with the game's debug hook), and ends on the map.
+	/// </summary>
+	[Fact]
+	public void TheEventAfterMission54ChasesTheShipAndReturnsToTheMap()
+	{
+		StartMission("54");
+		TestGame.Send("DialogueGUI", "SkipButton");
+		EngineHost.Run(15);
+		Assert.Equal(2, PlayFighterManager.instance.enemys.Count);
+		TestGame.Send("GameManager", "MissionClear");
+		for (int i = 0; i < 20 && !GameObject.Find("PlayResult"); i++)
+		{
+			TestGame.Tap();
+			EngineHost.Run(1);
+		}
+
+		TestGame.Send("PlayResultView", "NextButton");
+		Assert.IsType<EventScenario54>(ScenarioManager.instance.currentMission);
+		for (int i = 0; i < 90 && StateBase.gameState != GameState.ScenarioMap; i++)
+		{
+			TestGame.Tap();
+			EngineHost.Run(1);
+		}
+
+		Assert.Equal(GameState.ScenarioMap, StateBase.gameState);
+		Assert.Equal(1, Data("54")._successCount);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	/// <summary>The first enemy of mission 1, in play, with the player.</summary>
 	static Fighter FirstEnemy()
 	{
@@ -184,6 +282,22 @@ public class MissionPlayTests
 		TestGame.Send("DialogueGUI", "SkipButton");
 		EngineHost.Run(0.5f);
 		return PlayFighterManager.instance.enemys[0];
+	}
+
+	[Fact]
+	public void AnAttackPressFiresAfterTheMissionReadiesThePlane()
+	{
+		// Held through the opening line; the first play step readies the plane and its launchers.
+		StartMission("1");
+		TestGame.Send("_attack", "OnPress", "true");
+		TestGame.Send("DialogueGUI", "SkipButton");
+		EngineHost.Run(0.5f);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<NormalMissile>());
+
+		TestGame.Send("_attack", "OnPress", "true");
+		EngineHost.Run(0.5f);
+
+		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<NormalMissile>());
 	}
 
 	[Fact]
