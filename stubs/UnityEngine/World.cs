@@ -288,6 +288,7 @@ namespace UnityEngine
 				Time.Advance();
 				Input.BeginFrame();
 				RunStarts();
+				// As in Unity, what the fixed step destroys is gone before Update.
 				if (Time.timeScale > 0f) { RunPhase(m => m.FixedUpdate); ProcessDestroys(); }
 				RunStarts();
 				RunPhase(m => m.Update);
