@@ -288,7 +288,8 @@ namespace UnityEngine
 				Time.Advance();
 				Input.BeginFrame();
 				RunStarts();
-				if (Time.timeScale > 0f) RunPhase(m => m.FixedUpdate);
+				// As in Unity, what the fixed step destroys is gone before Update.
+				if (Time.timeScale > 0f) { RunPhase(m => m.FixedUpdate); ProcessDestroys(); }
 				RunStarts();
 				RunPhase(m => m.Update);
 				Coroutines.RunFrame();
