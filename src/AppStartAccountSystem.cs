@@ -596,7 +596,8 @@ public class AppStartAccountSystem : MonoBehaviour
             {
                 PlayFighterManager.instance.player = PlaneManager.instance.CreatePlayerPlane(planeInventory.currentPlaneInfo, Vector3.zero, true);
             }
-            accountReslut(true);
+            if(accountReslut != null)
+                accountReslut(true);
         }
     }
 

@@ -255,6 +255,13 @@ namespace Brasavel
             if (GetProfileNameToAccountType("Profile" + profileIndex.ToString()) == AccountType.FACEBOOK && lastFacebookLoginID == GetProfileNameToFacebookID("Profile" + profileIndex.ToString()))
                 lastFacebookLoginID = string.Empty;
 
+            // The getter reads storage, and the setter clears both the stored and the cached
+            // current profile name.
+            if (currentProfileName == "Profile" + profileIndex.ToString())
+            {
+                currentProfileName = string.Empty;
+            }
+
             // 마지막 Profile을 삭제하는 거라면, 다른 Profile을 옮기는 작업 필요없음
             if (profileIndex + 1 < GetProfileCount())
             {
@@ -264,6 +271,9 @@ namespace Brasavel
                 {
                     string currentPrefixName = "Profile" + i.ToString();
                     string nextPrefixName = "Profile" + (i + 1).ToString();
+                    // The current profile's name follows its data down one slot.
+                    if (currentProfileName == nextPrefixName)
+                        currentProfileName = currentPrefixName;
 
                     PlayerPrefsElite.SetInt(currentPrefixName + "AccountKind", PlayerPrefs.GetInt(nextPrefixName + "AccountKind"), 0);
                     PlayerPrefsElite.SetString(currentPrefixName + "NickName", PlayerPrefs.GetString(nextPrefixName + "NickName"), 0);
@@ -273,7 +283,7 @@ namespace Brasavel
                     PlayerPrefsElite.SetInt(currentPrefixName + "FuelCount", PlayerPrefs.GetInt(nextPrefixName + "FuelCount"), 0);
                     PlayerPrefsElite.SetString(currentPrefixName + "LastPlayCountTime", PlayerPrefs.GetString(nextPrefixName + "LastPlayCountTime"), 0);
                     PlayerPrefsElite.SetString(currentPrefixName + "PlaneList", PlayerPrefs.GetString(nextPrefixName + "PlaneList"), 0);
-                    PlayerPrefsElite.SetString(currentPrefixName + "CrtGearID", PlayerPrefs.GetString(nextPrefixName + "CrtGearID"), 0);
+                    PlayerPrefsElite.SetInt(currentPrefixName + "CrtGearID", PlayerPrefs.GetInt(nextPrefixName + "CrtGearID"), 0);
                     PlayerPrefsElite.SetString(currentPrefixName + "SceanrioData", PlayerPrefs.GetString(nextPrefixName + "SceanrioData"), 0);
                     PlayerPrefsElite.SetString(currentPrefixName + "ItemList", PlayerPrefs.GetString(nextPrefixName + "ItemList"), 0);
                     PlayerPrefsElite.SetString(currentPrefixName + "Money", PlayerPrefs.GetString(nextPrefixName + "Money"), 0);
@@ -301,16 +311,9 @@ namespace Brasavel
             PlayerPrefsElite.SetString(runningPrefix + "Money", string.Empty, 0);
             PlayerPrefsElite.SetString(runningPrefix + "Shop", string.Empty, 0);
             PlayerPrefsElite.SetString(runningPrefix + "PlaneList", string.Empty, 0);
-            PlayerPrefsElite.SetString(runningPrefix + "CrtGearID", string.Empty, 0);
+            PlayerPrefsElite.SetInt(runningPrefix + "CrtGearID", 0, 0);
             PlayerPrefsElite.SetString(runningPrefix + "SceanrioData", string.Empty, 0);
             PlayerPrefsElite.SetInt(runningPrefix + "CloudSave", 0, 0);
-
-            // The getter reads storage, and the setter clears both the stored and the cached
-            // current profile name.
-            if (currentProfileName == "Profile" + profileIndex.ToString())
-            {
-                currentProfileName = string.Empty;
-            }
 
             // The decrement must come last, because every earlier step in this method relies on
             // the old count.

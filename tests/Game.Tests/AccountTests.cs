@@ -104,6 +104,7 @@ public class AccountTests
 	{
 		StartWithTwoProfiles();
 		Assert.Equal("Profile1", Profile.instance.currentProfileName);
+		string first = Profile.instance.GetProfileNameToNickname("Profile0");
 
 		TestGame.Send("_accountListGUI", "ListPopup");
 		TestGame.Send("AccountCell(Clone)", "ChoiceAccount");
@@ -112,7 +113,8 @@ public class AccountTests
 
 		Assert.Equal(GameState.Main, StateBase.gameState);
 		Assert.Equal("Profile0", Profile.instance.currentProfileName);
-		Assert.Equal("Pilot", Profile.instance.currentNickname);
+		Assert.Equal(first, Profile.instance.currentNickname);
+		Assert.Equal(0, MoneySystem.instance.GetMoney(MoneyKind.Gold));
 		Assert.Equal(3, Assert.Single(PlaneInventory.instance.planes).Value.planeKind);
 		Assert.Empty(EngineHost.Exceptions);
 	}
@@ -153,6 +155,7 @@ public class AccountTests
 	public void DeletingAnEarlierProfileKeepsTheLaterOnesDataAndSelection()
 	{
 		StartWithTwoProfiles();
+		string second = Profile.instance.currentNickname;
 
 		TestGame.Send("_accountListGUI", "ListPopup");
 		TestGame.Send("AccountCell(Clone)", "DeleteAccount");
@@ -161,27 +164,52 @@ public class AccountTests
 
 		Assert.Equal(GameState.Main, StateBase.gameState);
 		Assert.Equal("Profile0", Profile.instance.currentProfileName);
-		Assert.StartsWith("Guest", Profile.instance.currentNickname);
+		Assert.Equal(second, Profile.instance.currentNickname);
 		Assert.Equal(120, MoneySystem.instance.GetMoney(MoneyKind.Gold));
 		Assert.Equal(3, Assert.Single(PlaneInventory.instance.planes).Value.planeKind);
 		Assert.True(Profile.instance.GetPlatformSaveCurrentProfile());
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	[Fact]
+	public void AfterDeletingAnEarlierProfileTheOneLeftLogsInAtTheNextStart()
+	{
+		string dataPath = StartWithTwoProfiles();
+		string second = Profile.instance.currentNickname;
+		// The plane the second chose, as the hangar keeps it.
+		Profile.instance.currentPlaneUID = 5;
+
+		TestGame.Send("_accountListGUI", "ListPopup");
+		TestGame.Send("AccountCell(Clone)", "DeleteAccount");
+		Assert.Equal(5, Profile.instance.currentPlaneUID);
+		RestartToAccountView(dataPath);
+		EngineHost.Run(3);
+
+		Assert.Equal(GameState.Main, StateBase.gameState);
+		Assert.Equal("Profile0", Profile.instance.currentProfileName);
+		Assert.Equal(second, Profile.instance.currentNickname);
+		Assert.Equal(120, MoneySystem.instance.GetMoney(MoneyKind.Gold));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	/// <summary>
-	/// Two saved profiles, the list shown: Profile0 "Pilot", saved before and never logged in here (offline the
-	/// account screen makes only a first profile), and Profile1, a guest made on the account screen, holding 120
-	/// gold and current.
+	/// Two saved guest profiles, the list shown. Offline a player gets a second profile only by pressing
+	/// the guest button again before the first login ends: Profile1, the second, is the one logged in;
+	/// it is given 120 gold before the game starts again.
 	/// </summary>
-	static void StartWithTwoProfiles()
+	static string StartWithTwoProfiles()
 	{
 		string dataPath = TestGame.StartToAccountView();
-		Profile.instance.CreateProfile("Pilot", "NotNetwork0", AccountType.GUEST);
+		TestGame.Send("AccountView", "GuestButton");
 		TestGame.Send("AccountView", "GuestButton");
 		EngineHost.Run(3);
+		Assert.Equal(GameState.Main, StateBase.gameState);
+		Assert.Equal(2, Profile.GetProfileCount());
+		Assert.Empty(EngineHost.Exceptions);
 		MoneySystem.instance.AddMoney(MoneyKind.Gold, 120);
 		RestartToAccountView(dataPath);
 		Assert.True(AccountView()._accountListGUI.gameObject.activeSelf);
+		return dataPath;
 	}
 
 	static void RestartToAccountView(string dataPath)
