@@ -5,7 +5,7 @@ using UnityEngine;
 /// Shows one scenario line at a time in its DialogueBox. A tap (or a click on the background)
 /// first completes the typing, then moves the current scenario on; the skip button jumps to the
 /// scenario's next play step. While open it sits on the popup stack, and closing it from there
-/// (the back key) counts as a skip.
+/// (the back key) counts as a skip while a line shows.
 /// </summary>
 public class DialogueGUI : MonoBehaviour, IPopup
 {
@@ -95,12 +95,19 @@ public class DialogueGUI : MonoBehaviour, IPopup
 		}
 	}
 
-	/// <summary>Closing from the popup stack skips the conversation.</summary>
+	/// <summary>
+	/// Closing from the popup stack skips the lines shown; a dialogue the scenario keeps open, hidden,
+	/// through a play step is closed, so the back key that follows pauses play.
+	/// </summary>
 	public void Close()
 	{
-		if (_isOpen)
+		if (_isOpen && _dialogueBox.gameObject.activeSelf)
 		{
 			SkipButton();
+		}
+		else if (_isOpen)
+		{
+			CloseDialogue();
 		}
 		else if (PopupManager.getInstance.GetTop() is DialogueGUI)
 		{

@@ -30,12 +30,11 @@ public class ProgressOptionsTests
 		EngineHost.Run(3);
 	}
 
-	/// <summary>Picks a mission on the scenario map as its node does, then sorties.</summary>
-	static void ChooseMission(string id)
+	/// <summary>Chooses a mission's node on the scenario map (named step-number), then goes to its ready screen.</summary>
+	static void ChooseMission(string node)
 	{
-		ScenarioManager.instance.currentMissionID = id;
-		ScenarioManager.instance.nextMissionID = id;
-		MissionLevelSystem.instance.currentMissionLevel = MissionLevel.Trainee;
+		TestGame.Send(node, "ChoiceNode");
+		EngineHost.Run(1);
 		TestGame.Send("ScenarioMap", "NextButton");
 		EngineHost.Run(3);
 	}
@@ -104,16 +103,13 @@ public class ProgressOptionsTests
 		Assert.True(scenarios.CheckMissionCompleteState("113"));
 
 		// Mission 1's ready screen first teaches the workmanship item (114).
-		ChooseMission("1");
+		ChooseMission("1-1");
 		Assert.Equal(GameState.PlayReady, StateBase.gameState);
 		Assert.IsType<Scenario114>(scenarios.currentMission);
-		for (int i = 0; i < 5; i++)
-		{
-			TestGame.Tap();
-			EngineHost.Run(1);
-		}
-		ItemManager.instance.SelectItem(Calculator.ToNewItemKind(ItemKind.WorkmanshipItem));
-		EngineHost.Run(6);
+		TestGame.Tap();
+		EngineHost.Run(1);
+		TestGame.Send("Workmanship100", "OnClick");
+		EngineHost.Run(5);
 		Assert.True(scenarios.CheckMissionCompleteState("114"));
 		TestGame.Send("PlayResultView", "NextButton");
 
@@ -290,8 +286,12 @@ public class ProgressOptionsTests
 		Assert.IsType<DialogueGUI>(PopupManager.getInstance.GetTop());
 		Back();
 		Assert.Equal(1f, Time.timeScale);
-		// Once the dialogue is closed, the key pauses play and then goes on.
-		DialogueGUI.instance.CloseDialogue();
+		// The lesson's first step holds the dialogue open, hidden: the key closes it, then pauses
+		// play and then goes on.
+		Assert.False(DialogueGUI.instance._dialogueBox.gameObject.activeSelf);
+		Back();
+		Assert.Equal(1f, Time.timeScale);
+		Assert.IsNotType<DialogueGUI>(PopupManager.getInstance.GetTop());
 		Back();
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(PlayGUI.playGUI._stopOptionView.activeSelf);
