@@ -114,21 +114,232 @@ public class ProgressOptionsTests
 		TestGame.Send("PlayResultView", "NextButton");
 
 		// Its sortie first teaches dodging (115), then goes on to mission 1.
-		TestGame.Send("PlayReady", "GameStartButton");
-		EngineHost.Run(3);
+		Sortie();
 		Assert.IsType<Scenario115>(scenarios.currentMission);
 		ClearMission();
 		Assert.True(scenarios.CheckMissionCompleteState("115"));
 		Assert.Equal("1", scenarios.currentMissionID);
 		Assert.IsType<Scenario1>(scenarios.currentMission);
-
-		// Mission 14 is preceded by the roll lesson (118).
-		scenarios.PlayMission("14");
-		EngineHost.Run(3);
-		Assert.IsType<Scenario118>(scenarios.currentMission);
 		ClearMission();
-		Assert.True(scenarios.CheckMissionCompleteState("118"));
-		Assert.Equal("14", scenarios.currentMissionID);
+
+		// Mission 3's sortie first teaches the booster and the brake (116).
+		ChooseMission("1-2");
+		Sortie();
+		ClearMission();
+		ChooseMission("1-3");
+		Sortie();
+		Assert.IsType<Scenario116>(scenarios.currentMission);
+		Taps(2);
+		TestGame.Send("_booster", "OnPress", "true");
+		EngineHost.Run(4);
+		Taps(2);
+		TestGame.Send("_break", "OnPress", "true");
+		EngineHost.Run(4);
+		Taps(2);
+		EngineHost.Run(2);
+		Assert.True(scenarios.CheckMissionCompleteState("116"));
+		Assert.True(PlayResultView.Instance._view.activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void SkillLessonsPlayBeforeTheirMissionsAndGoOnToThem()
+	{
+		StartOnTheMap();
+		ScenarioManager scenarios = ScenarioManager.instance;
+		// Roll, rocket, time zone and turn-around, each before the mission that first needs it (the
+		// win of mission 34 goes straight on to 35, so it comes last).
+		foreach (string[] pair in new[] { new[] { "14", "118" }, new[] { "22", "119" }, new[] { "83", "121" }, new[] { "34", "120" } })
+		{
+			TestGame.Send("ScenarioManager", "PlayMission", pair[0]);
+			EngineHost.Run(3);
+			Assert.Equal("Scenario" + pair[1], scenarios.currentMission.GetType().Name);
+			Taps(2);
+			string skill = LitSkillButton();
+			TestGame.Send(skill, "OnPress", "true");
+			TestGame.Send(skill, "OnPress", "false");
+			// The time zone lesson then asks the player to hold out for 11 seconds.
+			EngineHost.Run(13);
+			Taps(2);
+			EngineHost.Run(6);
+			Assert.True(scenarios.CheckMissionCompleteState(pair[1]), pair[1]);
+			Assert.True(PlayResultView.Instance._view.activeSelf);
+			TestGame.Send("PlayResultView", "NextButton");
+			EngineHost.Run(3);
+			Assert.Equal(pair[0], scenarios.currentMissionID);
+			ClearMission();
+			TestGame.Tap();
+		}
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void GearLevelLessonsPlayOnTheReadyScreenAndAtTheSortie()
+	{
+		StartPastMissionOne();
+		ScenarioManager scenarios = ScenarioManager.instance;
+
+		// A level 10 gear on the ready screen first learns to mix in the hangar (117).
+		TestGame.Send("GameManager", "SetGearEXPMax");
+		ChooseMission("1-1");
+		Assert.Equal(GameState.Main, StateBase.gameState);
+		Assert.IsType<Scenario117>(scenarios.currentMission);
+		Taps(4);
+		TestGame.Send("Main", "InfoButton");
+		EngineHost.Run(3);
+		Taps(3);
+		TestGame.Send("Info", "MixButton");
+		EngineHost.Run(2);
+		Taps(3);
+		MixMainGearView view = ((Info)StateBase.currentState)._mixGUI._mainGearView;
+		TestGame.Send("SubGearCell0", "OnClick");
+		TapUnchosenGear();
+		TestGame.Send("SubGearCell1", "OnClick");
+		TapUnchosenGear();
+		Taps(3);
+		TestGame.Send("_mainGearView", "AssembleButton");
+		TestGame.Send("_mainGearView", "AssembleGoldButton");
+		EngineHost.Run(5);
+		Taps(3);
+		TestGame.Send("_mixGUI", "CloseMixResult");
+		EngineHost.Run(3);
+		Assert.True(scenarios.CheckMissionCompleteState("117"));
+		Assert.Equal(1, PlaneInventory.instance.currentPlaneInfo.assembleCount);
+		// The lesson's two practice gears are gone again.
+		Assert.Single(PlaneInventory.instance.planes);
+
+		// From level 5 a sortie first teaches the skill in the first slot (124).
+		Taps(3);
+		TestGame.Send("PlayResultView", "NextButton");
+		EngineHost.Run(3);
+		Assert.Equal(GameState.PlayReady, StateBase.gameState);
+		Sortie();
+		Assert.IsType<Scenario124>(scenarios.currentMission);
+		Taps(2);
+		TestGame.Send("Skill1", "OnPress", "true");
+		TestGame.Send("Skill1", "OnPress", "false");
+		EngineHost.Run(7);
+		Taps(2);
+		EngineHost.Run(2);
+		Assert.True(scenarios.CheckMissionCompleteState("124"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void FuelAndGambleLessonsPlayWhenTheirScreensFirstNeedThem()
+	{
+		StartPastMissionOne();
+		ScenarioManager scenarios = ScenarioManager.instance;
+
+		// The first sortie short of fuel teaches buying it (122); with no jewels the purchase is refused.
+		FuelSystem.instance.ConsumePlayCount(FuelSystem.instance.fuelCount);
+		ChooseMission("1-1");
+		Sortie();
+		Assert.IsType<Scenario122>(scenarios.currentMission);
+		Taps(3);
+		TestGame.Send("_yesNoPopup", "NoButton");
+		EngineHost.Run(2);
+		Taps(3);
+		Assert.True(StateMainGUI.instance._shopExchange.gameObject.activeSelf);
+		TestGame.Send("_exchangeGUI", "Buy", "4");
+		TestGame.Send("_yesNoPopup", "NoButton");
+		Assert.Equal(TextLanguage.GetText("JewelErrorMessage"), MessageBox.instance._yesNoPopup._message.text);
+		TestGame.Send("_yesNoPopup", "YesButton");
+		EngineHost.Run(2);
+		Assert.True(scenarios.CheckMissionCompleteState("122"));
+		TestGame.Send("PlayResultView", "NextButton");
+		EngineHost.Run(3);
+
+		// Mission 16's ready screen first teaches the gamble (123), open once mission 3 is won.
+		WinMission("3");
+		WinMission("15");
+		TestGame.Send("1-16", "ChoiceNode");
+		EngineHost.Run(1);
+		TestGame.Send("ScenarioMap", "NextButton");
+		EngineHost.Run(3);
+		Assert.Equal(GameState.Main, StateBase.gameState);
+		Assert.IsType<Scenario123>(scenarios.currentMission);
+		// The day's first visit to Main brings its bonus first.
+		TestGame.Send("_yesNoPopup", "IdentifyButton");
+		Taps(3);
+		TestGame.Send("Main", "GambleButton");
+		EngineHost.Run(3);
+		Assert.Equal(GameState.Gamble, StateBase.gameState);
+		Taps(3);
+		TestGame.Send("GearBuy0", "OnClick");
+		TestGame.Send("_yesNoPopup", "NoButton");
+		TestGame.Send("_yesNoPopup", "YesButton");
+		EngineHost.Run(4);
+		Taps(3);
+		Assert.True(scenarios.CheckMissionCompleteState("123"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	/// <summary>A new player past tutorial 113, the lessons before mission 1 (114, 115) and mission 1.</summary>
+	static void StartPastMissionOne()
+	{
+		StartOnTheMap();
+		ChooseMission("1-1");
+		TestGame.Tap();
+		EngineHost.Run(1);
+		TestGame.Send("Workmanship100", "OnClick");
+		EngineHost.Run(5);
+		TestGame.Send("PlayResultView", "NextButton");
+		Sortie();
+		ClearMission();
+		ClearMission();
+		EngineHost.Exceptions.Clear();
+	}
+
+	/// <summary>Plays a mission as the host line does, wins it with the debug hook and closes the score upload's offline answer.</summary>
+	static void WinMission(string id)
+	{
+		TestGame.Send("ScenarioManager", "PlayMission", id);
+		EngineHost.Run(3);
+		ClearMission();
+		TestGame.Tap();
+	}
+
+	static void Sortie()
+	{
+		TestGame.Send("PlayReady", "GameStartButton");
+		EngineHost.Run(3);
+	}
+
+	static void Taps(int count)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			TestGame.Tap();
+			EngineHost.Run(1);
+		}
+	}
+
+	/// <summary>The skill button a lesson lights up: raised with its sprites above the lesson's overlay.</summary>
+	static string LitSkillButton()
+	{
+		foreach (SkillButton skill in Joystick.joystick._skills)
+			foreach (UISprite sprite in skill.GetComponentsInChildren<UISprite>())
+				if (sprite.depth >= 200)
+					return skill.name;
+		return null;
+	}
+
+	/// <summary>A tap on the gear list's cell not yet chosen (the cells share a name, so the host can't tell them apart).</summary>
+	static void TapUnchosenGear()
+	{
+		Transform grid = GearListView.instance._uiGrid.transform;
+		for (int i = 0; i < grid.childCount; i++)
+		{
+			PlaneCell cell = grid.GetChild(i).GetComponent<PlaneCell>();
+			if (cell && !cell._choiceGUI.activeSelf)
+			{
+				foreach (EventDelegate onClick in cell.GetComponent<UIButton>().onClick.ToArray())
+					onClick.Execute();
+				EngineHost.Frame();
+				return;
+			}
+		}
 	}
 
 	[Fact]
