@@ -129,36 +129,33 @@ public class StateMainGUI : MonoBehaviour
 	/// <summary>Opens the cloud-save popup over the current screen, which resumes when it closes.</summary>
 	public void CloudButton()
 	{
-		if (!_buttons.activeSelf)
+		GameObject obj = OpenPopup("Prefab/GUI/PlatformCloudGUI");
+		if (obj != null)
 		{
-			return;
+			obj.GetComponent<PlatformCloudGUI>().ShowPlatformCloudGUI(ClosePopup);
 		}
-		SoundManager.instance.PlayButtonSound();
-
-		GameObject obj = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/GUI/PlatformCloudGUI"));
-		Transform objTrans = obj.transform;
-		objTrans.parent = transform.parent;
-		objTrans.localPosition = Vector3.zero;
-		objTrans.localScale = Vector3.one;
-
-		StateBase.currentState.Pause();
-		ShowGUI(false);
-		obj.GetComponent<PlatformCloudGUI>().ShowPlatformCloudGUI(() => {
-			StateBase.currentState.Resume();
-			ShowGUI(true);
-		});
 	}
 
 	/// <summary>Opens the list of Facebook friends to invite over the current screen, which resumes when it closes.</summary>
 	public void InviteButton()
 	{
+		GameObject obj = OpenPopup("Prefab/GUI/InviteListGUI");
+		if (obj != null)
+		{
+			obj.GetComponent<InviteListGUI>().ShowInviteGUI(ClosePopup);
+		}
+	}
+
+	/// <summary>Makes the popup of that prefab over the paused current screen; null while the buttons are hidden.</summary>
+	GameObject OpenPopup(string path)
+	{
 		if (!_buttons.activeSelf)
 		{
-			return;
+			return null;
 		}
 		SoundManager.instance.PlayButtonSound();
 
-		GameObject obj = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/GUI/InviteListGUI"));
+		GameObject obj = (GameObject)Instantiate(Resources.Load<GameObject>(path));
 		Transform objTrans = obj.transform;
 		objTrans.parent = transform.parent;
 		objTrans.localPosition = Vector3.zero;
@@ -166,9 +163,12 @@ public class StateMainGUI : MonoBehaviour
 
 		StateBase.currentState.Pause();
 		ShowGUI(false);
-		obj.GetComponent<InviteListGUI>().ShowInviteGUI(() => {
-			StateBase.currentState.Resume();
-			ShowGUI(true);
-		});
+		return obj;
+	}
+
+	void ClosePopup()
+	{
+		StateBase.currentState.Resume();
+		ShowGUI(true);
 	}
 }

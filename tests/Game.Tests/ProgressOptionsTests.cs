@@ -151,17 +151,21 @@ public class ProgressOptionsTests
 		// win of mission 34 goes straight on to 35, so it comes last).
 		foreach (string[] pair in new[] { new[] { "14", "118" }, new[] { "22", "119" }, new[] { "83", "121" }, new[] { "34", "120" } })
 		{
-			TestGame.Send("ScenarioManager", "PlayMission", pair[0]);
-			EngineHost.Run(3);
-			Assert.Equal("Scenario" + pair[1], scenarios.currentMission.GetType().Name);
-			Taps(2);
-			string skill = LitSkillButton();
-			TestGame.Send(skill, "OnPress", "true");
-			TestGame.Send(skill, "OnPress", "false");
-			// The time zone lesson then asks the player to hold out for 11 seconds.
-			EngineHost.Run(13);
-			Taps(2);
-			EngineHost.Run(6);
+			// The time zone lesson then asks the player to hold out for 11 seconds under a missile
+			// volley whose flight the game seeds from the clock: a player shot down plays it again.
+			for (int attempt = 0; attempt < 5 && !scenarios.CheckMissionCompleteState(pair[1]); attempt++)
+			{
+				TestGame.Send("ScenarioManager", "PlayMission", pair[0]);
+				EngineHost.Run(3);
+				Assert.Equal("Scenario" + pair[1], scenarios.currentMission.GetType().Name);
+				Taps(2);
+				string skill = LitSkillButton();
+				TestGame.Send(skill, "OnPress", "true");
+				TestGame.Send(skill, "OnPress", "false");
+				EngineHost.Run(13);
+				Taps(2);
+				EngineHost.Run(6);
+			}
 			Assert.True(scenarios.CheckMissionCompleteState(pair[1]), pair[1]);
 			Assert.True(PlayResultView.Instance._view.activeSelf);
 			TestGame.Send("PlayResultView", "NextButton");

@@ -20,6 +20,8 @@ static class TestGame
 		foreach (FieldInfo slot in typeof(EventFunction).GetFields(BindingFlags.Public | BindingFlags.Static))
 			slot.SetValue(null, null);
 		Scenes.Start(dataPath);
+		// The same draws on every run, so fights and rewards repeat.
+		UnityEngine.Random.seed = 1;
 		return dataPath;
 	}
 
