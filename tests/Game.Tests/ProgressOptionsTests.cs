@@ -165,6 +165,12 @@ public class ProgressOptionsTests
 				EngineHost.Run(13);
 				Taps(2);
 				EngineHost.Run(6);
+				if (MessageBox.instance._yesNoPopup.gameObject.activeSelf)
+				{
+					// Shot down: the player gives up the continue offer.
+					TestGame.Send("_yesNoPopup", "YesButton");
+					EngineHost.Run(3);
+				}
 			}
 			Assert.True(scenarios.CheckMissionCompleteState(pair[1]), pair[1]);
 			Assert.True(PlayResultView.Instance._view.activeSelf);
