@@ -382,18 +382,11 @@ public class ProgressOptionsTests
 	}
 
 	[Fact]
-	public void FacebookButtonLinksOfflineOrLogsOut()
+	public void FacebookButtonLogsOutASignedInPlayer()
 	{
+		// The offline link is AccountTests' (job 4): here the player is signed in to Facebook.
 		StartOnTheMap();
 		TestGame.Send("StateMainGUI", "OptionButton");
-		TestGame.Send("Option", "FacebookButton");
-		EngineHost.Run(2);
-		// No server: the link fails with the network message and the screen comes back.
-		Assert.Equal(GameState.Option, StateBase.gameState);
-		Assert.Equal(TextLanguage.GetText("MsgNetworkError"), GameObject.Find("_messageLabel").GetComponent<UILabel>().text);
-		Assert.True(GameObject.Find("Option").GetComponent<Option>()._optionGUIObj.activeSelf);
-
-		// Signed in to Facebook outside the link flow.
 		EventFunction.FacebookLoginSuccess = null;
 		FacebookSystem.facebook.Login();
 		EngineHost.Run(1);
