@@ -388,6 +388,7 @@ public class ProgressOptionsTests
 		StartOnTheMap();
 		TestGame.Send("StateMainGUI", "OptionButton");
 		EventFunction.FacebookLoginSuccess = null;
+		FacebookSystem.facebook.Init();
 		FacebookSystem.facebook.Login();
 		EngineHost.Run(1);
 		Assert.True(Facebook.Unity.FB.IsLoggedIn);
