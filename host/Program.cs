@@ -36,7 +36,7 @@ public static class Program
 					Show();
 					break;
 				default:
-					if (words.Length < 2 || !EngineHost.SendMessage(words[0], words[1], words.Length > 2 ? words[2] : null))
+					if (words.Length < 2 || !Scenes.Press(words[0], words[1], words.Length > 2 ? words[2] : null))
 						Console.WriteLine("no active object or method: " + line);
 					EngineHost.Frame();
 					break;

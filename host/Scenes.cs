@@ -23,6 +23,19 @@ public static class Scenes
 		SceneManager.LoadScene(0);
 	}
 
+	/// <summary>
+	/// A player's line: a public handler of a screen object (a state, or a popup, view, cell or widget
+	/// of the GUI) or GameManager's debug hooks, with exactly the argument given. Scenarios,
+	/// ScenarioManager and the manager and SDK objects are out of a player's reach.
+	/// </summary>
+	public static bool Press(string objectName, string method, string arg = null)
+	{
+		return EngineHost.SendMessage(objectName, method, arg, b => b is GameManager || b is StateBase || b is Joystick || b is MessageBox
+			|| !(b is Scenario) && (b.GetType().Name.StartsWith("UI") || Array.Exists(ScreenKinds, b.GetType().Name.EndsWith)));
+	}
+
+	static readonly string[] ScreenKinds = { "GUI", "View", "Popup", "Cell", "Button", "Node", "Panel", "Event" };
+
 	static void BuildLogo()
 	{
 		GameObject logo = new GameObject("Logo");
@@ -372,9 +385,9 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// What the fighters and the around-point missile carry for mission play: each fighter's outline
+	/// What the fighters, the missiles and event 67's ion cannon carry for mission play: each fighter's outline
 	/// renderer sits on a pivot of its own (the radar shows and hides the pivot, a rolling skill turns
-	/// it); the missile's flight values, which only its prefab holds: four rings ten units apart,
+	/// it); the around-point missile's flight values, which only its prefab holds: four rings ten units apart,
 	/// twenty across at the widest, and a speed above a plane's forty.
 	/// </summary>
 	static void LinkMissionPlay()
@@ -396,6 +409,17 @@ public static class Scenes
 		missile._backMoveDistance = 15f;
 		missile._targetPointGUIMaxSize = 3f;
 		missile._targetPointGUIMinSize = 1f;
+
+		// The normal missile's turn speed by its aim's wobble (0-3): a well-aimed shot homes twice as hard.
+		Resources.Load<GameObject>(BulletKind.NormalMissile.ToString()).GetComponent<NormalMissile>()._accuracyTurnSpeedCv =
+			new AnimationCurve(new Keyframe(0f, 2f), new Keyframe(3f, 1f));
+
+		// Event 67's ion cannon: a beam that reaches 500 units in two seconds and grows to eight wide and back in four.
+		ProvidenceIonCanon canon = EngineHost.Blank("IonCanon", Resources.Load<GameObject>("Prefab/DirectionObject/Providence").transform).AddComponent<ProvidenceIonCanon>();
+		canon.gameObject.AddComponent<LineRenderer>();
+		canon._canonSpeed = 250f;
+		canon._fireTime = 4f;
+		canon._maxWidth = 8f;
 	}
 
 	/// <summary>The option screen hides its help button through the help label's parent widget.</summary>

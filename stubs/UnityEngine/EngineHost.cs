@@ -67,23 +67,30 @@ namespace UnityEngine
 
 		public static List<Exception> Exceptions { get { return World.exceptions; } }
 
-		/// <summary>Calls method on every component of the active object of that name that has it, with arg converted to its parameter type.</summary>
-		public static bool SendMessage(string objectName, string method, string arg)
+		/// <summary>
+		/// Calls the public method (or touch event) that takes exactly the arguments given (arg, or none when null) on every
+		/// component that reachable accepts of the active object of that name; "Name#N" names the Nth such
+		/// object. The argument is converted to the parameter's type.
+		/// </summary>
+		public static bool SendMessage(string objectName, string method, string arg, Predicate<MonoBehaviour> reachable)
 		{
-			GameObject go = GameObject.Find(objectName);
+			int hash = objectName.LastIndexOf('#');
+			if (hash > 0 && int.TryParse(objectName.Substring(hash + 1), out int nth)) objectName = objectName.Substring(0, hash);
+			else nth = 1;
+			GameObject go = null;
+			foreach (GameObject o in World.objects)
+				if (!o.destroyed && o.name == objectName && o.activeInHierarchy && --nth == 0) { go = o; break; }
 			if (go is null) return false;
 			bool received = false;
 			World.Outside(() =>
 			{
 				foreach (Component c in go.components.ToArray())
 				{
-					if (!(c is MonoBehaviour b) || b.destroyed) continue;
-					MethodInfo m = World.FindMethod(b.GetType(), method, arg is null ? 0 : 1)
-						?? World.FindMethod(b.GetType(), method, arg is null ? 1 : 0);
-					if (m is null) continue;
+					if (!(c is MonoBehaviour b) || b.destroyed || !reachable(b)) continue;
+					MethodInfo m = World.FindMethod(b.GetType(), method, arg is null ? 0 : 1);
+					if (m is null || !m.IsPublic && Array.IndexOf(TouchEvents, method) < 0) continue;
 					received = true;
-					ParameterInfo[] ps = m.GetParameters();
-					object[] args = ps.Length == 1 ? new object[] { Convert(arg, ps[0].ParameterType) } : null;
+					object[] args = arg is null ? null : new object[] { Convert(arg, m.GetParameters()[0].ParameterType) };
 					if (World.Call(b, m, args) is IEnumerator routine)
 						Coroutines.Start(b, routine);
 				}
@@ -91,9 +98,11 @@ namespace UnityEngine
 			return received;
 		}
 
+		/// <summary>The messages NGUI sends a touched widget, which reach its handlers whatever their access.</summary>
+		static readonly string[] TouchEvents = { "OnClick", "OnPress", "OnDrag" };
+
 		static object Convert(string arg, Type type)
 		{
-			if (arg is null) return type.IsValueType ? Activator.CreateInstance(type) : null;
 			if (type == typeof(string) || type == typeof(object)) return arg;
 			if (type.IsEnum) return Enum.Parse(type, arg, true);
 			if (type == typeof(bool)) return bool.Parse(arg);

@@ -241,13 +241,41 @@ namespace UnityEngine
 		public static Material skybox { get; set; }
 	}
 
-	/// <summary>No keys are ever set: evaluates as the straight line 0..1, clamped.</summary>
+	/// <summary>A key made from a time and a value has flat tangents, as in Unity.</summary>
+	public struct Keyframe
+	{
+		public float time;
+		public float value;
+
+		public Keyframe(float time, float value)
+		{
+			this.time = time;
+			this.value = value;
+		}
+	}
+
+	/// <summary>Evaluates its keys: 0 with none, the end keys' values outside them, flat-tangent (smooth-step) curves between.</summary>
 	[Serializable]
 	public class AnimationCurve
 	{
+		public Keyframe[] keys;
+
+		public AnimationCurve(params Keyframe[] keys)
+		{
+			this.keys = keys;
+		}
+
 		public float Evaluate(float time)
 		{
-			return Mathf.Clamp(time, 0f, 1f);
+			if (keys.Length == 0) return 0f;
+			if (time <= keys[0].time) return keys[0].value;
+			for (int i = 1; i < keys.Length; i++)
+				if (time < keys[i].time)
+				{
+					float t = (time - keys[i - 1].time) / (keys[i].time - keys[i - 1].time);
+					return Mathf.Lerp(keys[i - 1].value, keys[i].value, t * t * (3f - 2f * t));
+				}
+			return keys[keys.Length - 1].value;
 		}
 	}
 

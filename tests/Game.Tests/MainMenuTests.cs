@@ -25,6 +25,14 @@ public class MainMenuTests
 		};
 	}
 
+	/// <summary>The daily bonus popup's button, whose callback the menu passes only on a new day.</summary>
+	static void WeekReward()
+	{
+		typeof(Main).GetMethod("WeekReward", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+			.Invoke(UnityEngine.Object.FindObjectOfType<Main>(), null);
+		EngineHost.Frame();
+	}
+
 	static int[] Gained(int[] before)
 	{
 		int[] now = Holdings();
@@ -191,13 +199,13 @@ public class MainMenuTests
 				earlier.Add("\"" + DateTime.Now.Date.AddDays(-d) + "\"");
 			Profile.instance.WeekAttendance = "{\"WeekAttendance\":[" + string.Join(",", earlier) + "]}";
 			int[] before = Holdings();
-			TestGame.Send("Main", "WeekReward");
+			WeekReward();
 			Assert.Equal(days[day], Gained(before));
 			Assert.Equal(day + 1, WeekAttendance().Count);
 
 			// Opened again the same day: the checks, no reward.
 			before = Holdings();
-			TestGame.Send("Main", "WeekReward");
+			WeekReward();
 			Assert.Equal(new int[8], Gained(before));
 			Assert.Equal(day + 1, WeekAttendance().Count);
 		}
@@ -205,7 +213,7 @@ public class MainMenuTests
 
 		// After seven days the week is over: the popup no longer opens.
 		int count = UnityEngine.Object.FindObjectsOfType<WeekAttendanceGUI>().Length;
-		TestGame.Send("Main", "WeekReward");
+		WeekReward();
 		Assert.Equal(count, UnityEngine.Object.FindObjectsOfType<WeekAttendanceGUI>().Length);
 		EngineHost.Run(1);
 		Assert.Empty(EngineHost.Exceptions);

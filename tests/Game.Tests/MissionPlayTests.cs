@@ -32,7 +32,7 @@ public class MissionPlayTests
 		for (float t = 0; t < maxSeconds && ScenarioManager.instance.isPlay; t += 1f)
 		{
 			if (DialogueGUI.instance.isOpenDialogue)
-				TestGame.Send("DialogueGUI", "SkipButton");
+				TestGame.Send("_skipButton", "OnClick");
 			else if (MessageBox.instance._messageBox.activeSelf)
 				TestGame.Send("MessageBox", "MessageBoxButton");
 			else if (GameObject.Find("_yesNoPopup"))
@@ -58,7 +58,7 @@ public class MissionPlayTests
 		for (float t = 0; t < maxSeconds && ScenarioManager.instance.isPlay; t += 1f)
 		{
 			if (DialogueGUI.instance.isOpenDialogue)
-				TestGame.Send("DialogueGUI", "SkipButton");
+				TestGame.Send("_skipButton", "OnClick");
 			else if (GameObject.Find("_yesNoPopup"))
 				TestGame.Send("_yesNoPopup", "YesButton");
 			EngineHost.Run(1f);
@@ -105,7 +105,7 @@ public class MissionPlayTests
 		// Mission 1 follows: its line, then the stick and the attack button.
 		Assert.IsType<Scenario1>(ScenarioManager.instance.currentMission);
 		Assert.True(DialogueGUI.instance.isOpenDialogue);
-		TestGame.Send("DialogueGUI", "SkipButton");
+		TestGame.Send("_skipButton", "OnClick");
 		EngineHost.Run(1);
 		Fighter player = PlayFighterManager.instance.player;
 		Assert.Equal(FighterState.Control, player.state);
@@ -223,16 +223,24 @@ public class MissionPlayTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	[Fact]
-	public void TheEventAfterMission79PlaysAndReturnsToTheMap()
+	/// <summary>Event 79 follows a mission played to its end; event 67 fires the ion cannon.</summary>
+	[Theory]
+	[InlineData("79")]
+	[InlineData("67")]
+	public void TheEventAfterAWonMissionPlaysAndReturnsToTheMap(string id)
 	{
-		StartMission("79");
-		PlayToTheEnd(120);
+		StartMission(id);
+		TestGame.Send("_skipButton", "OnClick");
+		EngineHost.Run(3);
+		TestGame.Send("GameManager", "MissionClear");
+		EngineHost.Run(3);
 		Assert.True(ScenarioManager.instance.currentMission.successResult);
+		TestGame.Tap();
+		EngineHost.Run(6);
 
 		// The result's next button goes back through Play.ScenarioMapButton.
 		TestGame.Send("PlayResultView", "NextButton");
-		Assert.IsType<EventScenario79>(ScenarioManager.instance.currentMission);
+		Assert.Equal("EventScenario" + id, ScenarioManager.instance.currentMission.GetType().Name);
 		for (int i = 0; i < 60 && StateBase.gameState != GameState.ScenarioMap; i++)
 		{
 			TestGame.Tap();
@@ -240,7 +248,7 @@ public class MissionPlayTests
 		}
 
 		Assert.Equal(GameState.ScenarioMap, StateBase.gameState);
-		Assert.Equal(1, Data("79")._successCount);
+		Assert.Equal(1, Data(id)._successCount);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -252,7 +260,7 @@ public class MissionPlayTests
 	public void TheEventAfterMission54ChasesTheShipAndReturnsToTheMap()
 	{
 		StartMission("54");
-		TestGame.Send("DialogueGUI", "SkipButton");
+		TestGame.Send("_skipButton", "OnClick");
 		EngineHost.Run(15);
 		Assert.Equal(2, PlayFighterManager.instance.enemys.Count);
 		TestGame.Send("GameManager", "MissionClear");
@@ -279,7 +287,7 @@ public class MissionPlayTests
 	static Fighter FirstEnemy()
 	{
 		StartMission("1");
-		TestGame.Send("DialogueGUI", "SkipButton");
+		TestGame.Send("_skipButton", "OnClick");
 		EngineHost.Run(0.5f);
 		return PlayFighterManager.instance.enemys[0];
 	}
@@ -290,7 +298,7 @@ public class MissionPlayTests
 		// Held through the opening line; the first play step readies the plane and its launchers.
 		StartMission("1");
 		TestGame.Send("_attack", "OnPress", "true");
-		TestGame.Send("DialogueGUI", "SkipButton");
+		TestGame.Send("_skipButton", "OnClick");
 		EngineHost.Run(0.5f);
 		Assert.Empty(UnityEngine.Object.FindObjectsOfType<NormalMissile>());
 

@@ -282,6 +282,8 @@ public class MissionScreenTests
 		Assert.True(MessageBox.instance._yesNoPopup.gameObject.activeSelf);
 		Assert.Equal("Not enough fuel.", MessageBox.instance._yesNoPopup._message.text);
 		Assert.Equal("Add Fuel", MessageBox.instance._yesNoPopup._noButto.text);
+		// No line of the player's starts the mission past the check.
+		Assert.False(Scenes.Press("ScenarioManager", "PlayMission", "2"));
 	}
 
 	/// <summary>

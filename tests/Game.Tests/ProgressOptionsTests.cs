@@ -155,7 +155,7 @@ public class ProgressOptionsTests
 			// volley whose flight the game seeds from the clock: a player shot down plays it again.
 			for (int attempt = 0; attempt < 5 && !scenarios.CheckMissionCompleteState(pair[1]); attempt++)
 			{
-				TestGame.Send("ScenarioManager", "PlayMission", pair[0]);
+				ScenarioManager.instance.PlayMission(pair[0]);
 				EngineHost.Run(3);
 				Assert.Equal("Scenario" + pair[1], scenarios.currentMission.GetType().Name);
 				Taps(2);
@@ -304,7 +304,7 @@ public class ProgressOptionsTests
 	/// <summary>Plays a mission as the host line does, wins it with the debug hook and closes the score upload's offline answer.</summary>
 	static void WinMission(string id)
 	{
-		TestGame.Send("ScenarioManager", "PlayMission", id);
+		ScenarioManager.instance.PlayMission(id);
 		EngineHost.Run(3);
 		ClearMission();
 		TestGame.Tap();

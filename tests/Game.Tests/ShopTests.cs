@@ -22,7 +22,7 @@ public class ShopTests
 	/// <summary>Plays the mission, wins it with the debug hook and leaves the result view.</summary>
 	static void WinMission(string id)
 	{
-		TestGame.Send("ScenarioManager", "PlayMission", id);
+		ScenarioManager.instance.PlayMission(id);
 		EngineHost.Run(3);
 		TestGame.Send("GameManager", "MissionClear");
 		EngineHost.Run(3);

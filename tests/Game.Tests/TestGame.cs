@@ -67,7 +67,7 @@ static class TestGame
 	/// <summary>A message to an active object, as an NGUI button sends it, then one frame.</summary>
 	public static void Send(string objectName, string method, string arg = null)
 	{
-		Assert.True(EngineHost.SendMessage(objectName, method, arg), objectName + " " + method);
+		Assert.True(Scenes.Press(objectName, method, arg), objectName + " " + method);
 		EngineHost.Frame();
 	}
 
