@@ -4,6 +4,7 @@ using System.Globalization;
 using DuelX;
 using Exploder.Utils;
 using UnityEngine;
+using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
 
 /// <summary>
@@ -30,6 +31,7 @@ public static class Scenes
 		// The permissions the scene asks for at start.
 		permission.permissions = new[] { "android.permission.WRITE_EXTERNAL_STORAGE" };
 		permission.needPermissions = permission.permissions;
+		LinkMessageBox(permission._msgBox);
 		logo.AddComponent<Logo>();
 	}
 
@@ -80,6 +82,7 @@ public static class Scenes
 
 		LinkMainMenu();
 		LinkAccountList(view._accountListGUI);
+		LinkMix(((Info)states[(int)GameState.Info])._mixGUI._mainGearView);
 		LinkHangar((Info)states[(int)GameState.Info]);
 		LinkRanking(states);
 		LinkScenarioMap((ScenarioMap)states[(int)GameState.ScenarioMap]);
@@ -89,6 +92,14 @@ public static class Scenes
 		LinkMissionOffers();
 		LinkOption((Option)states[(int)GameState.Option]);
 		LinkBackKey(states[(int)GameState.Play]);
+		LinkMaps();
+
+		// The scene's popups, menu frame, controls and sound, which their instances make.
+		LinkMessageBox(MessageBox.instance);
+		LinkDialogue(DialogueGUI.instance);
+		LinkMenuFrame(StateMainGUI.instance);
+		LinkJoystick(Joystick.joystick);
+		LinkSound(SoundManager.instance);
 
 		new GameObject("GameManager").AddComponent<GameManager>();
 	}
@@ -107,6 +118,23 @@ public static class Scenes
 	{
 		list._accountCellPrefab.name = "AccountCell";
 		list._grid.transform.parent = list._popupObj.transform;
+	}
+
+	/// <summary>
+	/// The mix screen's main panel: two sub-gear slots ("SubGears/SubGearCell0" and "SubGearCell1"), each a
+	/// button that opens the gear list for itself, and a close button.
+	/// </summary>
+	static void LinkMix(MixMainGearView view)
+	{
+		view._subGearCell = Children<MixSubGearCellGUI>(EngineHost.Blank("SubGears", view.transform).transform, "SubGearCell", 2);
+		foreach (MixSubGearCellGUI cell in view._subGearCell)
+		{
+			EventDelegate select = new EventDelegate(view, "SelectSubGearCell");
+			select.parameters[0].obj = cell;
+			select.parameters[0].expectedType = typeof(MixSubGearCellGUI);
+			EventDelegate.Add(cell.GetComponent<UIButton>().onClick, select);
+		}
+		EventDelegate.Add(EngineHost.Blank("CloseButton", view.transform).AddComponent<UIButton>().onClick, new EventDelegate(view, "CloseButton"));
 	}
 
 	/// <summary>
@@ -408,6 +436,148 @@ public static class Scenes
 	static void LinkBackKey(StateBase play)
 	{
 		play.transform.FindChild("PlayGUI").GetComponent<PlayGUI>()._stopOptionView.SetActive(false);
+	}
+
+	/// <summary>
+	/// The message box: the message window holds the text, the warning icon and the OK button, which
+	/// closes the message; the PVP window holds both names; the yes/no popup's yes, no and identify
+	/// buttons answer it.
+	/// </summary>
+	static void LinkMessageBox(MessageBox box)
+	{
+		foreach (Component part in new Component[] { box._messageLabel, box._warningIcon.transform, box._messageButton })
+			part.transform.parent = box._messageBox.transform;
+		EventDelegate.Add(box._messageButton.onClick, new EventDelegate(box, "MessageBoxButton"));
+		box._myNickname.transform.parent = box._pvpNicknameBox.transform;
+		box._enemyNickname.transform.parent = box._pvpNicknameBox.transform;
+
+		YesNoPopup popup = box._yesNoPopup;
+		EventDelegate.Add(popup._yesBtn.onClick, new EventDelegate(popup, "YesButton"));
+		EventDelegate.Add(popup._noBtn.onClick, new EventDelegate(popup, "NoButton"));
+		EventDelegate.Add(popup._identityButton.AddComponent<UIButton>().onClick, new EventDelegate(popup, "IdentifyButton"));
+	}
+
+	/// <summary>
+	/// The dialogue window: its background covers the 1280x720 UI and, touched, moves the conversation
+	/// on; the skip button skips.
+	/// </summary>
+	static void LinkDialogue(DialogueGUI dialogue)
+	{
+		dialogue._background.width = 1280;
+		dialogue._background.height = 720;
+		EventDelegate.Add(dialogue._background.gameObject.AddComponent<UIButton>().onClick, new EventDelegate(dialogue, "NextButton"));
+		EventDelegate.Add(dialogue._skipButton.onClick, new EventDelegate(dialogue, "SkipButton"));
+	}
+
+	/// <summary>
+	/// The menu frame: the top bar holds the gold, jewel, fuel and fuel time labels; the exchange
+	/// panel has a list per unit of four rows (Jewel_listN, Gold_listN, Energy_listN, N = 1..4), each
+	/// with its amount and price labels and a buy button that hands the row to BuyButton.
+	/// </summary>
+	static void LinkMenuFrame(StateMainGUI frame)
+	{
+		foreach (UILabel label in new[] { frame._goldLabel, frame._jewelLabel, frame._fuelLabel, frame._fuelTimeLabel })
+			label.transform.parent = frame._topBar.transform;
+
+		ExchangeGUI exchange = frame._shopExchange._exchangeGUI;
+		foreach ((GameObject list, string rowName) in new[] { (exchange._jewelListObj, "Jewel_list"), (exchange._goldListObj, "Gold_list"), (exchange._fuelListObj, "Energy_list") })
+			for (int n = 1; n <= 4; n++)
+			{
+				GameObject row = EngineHost.Blank(rowName + n, list.transform);
+				EngineHost.Blank("Amount", row.transform).AddComponent<UILabel>();
+				EngineHost.Blank("Price", row.transform).AddComponent<UILabel>();
+				GameObject button = EngineHost.Blank("BuyButton", row.transform);
+				button.AddComponent<UISprite>();
+				EventDelegate buy = new EventDelegate(exchange, "BuyButton");
+				buy.parameters[0].obj = row;
+				EventDelegate.Add(button.AddComponent<UIButton>().onClick, buy);
+			}
+	}
+
+	/// <summary>
+	/// The on-screen controls: the attack, booster and break buttons and four skill slots
+	/// ("Skill1"-"Skill4"), each with a pulse tween on its icon that the phase and skill-ready effects
+	/// switch on; the auto-pilot button ("AutoButton"), hidden until a three-star clear, holds its
+	/// picture, whose first child is the part that spins. The controls start hidden until play shows them.
+	/// </summary>
+	static void LinkJoystick(Joystick joystick)
+	{
+		joystick._attack._buttonKind = SkillButtonKind.Attack;
+		joystick._booster._buttonKind = SkillButtonKind.Booster;
+		joystick._break._buttonKind = SkillButtonKind.Break;
+		joystick._skills = new SkillButton[4];
+		for (int i = 0; i < joystick._skills.Length; i++)
+		{
+			joystick._skills[i] = EngineHost.Blank("Skill" + (i + 1), joystick.transform).AddComponent<SkillButton>();
+			joystick._skills[i]._buttonKind = SkillButtonKind.Skill1 + i;
+		}
+		foreach (SkillButton button in new[] { joystick._attack, joystick._booster, joystick._break })
+			IconEffect(button);
+		foreach (SkillButton button in joystick._skills)
+			IconEffect(button);
+
+		GameObject autoButton = EngineHost.Blank("AutoButton", joystick.transform);
+		autoButton.AddComponent<BoxCollider>();
+		joystick._autobuttonsprite.transform.parent = autoButton.transform;
+		autoButton.SetActive(false);
+		GameObject autoPart = EngineHost.Blank("AutoPart", joystick._autobuttonsprite.transform);
+		autoPart.AddComponent<UITexture>();
+		autoPart.AddComponent<TweenRotation>().enabled = false;
+		joystick.gameObject.SetActive(false);
+	}
+
+	static void IconEffect(SkillButton button)
+	{
+		button._iconEffect = button._icon.gameObject.AddComponent<TweenScale>();
+		button._iconEffect.enabled = false;
+	}
+
+	/// <summary>
+	/// The sound manager's clips (blank, as the sounds are missing), the mixer and its skill group,
+	/// and its two sources, which do not play on awake; the music source loops.
+	/// </summary>
+	static void LinkSound(SoundManager sound)
+	{
+		sound._button = Clip("GUI/Button");
+		sound._choiceGear = Clip("GUI/ChoiceGear");
+		sound._popupView = Clip("GUI/PopupView");
+		sound._missionSuccess = Clip("GUI/MissionSuccess");
+		sound._missionFail = Clip("GUI/MissionFail");
+		sound._pvpResult = Clip("GUI/PVPResult");
+		sound._rankingReward = Clip("GUI/RankingReward");
+		sound._shopGoldOpen = Clip("GUI/ShopGoldOpen");
+		sound._gearLevelUp = Clip("GUI/GearLevelUp");
+		sound._aceGearAppear = Clip("BGM/AceGearAppear");
+		sound._specialBossAppear = Clip("BGM/SpecialBossAppear");
+		sound._epicDirection = Clip("BGM/EpicDirection");
+		sound._powerOnGather = Clip("BGM/PowerOnGather");
+		sound._titleMusic = Clip("BGM/Title");
+		sound._menuMusic = Clip("BGM/Menu");
+		sound._playMusic = Clip("BGM/Play");
+
+		sound._audioMixer = Resources.Load<AudioMixer>("Sound/AudioMixer");
+		sound._skillGroup = Resources.Load<AudioMixerGroup>("Sound/AudioMixer/Skill");
+
+		sound._guiAudioSource.playOnAwake = false;
+		sound._bgmAudioSource.playOnAwake = false;
+		sound._bgmAudioSource.loop = true;
+	}
+
+	static AudioClip Clip(string path)
+	{
+		return Resources.Load<AudioClip>("Sound/" + path);
+	}
+
+	/// <summary>The background maps (from either folder): a map block whose ground is its one piece "BottomBackground".</summary>
+	static void LinkMaps()
+	{
+		foreach (BackgroundKind kind in Enum.GetValues(typeof(BackgroundKind)))
+			if (kind != BackgroundKind.Null)
+				foreach (string folder in new[] { "Prefab/BackgroundMap/", "LoadBundle/Prefab/Map/" })
+				{
+					GameObject map = Resources.Load<GameObject>(folder + kind);
+					map.AddComponent<MapObjectBlock>().bottomBackground = new[] { EngineHost.Blank("BottomBackground", map.transform).transform };
+				}
 	}
 
 	/// <summary>The blank children that stand in for a serialised array of scene objects.</summary>

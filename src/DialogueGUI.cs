@@ -45,11 +45,6 @@ public class DialogueGUI : MonoBehaviour, IPopup
 
 	void Awake()
 	{
-		// The background covers the 1280x720 UI.
-		_background.width = 1280;
-		_background.height = 720;
-		EventDelegate.Add(_background.gameObject.AddComponent<UIButton>().onClick, new EventDelegate(this, "NextButton"));
-		EventDelegate.Add(_skipButton.onClick, new EventDelegate(this, "SkipButton"));
 		ShowParts(false);
 	}
 

@@ -26,37 +26,7 @@ public class ExchangeGUI : MonoBehaviour
 	private ExchangeUnitKind _unitKind;
 	private int _jewelPack;
 
-	void Awake()
-	{
-		for (int i = 0; i < JewelPacks.Length; ++i)
-		{
-			AddRow(_jewelListObj, "Jewel_list", i, JewelPacks[i].ToString());
-			AddRow(_goldListObj, "Gold_list", i, GoldOffers[i, 0].ToString());
-			AddRow(_fuelListObj, "Energy_list", i, FuelOffers[i, 0].ToString());
-		}
-	}
-
-	void AddRow(GameObject list, string rowName, int index, string amount)
-	{
-		GameObject row = new GameObject(rowName + (index + 1));
-		row.transform.parent = list.transform;
-
-		NewChild<UILabel>(row, "Amount").text = amount;
-		NewChild<UILabel>(row, "Price");
-		UIButton buyButton = NewChild<UISprite>(row, "BuyButton").gameObject.AddComponent<UIButton>();
-		EventDelegate buy = new EventDelegate(this, "BuyButton");
-		buy.parameters[0].obj = row;
-		EventDelegate.Add(buyButton.onClick, buy);
-	}
-
-	static T NewChild<T>(GameObject parent, string name) where T : Component
-	{
-		GameObject child = new GameObject(name);
-		child.transform.parent = parent.transform;
-		return child.AddComponent<T>();
-	}
-
-	/// <summary>Shows the list of the unit, with the current prices.</summary>
+	/// <summary>Shows the list of the unit, with the current amounts and prices.</summary>
 	public void ShowList(ExchangeUnitKind unitKind)
 	{
 		_unitKind = unitKind;
@@ -66,15 +36,17 @@ public class ExchangeGUI : MonoBehaviour
 
 		for (int i = 0; i < JewelPacks.Length; ++i)
 		{
-			SetPrice(_jewelListObj, "Jewel_list", i, InAppPurchaseSystem.instance.GetPrice(JewelPacks[i]));
-			SetPrice(_goldListObj, "Gold_list", i, GoldOffers[i, 1].ToString());
-			SetPrice(_fuelListObj, "Energy_list", i, FuelOffers[i, 1].ToString());
+			SetRow(_jewelListObj, "Jewel_list", i, JewelPacks[i].ToString(), InAppPurchaseSystem.instance.GetPrice(JewelPacks[i]));
+			SetRow(_goldListObj, "Gold_list", i, GoldOffers[i, 0].ToString(), GoldOffers[i, 1].ToString());
+			SetRow(_fuelListObj, "Energy_list", i, FuelOffers[i, 0].ToString(), FuelOffers[i, 1].ToString());
 		}
 	}
 
-	static void SetPrice(GameObject list, string rowName, int index, string price)
+	static void SetRow(GameObject list, string rowName, int index, string amount, string price)
 	{
-		list.transform.FindChild(rowName + (index + 1) + "/Price").GetComponent<UILabel>().text = price;
+		Transform row = list.transform.FindChild(rowName + (index + 1));
+		row.FindChild("Amount").GetComponent<UILabel>().text = amount;
+		row.FindChild("Price").GetComponent<UILabel>().text = price;
 	}
 
 	/// <summary>A row's BuyButton; the row's name ends in its number.</summary>

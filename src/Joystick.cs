@@ -73,61 +73,6 @@ public class Joystick : MonoBehaviour
 		get { return _enableBreak; }
 	}
 
-	void Awake()
-	{
-		_attack._buttonKind = SkillButtonKind.Attack;
-		_booster._buttonKind = SkillButtonKind.Booster;
-		_break._buttonKind = SkillButtonKind.Break;
-
-		if (_skills.Length == 0)
-		{
-			_skills = new SkillButton[SkillSlotCount];
-			for (int i = 0; i < SkillSlotCount; ++i)
-			{
-				GameObject slot = new GameObject("Skill" + (i + 1));
-				slot.transform.parent = transform;
-				_skills[i] = slot.AddComponent<SkillButton>();
-				_skills[i]._buttonKind = SkillButtonKind.Skill1 + i;
-			}
-		}
-
-		// The icon pulse (a tweener on the icon) that the phase and skill-ready effects switch.
-		SetIconEffect(_attack);
-		SetIconEffect(_booster);
-		SetIconEffect(_break);
-		for (int i = 0; i < _skills.Length; ++i)
-		{
-			SetIconEffect(_skills[i]);
-		}
-
-		// The auto button is its own object, shown only after a three-star clear, with the
-		// picture on it and a spinning part as the picture's first child.
-		if (_autobuttonsprite.transform.parent == transform)
-		{
-			GameObject autoButton = new GameObject("AutoButton");
-			autoButton.transform.parent = transform;
-			autoButton.AddComponent<BoxCollider>();
-			_autobuttonsprite.transform.parent = autoButton.transform;
-			autoButton.SetActive(false);
-		}
-		if (_autobuttonsprite.transform.childCount == 0)
-		{
-			GameObject autoPart = new GameObject("AutoPart");
-			autoPart.transform.parent = _autobuttonsprite.transform;
-			autoPart.AddComponent<UITexture>();
-			autoPart.AddComponent<TweenRotation>().enabled = false;
-		}
-	}
-
-	static void SetIconEffect(SkillButton button)
-	{
-		if (button._iconEffect == null)
-		{
-			button._iconEffect = button._icon.gameObject.AddComponent<TweenScale>();
-			button._iconEffect.enabled = false;
-		}
-	}
-
 	void Update()
 	{
 		Fighter player = PlayFighterManager.instance.player;

@@ -14,16 +14,6 @@ public class MapObjectBlock : MonoBehaviour
 
 	void Awake()
 	{
-		// A map whose pieces are not listed has its ground as the child "BottomBackground".
-		if (bottomBackground.Length == 0)
-		{
-			Transform bottom = transform.FindChild("BottomBackground");
-			if (bottom != null)
-			{
-				bottomBackground = new Transform[] { bottom };
-			}
-		}
-
 		_startPositions = new Vector3[bottomBackground.Length];
 		for (int i = 0; i < bottomBackground.Length; i++)
 		{

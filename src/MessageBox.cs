@@ -75,17 +75,6 @@ public class MessageBox : MonoBehaviour
 
 	void Awake()
 	{
-		_messageLabel.transform.parent = _messageBox.transform;
-		_warningIcon.transform.parent = _messageBox.transform;
-		_messageButton.transform.parent = _messageBox.transform;
-		EventDelegate.Add(_messageButton.onClick, new EventDelegate(this, "MessageBoxButton"));
-		_myNickname.transform.parent = _pvpNicknameBox.transform;
-		_enemyNickname.transform.parent = _pvpNicknameBox.transform;
-
-		EventDelegate.Add(_yesNoPopup._yesBtn.onClick, new EventDelegate(_yesNoPopup, "YesButton"));
-		EventDelegate.Add(_yesNoPopup._noBtn.onClick, new EventDelegate(_yesNoPopup, "NoButton"));
-		EventDelegate.Add(_yesNoPopup._identityButton.AddComponent<UIButton>().onClick, new EventDelegate(_yesNoPopup, "IdentifyButton"));
-
 		_messageBox.SetActive(false);
 		_yesNoPopup.gameObject.SetActive(false);
 		_loadingBox.SetActive(false);

@@ -24,34 +24,6 @@ public class MixMainGearView : MonoBehaviour
 	private int _gold = Content.AssembleCostGold;
 	private int _jewel = Content.AssembleCostJewel;
 
-	void Awake()
-	{
-		// A view whose slots are not listed has them as "SubGears/SubGearCell0" and "SubGearCell1".
-		if (_subGearCell.Length == 0)
-		{
-			_subGearCell = new MixSubGearCellGUI[2];
-			for (int i = 0; i < _subGearCell.Length; i++)
-			{
-				_subGearCell[i] = transform.FindChild("SubGears/SubGearCell" + i).GetComponent<MixSubGearCellGUI>();
-			}
-		}
-
-		// Each slot is a button that opens the gear list for itself.
-		for (int i = 0; i < _subGearCell.Length; i++)
-		{
-			EventDelegate select = new EventDelegate(this, "SelectSubGearCell");
-			select.parameters[0].obj = _subGearCell[i];
-			select.parameters[0].expectedType = typeof(MixSubGearCellGUI);
-			EventDelegate.Add(_subGearCell[i].GetComponent<UIButton>().onClick, select);
-		}
-
-		Transform closeButton = transform.FindChild("CloseButton");
-		if (closeButton != null)
-		{
-			EventDelegate.Add(closeButton.GetComponent<UIButton>().onClick, new EventDelegate(this, "CloseButton"));
-		}
-	}
-
 	/// <summary>The gold price of one assembly.</summary>
 	public int gold
 	{

@@ -26,16 +26,16 @@ public class SoundManager : MonoBehaviour
 	public AudioClip _powerOnGather;
 
 	[Header("Background music")]
-	[SerializeField] AudioClip _titleMusic;
-	[SerializeField] AudioClip _menuMusic;
-	[SerializeField] AudioClip _playMusic;
+	public AudioClip _titleMusic;
+	public AudioClip _menuMusic;
+	public AudioClip _playMusic;
 
 	[Header("Mixer")]
 	public AudioMixer _audioMixer;
 	public AudioMixerGroup _skillGroup;
 
 	public AudioSource _guiAudioSource;
-	[SerializeField] AudioSource _bgmAudioSource;
+	public AudioSource _bgmAudioSource;
 
 	public static SoundManager instance
 	{
@@ -49,43 +49,9 @@ public class SoundManager : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// Assets the scene would have assigned are loaded or made here when they are missing.
-	/// </summary>
 	void Awake()
 	{
-		_button = Clip(_button, "GUI/Button");
-		_choiceGear = Clip(_choiceGear, "GUI/ChoiceGear");
-		_popupView = Clip(_popupView, "GUI/PopupView");
-		_missionSuccess = Clip(_missionSuccess, "GUI/MissionSuccess");
-		_missionFail = Clip(_missionFail, "GUI/MissionFail");
-		_pvpResult = Clip(_pvpResult, "GUI/PVPResult");
-		_rankingReward = Clip(_rankingReward, "GUI/RankingReward");
-		_shopGoldOpen = Clip(_shopGoldOpen, "GUI/ShopGoldOpen");
-		_gearLevelUp = Clip(_gearLevelUp, "GUI/GearLevelUp");
-		_aceGearAppear = Clip(_aceGearAppear, "BGM/AceGearAppear");
-		_specialBossAppear = Clip(_specialBossAppear, "BGM/SpecialBossAppear");
-		_epicDirection = Clip(_epicDirection, "BGM/EpicDirection");
-		_powerOnGather = Clip(_powerOnGather, "BGM/PowerOnGather");
-		_titleMusic = Clip(_titleMusic, "BGM/Title");
-		_menuMusic = Clip(_menuMusic, "BGM/Menu");
-		_playMusic = Clip(_playMusic, "BGM/Play");
-
-		if(_audioMixer == null)
-			_audioMixer = new AudioMixer();
-		if(_skillGroup == null)
-			_skillGroup = new AudioMixerGroup();
-
-		_guiAudioSource.playOnAwake = false;
-		_bgmAudioSource.playOnAwake = false;
-		_bgmAudioSource.loop = true;
-
 		EventFunction.effectSoundEnable = SetEffectSound;
-	}
-
-	static AudioClip Clip(AudioClip clip, string path)
-	{
-		return clip != null ? clip : Resources.Load<AudioClip>("Sound/" + path);
 	}
 
 	/// <summary>

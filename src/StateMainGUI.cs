@@ -38,10 +38,6 @@ public class StateMainGUI : MonoBehaviour
 
 	void Awake()
 	{
-		_goldLabel.transform.parent = _topBar.transform;
-		_jewelLabel.transform.parent = _topBar.transform;
-		_fuelLabel.transform.parent = _topBar.transform;
-		_fuelTimeLabel.transform.parent = _topBar.transform;
 		_shopExchange.gameObject.SetActive(false);
 
 		EventFunction.goldUpdate = SetGold;

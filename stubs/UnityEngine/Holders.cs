@@ -181,6 +181,8 @@ namespace UnityEngine.Audio
 	{
 		readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
 
+		internal AudioMixer() { }
+
 		public bool SetFloat(string name, float value)
 		{
 			_floats[name] = value;
@@ -190,5 +192,6 @@ namespace UnityEngine.Audio
 
 	public class AudioMixerGroup : Object
 	{
+		internal AudioMixerGroup() { }
 	}
 }
