@@ -82,13 +82,6 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static void DeleteKey(string key)
-		{
-			data.ints.Remove(key);
-			data.strings.Remove(key);
-			Save();
-		}
-
 		public static void Save()
 		{
 			string path = FilePath;

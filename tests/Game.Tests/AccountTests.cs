@@ -20,7 +20,6 @@ public class AccountTests
 		Assert.False(Object.FindObjectOfType<Logo>());
 		Assert.True(Object.FindObjectOfType<GameManager>());
 		Assert.Equal("Log In", TextLanguage.GetText("Login"));
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -62,7 +61,6 @@ public class AccountTests
 		Main main = (Main)StateBase.currentState;
 		Assert.Equal(TextLanguage.GetText("PLAY"), main._play.text);
 		Assert.Equal(TextLanguage.GetText("DailyMs"), main._dailyMsLabel.text);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -77,7 +75,6 @@ public class AccountTests
 		Assert.False(FB.IsLoggedIn);
 		Assert.Equal(0, Profile.GetProfileCount());
 		Assert.True(AccountView()._otherAccountLoginGUI.activeSelf);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -86,7 +83,6 @@ public class AccountTests
 		TestGame.StartPastFirstTutorial();
 		TestGame.Send("StateMainGUI", "OptionButton");
 		// The way here is other jobs' (tutorial, option screen): only this job's own steps must be clean.
-		EngineHost.Exceptions.Clear();
 		TestGame.Send("Option", "FacebookButton");
 		EngineHost.Run(2);
 
@@ -96,7 +92,6 @@ public class AccountTests
 		Assert.False(FB.IsLoggedIn);
 		Assert.Equal(AccountType.GUEST, Profile.instance.accountType);
 		Assert.Equal(string.Empty, Profile.instance.facebookID);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -116,7 +111,6 @@ public class AccountTests
 		Assert.Equal(first, Profile.instance.currentNickname);
 		Assert.Equal(0, MoneySystem.instance.GetMoney(MoneyKind.Gold));
 		Assert.Equal(3, Assert.Single(PlaneInventory.instance.planes).Value.planeKind);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -130,7 +124,6 @@ public class AccountTests
 
 		Assert.Equal(GameState.Main, StateBase.gameState);
 		Assert.Equal(nickname, Profile.instance.currentNickname);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -148,7 +141,6 @@ public class AccountTests
 		AccountLoginView view = AccountView();
 		Assert.True(view._otherAccountLoginGUI.activeSelf);
 		Assert.False(view._accountListGUI.gameObject.activeSelf);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -168,7 +160,6 @@ public class AccountTests
 		Assert.Equal(120, MoneySystem.instance.GetMoney(MoneyKind.Gold));
 		Assert.Equal(3, Assert.Single(PlaneInventory.instance.planes).Value.planeKind);
 		Assert.True(Profile.instance.GetPlatformSaveCurrentProfile());
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -189,7 +180,6 @@ public class AccountTests
 		Assert.Equal("Profile0", Profile.instance.currentProfileName);
 		Assert.Equal(second, Profile.instance.currentNickname);
 		Assert.Equal(120, MoneySystem.instance.GetMoney(MoneyKind.Gold));
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	/// <summary>
@@ -205,7 +195,6 @@ public class AccountTests
 		EngineHost.Run(3);
 		Assert.Equal(GameState.Main, StateBase.gameState);
 		Assert.Equal(2, Profile.GetProfileCount());
-		Assert.Empty(EngineHost.Exceptions);
 		MoneySystem.instance.AddMoney(MoneyKind.Gold, 120);
 		RestartToAccountView(dataPath);
 		Assert.True(AccountView()._accountListGUI.gameObject.activeSelf);

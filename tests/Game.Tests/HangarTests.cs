@@ -15,7 +15,6 @@ public class HangarTests
 		TestGame.BackToMain();
 		EngineHost.Run(1);
 		// What the map did on the way is the map's own business (its tests); from here on the hangar's.
-		EngineHost.Exceptions.Clear();
 		TestGame.Send("Main", "InfoButton");
 		EngineHost.Run(2);
 	}
@@ -57,7 +56,6 @@ public class HangarTests
 		Assert.True(ScenarioManager.instance.scenarioData["3"]._rewardCompletion);
 		TestGame.BackToMain();
 		EngineHost.Run(2);
-		EngineHost.Exceptions.Clear();
 		return dataPath;
 	}
 
@@ -135,7 +133,6 @@ public class HangarTests
 		EngineHost.Run(1);
 		Assert.False(DetailGearInfoGUI._detailGearInfoGUI);
 		Assert.Equal(GameState.Info, StateBase.gameState);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -162,7 +159,6 @@ public class HangarTests
 		Dictionary<string, object> upgrade = (Dictionary<string, object>)((List<object>)saved["UpgradeStat"])[0];
 		Assert.Equal(1L, upgrade["Hp"]);
 		Assert.Equal(15L, upgrade["Sp"]);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -230,7 +226,6 @@ public class HangarTests
 		Assert.False(info._infoGUIAll.activeSelf);
 		Play("Info ViewButton", "Info BackButton");
 		Assert.Equal(GameState.Main, StateBase.gameState);
-		Assert.Empty(EngineHost.Exceptions);
 
 		// The next session starts with the same plane.
 		Scenes.Start(dataPath);
@@ -263,7 +258,6 @@ public class HangarTests
 		Assert.False(list.gameObject.activeSelf);
 		Assert.Equal(1, Current.planeKind);
 		Assert.Equal("10", ((Info)StateBase.currentState)._gearInfoGUI._level.text);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	static int StatSum(PlaneInfo plane)
@@ -324,7 +318,6 @@ public class HangarTests
 		Assert.Equal(new[] { 1, 4 }, Kinds(Shown(GearListView.instance)));
 		Play("GearListView(Clone) AssembleSort", "wait 1");
 		Assert.Equal(new[] { 4, 1 }, Kinds(Shown(GearListView.instance)));
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -354,7 +347,6 @@ public class HangarTests
 		Play("tap");
 		Assert.True(mix.gameObject.activeSelf);
 		Assert.False(AssembleManager.instance.enableAssemble);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -383,7 +375,6 @@ public class HangarTests
 		Play("CollectionViewGUI(Clone) Close", "wait 1");
 		Assert.Equal(GameState.Main, StateBase.gameState);
 		Assert.True(StateBase.currentState.gameObject.activeSelf);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -391,11 +382,9 @@ public class HangarTests
 	{
 		TestGame.StartPastFirstTutorial();
 		TestGame.BackToMain();
-		EngineHost.Exceptions.Clear();
 		TestGame.Send("Main", "CollectionButton");
 		Assert.Equal(GameState.Main, StateBase.gameState);
 		Assert.True(StateBase.currentState.gameObject.activeSelf);
 		Assert.Equal("Clear mission 3 to open this.", MessageBox.instance._yesNoPopup._message.text);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 }

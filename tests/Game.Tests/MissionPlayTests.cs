@@ -126,7 +126,6 @@ public class MissionPlayTests
 		Assert.True(Data("1")._rewardCompletion);
 		Assert.Equal(3, ScenarioManager.instance.GetStarScore("1", MissionLevel.Trainee));
 		Assert.Contains("\"1\"", Profile.instance.ScenarioDatas);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	/// <summary>
@@ -143,7 +142,6 @@ public class MissionPlayTests
 		Assert.True(ScenarioManager.instance.currentMission.successResult);
 		Assert.Equal(4, PlayFighterManager.instance.playerPlayInfo.killCount);
 		Assert.Equal(1, Data("17")._successCount);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	/// <summary>Mission 109 flies over the G-Arc: a player who neither steers nor fires does not last.</summary>
@@ -160,7 +158,6 @@ public class MissionPlayTests
 		Assert.False(ScenarioManager.instance.currentMission.successResult);
 		Assert.True(PlayFighterManager.instance.player == null);
 		Assert.Equal(1, Data("109")._failCount);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -177,7 +174,6 @@ public class MissionPlayTests
 		Assert.Equal(1, Data("3")._failCount);
 		Assert.Equal(0, Data("3")._successCount);
 		Assert.Equal(0, ScenarioManager.instance.GetStarScore("3", MissionLevel.Trainee));
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -194,7 +190,6 @@ public class MissionPlayTests
 		Assert.True(ScenarioManager.instance.currentMission.successResult);
 		Assert.Equal(0f, ScenarioManager.instance.currentMission.remainTime);
 		Assert.Equal(1, Data("84")._successCount);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -220,7 +215,6 @@ public class MissionPlayTests
 		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<RocketMissile>());
 		EngineHost.Run(10);
 		Assert.True(ScenarioManager.instance.CheckMissionCompleteState("119"));
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	/// <summary>Event 79 follows a mission played to its end; event 67 fires the ion cannon.</summary>
@@ -249,7 +243,6 @@ public class MissionPlayTests
 
 		Assert.Equal(GameState.ScenarioMap, StateBase.gameState);
 		Assert.Equal(1, Data(id)._successCount);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	/// <summary>
@@ -280,7 +273,6 @@ public class MissionPlayTests
 
 		Assert.Equal(GameState.ScenarioMap, StateBase.gameState);
 		Assert.Equal(1, Data("54")._successCount);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	/// <summary>The first enemy of mission 1, in play, with the player.</summary>

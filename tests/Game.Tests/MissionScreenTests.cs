@@ -44,7 +44,6 @@ public class MissionScreenTests
 		TestGame.Send("ScenarioMap", "NextButton");
 		Assert.Equal(GameState.PlayReady, StateBase.gameState);
 		Assert.Equal("1-1", ((PlayReady)StateBase.currentState)._scenarioLevel.text);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -113,6 +112,14 @@ public class MissionScreenTests
 		// The workmanship item chosen in the item lesson doubles the 20 of the table, and is used up.
 		Assert.Equal(workmanship + 40, PlaneInventory.instance.currentPlaneInfo.totalWorkmanship);
 		Assert.Equal(0, ItemManager.instance.GetItemCount(NewItemKind.Workmanship100));
+		// Each ad button pays its reward once more, only for a watched video.
+		TestGame.Send("PlayResultView", "ShowAdsExpMultiply");
+		EngineHost.Run(3);
+		Assert.Equal(exp + 40, PlayerLevelExpData.instance.totalExp);
+		AdmobManager.SetNextVideoWatched();
+		TestGame.Send("PlayResultView", "ShowAdsWorkmanshopMultiply");
+		EngineHost.Run(3);
+		Assert.Equal(workmanship + 60, PlaneInventory.instance.currentPlaneInfo.totalWorkmanship);
 
 		Next();
 		Assert.Equal(GameState.ScenarioMap, StateBase.gameState);
@@ -130,7 +137,7 @@ public class MissionScreenTests
 	}
 
 	[Fact]
-	public void LostMissionOffersAnAdThenEndsFailedWhenTheOfferIsDeclined()
+	public void LostMissionContinuesAfterAWatchedAdAndEndsFailedWhenTheOfferIsDeclined()
 	{
 		PlayToMissionOne();
 		WinWithDebugHook();
@@ -155,9 +162,17 @@ public class MissionScreenTests
 		Assert.True(offer.gameObject.activeSelf);
 		Assert.Equal("Watch a video to continue the mission?", offer._message.text);
 
-		// No video can be shown, so the offer comes back.
+		// A video not watched brings the offer back; a watched one gives the race another minute.
 		TestGame.Send("_yesNoPopup", "NoButton");
 		EngineHost.Run(1);
+		Assert.True(offer.gameObject.activeSelf);
+		AdmobManager.SetNextVideoWatched();
+		TestGame.Send("_yesNoPopup", "NoButton");
+		EngineHost.Run(1);
+		Assert.False(offer.gameObject.activeSelf);
+		Assert.True(ScenarioManager.instance.isPlay);
+		Assert.InRange(ScenarioManager.instance.currentMission.remainTime, 59f, 60f);
+		EngineHost.Run(70);
 		Assert.True(offer.gameObject.activeSelf);
 
 		TestGame.Send("_yesNoPopup", "YesButton");
@@ -258,7 +273,6 @@ public class MissionScreenTests
 		ScenarioStepListGUI steps = ((ScenarioMap)StateBase.currentState)._chapter1._scenarioSteps;
 		Assert.False(steps.cells[1]._off.activeSelf);
 		Assert.True(steps.cells[2]._off.activeSelf);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]

@@ -16,7 +16,6 @@ public class ShopTests
 		WinMission("3");
 		TestGame.BackToMain();
 		EngineHost.Run(2);
-		EngineHost.Exceptions.Clear();
 	}
 
 	/// <summary>Plays the mission, wins it with the debug hook and leaves the result view.</summary>
@@ -99,7 +98,6 @@ public class ShopTests
 		Assert.Equal(new[] { true, true, false, false, false, false }, ShopSystem.instance.isBuyStates);
 		Assert.Contains("\"ShopPlaneIsBuy\":[1,1,0,0,0,0]", Profile.instance.ShopData);
 		Assert.Equal(string.Empty, ((Shop)StateBase.currentState)._gearSlotGUI[0]._price.text);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -123,7 +121,6 @@ public class ShopTests
 		Assert.False(ShopSystem.instance.isBuyStates[0]);
 		TestGame.Send("_shopExchange", "Close");
 		Assert.False(Exchange.gameObject.activeSelf);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -149,7 +146,6 @@ public class ShopTests
 		AnswerRight();
 		Assert.True(Exchange._exchangeGUI._jewelListObj.activeSelf);
 		Assert.Equal(2, ShopSystem.instance.refreshCount);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -194,7 +190,6 @@ public class ShopTests
 		Assert.False(ShopSystem.instance.isLock);
 		Assert.Equal(gold - 500, Gold);
 		Assert.Equal(ShopSystem.instance.planeInfos[5], ((Shop)StateBase.currentState)._gearSlotGUI[5]._planeInfo);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	/// <summary>From the gamble's "not enough jewels" popup, as a player without jewels gets there.</summary>
@@ -245,7 +240,6 @@ public class ShopTests
 		TestGame.Send("_shopExchange", "Close");
 		Assert.False(Exchange.gameObject.activeSelf);
 		Assert.Equal(GameState.Gamble, StateBase.gameState);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -279,7 +273,6 @@ public class ShopTests
 		Assert.Equal(4, Jewels);
 		Assert.Equal(fuel, FuelSystem.instance.fuelCount);
 		Assert.True(Exchange._exchangeGUI._jewelListObj.activeSelf);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -295,7 +288,6 @@ public class ShopTests
 		EngineHost.Run(1);
 		Assert.Equal(160, Jewels);
 		Assert.Equal(TextLanguage.GetText("BuyScs"), MessageBox.instance._messageLabel.text);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	/// <summary>Main, the map's next button, then the ready screen with its item buttons.</summary>
@@ -306,7 +298,6 @@ public class ShopTests
 		TestGame.Send("ScenarioMap", "NextButton");
 		EngineHost.Run(1);
 		// The map's own faults belong to the missions' jobs.
-		EngineHost.Exceptions.Clear();
 		Assert.Equal(GameState.PlayReady, StateBase.gameState);
 	}
 
@@ -331,7 +322,6 @@ public class ShopTests
 		TestGame.Send("_itemInfoPopup", "Close");
 		TestGame.Send("Exp100", "OnClick");
 		Assert.Equal(new[] { NewItemKind.Exp100 }, ItemManager.instance.selectItems);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -353,7 +343,6 @@ public class ShopTests
 		Assert.Equal(199, Gold);
 		TestGame.Send("_shopExchange", "Close");
 		Assert.Equal(GameState.PlayReady, StateBase.gameState);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	static void SpendFuel(int count)
@@ -381,7 +370,6 @@ public class ShopTests
 		Assert.Equal(0, FuelSystem.instance.totalConsumeFuel);
 		TestGame.Send("RewardGearGUI", "Close");
 		Assert.False(RewardGearGUI.instance._guiObj.activeSelf);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -421,7 +409,6 @@ public class ShopTests
 		Assert.Equal(planes + 1, PlaneInventory.instance.planes.Count);
 		Assert.False(HomeShopingGUI.Instance._guiObj.activeSelf);
 		Assert.Equal(1, Profile.instance.GetRandomeShopOpenCount());
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -455,7 +442,6 @@ public class ShopTests
 		Assert.Contains("\"G1OpenState\":1", Profile.instance.GambleData);
 		Assert.Contains("\"GearOpenCount\":2", Profile.instance.GambleData);
 		Assert.False(result.gameObject.activeSelf);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -487,7 +473,6 @@ public class ShopTests
 		Assert.False(GambleSystem.instance.isLock);
 		Assert.Equal(gold - 50, Gold);
 		Assert.True(gamble._gambleGearContain[1].activeSelf);
-		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]

@@ -17,6 +17,5 @@ public class StartTests
 		Assert.NotNull(SkillManager.instance.GetSkillInfo(SkillKind.Rocket));
 		Assert.Equal(3, MissionLevelSystem.instance.NeedFuel(MissionLevel.Hero));
 		Assert.NotNull(ActorPlayerManager.instance.GetActorPlayerInfo(1));
-		Assert.Empty(EngineHost.Exceptions);
 	}
 }

@@ -7,6 +7,7 @@ using Xunit;
 
 // The game keeps static singletons: its tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: NoRecordedExceptions]
 
 /// <summary>Starts the game through the host's scene builders on a fresh data folder.</summary>
 static class TestGame
@@ -15,10 +16,14 @@ static class TestGame
 	{
 		string dataPath = Path.Combine(Path.GetTempPath(), "duelx-test-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dataPath);
-		// As in a fresh process: no Facebook session and no handler in the game's static callback slots.
-		Facebook.Unity.FB.LogOut();
-		foreach (FieldInfo slot in typeof(EventFunction).GetFields(BindingFlags.Public | BindingFlags.Static))
-			slot.SetValue(null, null);
+		// As in a fresh process: nothing that an earlier test armed or signed in is left in the billing,
+		// ad, Facebook and Play Games stand-ins, nor a handler in the game's static callback slots.
+		foreach (Type type in typeof(EventFunction).Assembly.GetTypes())
+			if (!type.ContainsGenericParameters && (type == typeof(EventFunction) || type == typeof(AdmobManager)
+				|| type.Namespace is "Prime31" or "Facebook.Unity" or "GooglePlayGames"))
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
+					if (field.IsInitOnly) (field.GetValue(null) as System.Collections.IList)?.Clear();
+					else if (!field.IsLiteral) field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
 		Scenes.Start(dataPath);
 		// The same draws on every run, so fights and rewards repeat.
 		UnityEngine.Random.seed = 1;
@@ -76,5 +81,15 @@ static class TestGame
 	{
 		for (int i = 0; i < 2 && StateBase.gameState == GameState.ScenarioMap; i++)
 			Send("ScenarioMap", "BackButton");
+	}
+}
+
+/// <summary>After every test: the game recorded no exception.</summary>
+[AttributeUsage(AttributeTargets.Assembly)]
+class NoRecordedExceptionsAttribute : Xunit.Sdk.BeforeAfterTestAttribute
+{
+	public override void After(MethodInfo methodUnderTest)
+	{
+		Assert.Empty(EngineHost.Exceptions);
 	}
 }
