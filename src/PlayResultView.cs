@@ -105,7 +105,7 @@ public class PlayResultView : MonoBehaviour, IPopup
             int scenarioID = int.Parse(ScenarioManager.instance.currentMissionID);
             // Fuel is spent only for non-Mission stages with an ID below 113, or for any stage
             // with an ID of 127 or more. PVP always spends exactly 1. The success branch below
-            // uses the same test but spends the level's NeedFuel amount instead.
+            // spends the level's NeedFuel amount for story missions.
             if ((ScenarioManager.instance.currentMission.scenarioKind != ScenarioKind.Mission && scenarioID < 113) || scenarioID >= 127)
                 FuelSystem.instance.ConsumePlayCount(1);
 
@@ -352,9 +352,9 @@ public class PlayResultView : MonoBehaviour, IPopup
 
                 //성공 식량 소모
                 int scenarioID = int.Parse(ScenarioManager.instance.currentMissionID);
-                // This is the same fuel rule as the PVP branch, but the amount comes from the
-                // current mission level.
-                if ((ScenarioManager.instance.currentMission.scenarioKind != ScenarioKind.Mission && scenarioID < 113) || scenarioID >= 127)
+                // Story missions (below 113, and 127 on) spend the current mission level's fuel;
+                // lessons spend none.
+                if ((ScenarioManager.instance.currentMission.scenarioKind == ScenarioKind.Mission && scenarioID < 113) || scenarioID >= 127)
                     FuelSystem.instance.ConsumePlayCount(MissionLevelSystem.instance.NeedFuel(MissionLevelSystem.instance.currentMissionLevel));
 
                 _title.effectColor = new Color(0.6784314f, 0.3019608f, 0f, 1f);

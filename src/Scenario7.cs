@@ -22,7 +22,7 @@ public class Scenario7 : Scenario
 		_playFighterManager = PlayFighterManager.instance;
 		DuelX.StateBase.SwitchState(GameState.Play);
 		// Boost is off on the joystick because Step1 drives the player's boost itself.
-		Joystick.joystick.SetJoysticCondition(false, true, true, false);
+		Joystick.joystick.SetJoysticCondition(isAttack: true, isSkill: true, isBooster: false, isBreak: false);
 		Joystick.joystick.OpenOnlyDefenceSkillTypeSlot();
 		DuelX.PlayGUI.playGUI.ShowTimeUI(isShow: true);
 		_player = _playFighterManager.player;

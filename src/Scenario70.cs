@@ -19,7 +19,7 @@ public class Scenario70 : Scenario
 		DuelX.StateBase.SwitchState(GameState.Play);
 		_playFighterManager = PlayFighterManager.instance;
 		_player = _playFighterManager.player;
-		Joystick.joystick.SetJoysticCondition(true, true, false, true);
+		Joystick.joystick.SetJoysticCondition(isAttack: true, isSkill: false, isBooster: true, isBreak: true);
 	}
 
 	public override void NextPlayStep()

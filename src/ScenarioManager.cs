@@ -207,10 +207,10 @@ public class ScenarioManager : MonoBehaviour
 		return string.IsNullOrEmpty(parentID) || parentID == "0" || CheckMissionCompleteState(parentID);
 	}
 
-	/// <summary>True when an event scene (EventScenario&lt;id&gt;) follows this mission.</summary>
+	/// <summary>True when an event scene (EventScenario&lt;id&gt;) follows this mission, just won.</summary>
 	public bool CheckPlayEventScenario(string id)
 	{
-		return FindScenarioType("EventScenario" + id) != null;
+		return _currentMission != null && _currentMission.successResult && FindScenarioType("EventScenario" + id) != null;
 	}
 
 	/// <summary>The best star count (0-3) won at this level.</summary>
@@ -284,8 +284,9 @@ public class ScenarioManager : MonoBehaviour
 		_backgroundKind = Calculator.EnumPars<BackgroundKind>(_currentScenarioInfo.backgroundName);
 		isPlay = true;
 
-		// The items chosen on the ready screen fly with the player and are used up (tutorials keep them).
-		PlayFighterManager.instance.playerPlayInfo.SetSelectItem(ItemManager.instance.selectItems);
+		// The items chosen on the ready screen fly with the player and are used up (tutorials fly
+		// without them and keep them for the mission).
+		PlayFighterManager.instance.playerPlayInfo.SetSelectItem(kind == ScenarioKind.Tutorial ? new List<NewItemKind>() : ItemManager.instance.selectItems);
 		ItemManager.instance.ConsumePlayReadyItems();
 
 		StartScenario(type, id, kind);
@@ -366,13 +367,15 @@ public class ScenarioManager : MonoBehaviour
 
 		Brasavel.Profile.instance.SetScenarioData(currentMissionID, level, data._score, bestStar, data._rewardCompletion, data._successCount, data._failCount);
 
-		// The story board ranks the sum of the best mission scores. It keeps the score last sent,
-		// as the PVP board does, so the sum goes whenever a story mission's best rises.
+		// The story board ranks the sum of the story missions' best scores (not the lessons' nor
+		// PVP's). It keeps the score last sent, as the PVP board does, so the sum goes whenever a
+		// story mission's best rises.
 		if(data._score > oldBest && _currentMission.scenarioKind == ScenarioKind.Mission)
 		{
 			int total = 0;
-			foreach(ScenarioData each in _scenarioData.Values)
-				total += each._score;
+			foreach(KeyValuePair<string, ScenarioData> each in _scenarioData)
+				if(int.Parse(each.Key) < 113 || int.Parse(each.Key) > 127)
+					total += each.Value._score;
 			RankingSystem.instance.UpdateScenarioScore(total);
 		}
 	}

@@ -180,6 +180,23 @@ public class MissionPlayTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	/// <summary>Mission 7's race holds the player on boost itself, so its booster button is off; the wing missions (68-70) give it.</summary>
+	[Fact]
+	public void Mission7sRaceHoldsTheBoostItselfAndTheWingMissionsGiveTheBooster()
+	{
+		StartMission("7");
+		TestGame.Send("DialogueGUI", "SkipButton");
+		TestGame.Send("_booster", "OnPress", "true");
+		Assert.False(Joystick.joystick.btn[0]);
+		Assert.True(Joystick.joystick.enableAttackBtn);
+
+		ScenarioManager.instance.PlayMission("68");
+		EngineHost.Run(1);
+		TestGame.Send("DialogueGUI", "SkipButton");
+		TestGame.Send("_booster", "OnPress", "true");
+		Assert.True(Joystick.joystick.btn[0]);
+	}
+
 	[Fact]
 	public void TheTunnelMissionIsWonBySurvivingItsTime()
 	{
@@ -273,6 +290,19 @@ public class MissionPlayTests
 		Assert.Equal(GameState.ScenarioMap, StateBase.gameState);
 		Assert.Equal(1, Data("54")._successCount);
 		Assert.Empty(EngineHost.Exceptions);
+
+		// Lost, the mission is followed by the map, not its event.
+		ScenarioManager.instance.PlayMission("54");
+		EngineHost.Run(1);
+		TestGame.Send("DialogueGUI", "SkipButton");
+		EngineHost.Run(15);
+		Fighter player = PlayFighterManager.instance.player;
+		player.Damage(null, player.hp);
+		FlyToTheEnd(30);
+		Assert.Equal(1, Data("54")._failCount);
+		TestGame.Send("PlayResultView", "NextButton");
+		Assert.IsType<Scenario54>(ScenarioManager.instance.currentMission);
+		Assert.Equal(GameState.ScenarioMap, StateBase.gameState);
 	}
 
 	/// <summary>The first enemy of mission 1, in play, with the player.</summary>

@@ -99,6 +99,8 @@ public class MissionScreenTests
 		int gold = MoneySystem.instance.GetMoney(MoneyKind.Gold);
 		double exp = PlayerLevelExpData.instance.totalExp;
 		float workmanship = PlaneInventory.instance.currentPlaneInfo.totalWorkmanship;
+		// Tutorial 113 and lessons 114 and 115 paid their 10 each: the item kept for mission 1 added nothing.
+		Assert.Equal(30, workmanship);
 
 		WinWithDebugHook();
 
@@ -109,6 +111,8 @@ public class MissionScreenTests
 		Assert.Equal("150", result._score.text);
 		Assert.Equal("100", result._rewardCountLabels[0].text);
 		Assert.Equal(gold + 100, MoneySystem.instance.GetMoney(MoneyKind.Gold));
+		// The lessons on the way spent no fuel; the won mission spends its one.
+		Assert.Equal(9, FuelSystem.instance.fuelCount);
 		Assert.Equal(exp + 40, PlayerLevelExpData.instance.totalExp);
 		// The workmanship item chosen in the item lesson doubles the 20 of the table, and is used up.
 		Assert.Equal(workmanship + 40, PlaneInventory.instance.currentPlaneInfo.totalWorkmanship);

@@ -366,13 +366,16 @@ public class ShopTests
 	[Fact]
 	public void AfterTenFuelSpentAndMission18AWonMissionRewardsABOrSPlane()
 	{
+		// Mission 3 spent one fuel, and each won mission spends one: mission 2 makes ten, before 18 is won.
 		StartPastMission3();
-		SpendFuel(10);
+		SpendFuel(8);
 		int planes = PlaneInventory.instance.planes.Count;
 		WinMission("2");
 		Assert.Equal(planes, PlaneInventory.instance.planes.Count);
 		var before = PlaneInventory.instance.planes.Keys.ToList();
 
+		// Mission 18 makes twenty.
+		SpendFuel(9);
 		WinMission("18");
 
 		PlaneInfo reward = PlaneInventory.instance.planes.Where(p => !before.Contains(p.Key)).Single().Value;
@@ -385,12 +388,13 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void NoRewardPlaneBeforeAnyFuelIsSpentOrOnMission3()
+	public void NoRewardPlaneBeforeTenFuelAreSpentOrOnMission3()
 	{
+		// Mission 3 spent one fuel, and each won mission spends one.
 		StartPastMission3();
 		int planes = PlaneInventory.instance.planes.Count;
 		WinMission("18");
-		SpendFuel(10);
+		SpendFuel(7);
 		WinMission("3");
 
 		Assert.Equal(planes, PlaneInventory.instance.planes.Count);
