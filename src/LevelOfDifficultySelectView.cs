@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Shows the stars won at each level of the mission and marks the chosen level. A level button
 /// makes its level the current mission level (MissionLevelSystem), and the panel's fuel need
-/// follows it.
+/// and rewards follow it.
 /// </summary>
 public class LevelOfDifficultySelectView : MonoBehaviour
 {
@@ -63,6 +63,11 @@ public class LevelOfDifficultySelectView : MonoBehaviour
 		if (infoGUI != null)
 		{
 			infoGUI.SetNeedFuel();
+			// A repeat's rewards follow the level; a first clear's don't (and may hold a plane model).
+			if (ScenarioManager.instance.CheckMissionCompleteState(ScenarioManager.instance.currentMissionID))
+			{
+				infoGUI.SetRewardInfo(ScenarioManager.instance.currentMissionID);
+			}
 		}
 	}
 

@@ -81,6 +81,15 @@ namespace DuelX
 		void ResetGUIState()
 		{
 			GambleSystem gambleSystem = GambleSystem.instance;
+			// The saved lock: once opened for gold, the second gear and item slots show as
+			// LockButton leaves them.
+			_lockBox.SetActive(gambleSystem.isLock);
+			foreach (GameObject contain in new[] { _gambleGearContain[1], _gambleItemContain[1] })
+			{
+				contain.SetActive(!gambleSystem.isLock);
+				if (!gambleSystem.isLock)
+					contain.transform.parent.GetComponent<UISprite>().color = Color.white;
+			}
 		}
 
 		public void SetRefreshTimeAndGUI(System.DateTime time){

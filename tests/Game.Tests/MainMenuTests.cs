@@ -103,6 +103,20 @@ public class MainMenuTests
 		EngineHost.Run(3);
 		Assert.Equal(GameState.Play, StateBase.gameState);
 		Assert.Equal("113", ScenarioManager.instance.currentMissionID);
+		// Its first four steps go on as the stick is pushed the way each line says.
+		DialogueBox box = DialogueGUI.instance._dialogueBox;
+		TestGame.Tap();
+		EngineHost.Run(1);
+		foreach ((string way, string drag) in new[] { ("left", "-100,0"), ("right", "100,0"), ("up", "0,100"), ("down", "0,-100") })
+		{
+			Assert.Contains(way, box._zinaTalk.text);
+			TestGame.Tap();
+			TestGame.Send("Joystick", "OnPress", "true");
+			TestGame.Send("Joystick", "OnDrag", drag);
+			EngineHost.Run(2);
+			TestGame.Send("Joystick", "OnPress", "false");
+		}
+		Assert.Equal(TextLanguage.GetText("snro113-step5-1"), box._talk.text);
 
 		StartAtMain();
 

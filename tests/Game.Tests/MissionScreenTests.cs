@@ -53,10 +53,19 @@ public class MissionScreenTests
 		PlayToMissionOne();
 		WinWithDebugHook();
 		Next();
+		// A won mission's repeat pays more on Hero, and its info follows the level.
+		ScenarioInfoGUI info = ((ScenarioMap)StateBase.currentState)._chapter1._scenarioInfoGUI;
+		TestGame.Send("1-1", "ChoiceNode");
+		EngineHost.Run(1);
+		Assert.Equal("100", info._rewardCountLabels[0].text);
+		TestGame.Send("LevelOfDifficultySelectView(Clone)", "HeroButton");
+		Assert.Equal("200", info._rewardCountLabels[0].text);
+		TestGame.Send("1-2", "ChoiceNode");
+		EngineHost.Run(1);
 
 		TestGame.Send("LevelOfDifficultySelectView(Clone)", "HeroButton");
 		Assert.Equal(MissionLevel.Hero, MissionLevelSystem.instance.currentMissionLevel);
-		Assert.Equal("x3", ((ScenarioMap)StateBase.currentState)._chapter1._scenarioInfoGUI._fuelCountLabel.text);
+		Assert.Equal("x3", info._fuelCountLabel.text);
 		Ready();
 		Launch();
 		Assert.Equal("2", ScenarioManager.instance.currentMissionID);

@@ -10,13 +10,14 @@ using Xunit;
 public class ShopTests
 {
 	/// <summary>A new player past tutorial 113 who has won mission 3, back on Main; what went before is not checked here.</summary>
-	static void StartPastMission3()
+	static string StartPastMission3()
 	{
-		TestGame.StartPastFirstTutorial();
+		string dataPath = TestGame.StartPastFirstTutorial();
 		WinMission("3");
 		TestGame.BackToMain();
 		EngineHost.Run(2);
 		EngineHost.Exceptions.Clear();
+		return dataPath;
 	}
 
 	/// <summary>Plays the mission, wins it with the debug hook and leaves the result view.</summary>
@@ -465,7 +466,7 @@ public class ShopTests
 	[Fact]
 	public void GambleRefreshDoublesAndTheLockOpensAtLevel35ForGold()
 	{
-		StartPastMission3();
+		string dataPath = StartPastMission3();
 		SetJewels(3);
 		Give(100, 0);
 		int gold = Gold;
@@ -492,6 +493,16 @@ public class ShopTests
 		Assert.Equal(gold - 50, Gold);
 		Assert.True(gamble._gambleGearContain[1].activeSelf);
 		Assert.Empty(EngineHost.Exceptions);
+
+		// The next session's lucky shop is open as it was left.
+		Scenes.Start(dataPath);
+		EngineHost.Run(5);
+		TestGame.Tap();
+		EngineHost.Run(3);
+		TestGame.Send("Main", "GambleButton");
+		gamble = (Gamble)StateBase.currentState;
+		Assert.False(gamble._lockBox.activeSelf);
+		Assert.True(gamble._gambleGearContain[1].activeSelf && gamble._gambleItemContain[1].activeSelf);
 	}
 
 	[Fact]
