@@ -54,6 +54,8 @@ public class FuelSystem : MonoBehaviour
 				// Seconds to the next unit are 600 minus the leftover: 1500 s elapsed gives 600 -
 				// (1500 - 1200) = 300.
 				float nextaddSecond = _addCountDelaySecond - ((float)elapsedSecondTime  - countDelayTime * _addCountDelaySecond);
+				// A countdown already running (before a cloud load) ends, or two would count.
+				StopAllCoroutines();
 				StartCoroutine(GetPlayEnableCount(nextaddSecond));
 			}
 			else

@@ -422,11 +422,12 @@ public class PlaneInventory : MonoBehaviour {
         get
         {
             // When the stored current ID is no longer in the list, this falls back to the first
-            // slot in index order and makes it current. With an empty list, _planeIndexList[0]
-            // throws.
+            // slot in index order and makes it current, saved as the setter saves it. With an empty
+            // list, _planeIndexList[0] throws.
             if (_planeList.ContainsKey(_currentPlaneID) == false)
             {
                 _currentPlaneID = _planeIndexList[0];
+                Profile.instance.currentPlaneUID = _currentPlaneID;
                 return _planeList[_planeIndexList[0]];
             }
             return _planeList[_currentPlaneID];

@@ -71,7 +71,8 @@ namespace Brasavel
                         MessageBox.instance.PlayMessageBox(TextLanguage.GetText("MsgHackedGame"), Color.white, null, 0.0f, 40);
                         StartCoroutine(AppCloseHacked());
                         // 현재 스테이트를 꺼 버림.
-                        StateBase.currentState.Pause();
+                        if (StateBase.currentState != null)
+                            StateBase.currentState.Pause();
                     }
                 }
 
@@ -310,6 +311,8 @@ namespace Brasavel
             PlayerPrefsElite.SetString(runningPrefix + "ItemList", string.Empty, 0);
             PlayerPrefsElite.SetString(runningPrefix + "Money", string.Empty, 0);
             PlayerPrefsElite.SetString(runningPrefix + "Shop", string.Empty, 0);
+            PlayerPrefsElite.SetString(runningPrefix + "Gamble", string.Empty, 0);
+            PlayerPrefsElite.SetString(runningPrefix + "cltGaIds", string.Empty, 0);
             PlayerPrefsElite.SetString(runningPrefix + "PlaneList", string.Empty, 0);
             PlayerPrefsElite.SetInt(runningPrefix + "CrtGearID", 0, 0);
             PlayerPrefsElite.SetString(runningPrefix + "SceanrioData", string.Empty, 0);

@@ -28,5 +28,10 @@ namespace UnityEngine
 			object[] args = m.GetParameters().Length == 1 ? new object[] { value } : null;
 			return Coroutines.Start(this, World.Call(this, m, args) as IEnumerator);
 		}
+
+		public void StopAllCoroutines()
+		{
+			Coroutines.StopAll(this);
+		}
 	}
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using Brasavel;
 using DuelX;
 using Facebook.Unity;
@@ -29,6 +30,8 @@ public class AccountTests
 		string dataPath = TestGame.StartAsGuest();
 		PlayerPrefs.SetString(Profile.instance.currentProfileName + "Exp", "99999");
 
+		// As in a fresh process, no state is current when the check runs.
+		typeof(StateBase).GetField("_currentState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		Scenes.Start(dataPath);
 		EngineHost.Run(2);
 
@@ -37,6 +40,7 @@ public class AccountTests
 		Assert.False(EngineHost.QuitRequested);
 		EngineHost.Run(3);
 		Assert.True(EngineHost.QuitRequested);
+		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
@@ -159,6 +163,8 @@ public class AccountTests
 
 		TestGame.Send("_accountListGUI", "ListPopup");
 		TestGame.Send("AccountCell(Clone)", "DeleteAccount");
+		// The vacated slot keeps no lucky shop or collection for the next new profile.
+		Assert.Equal(string.Empty, PlayerPrefs.GetString("Profile1Gamble") + PlayerPrefs.GetString("Profile1cltGaIds"));
 		TestGame.Send("_accountListGUI", "Login");
 		EngineHost.Run(3);
 

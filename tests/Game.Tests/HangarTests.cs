@@ -202,8 +202,10 @@ public class HangarTests
 	public void ArrowsAndTheListChangeTheCurrentPlaneAndTheProfileKeepsIt()
 	{
 		string dataPath = StartPastMission3();
-		// Sparrow Mk.I and Mk.II join the starter, Sparrow Mk.III.
+		// Sparrow Mk.I and Mk.II join the starter, Sparrow Mk.III, which stays current in the next session.
 		BuyPlanes(1, 2);
+		Scenes.Start(dataPath);
+		Play("wait 5", "tap", "wait 3");
 		PlaneInventory inventory = PlaneInventory.instance;
 		Play("Main InfoButton", "wait 2");
 		Info info = (Info)StateBase.currentState;

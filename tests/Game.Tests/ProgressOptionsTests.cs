@@ -467,6 +467,12 @@ public class ProgressOptionsTests
 		DateTime saved = Convert.ToDateTime(Profile.instance.lastGetPlayCountTime);
 		Assert.InRange((DateTime.UtcNow - saved).TotalSeconds, 299, 302);
 
+		// A second load (a cloud load) ends the running countdown: one fuel in those 300 s, the next 600 s on.
+		FuelSystem.instance.InitLocalAndCloudData();
+		EngineHost.Run(301);
+		Assert.Equal(8, FuelSystem.instance.fuelCount);
+		Assert.InRange(FuelSystem.instance.addFuelNextTime, 598, 600);
+
 		// Play counts never refill past 10.
 		Profile.instance.lastGetPlayCountTime = DateTime.UtcNow.AddHours(-5).ToString("yyyy-MM-dd HH:mm:ss");
 		FuelSystem.instance.InitLocalAndCloudData();
