@@ -52,10 +52,19 @@ public class MissionScreenTests
 		PlayToMissionOne();
 		WinWithDebugHook();
 		Next();
+		// A won mission's repeat pays more on Hero, and its info follows the level.
+		ScenarioInfoGUI info = ((ScenarioMap)StateBase.currentState)._chapter1._scenarioInfoGUI;
+		TestGame.Send("1-1", "ChoiceNode");
+		EngineHost.Run(1);
+		Assert.Equal("100", info._rewardCountLabels[0].text);
+		TestGame.Send("LevelOfDifficultySelectView(Clone)", "HeroButton");
+		Assert.Equal("200", info._rewardCountLabels[0].text);
+		TestGame.Send("1-2", "ChoiceNode");
+		EngineHost.Run(1);
 
 		TestGame.Send("LevelOfDifficultySelectView(Clone)", "HeroButton");
 		Assert.Equal(MissionLevel.Hero, MissionLevelSystem.instance.currentMissionLevel);
-		Assert.Equal("x3", ((ScenarioMap)StateBase.currentState)._chapter1._scenarioInfoGUI._fuelCountLabel.text);
+		Assert.Equal("x3", info._fuelCountLabel.text);
 		Ready();
 		Launch();
 		Assert.Equal("2", ScenarioManager.instance.currentMissionID);
@@ -98,6 +107,8 @@ public class MissionScreenTests
 		int gold = MoneySystem.instance.GetMoney(MoneyKind.Gold);
 		double exp = PlayerLevelExpData.instance.totalExp;
 		float workmanship = PlaneInventory.instance.currentPlaneInfo.totalWorkmanship;
+		// Tutorial 113 and lessons 114 and 115 paid their 10 each: the item kept for mission 1 added nothing.
+		Assert.Equal(30, workmanship);
 
 		WinWithDebugHook();
 
@@ -108,6 +119,8 @@ public class MissionScreenTests
 		Assert.Equal("150", result._score.text);
 		Assert.Equal("100", result._rewardCountLabels[0].text);
 		Assert.Equal(gold + 100, MoneySystem.instance.GetMoney(MoneyKind.Gold));
+		// The lessons on the way spent no fuel; the won mission spends its one.
+		Assert.Equal(9, FuelSystem.instance.fuelCount);
 		Assert.Equal(exp + 40, PlayerLevelExpData.instance.totalExp);
 		// The workmanship item chosen in the item lesson doubles the 20 of the table, and is used up.
 		Assert.Equal(workmanship + 40, PlaneInventory.instance.currentPlaneInfo.totalWorkmanship);

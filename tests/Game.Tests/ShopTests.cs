@@ -10,12 +10,13 @@ using Xunit;
 public class ShopTests
 {
 	/// <summary>A new player past tutorial 113 who has won mission 3, back on Main; what went before is not checked here.</summary>
-	static void StartPastMission3()
+	static string StartPastMission3()
 	{
-		TestGame.StartPastFirstTutorial();
+		string dataPath = TestGame.StartPastFirstTutorial();
 		WinMission("3");
 		TestGame.BackToMain();
 		EngineHost.Run(2);
+		return dataPath;
 	}
 
 	/// <summary>Plays the mission, wins it with the debug hook and leaves the result view.</summary>
@@ -355,13 +356,16 @@ public class ShopTests
 	[Fact]
 	public void AfterTenFuelSpentAndMission18AWonMissionRewardsABOrSPlane()
 	{
+		// Mission 3 spent one fuel, and each won mission spends one: mission 2 makes ten, before 18 is won.
 		StartPastMission3();
-		SpendFuel(10);
+		SpendFuel(8);
 		int planes = PlaneInventory.instance.planes.Count;
 		WinMission("2");
 		Assert.Equal(planes, PlaneInventory.instance.planes.Count);
 		var before = PlaneInventory.instance.planes.Keys.ToList();
 
+		// Mission 18 makes twenty.
+		SpendFuel(9);
 		WinMission("18");
 
 		PlaneInfo reward = PlaneInventory.instance.planes.Where(p => !before.Contains(p.Key)).Single().Value;
@@ -373,12 +377,13 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void NoRewardPlaneBeforeAnyFuelIsSpentOrOnMission3()
+	public void NoRewardPlaneBeforeTenFuelAreSpentOrOnMission3()
 	{
+		// Mission 3 spent one fuel, and each won mission spends one.
 		StartPastMission3();
 		int planes = PlaneInventory.instance.planes.Count;
 		WinMission("18");
-		SpendFuel(10);
+		SpendFuel(7);
 		WinMission("3");
 
 		Assert.Equal(planes, PlaneInventory.instance.planes.Count);
@@ -447,7 +452,7 @@ public class ShopTests
 	[Fact]
 	public void GambleRefreshDoublesAndTheLockOpensAtLevel35ForGold()
 	{
-		StartPastMission3();
+		string dataPath = StartPastMission3();
 		SetJewels(3);
 		Give(100, 0);
 		int gold = Gold;
@@ -473,6 +478,16 @@ public class ShopTests
 		Assert.False(GambleSystem.instance.isLock);
 		Assert.Equal(gold - 50, Gold);
 		Assert.True(gamble._gambleGearContain[1].activeSelf);
+
+		// The next session's lucky shop is open as it was left.
+		Scenes.Start(dataPath);
+		EngineHost.Run(5);
+		TestGame.Tap();
+		EngineHost.Run(3);
+		TestGame.Send("Main", "GambleButton");
+		gamble = (Gamble)StateBase.currentState;
+		Assert.False(gamble._lockBox.activeSelf);
+		Assert.True(gamble._gambleGearContain[1].activeSelf && gamble._gambleItemContain[1].activeSelf);
 	}
 
 	[Fact]
