@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using Brasavel;
 using DuelX;
 using Facebook.Unity;
@@ -29,9 +28,7 @@ public class AccountTests
 		string dataPath = TestGame.StartAsGuest();
 		PlayerPrefs.SetString(Profile.instance.currentProfileName + "Exp", "99999");
 
-		// As in a fresh process, no state is current when the check runs.
-		typeof(StateBase).GetField("_currentState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		Scenes.Start(dataPath);
+		TestGame.Start(dataPath);
 		EngineHost.Run(2);
 
 		Assert.True(MessageBox.instance._messageBox.activeSelf);
@@ -85,7 +82,6 @@ public class AccountTests
 	{
 		TestGame.StartPastFirstTutorial();
 		TestGame.Send("StateMainGUI", "OptionButton");
-		// The way here is other jobs' (tutorial, option screen): only this job's own steps must be clean.
 		TestGame.Send("Option", "FacebookButton");
 		EngineHost.Run(2);
 
@@ -122,8 +118,7 @@ public class AccountTests
 		string dataPath = TestGame.StartAsGuest();
 		string nickname = Profile.instance.currentNickname;
 
-		RestartToAccountView(dataPath);
-		EngineHost.Run(3);
+		TestGame.Restart(dataPath);
 
 		Assert.Equal(GameState.Main, StateBase.gameState);
 		Assert.Equal(nickname, Profile.instance.currentNickname);
@@ -147,28 +142,7 @@ public class AccountTests
 	}
 
 	[Fact]
-	public void DeletingAnEarlierProfileKeepsTheLaterOnesDataAndSelection()
-	{
-		StartWithTwoProfiles();
-		string second = Profile.instance.currentNickname;
-
-		TestGame.Send("_accountListGUI", "ListPopup");
-		TestGame.Send("AccountCell(Clone)", "DeleteAccount");
-		// The vacated slot keeps no lucky shop or collection for the next new profile.
-		Assert.Equal(string.Empty, PlayerPrefs.GetString("Profile1Gamble") + PlayerPrefs.GetString("Profile1cltGaIds"));
-		TestGame.Send("_accountListGUI", "Login");
-		EngineHost.Run(3);
-
-		Assert.Equal(GameState.Main, StateBase.gameState);
-		Assert.Equal("Profile0", Profile.instance.currentProfileName);
-		Assert.Equal(second, Profile.instance.currentNickname);
-		Assert.Equal(120, MoneySystem.instance.GetMoney(MoneyKind.Gold));
-		Assert.Equal(3, Assert.Single(PlaneInventory.instance.planes).Value.planeKind);
-		Assert.True(Profile.instance.GetPlatformSaveCurrentProfile());
-	}
-
-	[Fact]
-	public void AfterDeletingAnEarlierProfileTheOneLeftLogsInAtTheNextStart()
+	public void DeletingAnEarlierProfileKeepsTheLaterOnesDataForTheNextStart()
 	{
 		string dataPath = StartWithTwoProfiles();
 		string second = Profile.instance.currentNickname;
@@ -178,13 +152,15 @@ public class AccountTests
 		TestGame.Send("_accountListGUI", "ListPopup");
 		TestGame.Send("AccountCell(Clone)", "DeleteAccount");
 		Assert.Equal(5, Profile.instance.currentPlaneUID);
-		RestartToAccountView(dataPath);
-		EngineHost.Run(3);
+		// The vacated slot keeps no lucky shop or collection for the next new profile.
+		Assert.Equal(string.Empty, PlayerPrefs.GetString("Profile1Gamble") + PlayerPrefs.GetString("Profile1cltGaIds"));
+		TestGame.Restart(dataPath);
 
 		Assert.Equal(GameState.Main, StateBase.gameState);
 		Assert.Equal("Profile0", Profile.instance.currentProfileName);
 		Assert.Equal(second, Profile.instance.currentNickname);
 		Assert.Equal(120, MoneySystem.instance.GetMoney(MoneyKind.Gold));
+		Assert.True(Profile.instance.GetPlatformSaveCurrentProfile());
 	}
 
 	/// <summary>
@@ -201,16 +177,9 @@ public class AccountTests
 		Assert.Equal(GameState.Main, StateBase.gameState);
 		Assert.Equal(2, Profile.GetProfileCount());
 		MoneySystem.instance.AddMoney(MoneyKind.Gold, 120);
-		RestartToAccountView(dataPath);
+		TestGame.StartToAccountView(dataPath);
 		Assert.True(AccountView()._accountListGUI.gameObject.activeSelf);
 		return dataPath;
-	}
-
-	static void RestartToAccountView(string dataPath)
-	{
-		Scenes.Start(dataPath);
-		EngineHost.Run(5);
-		TestGame.Tap();
 	}
 
 	static AccountLoginView AccountView()

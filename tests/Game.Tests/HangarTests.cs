@@ -11,10 +11,7 @@ public class HangarTests
 	/// <summary>A guest past the first tutorial goes from the map back to Main and into the hangar.</summary>
 	static void StartInHangar()
 	{
-		TestGame.StartPastFirstTutorial();
-		TestGame.BackToMain();
-		EngineHost.Run(1);
-		// What the map did on the way is the map's own business (its tests); from here on the hangar's.
+		TestGame.StartAtMain();
 		TestGame.Send("Main", "InfoButton");
 		EngineHost.Run(2);
 	}
@@ -32,43 +29,12 @@ public class HangarTests
 	}
 
 	/// <summary>
-	/// A new player past tutorial 113 wins missions 1 to 3 from the map with the debug hook (the item,
-	/// dodge and booster lessons on the way) and goes back to Main, where the shop opens.
-	/// </summary>
-	static string StartPastMission3()
-	{
-		string dataPath = TestGame.StartPastFirstTutorial();
-		string[] win = { "GameManager MissionClear", "wait 3", "tap", "wait 6", "PlayResultView NextButton", "wait 3" };
-		Play("1-1 ChoiceNode", "wait 1", "ScenarioMap NextButton", "wait 3", "tap", "wait 1", "Workmanship100 OnClick", "wait 5",
-			"PlayResultView NextButton", "wait 2", "PlayReady GameStartButton", "wait 3", "tap", "wait 2");
-		Play(win);
-		Play("tap", "wait 2");
-		Play(win);
-		Play("tap", "wait 1", "ScenarioMap NextButton", "wait 3", "PlayReady GameStartButton", "wait 3", "tap", "wait 2");
-		Play(win);
-		Play("tap", "wait 1", "ScenarioMap NextButton", "wait 3", "PlayReady GameStartButton", "wait 3", "tap", "wait 3", "tap", "wait 2");
-		Play(win);
-		// Mission 3's race starts its clock three seconds after the opening line.
-		Play("tap", "wait 4");
-		Play(win);
-		// Closes the score upload's offline answer.
-		Play("tap");
-		Assert.True(ScenarioManager.instance.scenarioData["3"]._rewardCompletion);
-		TestGame.BackToMain();
-		EngineHost.Run(2);
-		return dataPath;
-	}
-
-	/// <summary>
 	/// The shop of this period offers the given planes; the player, with gold for them (the daily
 	/// bonus and more missions would pay it), buys them from its first slots and goes back to Main.
 	/// </summary>
 	static void BuyPlanes(params int[] kinds)
 	{
-		var data = MsJson.Deserialize(Profile.instance.ShopData) as Dictionary<string, object>;
-		((Dictionary<string, object>)data["Shop"])["ShopPlaneList"] = kinds.Concat(new[] { 41, 42, 43, 44, 45, 46 }).Take(6).ToList();
-		Profile.instance.ShopData = MsJson.Serialize(data);
-		ShopSystem.instance.InitLocalAndCloudData(MsJson.Deserialize(Profile.instance.ShopData) as Dictionary<string, object>);
+		TestGame.SaveShopLineup(kinds.Concat(new[] { 41, 42, 43, 44, 45, 46 }).Take(6).ToArray());
 		MoneySystem.instance.AddMoney(MoneyKind.Gold, kinds.Sum(kind => PlaneManager.instance.GetPlaneInfo(kind).goldPrice));
 
 		Play("Main ShopButton");
@@ -197,11 +163,10 @@ public class HangarTests
 	[Fact]
 	public void ArrowsAndTheListChangeTheCurrentPlaneAndTheProfileKeepsIt()
 	{
-		string dataPath = StartPastMission3();
+		string dataPath = TestGame.StartPastMission3();
 		// Sparrow Mk.I and Mk.II join the starter, Sparrow Mk.III, which stays current in the next session.
 		BuyPlanes(1, 2);
-		Scenes.Start(dataPath);
-		Play("wait 5", "tap", "wait 3");
+		TestGame.Restart(dataPath);
 		PlaneInventory inventory = PlaneInventory.instance;
 		Play("Main InfoButton", "wait 2");
 		Info info = (Info)StateBase.currentState;
@@ -230,8 +195,7 @@ public class HangarTests
 		Assert.Equal(GameState.Main, StateBase.gameState);
 
 		// The next session starts with the same plane.
-		Scenes.Start(dataPath);
-		Play("wait 5", "tap", "wait 3");
+		TestGame.Restart(dataPath);
 		Assert.Equal(new[] { 3, 1, 2 }, Kinds(PlaneInventory.instance.planes.Values));
 		Assert.Equal(3, Current.planeKind);
 	}
@@ -239,7 +203,7 @@ public class HangarTests
 	[Fact]
 	public void GearListSortsTheOwnedPlanesAndTheChosenOneBecomesCurrent()
 	{
-		StartPastMission3();
+		TestGame.StartPastMission3();
 		BuyPlanes(1, 2);
 		// Sparrow Mk.I (type G) goes to level 10; Sparrow Mk.II (type D, level 1) stays current.
 		Play("Main InfoButton", "wait 2", "Info RightButton", "GameManager SetGearEXPMax", "Info RightButton", "wait 1");
@@ -270,7 +234,7 @@ public class HangarTests
 	[Fact]
 	public void AssemblySpendsItsCostRaisesTheMainGearAndUsesUpBothSubGears()
 	{
-		StartPastMission3();
+		TestGame.StartPastMission3();
 		BuyPlanes(1, 2, 4);
 		// Each plane in turn to level 10; the last, Kestrel Mk.I, stays current as the main gear.
 		Play("Main InfoButton", "wait 2", "GameManager SetGearEXPMax");
@@ -325,7 +289,7 @@ public class HangarTests
 	[Fact]
 	public void MixWantsALevel10MainGearAndRefusesASubGearBelowLevel10()
 	{
-		StartPastMission3();
+		TestGame.StartPastMission3();
 		BuyPlanes(1);
 		Play("Main InfoButton", "wait 2", "Info MixButton");
 		MixGUI mix = ((Info)StateBase.currentState)._mixGUI;
@@ -354,7 +318,7 @@ public class HangarTests
 	[Fact]
 	public void CollectionShowsEveryKindWithItsOwnStatsAndKeepsTheCollectedOnes()
 	{
-		StartPastMission3();
+		TestGame.StartPastMission3();
 		// Sparrow Mk.I, bought and raised to level 10, and an S-class gear, Kestrel Mk.II.
 		BuyPlanes(1, 52);
 		Play("Main InfoButton", "wait 2", "Info RightButton", "GameManager SetGearEXPMax", "Info BackButton", "wait 1");
@@ -382,8 +346,7 @@ public class HangarTests
 	[Fact]
 	public void CollectionWaitsForMission3()
 	{
-		TestGame.StartPastFirstTutorial();
-		TestGame.BackToMain();
+		TestGame.StartAtMain();
 		TestGame.Send("Main", "CollectionButton");
 		Assert.Equal(GameState.Main, StateBase.gameState);
 		Assert.True(StateBase.currentState.gameObject.activeSelf);

@@ -56,33 +56,12 @@ public class MainMenuTests
 		Assert.Contains(string.Join(",", gained), rewards.Select(r => string.Join(",", r)));
 	}
 
-	/// <summary>A new guest past tutorial 113, back from the mission map to the lobby.</summary>
-	static string StartAtMain()
-	{
-		string dataPath = TestGame.StartPastFirstTutorial();
-		// The map screen has its own faults (another job's): only the lobby's part is checked here.
-		TestGame.BackToMain();
-		EngineHost.Run(1);
-		Assert.Equal(GameState.Main, StateBase.gameState);
-		return dataPath;
-	}
-
 	/// <summary>The daily bonus popup's OK, then the week attendance it opens, closed.</summary>
 	static void CloseDailyBonus()
 	{
 		TestGame.Send("_yesNoPopup", "IdentifyButton");
 		EngineHost.Run(1);
 		TestGame.Send("WeekAttendanceGUI(Clone)", "Close");
-	}
-
-	/// <summary>The app started again on the same data, the saved guest logged in to the lobby.</summary>
-	static void Restart(string dataPath)
-	{
-		Scenes.Start(dataPath);
-		EngineHost.Run(5);
-		TestGame.Tap();
-		EngineHost.Run(2);
-		Assert.Equal(GameState.Main, StateBase.gameState);
 	}
 
 	static List<object> WeekAttendance()
@@ -125,7 +104,7 @@ public class MainMenuTests
 		}
 		Assert.Equal(TextLanguage.GetText("snro113-step5-1"), box._talk.text);
 
-		StartAtMain();
+		TestGame.StartAtMain();
 
 		Main main = (Main)StateBase.currentState;
 		Assert.True(main.gameObject.activeSelf);
@@ -165,7 +144,7 @@ public class MainMenuTests
 
 		// Back in the game later the same day: nothing more.
 		before = Holdings();
-		Restart(dataPath);
+		TestGame.Restart(dataPath);
 		Assert.Equal(new int[8], Gained(before));
 		Assert.False(MessageBox.instance._yesNoPopup.gameObject.activeSelf);
 		Assert.Single(WeekAttendance());
@@ -177,7 +156,7 @@ public class MainMenuTests
 		Profile.instance.WeekAttendance = "{\"WeekAttendance\":[\"" + DateTime.Now.Date.AddDays(-1) + "\"]}";
 		PlayerPrefs.Save();
 		before = Holdings();
-		Restart(dataPath);
+		TestGame.Restart(dataPath);
 		AssertOneReward(Gained(before), 10, 300, 1);
 		before = Holdings();
 		TestGame.Send("_yesNoPopup", "IdentifyButton");
@@ -188,7 +167,7 @@ public class MainMenuTests
 	[Fact]
 	public void TheWeekAttendanceRewardsEachDayInTurnAndAFullWeekNoMore()
 	{
-		StartAtMain();
+		TestGame.StartAtMain();
 		CloseDailyBonus();
 		int[][] days =
 		{
@@ -235,12 +214,8 @@ public class MainMenuTests
 		SetDailyMission(DailyMission.StageClearCount, 2, false, DateTime.Now);
 		TestGame.Send("Clipping", "Close");
 		EngineHost.Run(3);
-		TestGame.Send("GameManager", "MissionClear");
-		EngineHost.Run(3);
-		TestGame.Tap();
-		EngineHost.Run(6);
-		TestGame.Send("PlayResultView", "NextButton");
-		EngineHost.Run(3);
+		TestGame.WinWithDebugHook();
+		TestGame.LeaveResult();
 		TestGame.BackToMain();
 		EngineHost.Run(1);
 		CloseDailyBonus();
@@ -264,7 +239,7 @@ public class MainMenuTests
 	[Fact]
 	public void TheDailyMissionPaysNothingBeforeItIsFinishedNorTwiceADay()
 	{
-		StartAtMain();
+		TestGame.StartAtMain();
 		CloseDailyBonus();
 		DailyMissionSystem system = DailyMissionSystem.instance;
 		SetDailyMission(DailyMission.EnemyKillCount, 0, false, DateTime.Now);
@@ -301,7 +276,7 @@ public class MainMenuTests
 	[Fact]
 	public void TheSpecialPackageUnpaidGrantsNothingAndTellsThePlayer()
 	{
-		StartAtMain();
+		TestGame.StartAtMain();
 		CloseDailyBonus();
 		int[] before = Holdings();
 
@@ -327,7 +302,7 @@ public class MainMenuTests
 	[Fact]
 	public void APaidSpecialPackageIsGrantedOnce()
 	{
-		StartAtMain();
+		TestGame.StartAtMain();
 		CloseDailyBonus();
 		TestGame.Send("Main", "SpecialShopButton");
 		int[] before = Holdings();
@@ -351,7 +326,7 @@ public class MainMenuTests
 	[Fact]
 	public void TheRewardedAdButtonGrantsNothing()
 	{
-		StartAtMain();
+		TestGame.StartAtMain();
 		CloseDailyBonus();
 		int[] before = Holdings();
 

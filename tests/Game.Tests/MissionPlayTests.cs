@@ -243,11 +243,8 @@ public class MissionPlayTests
 		StartMission(id);
 		TestGame.Send("_skipButton", "OnClick");
 		EngineHost.Run(3);
-		TestGame.Send("GameManager", "MissionClear");
-		EngineHost.Run(3);
+		TestGame.WinWithDebugHook();
 		Assert.True(ScenarioManager.instance.currentMission.successResult);
-		TestGame.Tap();
-		EngineHost.Run(6);
 
 		// The result's next button goes back through Play.ScenarioMapButton.
 		TestGame.Send("PlayResultView", "NextButton");

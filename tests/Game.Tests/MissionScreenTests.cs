@@ -50,8 +50,8 @@ public class MissionScreenTests
 	public void DifficultySetsTheFuelTheEnemiesAndWhereTheStarsGo()
 	{
 		PlayToMissionOne();
-		WinWithDebugHook();
-		Next();
+		TestGame.WinWithDebugHook();
+		TestGame.LeaveResult();
 		// A won mission's repeat pays more on Hero, and its info follows the level.
 		ScenarioInfoGUI info = ((ScenarioMap)StateBase.currentState)._chapter1._scenarioInfoGUI;
 		TestGame.Send("1-1", "ChoiceNode");
@@ -74,7 +74,7 @@ public class MissionScreenTests
 		Fighter added = fighters.enemys[2];
 		Assert.Equal(PlaneManager.instance.GetPlaneInfo(added.planeInfo.planeKind).hp + 2, added.planeInfo.hp);
 
-		WinWithDebugHook();
+		TestGame.WinWithDebugHook();
 		Assert.Equal(3, ScenarioManager.instance.GetStarScore("2", MissionLevel.Hero));
 		Assert.Equal(0, ScenarioManager.instance.GetStarScore("2", MissionLevel.Trainee));
 	}
@@ -83,8 +83,8 @@ public class MissionScreenTests
 	public void ReadyScreenTakesTheChosenItemAndStartsTheMission()
 	{
 		PlayToMissionOne();
-		WinWithDebugHook();
-		Next();
+		TestGame.WinWithDebugHook();
+		TestGame.LeaveResult();
 		Ready();
 		Assert.Equal(GameState.PlayReady, StateBase.gameState);
 		ItemManager.instance.AddItemCount(NewItemKind.Exp50, 1);
@@ -110,7 +110,7 @@ public class MissionScreenTests
 		// Tutorial 113 and lessons 114 and 115 paid their 10 each: the item kept for mission 1 added nothing.
 		Assert.Equal(30, workmanship);
 
-		WinWithDebugHook();
+		TestGame.WinWithDebugHook();
 
 		PlayResultView result = PlayResultView.Instance;
 		Assert.True(result._view.activeSelf);
@@ -134,16 +134,13 @@ public class MissionScreenTests
 		EngineHost.Run(3);
 		Assert.Equal(workmanship + 60, PlaneInventory.instance.currentPlaneInfo.totalWorkmanship);
 
-		Next();
+		TestGame.LeaveResult();
 		Assert.Equal(GameState.ScenarioMap, StateBase.gameState);
 		Assert.Equal("2", ScenarioManager.instance.nextMissionID);
 		Assert.Equal("Operation Iron Storm", ((ScenarioMap)StateBase.currentState)._chapter1._scenarioInfoGUI._scenarioTitle.text);
 
 		// The progress outlives the session.
-		Scenes.Start(dataPath);
-		EngineHost.Run(5);
-		TestGame.Tap();
-		EngineHost.Run(3);
+		TestGame.Restart(dataPath);
 		Assert.True(ScenarioManager.instance.CheckMissionCompleteState("1"));
 		Assert.Equal(3, ScenarioManager.instance.GetStarScore("1", MissionLevel.Trainee));
 		Assert.True(ScenarioManager.instance.CheckScenarioOpenState("2"));
@@ -153,17 +150,17 @@ public class MissionScreenTests
 	public void LostMissionContinuesAfterAWatchedAdAndEndsFailedWhenTheOfferIsDeclined()
 	{
 		PlayToMissionOne();
-		WinWithDebugHook();
-		Next();
+		TestGame.WinWithDebugHook();
+		TestGame.LeaveResult();
 		Ready();
 		Launch();
-		WinWithDebugHook();
-		Next();
+		TestGame.WinWithDebugHook();
+		TestGame.LeaveResult();
 		// Mission 3, a boost race, comes after its lesson (116); left alone the rival wins it.
 		Ready();
 		Launch();
-		WinWithDebugHook();
-		Next();
+		TestGame.WinWithDebugHook();
+		TestGame.LeaveResult();
 		Assert.Equal("3", ScenarioManager.instance.currentMissionID);
 		for (int i = 0; i < 4; i++)
 		{
@@ -197,7 +194,7 @@ public class MissionScreenTests
 		ScenarioData data = ScenarioManager.instance.scenarioData["3"];
 		Assert.False(data._rewardCompletion);
 		Assert.Equal(1, data._failCount);
-		Next();
+		TestGame.LeaveResult();
 		Assert.Equal(GameState.ScenarioMap, StateBase.gameState);
 	}
 
@@ -207,20 +204,20 @@ public class MissionScreenTests
 		PlayToMissionOne();
 		// Mission 1 gives 3 stars for at most 1 damage, 2 for 3, 1 for 5.
 		PlayFighterManager.instance.player.Damage(null, 2);
-		WinWithDebugHook();
+		TestGame.WinWithDebugHook();
 		Assert.Equal("100", PlayResultView.Instance._score.text);
 		Assert.Equal(new[] { true, true, false }, System.Array.ConvertAll(PlayResultView.Instance._starScore.star, star => star.activeSelf));
 		Assert.Equal(2, ScenarioManager.instance.GetStarScore("1", MissionLevel.Trainee));
-		Next();
+		TestGame.LeaveResult();
 
 		ReplayMissionOne();
-		WinWithDebugHook();
+		TestGame.WinWithDebugHook();
 		Assert.Equal(3, ScenarioManager.instance.GetStarScore("1", MissionLevel.Trainee));
-		Next();
+		TestGame.LeaveResult();
 
 		ReplayMissionOne();
 		PlayFighterManager.instance.player.Damage(null, 4);
-		WinWithDebugHook();
+		TestGame.WinWithDebugHook();
 		Assert.Equal("50", PlayResultView.Instance._score.text);
 		Assert.Equal(3, ScenarioManager.instance.GetStarScore("1", MissionLevel.Trainee));
 		Assert.Equal(150, ScenarioManager.instance.scenarioData["1"]._score);
@@ -292,8 +289,8 @@ public class MissionScreenTests
 	public void WithoutEnoughFuelTheMissionIsRefused()
 	{
 		PlayToMissionOne();
-		WinWithDebugHook();
-		Next();
+		TestGame.WinWithDebugHook();
+		TestGame.LeaveResult();
 		Ready();
 		FuelSystem.instance.ConsumePlayCount(FuelSystem.instance.fuelCount);
 
@@ -311,6 +308,22 @@ public class MissionScreenTests
 		Assert.Equal("Add Fuel", MessageBox.instance._yesNoPopup._noButto.text);
 		// No line of the player's starts the mission past the check.
 		Assert.False(Scenes.Press("ScenarioManager", "PlayMission", "2"));
+
+		// The offer opens the fuel exchange; with no jewels the purchase is refused, and the lesson ends.
+		TestGame.Send("_yesNoPopup", "NoButton");
+		EngineHost.Run(2);
+		for (int i = 0; i < 3; i++)
+		{
+			TestGame.Tap();
+			EngineHost.Run(1);
+		}
+		Assert.True(StateMainGUI.instance._shopExchange.gameObject.activeSelf);
+		TestGame.Send("_exchangeGUI", "Buy", "4");
+		TestGame.Send("_yesNoPopup", "NoButton");
+		Assert.Equal(TextLanguage.GetText("JewelErrorMessage"), MessageBox.instance._yesNoPopup._message.text);
+		TestGame.Send("_yesNoPopup", "YesButton");
+		EngineHost.Run(2);
+		Assert.True(ScenarioManager.instance.CheckMissionCompleteState("122"));
 	}
 
 	/// <summary>
@@ -327,10 +340,10 @@ public class MissionScreenTests
 		EngineHost.Run(1);
 		TestGame.Send("Workmanship100", "OnClick");
 		EngineHost.Run(5);
-		Next();
+		TestGame.LeaveResult();
 		Launch();
-		WinWithDebugHook();
-		Next();
+		TestGame.WinWithDebugHook();
+		TestGame.LeaveResult();
 		TestGame.Tap();
 		EngineHost.Run(2);
 		Assert.Equal("1", ScenarioManager.instance.currentMissionID);
@@ -358,20 +371,5 @@ public class MissionScreenTests
 		EngineHost.Run(3);
 		TestGame.Tap();
 		EngineHost.Run(2);
-	}
-
-	/// <summary>The debug hook wins the mission; its closing line is tapped away and the result shows.</summary>
-	static void WinWithDebugHook()
-	{
-		TestGame.Send("GameManager", "MissionClear");
-		EngineHost.Run(3);
-		TestGame.Tap();
-		EngineHost.Run(6);
-	}
-
-	static void Next()
-	{
-		TestGame.Send("PlayResultView", "NextButton");
-		EngineHost.Run(3);
 	}
 }

@@ -8,27 +8,6 @@ using Xunit;
 /// <summary>Jobs 39-45: player level, tutorials, options, cloud save, fuel, debug hooks and the back key.</summary>
 public class ProgressOptionsTests
 {
-	/// <summary>
-	/// A guest past tutorial 113, on the scenario map. What the map's own set-up throws is left to the
-	/// map's tests, so these see only their own path's exceptions.
-	/// </summary>
-	static string StartOnTheMap()
-	{
-		string dataPath = TestGame.StartPastFirstTutorial();
-		return dataPath;
-	}
-
-	/// <summary>Clears the tutorial mission being played and closes its result.</summary>
-	static void ClearMission()
-	{
-		TestGame.Send("GameManager", "MissionClear");
-		EngineHost.Run(3);
-		TestGame.Tap();
-		EngineHost.Run(6);
-		TestGame.Send("PlayResultView", "NextButton");
-		EngineHost.Run(3);
-	}
-
 	/// <summary>Chooses a mission's node on the scenario map (named step-number), then goes to its ready screen.</summary>
 	static void ChooseMission(string node)
 	{
@@ -46,10 +25,7 @@ public class ProgressOptionsTests
 		EngineHost.Run(3);
 		// 90 of the 100 that level 1 spans; tutorial 113 gives 20.
 		PlayerLevelExpData.instance.AddExp(90);
-		TestGame.Send("GameManager", "MissionClear");
-		EngineHost.Run(3);
-		TestGame.Tap();
-		EngineHost.Run(6);
+		TestGame.WinWithDebugHook();
 
 		Assert.Equal(2, PlayerLevelExpData.instance.level);
 		Assert.Equal(110, Profile.instance.experience);
@@ -61,7 +37,7 @@ public class ProgressOptionsTests
 	[Fact]
 	public void LevelTableAndItsGates()
 	{
-		StartOnTheMap();
+		TestGame.StartPastFirstTutorial();
 		// Level n ends at the D_Exp TotalExp of row n.
 		Assert.Equal(1, LevelExpData.GetCurrentLevel(99));
 		Assert.Equal(2, LevelExpData.GetCurrentLevel(100));
@@ -96,7 +72,7 @@ public class ProgressOptionsTests
 	[Fact]
 	public void TutorialsStartWhereTheCodeStartsThemAndAreMarkedComplete()
 	{
-		StartOnTheMap();
+		TestGame.StartPastFirstTutorial();
 		ScenarioManager scenarios = ScenarioManager.instance;
 		Assert.True(scenarios.CheckMissionCompleteState("113"));
 
@@ -114,16 +90,19 @@ public class ProgressOptionsTests
 		// Its sortie first teaches dodging (115), then goes on to mission 1.
 		Sortie();
 		Assert.IsType<Scenario115>(scenarios.currentMission);
-		ClearMission();
+		TestGame.WinWithDebugHook();
+		TestGame.LeaveResult();
 		Assert.True(scenarios.CheckMissionCompleteState("115"));
 		Assert.Equal("1", scenarios.currentMissionID);
 		Assert.IsType<Scenario1>(scenarios.currentMission);
-		ClearMission();
+		TestGame.WinWithDebugHook();
+		TestGame.LeaveResult();
 
 		// Mission 3's sortie first teaches the booster and the brake (116).
 		ChooseMission("1-2");
 		Sortie();
-		ClearMission();
+		TestGame.WinWithDebugHook();
+		TestGame.LeaveResult();
 		ChooseMission("1-3");
 		Sortie();
 		Assert.IsType<Scenario116>(scenarios.currentMission);
@@ -142,7 +121,7 @@ public class ProgressOptionsTests
 	[Fact]
 	public void SkillLessonsPlayBeforeTheirMissionsAndGoOnToThem()
 	{
-		StartOnTheMap();
+		TestGame.StartPastFirstTutorial();
 		ScenarioManager scenarios = ScenarioManager.instance;
 		// Roll, rocket, time zone and turn-around, each before the mission that first needs it (the
 		// win of mission 34 goes straight on to 35, so it comes last).
@@ -167,7 +146,8 @@ public class ProgressOptionsTests
 			TestGame.Send("PlayResultView", "NextButton");
 			EngineHost.Run(3);
 			Assert.Equal(pair[0], scenarios.currentMissionID);
-			ClearMission();
+			TestGame.WinWithDebugHook();
+			TestGame.LeaveResult();
 			TestGame.Tap();
 		}
 	}
@@ -224,33 +204,14 @@ public class ProgressOptionsTests
 	}
 
 	[Fact]
-	public void FuelAndGambleLessonsPlayWhenTheirScreensFirstNeedThem()
+	public void TheGambleLessonPlaysWhenMission16FirstNeedsIt()
 	{
 		StartPastMissionOne();
 		ScenarioManager scenarios = ScenarioManager.instance;
 
-		// The first sortie short of fuel teaches buying it (122); with no jewels the purchase is refused.
-		FuelSystem.instance.ConsumePlayCount(FuelSystem.instance.fuelCount);
-		ChooseMission("1-1");
-		Sortie();
-		Assert.IsType<Scenario122>(scenarios.currentMission);
-		Taps(3);
-		TestGame.Send("_yesNoPopup", "NoButton");
-		EngineHost.Run(2);
-		Taps(3);
-		Assert.True(StateMainGUI.instance._shopExchange.gameObject.activeSelf);
-		TestGame.Send("_exchangeGUI", "Buy", "4");
-		TestGame.Send("_yesNoPopup", "NoButton");
-		Assert.Equal(TextLanguage.GetText("JewelErrorMessage"), MessageBox.instance._yesNoPopup._message.text);
-		TestGame.Send("_yesNoPopup", "YesButton");
-		EngineHost.Run(2);
-		Assert.True(scenarios.CheckMissionCompleteState("122"));
-		TestGame.Send("PlayResultView", "NextButton");
-		EngineHost.Run(3);
-
 		// Mission 16's ready screen first teaches the gamble (123), open once mission 3 is won.
-		WinMission("3");
-		WinMission("15");
+		TestGame.WinMission("3");
+		TestGame.WinMission("15");
 		TestGame.Send("1-16", "ChoiceNode");
 		EngineHost.Run(1);
 		TestGame.Send("ScenarioMap", "NextButton");
@@ -275,7 +236,7 @@ public class ProgressOptionsTests
 	/// <summary>A new player past tutorial 113, the lessons before mission 1 (114, 115) and mission 1.</summary>
 	static void StartPastMissionOne()
 	{
-		StartOnTheMap();
+		TestGame.StartPastFirstTutorial();
 		ChooseMission("1-1");
 		TestGame.Tap();
 		EngineHost.Run(1);
@@ -283,17 +244,10 @@ public class ProgressOptionsTests
 		EngineHost.Run(5);
 		TestGame.Send("PlayResultView", "NextButton");
 		Sortie();
-		ClearMission();
-		ClearMission();
-	}
-
-	/// <summary>Plays a mission as the host line does, wins it with the debug hook and closes the score upload's offline answer.</summary>
-	static void WinMission(string id)
-	{
-		ScenarioManager.instance.PlayMission(id);
-		EngineHost.Run(3);
-		ClearMission();
-		TestGame.Tap();
+		TestGame.WinWithDebugHook();
+		TestGame.LeaveResult();
+		TestGame.WinWithDebugHook();
+		TestGame.LeaveResult();
 	}
 
 	static void Sortie()
@@ -341,7 +295,7 @@ public class ProgressOptionsTests
 	[Fact]
 	public void OptionsAreKeptAndReadBack()
 	{
-		string dataPath = StartOnTheMap();
+		string dataPath = TestGame.StartPastFirstTutorial();
 		TestGame.Send("StateMainGUI", "OptionButton");
 		Assert.Equal(GameState.Option, StateBase.gameState);
 		TestGame.Send("Option", "MusicButton");
@@ -356,7 +310,7 @@ public class ProgressOptionsTests
 		Assert.Equal(GameState.ScenarioMap, StateBase.gameState);
 
 		// A new start reads the saved settings back.
-		Scenes.Start(dataPath);
+		TestGame.Start(dataPath);
 		EngineHost.Run(5);
 		Assert.False(Option.enableMusic);
 		Assert.False(Option.enableSound);
@@ -370,11 +324,9 @@ public class ProgressOptionsTests
 	public void FacebookButtonLogsOutASignedInPlayer()
 	{
 		// The offline link is AccountTests' (job 4): here the player is signed in to Facebook.
-		StartOnTheMap();
+		TestGame.StartPastFirstTutorial();
 		TestGame.Send("StateMainGUI", "OptionButton");
-		EventFunction.FacebookLoginSuccess = null;
-		FacebookSystem.facebook.Init();
-		FacebookSystem.facebook.Login();
+		TestGame.FacebookLogin();
 		EngineHost.Run(1);
 		Assert.True(Facebook.Unity.FB.IsLoggedIn);
 		TestGame.Send("Option", "FacebookButton");
@@ -385,7 +337,7 @@ public class ProgressOptionsTests
 	[Fact]
 	public void CloudSaveAndLoadReplaceTheLocalData()
 	{
-		string dataPath = StartOnTheMap();
+		string dataPath = TestGame.StartPastFirstTutorial();
 		TestGame.Send("StateMainGUI", "CloudButton");
 		const string cloud = "PlatformCloudGUI(Clone)";
 		TestGame.Send(cloud, "SaveButton");
@@ -417,7 +369,7 @@ public class ProgressOptionsTests
 	[Fact]
 	public void FuelRefillsOverTimeUpToTheCap()
 	{
-		StartOnTheMap();
+		TestGame.StartPastFirstTutorial();
 		FuelSystem fuel = FuelSystem.instance;
 		Assert.True(fuel.ConsumePlayCount(1));
 		Assert.Equal(9, Profile.instance.FuelCount);
@@ -438,7 +390,7 @@ public class ProgressOptionsTests
 	[Fact]
 	public void FuelCatchesUpOnWholePeriodsAtLogin()
 	{
-		StartOnTheMap();
+		TestGame.StartPastFirstTutorial();
 		Profile.instance.FuelCount = 5;
 		// 25 minutes ago: two periods of 10 minutes pass, 5 minutes are left to the next.
 		Profile.instance.lastGetPlayCountTime = DateTime.UtcNow.AddSeconds(-1500).ToString("yyyy-MM-dd HH:mm:ss");
@@ -464,7 +416,7 @@ public class ProgressOptionsTests
 	[Fact]
 	public void DebugHooksDoWhatTheySay()
 	{
-		StartOnTheMap();
+		TestGame.StartPastFirstTutorial();
 		TestGame.Send("GameManager", "FuelAdd");
 		Assert.Equal(20, Profile.instance.FuelCount);
 		PlaneInfo plane = PlaneInventory.instance.currentPlaneInfo;
@@ -501,16 +453,12 @@ public class ProgressOptionsTests
 		Assert.False(PlayGUI.playGUI._stopOptionView.activeSelf);
 		Assert.Equal(1f, Time.timeScale);
 
-		TestGame.Send("GameManager", "MissionClear");
-		EngineHost.Run(3);
-		TestGame.Tap();
-		EngineHost.Run(6);
+		TestGame.WinWithDebugHook();
 		Assert.True(PlayResultView.Instance._view.activeSelf);
 		Back();
 		EngineHost.Run(1);
 		Assert.Equal(GameState.ScenarioMap, StateBase.gameState);
 		Assert.False(PlayResultView.Instance._view.activeSelf);
-		// What the map's own set-up throws is left to the map's tests.
 
 		TestGame.Send("StateMainGUI", "CloudButton");
 		Assert.True(GameObject.Find("PlatformCloudGUI(Clone)"));

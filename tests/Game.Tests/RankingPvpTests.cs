@@ -9,16 +9,6 @@ using Xunit;
 /// <summary>Jobs 23-29: ranking, friends, PVP and league, with no server reachable.</summary>
 public class RankingPvpTests
 {
-	/// <summary>A new guest past tutorial 113, back from the mission map to the lobby.</summary>
-	static void StartAtMain()
-	{
-		TestGame.StartPastFirstTutorial();
-		// The map screen has its own faults (another job's): only what follows is checked here.
-		TestGame.BackToMain();
-		EngineHost.Run(1);
-		Assert.Equal(GameState.Main, StateBase.gameState);
-	}
-
 	/// <summary>The message box is up with the code's offline answer.</summary>
 	static void AssertNetworkError()
 	{
@@ -32,24 +22,10 @@ public class RankingPvpTests
 		Assert.False(MessageBox.instance._messageBox.activeSelf);
 	}
 
-	/// <summary>A Facebook session the offline server can't confirm, opened on the stand-in.</summary>
-	static void FacebookLogin()
-	{
-		EventFunction.FacebookLoginSuccess = null;
-		FacebookSystem.facebook.Init();
-		FacebookSystem.facebook.Login();
-	}
-
-	static void RaiseLevelTo(int level)
-	{
-		while (PlayerLevelExpData.instance.level < level)
-			PlayerLevelExpData.instance.AddExp(PlayerLevelExpData.instance.nextLevelNeedExp);
-	}
-
 	[Fact]
 	public void TheRankButtonOpensTheBoardAndBothBoardsAnswerOffline()
 	{
-		StartAtMain();
+		TestGame.StartAtMain();
 		TestGame.Send("StateMainGUI", "RankButton");
 		EngineHost.Run(1);
 
@@ -77,7 +53,7 @@ public class RankingPvpTests
 	[Fact]
 	public void TheSeasonRewardAnswersOfflineAndPaysNothing()
 	{
-		StartAtMain();
+		TestGame.StartAtMain();
 		TestGame.Send("StateMainGUI", "RankButton");
 		EngineHost.Run(1);
 		CloseMessage();
@@ -107,10 +83,7 @@ public class RankingPvpTests
 			TestGame.Send("PlayReady", "GameStartButton");
 			EngineHost.Run(2);
 			Assert.Equal(ScenarioKind.Mission, ScenarioManager.instance.currentMission.scenarioKind);
-			TestGame.Send("GameManager", "MissionClear");
-			EngineHost.Run(3);
-			TestGame.Tap();
-			EngineHost.Run(6);
+			TestGame.WinWithDebugHook();
 
 			Assert.True(ScenarioManager.instance.scenarioData["2"]._score > 0);
 			if (play == 0)
@@ -131,10 +104,10 @@ public class RankingPvpTests
 	[Fact]
 	public void FuelToAFacebookFriendOnTheBoardRunsToTheOfflineAnswer()
 	{
-		StartAtMain();
+		TestGame.StartAtMain();
 		string friendID = Guid.NewGuid().ToString("N");
 		FB.AddTestFriend(friendID, "Wingmate", false);
-		FacebookLogin();
+		TestGame.FacebookLogin();
 		TestGame.Send("StateMainGUI", "RankButton");
 		EngineHost.Run(1);
 		CloseMessage();
@@ -162,10 +135,10 @@ public class RankingPvpTests
 	[Fact]
 	public void TheInviteListShowsInvitableFriendsAndAnInviteGoesThroughFacebook()
 	{
-		StartAtMain();
+		TestGame.StartAtMain();
 		string friendID = Guid.NewGuid().ToString("N");
 		FB.AddTestFriend(friendID, "Rookie", true);
-		FacebookLogin();
+		TestGame.FacebookLogin();
 
 		TestGame.Send("StateMainGUI", "InviteButton");
 		Assert.False(StateBase.currentState.gameObject.activeSelf);
@@ -193,8 +166,8 @@ public class RankingPvpTests
 	[Fact]
 	public void PvpSpendsGoldAndFuelAndFightsTheActorOpponents()
 	{
-		StartAtMain();
-		RaiseLevelTo(10);
+		TestGame.StartAtMain();
+		TestGame.RaiseLevelTo(10);
 		int gold = MoneySystem.instance.GetMoney(MoneyKind.Gold);
 		int fuel = FuelSystem.instance.fuelCount;
 
@@ -232,13 +205,13 @@ public class RankingPvpTests
 	[Fact]
 	public void PvpIsRefusedUnderLevelTenWithoutFuelAndUnderFiftyGold()
 	{
-		StartAtMain();
+		TestGame.StartAtMain();
 		TestGame.Send("Main", "PVPButton");
 		Assert.Equal(GameState.Main, StateBase.gameState);
 		Assert.Equal(string.Format(TextLanguage.GetText("MsgPlayerLevelShort"), 10), MessageBox.instance._yesNoPopup._message.text);
 		TestGame.Send("_yesNoPopup", "IdentifyButton");
 
-		RaiseLevelTo(10);
+		TestGame.RaiseLevelTo(10);
 		TestGame.Send("Main", "PVPButton");
 		EngineHost.Run(1);
 		CloseMessage();
@@ -268,7 +241,7 @@ public class RankingPvpTests
 	[Fact]
 	public void TheLeagueFollowsThePlayerLevelInItsTiers()
 	{
-		StartAtMain();
+		TestGame.StartAtMain();
 		LeagueSystem league = LeagueSystem.instance;
 		Assert.Equal(LeagueKind.Trainee, league.GetLeaguekind(PlayerLevelExpData.instance.level));
 

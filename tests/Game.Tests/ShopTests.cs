@@ -9,31 +9,6 @@ using Xunit;
 /// <summary>Jobs 18-22: the plane shop, the exchange, items before a mission, the offers after one, the gamble.</summary>
 public class ShopTests
 {
-	/// <summary>A new player past tutorial 113 who has won mission 3, back on Main; what went before is not checked here.</summary>
-	static string StartPastMission3()
-	{
-		string dataPath = TestGame.StartPastFirstTutorial();
-		WinMission("3");
-		TestGame.BackToMain();
-		EngineHost.Run(2);
-		return dataPath;
-	}
-
-	/// <summary>Plays the mission, wins it with the debug hook and leaves the result view.</summary>
-	static void WinMission(string id)
-	{
-		ScenarioManager.instance.PlayMission(id);
-		EngineHost.Run(3);
-		TestGame.Send("GameManager", "MissionClear");
-		EngineHost.Run(3);
-		TestGame.Tap();
-		EngineHost.Run(6);
-		TestGame.Send("PlayResultView", "NextButton");
-		EngineHost.Run(3);
-		// Closes the score upload's offline answer.
-		TestGame.Tap();
-	}
-
 	static int Gold { get { return MoneySystem.instance.GetMoney(MoneyKind.Gold); } }
 	static int Jewels { get { return MoneySystem.instance.GetMoney(MoneyKind.Jewel); } }
 
@@ -65,22 +40,13 @@ public class ShopTests
 		return Enumerable.Range(1, 110).First(id => match(PlaneManager.instance.GetPlaneInfo(id)));
 	}
 
-	/// <summary>The shop of this period, saved with the given planes, as the shop system loads it.</summary>
-	static void SaveShopLineup(params int[] kinds)
-	{
-		var data = MsJson.Deserialize(Profile.instance.ShopData) as Dictionary<string, object>;
-		((Dictionary<string, object>)data["Shop"])["ShopPlaneList"] = kinds.ToList();
-		Profile.instance.ShopData = MsJson.Serialize(data);
-		ShopSystem.instance.InitLocalAndCloudData(MsJson.Deserialize(Profile.instance.ShopData) as Dictionary<string, object>);
-	}
-
 	[Fact]
 	public void ShopBuysAPlaneForGoldAndOneForJewels()
 	{
-		StartPastMission3();
+		TestGame.StartPastMission3();
 		int goldPlane = FirstPlane(p => p.goldPrice > 0);
 		int jewelPlane = FirstPlane(p => p.goldPrice <= 0 && p.jewelPrice > 0);
-		SaveShopLineup(goldPlane, jewelPlane, 41, 42, 43, 44);
+		TestGame.SaveShopLineup(goldPlane, jewelPlane, 41, 42, 43, 44);
 		Give(5000, 500);
 		int gold = Gold, jewels = Jewels, planes = PlaneInventory.instance.planes.Count;
 
@@ -104,8 +70,8 @@ public class ShopTests
 	[Fact]
 	public void ShopWithTooLittleGoldOpensTheGoldExchangeAndTakesNothing()
 	{
-		StartPastMission3();
-		SaveShopLineup(FirstPlane(p => p.goldPrice > 1000), 41, 42, 43, 44, 45);
+		TestGame.StartPastMission3();
+		TestGame.SaveShopLineup(FirstPlane(p => p.goldPrice > 1000), 41, 42, 43, 44, 45);
 		MoneySystem.instance.ConsumeMoney(MoneyKind.Gold, Gold);
 		int planes = PlaneInventory.instance.planes.Count;
 		TestGame.Send("Main", "ShopButton");
@@ -127,7 +93,7 @@ public class ShopTests
 	[Fact]
 	public void ShopRefreshCostsDoublingJewelsAndThenOffersTheJewelExchange()
 	{
-		StartPastMission3();
+		TestGame.StartPastMission3();
 		SetJewels(300);
 		TestGame.Send("Main", "ShopButton");
 
@@ -152,13 +118,13 @@ public class ShopTests
 	[Fact]
 	public void ShopLineupIsRedrawnOnlyAfterSixWholeHours()
 	{
-		StartPastMission3();
+		TestGame.StartPastMission3();
 		int[] lineup = { 11, 21, 31, 41, 51, 61 };
 		System.DateTime now = System.DateTime.Now;
 
 		foreach ((double hours, bool redrawn) in new[] { (5.99, false), (6.0, true) })
 		{
-			SaveShopLineup(lineup);
+			TestGame.SaveShopLineup(lineup);
 			Profile.instance.SetShopData("ShopRfrshCount", 3);
 			var data = MsJson.Deserialize(Profile.instance.ShopData) as Dictionary<string, object>;
 			((Dictionary<string, object>)data["Shop"])["ShopLastRfrsTime"] = now.AddHours(-hours).ToString("yyyy-MM-dd HH:mm:ss");
@@ -175,7 +141,7 @@ public class ShopTests
 	[Fact]
 	public void ShopExtraSlotsOpenForGoldFromLevel35()
 	{
-		StartPastMission3();
+		TestGame.StartPastMission3();
 		Give(1000, 0);
 		int gold = Gold;
 		TestGame.Send("Main", "ShopButton");
@@ -185,7 +151,7 @@ public class ShopTests
 		TestGame.Send("_yesNoPopup", "IdentifyButton");
 		Assert.True(ShopSystem.instance.isLock);
 
-		RaiseLevel(35);
+		TestGame.RaiseLevelTo(35);
 		TestGame.Send("Shop", "LockOffButton");
 		AnswerRight();
 		Assert.False(ShopSystem.instance.isLock);
@@ -211,7 +177,7 @@ public class ShopTests
 	[Fact]
 	public void ExchangeTurnsJewelsIntoGoldAndFuelButBillingAddsNoJewels()
 	{
-		StartPastMission3();
+		TestGame.StartPastMission3();
 		OpenJewelExchangeFromGamble();
 		Assert.True(Exchange._exchangeGUI._jewelListObj.activeSelf);
 		SetJewels(0);
@@ -246,7 +212,7 @@ public class ShopTests
 	[Fact]
 	public void ExchangeRatesFollowTheAssembleCostAndTheFuelTutorial()
 	{
-		StartPastMission3();
+		TestGame.StartPastMission3();
 		OpenJewelExchangeFromGamble();
 		ExchangeGUI exchange = Exchange._exchangeGUI;
 
@@ -260,7 +226,7 @@ public class ShopTests
 	[Fact]
 	public void ExchangeWithTooFewJewelsTakesNothingAndOffersJewels()
 	{
-		StartPastMission3();
+		TestGame.StartPastMission3();
 		OpenJewelExchangeFromGamble();
 		SetJewels(4);
 		int fuel = FuelSystem.instance.fuelCount;
@@ -279,7 +245,7 @@ public class ShopTests
 	[Fact]
 	public void APaidJewelPurchaseAddsItsPack()
 	{
-		StartPastMission3();
+		TestGame.StartPastMission3();
 		OpenJewelExchangeFromGamble();
 		SetJewels(0);
 
@@ -298,14 +264,13 @@ public class ShopTests
 		EngineHost.Run(1);
 		TestGame.Send("ScenarioMap", "NextButton");
 		EngineHost.Run(1);
-		// The map's own faults belong to the missions' jobs.
 		Assert.Equal(GameState.PlayReady, StateBase.gameState);
 	}
 
 	[Fact]
 	public void ItemsAreBoughtForGoldBeforeAMission()
 	{
-		StartPastMission3();
+		TestGame.StartPastMission3();
 		OpenPlayReady();
 		Give(500, 0);
 		int gold = Gold;
@@ -328,7 +293,7 @@ public class ShopTests
 	[Fact]
 	public void ItemWithTooLittleGoldOpensTheGoldExchange()
 	{
-		StartPastMission3();
+		TestGame.StartPastMission3();
 		OpenPlayReady();
 		MoneySystem.instance.ConsumeMoney(MoneyKind.Gold, Gold);
 		MoneySystem.instance.AddMoney(MoneyKind.Gold, 199);
@@ -357,16 +322,16 @@ public class ShopTests
 	public void AfterTenFuelSpentAndMission18AWonMissionRewardsABOrSPlane()
 	{
 		// Mission 3 spent one fuel, and each won mission spends one: mission 2 makes ten, before 18 is won.
-		StartPastMission3();
+		TestGame.StartPastMission3();
 		SpendFuel(8);
 		int planes = PlaneInventory.instance.planes.Count;
-		WinMission("2");
+		TestGame.WinMission("2");
 		Assert.Equal(planes, PlaneInventory.instance.planes.Count);
 		var before = PlaneInventory.instance.planes.Keys.ToList();
 
 		// Mission 18 makes twenty.
 		SpendFuel(9);
-		WinMission("18");
+		TestGame.WinMission("18");
 
 		PlaneInfo reward = PlaneInventory.instance.planes.Where(p => !before.Contains(p.Key)).Single().Value;
 		Assert.Contains(reward.gearClass, new[] { GearClass.B, GearClass.S });
@@ -380,11 +345,11 @@ public class ShopTests
 	public void NoRewardPlaneBeforeTenFuelAreSpentOrOnMission3()
 	{
 		// Mission 3 spent one fuel, and each won mission spends one.
-		StartPastMission3();
+		TestGame.StartPastMission3();
 		int planes = PlaneInventory.instance.planes.Count;
-		WinMission("18");
+		TestGame.WinMission("18");
 		SpendFuel(7);
-		WinMission("3");
+		TestGame.WinMission("3");
 
 		Assert.Equal(planes, PlaneInventory.instance.planes.Count);
 		Assert.Equal(10, FuelSystem.instance.totalConsumeFuel);
@@ -394,14 +359,14 @@ public class ShopTests
 	[Fact]
 	public void HomeShoppingOffersAPlaneAt70PercentFromLevel20()
 	{
-		StartPastMission3();
+		TestGame.StartPastMission3();
 		for (int i = 0; i < 6; i++)
-			WinMission("2");
+			TestGame.WinMission("2");
 		Assert.False(HomeShopingGUI.Instance._guiObj.activeSelf);
 
-		RaiseLevel(20);
+		TestGame.RaiseLevelTo(20);
 		for (int i = 0; i < 40 && !HomeShopingGUI.Instance._guiObj.activeSelf; i++)
-			WinMission("2");
+			TestGame.WinMission("2");
 		Assert.True(HomeShopingGUI.Instance._guiObj.activeSelf);
 
 		Give(20000, 500);
@@ -419,7 +384,7 @@ public class ShopTests
 	[Fact]
 	public void GambleDrawsAPlaneForJewelsAndItemsForGold()
 	{
-		StartPastMission3();
+		TestGame.StartPastMission3();
 		Give(300, 40);
 		int gold = Gold, jewels = Jewels, planes = PlaneInventory.instance.planes.Count;
 		int items = System.Enum.GetValues(typeof(NewItemKind)).Cast<NewItemKind>().Sum(k => ItemManager.instance.GetItemCount(k));
@@ -452,7 +417,7 @@ public class ShopTests
 	[Fact]
 	public void GambleRefreshDoublesAndTheLockOpensAtLevel35ForGold()
 	{
-		string dataPath = StartPastMission3();
+		string dataPath = TestGame.StartPastMission3();
 		SetJewels(3);
 		Give(100, 0);
 		int gold = Gold;
@@ -471,7 +436,7 @@ public class ShopTests
 		Assert.Equal(string.Format(TextLanguage.GetText("MsgPlayerLevelShort"), 35), YesNoMessage);
 		TestGame.Send("_yesNoPopup", "IdentifyButton");
 		Assert.False(gamble._gambleGearContain[1].activeSelf);
-		RaiseLevel(35);
+		TestGame.RaiseLevelTo(35);
 		TestGame.Send("Gamble", "LockButton");
 		AnswerRight();
 
@@ -480,10 +445,7 @@ public class ShopTests
 		Assert.True(gamble._gambleGearContain[1].activeSelf);
 
 		// The next session's lucky shop is open as it was left.
-		Scenes.Start(dataPath);
-		EngineHost.Run(5);
-		TestGame.Tap();
-		EngineHost.Run(3);
+		TestGame.Restart(dataPath);
 		TestGame.Send("Main", "GambleButton");
 		gamble = (Gamble)StateBase.currentState;
 		Assert.False(gamble._lockBox.activeSelf);
@@ -493,7 +455,7 @@ public class ShopTests
 	[Fact]
 	public void GambleResetsOnlyAfterEightWholeHours()
 	{
-		StartPastMission3();
+		TestGame.StartPastMission3();
 		System.DateTime now = System.DateTime.Now;
 
 		foreach ((double hours, bool reset) in new[] { (7.99, false), (8.0, true) })
@@ -514,7 +476,7 @@ public class ShopTests
 	[Fact]
 	public void GambleGearClassesFollowTheirOdds()
 	{
-		StartPastMission3();
+		TestGame.StartPastMission3();
 		var counts = new Dictionary<GearClass, int>();
 		for (int i = 0; i < 1000; i++)
 			GambleSystem.instance.OpenGearGamble(0, plane => counts[plane.gearClass] = counts.GetValueOrDefault(plane.gearClass) + 1);
@@ -524,11 +486,5 @@ public class ShopTests
 		Assert.InRange(counts[GearClass.S], 320, 440);
 		Assert.InRange(counts[GearClass.G], 62, 138);
 		Assert.InRange(counts[GearClass.P], 3, 40);
-	}
-
-	static void RaiseLevel(int level)
-	{
-		while (PlayerLevelExpData.instance.level < level)
-			PlayerLevelExpData.instance.AddExp(100);
 	}
 }
