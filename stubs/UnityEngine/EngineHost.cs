@@ -77,9 +77,7 @@ namespace UnityEngine
 			int hash = objectName.LastIndexOf('#');
 			if (hash > 0 && int.TryParse(objectName.Substring(hash + 1), out int nth)) objectName = objectName.Substring(0, hash);
 			else nth = 1;
-			GameObject go = null;
-			foreach (GameObject o in World.objects)
-				if (!o.destroyed && o.name == objectName && o.activeInHierarchy && --nth == 0) { go = o; break; }
+			GameObject go = GameObject.Find(objectName, nth);
 			if (go is null) return false;
 			bool received = false;
 			World.Outside(() =>

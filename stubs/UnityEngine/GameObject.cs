@@ -130,8 +130,14 @@ namespace UnityEngine
 		/// <summary>The first active scene object with that name (for the host).</summary>
 		public static GameObject Find(string name)
 		{
+			return Find(name, 1);
+		}
+
+		/// <summary>The nth active scene object with that name, in the order they were made.</summary>
+		internal static GameObject Find(string name, int nth)
+		{
 			foreach (GameObject go in World.objects)
-				if (!go.destroyed && go.name == name && go.activeInHierarchy) return go;
+				if (!go.destroyed && go.name == name && go.activeInHierarchy && --nth == 0) return go;
 			return null;
 		}
 	}

@@ -162,11 +162,7 @@ public class MissionScreenTests
 		TestGame.WinWithDebugHook();
 		TestGame.LeaveResult();
 		Assert.Equal("3", ScenarioManager.instance.currentMissionID);
-		for (int i = 0; i < 4; i++)
-		{
-			TestGame.Tap();
-			EngineHost.Run(1);
-		}
+		TestGame.Taps(4);
 		EngineHost.Run(70);
 		YesNoPopup offer = MessageBox.instance._yesNoPopup;
 		Assert.True(offer.gameObject.activeSelf);
@@ -312,11 +308,7 @@ public class MissionScreenTests
 		// The offer opens the fuel exchange; with no jewels the purchase is refused, and the lesson ends.
 		TestGame.Send("_yesNoPopup", "NoButton");
 		EngineHost.Run(2);
-		for (int i = 0; i < 3; i++)
-		{
-			TestGame.Tap();
-			EngineHost.Run(1);
-		}
+		TestGame.Taps(3);
 		Assert.True(StateMainGUI.instance._shopExchange.gameObject.activeSelf);
 		TestGame.Send("_exchangeGUI", "Buy", "4");
 		TestGame.Send("_yesNoPopup", "NoButton");

@@ -106,13 +106,13 @@ public class ProgressOptionsTests
 		ChooseMission("1-3");
 		Sortie();
 		Assert.IsType<Scenario116>(scenarios.currentMission);
-		Taps(2);
+		TestGame.Taps(2);
 		TestGame.Send("_booster", "OnPress", "true");
 		EngineHost.Run(4);
-		Taps(2);
+		TestGame.Taps(2);
 		TestGame.Send("_break", "OnPress", "true");
 		EngineHost.Run(4);
-		Taps(2);
+		TestGame.Taps(2);
 		EngineHost.Run(2);
 		Assert.True(scenarios.CheckMissionCompleteState("116"));
 		Assert.True(PlayResultView.Instance._view.activeSelf);
@@ -130,7 +130,7 @@ public class ProgressOptionsTests
 			ScenarioManager.instance.PlayMission(pair[0]);
 			EngineHost.Run(3);
 			Assert.Equal("Scenario" + pair[1], scenarios.currentMission.GetType().Name);
-			Taps(2);
+			TestGame.Taps(2);
 			string skill = LitSkillButton();
 			TestGame.Send(skill, "OnPress", "true");
 			TestGame.Send(skill, "OnPress", "false");
@@ -139,7 +139,7 @@ public class ProgressOptionsTests
 			if (pair[1] == "121")
 				TestGame.Send("GameManager", "MissionClear");
 			EngineHost.Run(13);
-			Taps(2);
+			TestGame.Taps(2);
 			EngineHost.Run(6);
 			Assert.True(scenarios.CheckMissionCompleteState(pair[1]), pair[1]);
 			Assert.True(PlayResultView.Instance._view.activeSelf);
@@ -163,23 +163,23 @@ public class ProgressOptionsTests
 		ChooseMission("1-1");
 		Assert.Equal(GameState.Main, StateBase.gameState);
 		Assert.IsType<Scenario117>(scenarios.currentMission);
-		Taps(4);
+		TestGame.Taps(4);
 		TestGame.Send("Main", "InfoButton");
 		EngineHost.Run(3);
-		Taps(3);
+		TestGame.Taps(3);
 		TestGame.Send("Info", "MixButton");
 		EngineHost.Run(2);
-		Taps(3);
+		TestGame.Taps(3);
 		MixMainGearView view = ((Info)StateBase.currentState)._mixGUI._mainGearView;
 		TestGame.Send("SubGearCell0", "OnClick");
 		TapUnchosenGear();
 		TestGame.Send("SubGearCell1", "OnClick");
 		TapUnchosenGear();
-		Taps(3);
+		TestGame.Taps(3);
 		TestGame.Send("_mainGearView", "AssembleButton");
 		TestGame.Send("_mainGearView", "AssembleGoldButton");
 		EngineHost.Run(5);
-		Taps(3);
+		TestGame.Taps(3);
 		TestGame.Send("_mixGUI", "CloseMixResult");
 		EngineHost.Run(3);
 		Assert.True(scenarios.CheckMissionCompleteState("117"));
@@ -188,17 +188,17 @@ public class ProgressOptionsTests
 		Assert.Single(PlaneInventory.instance.planes);
 
 		// From level 5 a sortie first teaches the skill in the first slot (124).
-		Taps(3);
+		TestGame.Taps(3);
 		TestGame.Send("PlayResultView", "NextButton");
 		EngineHost.Run(3);
 		Assert.Equal(GameState.PlayReady, StateBase.gameState);
 		Sortie();
 		Assert.IsType<Scenario124>(scenarios.currentMission);
-		Taps(2);
+		TestGame.Taps(2);
 		TestGame.Send("Skill1", "OnPress", "true");
 		TestGame.Send("Skill1", "OnPress", "false");
 		EngineHost.Run(7);
-		Taps(2);
+		TestGame.Taps(2);
 		EngineHost.Run(2);
 		Assert.True(scenarios.CheckMissionCompleteState("124"));
 	}
@@ -220,16 +220,16 @@ public class ProgressOptionsTests
 		Assert.IsType<Scenario123>(scenarios.currentMission);
 		// The day's first visit to Main brings its bonus first.
 		TestGame.Send("_yesNoPopup", "IdentifyButton");
-		Taps(3);
+		TestGame.Taps(3);
 		TestGame.Send("Main", "GambleButton");
 		EngineHost.Run(3);
 		Assert.Equal(GameState.Gamble, StateBase.gameState);
-		Taps(3);
+		TestGame.Taps(3);
 		TestGame.Send("GearBuy0", "OnClick");
 		TestGame.Send("_yesNoPopup", "NoButton");
 		TestGame.Send("_yesNoPopup", "YesButton");
 		EngineHost.Run(4);
-		Taps(3);
+		TestGame.Taps(3);
 		Assert.True(scenarios.CheckMissionCompleteState("123"));
 	}
 
@@ -254,15 +254,6 @@ public class ProgressOptionsTests
 	{
 		TestGame.Send("PlayReady", "GameStartButton");
 		EngineHost.Run(3);
-	}
-
-	static void Taps(int count)
-	{
-		for (int i = 0; i < count; i++)
-		{
-			TestGame.Tap();
-			EngineHost.Run(1);
-		}
 	}
 
 	/// <summary>The skill button a lesson lights up: raised with its sprites above the lesson's overlay.</summary>

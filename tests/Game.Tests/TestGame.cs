@@ -55,6 +55,16 @@ static class TestGame
 		EngineHost.Frame();
 	}
 
+	/// <summary>Taps a second apart: each moves a dialogue or a lesson on by a line.</summary>
+	public static void Taps(int count)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			Tap();
+			EngineHost.Run(1);
+		}
+	}
+
 	/// <summary>A new player's first steps: the account view, then a guest profile.</summary>
 	public static string StartAsGuest()
 	{
