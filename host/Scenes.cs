@@ -111,7 +111,7 @@ public static class Scenes
 		LinkMessageBox(MessageBox.instance);
 		LinkDialogue(DialogueGUI.instance);
 		LinkMenuFrame(StateMainGUI.instance);
-		LinkJoystick(Joystick.joystick);
+		LinkJoystick(Joystick.joystick, states[(int)GameState.Play].transform.FindChild("PlayGUI").GetComponent<PlayGUI>());
 		LinkSound(SoundManager.instance);
 
 		new GameObject("GameManager").AddComponent<GameManager>();
@@ -304,6 +304,8 @@ public static class Scenes
 			gamble._gambleGearContain[i] = GambleSlot(gamble, "Gear", i, "BuyGear", out gamble._buy[i]);
 			gamble._gambleItemContain[i] = GambleSlot(gamble, "Item", i, "BuyItem", out gamble._buy[2 + i]);
 		}
+		gamble._openGold.transform.parent = gamble._lockBox.transform;
+		gamble._openGoldPrice.transform.parent = gamble._lockBox.transform;
 		gamble._gambleGearContain[1].SetActive(false);
 		gamble._gambleItemContain[1].SetActive(false);
 	}
@@ -456,10 +458,24 @@ public static class Scenes
 		option._helpLabel.transform.parent = EngineHost.Blank("HelpButton", option.transform).AddComponent<UISprite>().transform;
 	}
 
-	/// <summary>The back key answers the pause view in play only while it shows, so it starts hidden.</summary>
+	/// <summary>
+	/// The pause view, which the back key opens in play: it starts hidden, and its continue and exit
+	/// buttons, which carry their labels, hand the view to Play's ContinueButton and ExitButton.
+	/// </summary>
 	static void LinkBackKey(StateBase play)
 	{
-		play.transform.FindChild("PlayGUI").GetComponent<PlayGUI>()._stopOptionView.SetActive(false);
+		PlayGUI playGUI = play.transform.FindChild("PlayGUI").GetComponent<PlayGUI>();
+		GameObject view = playGUI._stopOptionView;
+		foreach ((string handler, UILabel label) in new[] { ("ContinueButton", playGUI._continue), ("ExitButton", playGUI._exit) })
+		{
+			GameObject button = EngineHost.Blank(handler, view.transform);
+			button.AddComponent<UISprite>();
+			label.transform.parent = button.transform;
+			EventDelegate press = new EventDelegate(play, handler);
+			press.parameters[0].obj = view;
+			EventDelegate.Add(button.AddComponent<UIButton>().onClick, press);
+		}
+		view.SetActive(false);
 	}
 
 	/// <summary>
@@ -522,9 +538,10 @@ public static class Scenes
 	/// The on-screen controls: the attack, booster and break buttons and four skill slots
 	/// ("Skill1"-"Skill4"), each with a pulse tween on its icon that the phase and skill-ready effects
 	/// switch on; the auto-pilot button ("AutoButton"), hidden until a three-star clear, holds its
-	/// picture, whose first child is the part that spins. The controls start hidden until play shows them.
+	/// picture, whose first child is the part that spins, and hands the picture to the play screen's
+	/// AutoButton. The controls start hidden until play shows them.
 	/// </summary>
-	static void LinkJoystick(Joystick joystick)
+	static void LinkJoystick(Joystick joystick, PlayGUI playGUI)
 	{
 		joystick._attack._buttonKind = SkillButtonKind.Attack;
 		joystick._booster._buttonKind = SkillButtonKind.Booster;
@@ -542,6 +559,9 @@ public static class Scenes
 
 		GameObject autoButton = EngineHost.Blank("AutoButton", joystick.transform);
 		autoButton.AddComponent<BoxCollider>();
+		EventDelegate auto = new EventDelegate(playGUI, "AutoButton");
+		auto.parameters[0].obj = joystick._autobuttonsprite.gameObject;
+		EventDelegate.Add(autoButton.AddComponent<UIButton>().onClick, auto);
 		joystick._autobuttonsprite.transform.parent = autoButton.transform;
 		autoButton.SetActive(false);
 		GameObject autoPart = EngineHost.Blank("AutoPart", joystick._autobuttonsprite.transform);

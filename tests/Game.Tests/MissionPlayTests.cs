@@ -176,6 +176,54 @@ public class MissionPlayTests
 		Assert.Equal(0, ScenarioManager.instance.GetStarScore("3", MissionLevel.Trainee));
 	}
 
+	/// <summary>The pause menu the back key opens: Continue starts the race's clock again, Exit leaves for the map with nothing won.</summary>
+	[Fact]
+	public void ThePauseMenuResumesTheMissionOrLeavesItForTheMap()
+	{
+		StartMission("3");
+		TestGame.Send("_skipButton", "OnClick");
+		EngineHost.Run(2);
+		UILabel time = GameObject.Find("_time").GetComponent<UILabel>();
+		TestGame.Back();
+		string paused = time.text;
+		EngineHost.Run(3);
+		Assert.Equal(paused, time.text);
+		TestGame.Send("ContinueButton", "OnClick");
+		EngineHost.Run(3);
+		Assert.NotEqual(paused, time.text);
+
+		TestGame.Back();
+		TestGame.Send("ExitButton", "OnClick");
+		EngineHost.Run(1);
+		Assert.Equal(GameState.ScenarioMap, StateBase.gameState);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(ScenarioManager.instance.isPlay);
+		Assert.Equal(0, Data("3")._successCount);
+	}
+
+	/// <summary>On a replay of a three-star level the auto button flies and fires with no input; a second press hands control back.</summary>
+	[Fact]
+	public void TheAutoButtonFliesAndFiresOnAReplayAfterThreeStars()
+	{
+		TestGame.StartPastFirstTutorial();
+		TestGame.WinMission("1");
+		Assert.Equal(3, ScenarioManager.instance.GetStarScore("1", MissionLevel.Trainee));
+		ScenarioManager.instance.PlayMission("1");
+		EngineHost.Run(3);
+		TestGame.Send("_skipButton", "OnClick");
+		EngineHost.Run(1);
+		PlayerFighter player = (PlayerFighter)PlayFighterManager.instance.player;
+		Fighter enemy = PlayFighterManager.instance.enemys[0];
+		int hp = enemy.hp;
+
+		TestGame.Send("AutoButton", "OnClick");
+		EngineHost.Run(10);
+		Assert.True(player.isAuto);
+		Assert.True(enemy.hp < hp);
+		TestGame.Send("AutoButton", "OnClick");
+		Assert.False(player.isAuto);
+	}
+
 	/// <summary>Mission 7's race holds the player on boost itself, so its booster button is off; the wing missions (68-70) give it.</summary>
 	[Fact]
 	public void Mission7sRaceHoldsTheBoostItselfAndTheWingMissionsGiveTheBooster()

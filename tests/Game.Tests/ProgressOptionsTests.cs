@@ -57,7 +57,7 @@ public class ProgressOptionsTests
 		PlayerLevelExpData.instance.AddExp(1620 - Profile.instance.experience);
 		Assert.Equal(10, PlayerLevelExpData.instance.level);
 		// The back key closes the notice; at level 10 PVP opens.
-		Back();
+		TestGame.Back();
 		TestGame.Send("Main", "PVPButton");
 		EngineHost.Run(1);
 		Assert.Equal(GameState.PVP, StateBase.gameState);
@@ -429,38 +429,32 @@ public class ProgressOptionsTests
 		Assert.Equal(GameState.Play, StateBase.gameState);
 		// With the dialogue on top the key answers it (113 shows its line again) instead of pausing.
 		Assert.IsType<DialogueGUI>(PopupManager.getInstance.GetTop());
-		Back();
+		TestGame.Back();
 		Assert.Equal(1f, Time.timeScale);
 		// The lesson's first step holds the dialogue open, hidden: the key closes it, then pauses
 		// play and then goes on.
 		Assert.False(DialogueGUI.instance._dialogueBox.gameObject.activeSelf);
-		Back();
+		TestGame.Back();
 		Assert.Equal(1f, Time.timeScale);
 		Assert.IsNotType<DialogueGUI>(PopupManager.getInstance.GetTop());
-		Back();
+		TestGame.Back();
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(PlayGUI.playGUI._stopOptionView.activeSelf);
-		Back();
+		TestGame.Back();
 		Assert.False(PlayGUI.playGUI._stopOptionView.activeSelf);
 		Assert.Equal(1f, Time.timeScale);
 
 		TestGame.WinWithDebugHook();
 		Assert.True(PlayResultView.Instance._view.activeSelf);
-		Back();
+		TestGame.Back();
 		EngineHost.Run(1);
 		Assert.Equal(GameState.ScenarioMap, StateBase.gameState);
 		Assert.False(PlayResultView.Instance._view.activeSelf);
 
 		TestGame.Send("StateMainGUI", "CloudButton");
 		Assert.True(GameObject.Find("PlatformCloudGUI(Clone)"));
-		Back();
+		TestGame.Back();
 		Assert.False(GameObject.Find("PlatformCloudGUI(Clone)"));
 		Assert.True(GameObject.Find("StateMainGUI").GetComponent<StateMainGUI>()._buttons.activeSelf);
-	}
-
-	static void Back()
-	{
-		EngineHost.Back();
-		EngineHost.Frame();
 	}
 }

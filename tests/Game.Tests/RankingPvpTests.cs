@@ -202,6 +202,28 @@ public class RankingPvpTests
 		Assert.Equal(GameState.PVP, StateBase.gameState);
 	}
 
+	/// <summary>Leaving a match from the pause menu keeps the 50 gold paid, spends no fuel and returns to Main.</summary>
+	[Fact]
+	public void PvpIsLeftFromThePauseMenuForMain()
+	{
+		TestGame.StartAtMain();
+		TestGame.RaiseLevelTo(10);
+		int gold = MoneySystem.instance.GetMoney(MoneyKind.Gold);
+		int fuel = FuelSystem.instance.fuelCount;
+		TestGame.Send("Main", "PVPButton");
+		EngineHost.Run(1);
+		CloseMessage();
+		TestGame.Send("PVP", "PVPStart");
+		EngineHost.Run(3);
+
+		TestGame.Back();
+		TestGame.Send("ExitButton", "OnClick");
+		EngineHost.Run(1);
+		Assert.Equal(GameState.Main, StateBase.gameState);
+		Assert.Equal(gold - 50, MoneySystem.instance.GetMoney(MoneyKind.Gold));
+		Assert.Equal(fuel, FuelSystem.instance.fuelCount);
+	}
+
 	[Fact]
 	public void PvpIsRefusedUnderLevelTenWithoutFuelAndUnderFiftyGold()
 	{

@@ -443,6 +443,7 @@ public class ShopTests
 		Assert.False(GambleSystem.instance.isLock);
 		Assert.Equal(gold - 50, Gold);
 		Assert.True(gamble._gambleGearContain[1].activeSelf);
+		Assert.Null(GameObject.Find("_openGold"));
 
 		// The next session's lucky shop is open as it was left.
 		TestGame.Restart(dataPath);

@@ -160,6 +160,13 @@ static class TestGame
 		EngineHost.Frame();
 	}
 
+	/// <summary>The back key, as the host's `back` line presses it.</summary>
+	public static void Back()
+	{
+		EngineHost.Back();
+		EngineHost.Frame();
+	}
+
 	/// <summary>From the mission map to Main with its back button: the first press closes an open stage.</summary>
 	public static void BackToMain()
 	{
