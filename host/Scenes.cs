@@ -288,7 +288,8 @@ public static class Scenes
 
 	/// <summary>
 	/// The lucky shop's two gear and two item slots: a frame holding the contain, whose buy button
-	/// passes the contain to BuyGear or BuyItem. The second contain of each kind waits behind the lock.
+	/// passes the contain to BuyGear or BuyItem. The second contain of each kind waits behind the lock,
+	/// whose box shows the gold-open label and price.
 	/// </summary>
 	static void LinkGamble(Gamble gamble)
 	{
