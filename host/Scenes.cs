@@ -316,11 +316,7 @@ public static class Scenes
 		GameObject frame = EngineHost.Blank(kind + "Slot" + index, gamble.transform);
 		frame.AddComponent<UISprite>();
 		GameObject contain = EngineHost.Blank(kind + "Contain" + index, frame.transform);
-		GameObject button = EngineHost.Blank(kind + "Buy" + index, contain.transform);
-		button.AddComponent<UISprite>();
-		EventDelegate buy = new EventDelegate(gamble, handler);
-		buy.parameters[0].obj = contain;
-		EventDelegate.Add(button.AddComponent<UIButton>().onClick, buy);
+		GameObject button = Button(kind + "Buy" + index, contain.transform, gamble, handler, contain);
 		buyLabel = EngineHost.Blank("BuyLabel", button.transform).AddComponent<UILabel>();
 		return contain;
 	}
@@ -468,14 +464,7 @@ public static class Scenes
 		PlayGUI playGUI = play.transform.FindChild("PlayGUI").GetComponent<PlayGUI>();
 		GameObject view = playGUI._stopOptionView;
 		foreach ((string handler, UILabel label) in new[] { ("ContinueButton", playGUI._continue), ("ExitButton", playGUI._exit) })
-		{
-			GameObject button = EngineHost.Blank(handler, view.transform);
-			button.AddComponent<UISprite>();
-			label.transform.parent = button.transform;
-			EventDelegate press = new EventDelegate(play, handler);
-			press.parameters[0].obj = view;
-			EventDelegate.Add(button.AddComponent<UIButton>().onClick, press);
-		}
+			label.transform.parent = Button(handler, view.transform, play, handler, view).transform;
 		view.SetActive(false);
 	}
 
@@ -527,11 +516,7 @@ public static class Scenes
 				GameObject row = EngineHost.Blank(rowName + n, list.transform);
 				EngineHost.Blank("Amount", row.transform).AddComponent<UILabel>();
 				EngineHost.Blank("Price", row.transform).AddComponent<UILabel>();
-				GameObject button = EngineHost.Blank("BuyButton", row.transform);
-				button.AddComponent<UISprite>();
-				EventDelegate buy = new EventDelegate(exchange, "BuyButton");
-				buy.parameters[0].obj = row;
-				EventDelegate.Add(button.AddComponent<UIButton>().onClick, buy);
+				Button("BuyButton", row.transform, exchange, "BuyButton", row);
 			}
 	}
 
@@ -623,6 +608,17 @@ public static class Scenes
 					GameObject map = Resources.Load<GameObject>(folder + kind);
 					map.AddComponent<MapObjectBlock>().bottomBackground = new[] { EngineHost.Blank("BottomBackground", map.transform).transform };
 				}
+	}
+
+	/// <summary>A button widget whose click hands the scene's object to the target's handler.</summary>
+	static GameObject Button(string name, Transform parent, MonoBehaviour target, string handler, UnityEngine.Object arg)
+	{
+		GameObject button = EngineHost.Blank(name, parent);
+		button.AddComponent<UISprite>();
+		EventDelegate press = new EventDelegate(target, handler);
+		press.parameters[0].obj = arg;
+		EventDelegate.Add(button.AddComponent<UIButton>().onClick, press);
+		return button;
 	}
 
 	/// <summary>The blank children that stand in for a serialised array of scene objects.</summary>
