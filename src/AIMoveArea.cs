@@ -33,13 +33,12 @@ public class AIMoveArea : AIMove {
         // From PHASE3 on the plane ignores its target and only wanders; earlier phases home toward
         // the target when one exists.
         if(fighter.phaseState >= PhaseState.PHASE3) {
-            // dirVector still holds the offset to the old target here, so the range check below
-            // measures that old offset, not the new point.
             if(dirVector.sqrMagnitude <= 0.1f) {
                 _moveTargetPoint = Random.insideUnitCircle * Random.Range(0f, _moveArea);
+                dirVector = _moveTargetPoint - monsterPoint;
 
-                // When the old offset exceeds moveRange, the new target is pulled to moveRange
-                // along that old direction from the current position.
+                // When the new offset exceeds moveRange, the new target is pulled to moveRange
+                // along that direction from the current position.
                 if(dirVector.sqrMagnitude > _moveRange * _moveRange) {
                     dirVector = dirVector.normalized;
                     _moveTargetPoint = monsterPoint + dirVector * _moveRange;
@@ -54,6 +53,7 @@ public class AIMoveArea : AIMove {
                     // Random.Range(0, 1) with ints always returns 0, so this target is the
                     // target's exact position.
                     _moveTargetPoint = fighter.target.thisTrans.position + Random.insideUnitSphere * Random.Range(0, 1);
+                    dirVector = _moveTargetPoint - monsterPoint;
                     //우리가 갈수있는 범위를 토대로 운동
 
                     if(dirVector.sqrMagnitude > _moveRange * _moveRange) {
@@ -63,6 +63,7 @@ public class AIMoveArea : AIMove {
                     }
                 } else {
                     _moveTargetPoint = Random.insideUnitCircle * Random.Range(0f, _moveArea);
+                    dirVector = _moveTargetPoint - monsterPoint;
                     //우리가 이동하는 조건에 대한 절대기준으로 이동 무작위로 이동하기 위해 basic으로 부터의 양을 곱해서 적을 무작위 운동
 
                     if(dirVector.sqrMagnitude > _moveRange * _moveRange) {
@@ -76,7 +77,7 @@ public class AIMoveArea : AIMove {
             }
         }
         // Outside the reached branches this is normalized; on the frame a new point is picked it
-        // can be the raw offset or an old direction of length one.
+        // can be the raw offset to the new point or its direction of length one.
         return dirVector;
     }
 
