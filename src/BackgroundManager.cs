@@ -22,6 +22,7 @@ public class BackgroundManager : MonoBehaviour {
 	public Light _directionalLight;
 
     BackgroundKind _backgroundKind;
+    GameObject _mapInstance;
 
     public Color _heightSkyAmbient;    // 空高い
 	public Color _sunsetAmbient;       // 5.夕日
@@ -176,9 +177,13 @@ public class BackgroundManager : MonoBehaviour {
         // The old map block is destroyed only after the new instance is parented, so _mapObjBlock
         // always points at the most recent map. It becomes null if the prefab lacks a
         // MapObjectBlock.
-        if (this._mapObjBlock != null) {
+        if (this._mapInstance != null) {
+            Destroy(this._mapInstance);
+        }
+        else if (this._mapObjBlock != null) {
             Destroy(this._mapObjBlock.gameObject);
         }
+        this._mapInstance = instance;
         this._mapObjBlock = instance.GetComponent<MapObjectBlock>();
         // Runs with the kind actually loaded, so the fallback map gets Map1 lighting.
         this.SetBackgroundOption(this._backgroundKind);
