@@ -324,9 +324,9 @@ public class CollectionViewGUI : MonoBehaviour, IPopup
         }
 
         SoundManager.instance.PlayButtonSound();
-        // Rebuilding the list with a new filter also resets the view to the first page. The lambda
-        // passed here replaces the stored close callback.
-        ShowGearListGUI(() => StateBase.currentState.Resume(), "All");
+        // Rebuilding the list with a new filter also resets the view to the first page. The null
+        // passed here keeps the stored close callback.
+        ShowGearListGUI(null, "All");
     }
 
     public void PClassSort()
@@ -346,7 +346,7 @@ public class CollectionViewGUI : MonoBehaviour, IPopup
         }
 
         SoundManager.instance.PlayButtonSound();
-        ShowGearListGUI(() => StateBase.currentState.Resume(), "P");
+        ShowGearListGUI(null, "P");
     }
 
     public void GClassSort()
@@ -365,7 +365,7 @@ public class CollectionViewGUI : MonoBehaviour, IPopup
             SetSortIcon(_sortKind);
         }
 
-        ShowGearListGUI(() => StateBase.currentState.Resume(), "G");
+        ShowGearListGUI(null, "G");
     }
 
     public void SClassSort()
@@ -385,7 +385,7 @@ public class CollectionViewGUI : MonoBehaviour, IPopup
             SetSortIcon(_sortKind);
         }
             
-        ShowGearListGUI(() => StateBase.currentState.Resume(), "S");
+        ShowGearListGUI(null, "S");
     }
     public void BClassSort()
     {
@@ -404,7 +404,7 @@ public class CollectionViewGUI : MonoBehaviour, IPopup
             SetSortIcon(_sortKind);
         }
 
-        ShowGearListGUI(() => StateBase.currentState.Resume(), "B");
+        ShowGearListGUI(null, "B");
     }
 
     /// <summary>
