@@ -509,7 +509,10 @@ namespace DuelX
             {
                 while (_cam.fieldOfView > 60f && _timeZoneOnCount <= 0)
                 {
-                    _cam.fieldOfView = Mathf.Lerp(_cam.fieldOfView, 60f, Time.deltaTime * 2f);
+                    float nextFov = Mathf.Lerp(_cam.fieldOfView, 60f, Time.deltaTime * 2f);
+                    if (nextFov >= _cam.fieldOfView && Time.deltaTime > 0f)
+                        break;
+                    _cam.fieldOfView = nextFov;
                     yield return null;
                 }
                 // Snaps to the mode's base FOV, since the lerp only approaches 60 asymptotically.
