@@ -564,9 +564,9 @@ namespace DuelX
 				{
 					attackPlayInfo.AddHitCount();
 				}
-				// The explosion and removal only happen at exactly 0 HP. A hit that takes HP below
-				// zero does neither, and later hits are ignored by the check above.
-				if(_hp == 0)
+				// The explosion and removal happen once HP reaches 0 or below, and later hits are
+				// ignored by the check above.
+				if(_hp <= 0)
 				{
 					if(attackPlayInfo != null)
 					{
@@ -582,7 +582,7 @@ namespace DuelX
 			}
 			else
 			{
-				if(_hp == 0)
+				if(_hp <= 0)
 				{
 					PoolingSystem.Instance.InstantiateAPS("PlaneExplosion", _thisTrans.position + Vector3.forward * _currentSpeed * Time.deltaTime, Quaternion.identity);					
 					PlayFighterManager.instance.DestroyFighter(this);
