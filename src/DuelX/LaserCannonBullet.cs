@@ -18,6 +18,8 @@ namespace DuelX
 		private float _currentLauncherTime;
 
 		public float _speed = 0f;
+
+		private bool _outcomeCounted;
 		
 		void FixedUpdate()
 		{
@@ -111,9 +113,10 @@ namespace DuelX
 			HitCheck( ( _target.position - _thisTrans.position ).magnitude);
 			// Multiplying by _startDir makes one comparison work in both firing directions: the
 			// target is behind the laser once the laser has gone past it in z.
-			if( _startDir * _target.position.z < _startDir * _thisTrans.position.z )
+			if( !_outcomeCounted && _startDir * _target.position.z < _startDir * _thisTrans.position.z )
 			{
 				_state = MissileState.TargetLost;
+				_outcomeCounted = true;
 				if( _targetPlayer._fighterPlayInfo != null )
 				{
 					_targetPlayer._fighterPlayInfo.AddDodgeCount();
@@ -128,6 +131,7 @@ namespace DuelX
 			if( distance <= 1.5f ) // 맞았다!				
 			{
 				_state = MissileState.TargetLost;
+				_outcomeCounted = true;
 				if( _targetPlayer != null && _player != null )
 				{
 					_targetPlayer.Damage( _player, 1 );
@@ -150,7 +154,7 @@ namespace DuelX
 				Hide();
 				gameObject.DestroyAPS();
 
-				if ( _targetPlayer != null && _targetPlayer._fighterPlayInfo != null)
+				if ( !_outcomeCounted && _targetPlayer != null && _targetPlayer._fighterPlayInfo != null)
 				{
 					_targetPlayer._fighterPlayInfo.AddDodgeCount();
 				}
@@ -165,6 +169,7 @@ namespace DuelX
 			_state = MissileState.LaunchState;
 			
 			_currentLauncherTime = 0f;
+			_outcomeCounted = false;
 			
 			if( target != null )
 			{
@@ -205,6 +210,7 @@ namespace DuelX
 			}
 			_player = player;
 			_currentLifeTime = 0f;
+			_outcomeCounted = false;
 			_targetPointRenderer.material.color = Color.green;
 			_audioSource.PlayOneShot( _launchSound );
 
