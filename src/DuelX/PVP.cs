@@ -212,7 +212,8 @@ namespace DuelX
                     g.GetComponent<RankingCell>().SetRankingCell(null);
             }
 
-            SetSelectCellGearModel(rankingCell_);
+            if (rankingCell_ != null)
+                SetSelectCellGearModel(rankingCell_);
 
             // Runs after every row has been instantiated. ResetPosition then scrolls the list back
             // to its start.
@@ -240,7 +241,12 @@ namespace DuelX
                 // ResultPlaneInfo stores the fetched info on the cell. Later selections of the
                 // same row then skip the server call.
                 if (rankingCell.planeInfo == null)
-                    PVPManager.instance.GetPlayerData(rankingCell.boardRanking, new EventPlaneInfoResult(ResultPlaneInfo));
+                    PVPManager.instance.GetPlayerData(rankingCell.boardRanking, new EventPlaneInfoResult(info =>
+                    {
+                        rankingCell.planeInfo = info;
+                        if (_currentChoiceCell == rankingCell)
+                            ResultPlaneInfo(info);
+                    }));
                 else
                     ResultPlaneInfo(rankingCell.planeInfo);
 
