@@ -470,9 +470,9 @@ namespace DuelX
 				for(int i=0;i<collisions.Length;++i)
 				{
 					float currentAngle = i * 30;
-					// checkDistance is reused as both input and output, so each probe's length is
-					// the hit distance of the previous probe.
-					collisions[i] = !ObstacleSensor(Quaternion.AngleAxis(currentAngle, Vector3.forward) * Vector3.up * _moveArea, checkDistance, out checkDistance );
+					// Every probe uses the hit distance of the forward check as its length.
+					float probeDistance;
+					collisions[i] = !ObstacleSensor(Quaternion.AngleAxis(currentAngle, Vector3.forward) * Vector3.up * _moveArea, checkDistance, out probeDistance );
 
 					if(collisions[i])
 					{
@@ -486,12 +486,17 @@ namespace DuelX
 								if(collisions[j])
 								{
 									openCount++;
-									meanOpenAngle += j * 30;
+									meanOpenAngle += j * 30 + 360;
 								}
 								else
 								{
 									break;
 								}
+							}
+							if(openCount > greatDistancePlaneCount)
+							{
+								greatDistanceAngle = meanOpenAngle / (float)openCount;
+								greatDistancePlaneCount = openCount;
 							}
 						}
 					}
@@ -500,7 +505,7 @@ namespace DuelX
 						if(openCount > greatDistancePlaneCount)
 						{
 							// Averages the angles of the run, e.g. clear at 60, 90 and 120 gives
-							// 90. A run still open at the end is never compared.
+							// 90.
 							greatDistanceAngle = meanOpenAngle / (float)openCount;
 							greatDistancePlaneCount = openCount;
 						}
