@@ -59,6 +59,11 @@ namespace DuelX
                 if (_isTarget)
                 {
                     _isTarget = false;
+
+                    if (_player.tag == "Player")
+                    {
+                        _player.target.outLine.gameObject.SetActive(false);
+                    }
                 }
 
                 ShowAccuracyGUI(false);
@@ -80,8 +85,7 @@ namespace DuelX
                     if (_player.tag == "Player")
                     {
                         // Only the player's own radar switches the target outline. It is cleared
-                        // only in the angle branch, so losing the target through Z distance leaves
-                        // the outline on.
+                        // when the target leaves the angle or the Z distance.
                         _player.target.outLine.gameObject.SetActive(true);
                     }
                 }
