@@ -328,11 +328,11 @@ namespace DuelX
                     // up by board rank. Otherwise it is looked up by the friend's SNS id.
                     if (_allRankingBtn.position == _selectRect.position)
                     {
-                        RankingSystem.instance.GetPlayerData(rankingCell.boardRanking, ResultPlaneInfo);
+                        RankingSystem.instance.GetPlayerData(rankingCell.boardRanking, info => { rankingCell.planeInfo = info; if (_currentChoiceCell == rankingCell) ResultPlaneInfo(info); });
                     }
                     else
                     {
-                        RankingSystem.instance.GetFriendPlayerData(rankingCell.snsID, Profile.instance.accountType, ResultPlaneInfo);
+                        RankingSystem.instance.GetFriendPlayerData(rankingCell.snsID, Profile.instance.accountType, info => { rankingCell.planeInfo = info; if (_currentChoiceCell == rankingCell) ResultPlaneInfo(info); });
                     }
                 }
                 else
@@ -355,8 +355,8 @@ namespace DuelX
 
         void ResultPlaneInfo(PlaneInfo planeInfo)
         {
-            // Caches the result on whichever cell is current when the callback arrives. If the
-            // selection changed during a request, the info lands on the newer cell.
+            // Caches the result on the current cell. Requests call this only while the cell they
+            // were made for is still selected.
             _currentChoiceCell.planeInfo = planeInfo;
 
             _gearType.spriteName = Calculator.GetGearTypeIconName(planeInfo);
