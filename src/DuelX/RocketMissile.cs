@@ -203,6 +203,8 @@ namespace DuelX
       {
         _target = target.thisTrans;
         _state = MissileState.LaunchState;
+        _startTargetPosition = target.thisTrans.position;
+        _currentLauncherTime = 0.0f;
       }
 
       _player = player;
