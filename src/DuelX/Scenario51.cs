@@ -13,7 +13,7 @@ namespace DuelX
 
         /// <summary>
         /// Live-enemy count at which the next waiting enemy is released; after each release it
-        /// drops by one.
+        /// is set one below the live count.
         /// </summary>
         private int _enemyNextKillCount = 0;
 
@@ -126,9 +126,9 @@ namespace DuelX
 
         private void Step1()
         {
-            // Tested every frame; each release decrements the threshold, so one kill releases
-            // exactly one enemy.
-            if (this._playFighterManager.lifeEnemyCount == this._enemyNextKillCount)
+            // Tested every frame; each release sets the threshold one below the live count, so
+            // each check that passes releases exactly one enemy.
+            if (this._playFighterManager.lifeEnemyCount <= this._enemyNextKillCount)
             {
                 if (this._playFighterManager.lifeEnemyCount == 0)
                 {
@@ -140,7 +140,7 @@ namespace DuelX
                 else
                 {
                     // 次の敵を有効化する
-                    this._enemyNextKillCount--;
+                    this._enemyNextKillCount = this._playFighterManager.lifeEnemyCount - 1;
                     // Releases whichever enemy is at the front of the manager's list once the dead
                     // one is gone, so the spawn order alone does not fix the release order.
                     DuelX.Fighter ai = this._playFighterManager.enemys[0];
