@@ -4,12 +4,12 @@ using System.Collections;
 public class Explosion : MonoBehaviour {
     public float _lifeTime;
 
-    void Start() {
+    void OnEnable() {
         StartCoroutine(Remove());
     }
 
     /// <summary>
-    /// Returns the effect to the pool _lifeTime seconds after Start.
+    /// Returns the effect to the pool _lifeTime seconds after it is enabled.
     /// </summary>
     IEnumerator Remove() {
         yield return new WaitForSeconds(_lifeTime);
