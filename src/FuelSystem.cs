@@ -206,7 +206,7 @@ public class FuelSystem : MonoBehaviour
 		_fuelCount -= consumePlayCount;
 
 		//처음 10개에서 감소가 될 경우
-		if(_fuelCount == 9)
+		if(_fuelCount < 10 && _fuelCount + consumePlayCount >= 10)
 		{
 			Profile.instance.lastGetPlayCountTime = System.DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss");
 			StartCoroutine(GetPlayEnableCount(_addCountDelaySecond));
@@ -230,9 +230,10 @@ public class FuelSystem : MonoBehaviour
 		_addNextTime = (int)delayTime;
 		while(_addNextTime > 0 && _fuelCount < 10)
 		{
-			// Each tick is scaled by timeScale, so the countdown runs slower or faster in real
-			// seconds when the game speed changes.
-			yield return new WaitForSeconds(1 * Time.timeScale);
+			// Each tick waits one real second, independent of timeScale.
+			float tickEndTime = Time.realtimeSinceStartup + 1f;
+			while(Time.realtimeSinceStartup < tickEndTime)
+				yield return null;
 			--_addNextTime;
 
 			if(setAddFuelNextTime != null)

@@ -6,6 +6,7 @@ namespace UnityEngine
 	public static class Time
 	{
 		internal static double current;	// scaled time since the start, in seconds
+		static double _realtime;	// unscaled time since the start
 		internal static float step = 1f / 30f;
 		static float _deltaTime = 1f / 30f;
 		static float _timeScale = 1f;
@@ -15,6 +16,7 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get { return step; } }
 		public static float time { get { return (float)current; } }
 		public static float fixedTime { get { return (float)current; } }
+		public static float realtimeSinceStartup { get { return (float)_realtime; } }
 
 		public static float timeScale
 		{
@@ -26,12 +28,14 @@ namespace UnityEngine
 		{
 			_deltaTime = step * _timeScale;
 			current += _deltaTime;
+			_realtime += step;
 		}
 
 		internal static void Reset(float frameStep)
 		{
 			step = frameStep;
 			current = 0.0;
+			_realtime = 0.0;
 			_timeScale = 1f;
 			_deltaTime = frameStep;
 		}
