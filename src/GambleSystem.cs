@@ -207,9 +207,8 @@ public class GambleSystem : MonoBehaviour
 				gambleDic.Add("G2OpenState", _isGearOpen2 ? 1 : 0);
 				gambleDic.Add("I1OpenState", _isItmeOpne1 ? 1 : 0);
 				gambleDic.Add("I2OpenState", _isItmeOpne2 ? 1 : 0);
-				// The local copy is always written with refresh count 0, whatever was read from
-				// the server.
-				gambleDic.Add("GambleRefreshCount", 0);
+				// The local copy is written with the refresh count read from the server.
+				gambleDic.Add("GambleRefreshCount", _refreshCount);
 				
 				dic.Add("Gamble", gambleDic);
 
