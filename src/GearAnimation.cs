@@ -91,10 +91,11 @@ public class GearAnimation : MonoBehaviour
 
     void Turning()
     {
-        // Turning always aims at the move point, even while attacking; the extra rotation adds
-        // bank and pitch toward it.
-        Vector3 targetDir = transform.InverseTransformPoint(_moveTargetPoint).normalized;
-        Quaternion targetRotation = Quaternion.LookRotation(_moveTargetPoint - transform.position);
+        // Turning aims at the attack target while attacking, otherwise at the move point; the extra
+        // rotation adds bank and pitch toward it.
+        Vector3 aimPoint = _isAttack ? _attackTarget.position : _moveTargetPoint;
+        Vector3 targetDir = transform.InverseTransformPoint(aimPoint).normalized;
+        Quaternion targetRotation = Quaternion.LookRotation(aimPoint - transform.position);
         _thisTrans.rotation = Quaternion.Lerp(_thisTrans.rotation, targetRotation, Time.deltaTime * (_turnSpeed * 0.01f));
         _thisTrans.rotation *= Quaternion.Euler(-targetDir.y * 2, 0, -targetDir.x * 10);
 
