@@ -6,8 +6,8 @@ using GooglePlayGames;
 using System;
 
 /// <summary>
-/// Loads and saves share one open callback, and isSave decides what happens after opening. Two
-/// overlapping calls can therefore leave the first one acting as the second.
+/// Loads and saves share one open callback, and isSave decides what happens after opening. Each
+/// request sets isSave when its own open completes.
 /// </summary>
 public class GoogleCloudManager
 {
@@ -57,7 +57,7 @@ public class GoogleCloudManager
             isSave = false;
             ((PlayGamesPlatform)Social.Active).SavedGame.OpenWithAutomaticConflictResolution(saveFileName,
                          GooglePlayGames.BasicApi.DataSource.ReadCacheOrNetwork,
-                         ConflictResolutionStrategy.UseLongestPlaytime, SavedGameOpend);
+                         ConflictResolutionStrategy.UseLongestPlaytime, (status, meta) => { isSave = false; SavedGameOpend(status, meta); });
         }
     }
 
@@ -73,12 +73,12 @@ public class GoogleCloudManager
             isSave = true;
             ((PlayGamesPlatform)Social.Active).SavedGame.OpenWithAutomaticConflictResolution(saveFileName,
                                      GooglePlayGames.BasicApi.DataSource.ReadCacheOrNetwork,
-                                     ConflictResolutionStrategy.UseLongestPlaytime, SavedGameOpend);
+                                     ConflictResolutionStrategy.UseLongestPlaytime, (status, meta) => { isSave = true; SavedGameOpend(status, meta); });
         }
     }
     
     /// <summary>
-    /// A failed open is ignored, so a load whose open fails never calls either callback.
+    /// A failed open is ignored for a save; a load whose open fails calls the fail callback.
     /// </summary>
     void SavedGameOpend(SavedGameRequestStatus status, ISavedGameMetadata meta)
     {
@@ -95,6 +95,11 @@ public class GoogleCloudManager
             {
                 ((PlayGamesPlatform)Social.Active).SavedGame.ReadBinaryData(meta, SavedGameLoaded);
             }
+        }
+        else if (!isSave)
+        {
+            if (loadDataFailCallback != null)
+                loadDataFailCallback("NetworkError");
         }
     }
 
