@@ -63,7 +63,7 @@ public class HeightGUI : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Stores the danger threshold; the space height is normalised without the 0.01 scale the other
+	/// Stores the danger threshold; the space height is normalised with the same 0.01 scale the other
 	/// overload applies.
 	/// </summary>
 	public float SetDangerHeightGUI(float dangerHeight, float dangerSpaceHeight, DangerHeightAear dangerArea)
@@ -71,7 +71,7 @@ public class HeightGUI : MonoBehaviour {
 		this._dangerArea = dangerArea;
 		this._dangerHeight = dangerHeight;
 		
-		this._dangerHeightPercentage = (dangerSpaceHeight + 25f)/50f;
+		this._dangerHeightPercentage = (dangerSpaceHeight*0.01f + 25f)/50f;
 		return _dangerHeightPercentage;
 	}
 }
