@@ -88,6 +88,7 @@ public class ItemInfoPopupGUI : MonoBehaviour , IPopup{
 					moneySystem.ConsumeMoney(MoneyKind.Gold,itemMgr.GetItemPrice(itemKind));
 					itemMgr.AddItemCount(itemKind,1);
 					_itemButton.SetGUI();
+					ClosePopup();
 				});
 		}
 		else
