@@ -49,7 +49,7 @@ public class ItemManager : MonoBehaviour
 		ItemKind _lastItemKind = ItemKind.WorkmanshipItem;
 		for(int i = 0; i < 9; ++i)
 		{
-			if(json.ContainsKey(ItemKind.AttackSkillItem.ToString()))
+			if(json.ContainsKey(_lastItemKind.ToString()))
 			{
 				this._itemCounts[_itemKind] = (int)(long)json[_lastItemKind.ToString()];
 			}
