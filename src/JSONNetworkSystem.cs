@@ -494,18 +494,24 @@ public class JSONNetworkSystem : MonoBehaviour
             string [] arr = UZIP(www.bytes).Split(new char[] { '|' });
 
             if (arr.Length < 4) {
-                throw new Exception ("[Error]WaitForRequest(reason:arr.Length<4) Command: " + c.ToString());
+                Content.DebugString ("[Error]WaitForRequest(reason:arr.Length<4) Command: " + c.ToString(), true);
+                NotNetworkResult (c, callback);
+                yield break;
             }
 
             string[] con = JsonCheckSum(arr[3]);
 
-            if(con[0] != arr[1] || con[1] != arr[2])
-                throw new Exception("[Error]WaitForRequest(reason:con[0] != arr[1] || con[1] != arr[2]) Command: " + c.ToString());
+            if(con[0] != arr[1] || con[1] != arr[2]) {
+                Content.DebugString("[Error]WaitForRequest(reason:con[0] != arr[1] || con[1] != arr[2]) Command: " + c.ToString(), true);
+                NotNetworkResult (c, callback);
+                yield break;
+            }
 
             JsonWorker(c, arr[3], callback);
         }
         else {
-            throw new Exception("[Error]WaitForRequest(reason:www.error = ):" + www.error.ToString() + " Command: " + c.ToString());	
+            Content.DebugString("[Error]WaitForRequest(reason:www.error = ):" + www.error.ToString() + " Command: " + c.ToString(), true);
+            NotNetworkResult (c, callback);
         }
     }
 
