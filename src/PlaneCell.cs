@@ -99,6 +99,7 @@ public class PlaneCell : MonoBehaviour
 	{
 		Transform obj_trans = obj.transform;
 		
+		if(_obj != null && _obj != obj) Destroy(_obj);
 		_obj = obj;
 		
 		obj_trans.parent = transform;
@@ -113,6 +114,7 @@ public class PlaneCell : MonoBehaviour
 	{
 		Transform obj_trans = obj.transform;
 		
+		if(_obj != null && _obj != obj) Destroy(_obj);
 		_obj = obj;
 		
 		obj_trans.parent = transform;
