@@ -213,11 +213,11 @@ public class PlaneInventory : MonoBehaviour {
             info.SetDefaultStat((int)((long)(stat["Hp"])),
                                 (int)((long)(stat["Sp"])),
                                 (int)((long)(stat["MissileMinimum"])),
-                                (long)(stat["WorkmanshipBonus"]),
+                                System.Convert.ToSingle(stat["WorkmanshipBonus"]),
                                 (int)((long)(stat["MissileFullCount"])),
-                                (long)(stat["ImportBonus"]),
-                                (long)(stat["SkillCoolTimeBonus"]),
-                                (long)(stat["ExpBonus"]));
+                                System.Convert.ToSingle(stat["ImportBonus"]),
+                                System.Convert.ToSingle(stat["SkillCoolTimeBonus"]),
+                                System.Convert.ToSingle(stat["ExpBonus"]));
 
 
             // Only entries 0 through gearGrade are read back, so upgradeList must hold at least
@@ -232,11 +232,11 @@ public class PlaneInventory : MonoBehaviour {
                 upgradeStat.Add(new PlaneStat((int)((long)(updateData["Hp"])),
                                                (int)((long)(updateData["Sp"])),
                                                (int)((long)(updateData["MissileMinimum"])),
-                                               (float)((long)(updateData["WorkmanshipBonus"])),
+                                               System.Convert.ToSingle(updateData["WorkmanshipBonus"]),
                                                (int)((long)(updateData["MissileFullCount"])),
-                                               (float)((long)(updateData["ImportBonus"])),
-                                               (float)((long)(updateData["SkillCoolTimeBonus"])),
-                                               (float)((long)(updateData["ExpBonus"]))));
+                                               System.Convert.ToSingle(updateData["ImportBonus"]),
+                                               System.Convert.ToSingle(updateData["SkillCoolTimeBonus"]),
+                                               System.Convert.ToSingle(updateData["ExpBonus"])));
             }
             info.SetUpgradeStat(upgradeStat);
 
@@ -437,7 +437,7 @@ public class PlaneInventory : MonoBehaviour {
             // The UID lookup and the profile write happen only when a different plane is chosen.
             // If value is not in the list, PlaneInfoToUID returns -1, and -1 becomes the current
             // ID.
-            if (_planeList[_currentPlaneID] != value)
+            if (_planeList.ContainsKey(_currentPlaneID) == false || _planeList[_currentPlaneID] != value)
             {
                 _currentPlaneID = PlaneInfoToUID(value);
                 _isUpdateCurrentPlane = true;
@@ -479,7 +479,8 @@ public class PlaneInventory : MonoBehaviour {
         }
         else
         {
-            // Unlike AddPlane, this does not add the slot to _planeIndexList.
+            // Like AddPlane, this also adds the slot to _planeIndexList.
+            _planeIndexList.Add(keyIndex);
             _planeList.Add(keyIndex, planeInfo);
         }
     }
@@ -487,7 +488,7 @@ public class PlaneInventory : MonoBehaviour {
     public PlaneInfo JsonToPlaneInfo(Dictionary<string, object> planeData)
     {
         // Numeric fields arrive as long and are narrowed to int or enum values. The bonus fields
-        // are read as whole numbers here.
+        // may be fractional and are read as floats here.
         PlaneInfo info = new PlaneInfo(PlaneManager.instance.GetPlaneInfo((int)((long)(planeData["TemplateID"]))));
         info.assembleCount = (int)((long)(planeData["AssembleCount"]));
         info.SetWorkmanship((long)(planeData["TotalWorkmanship"]));
@@ -499,11 +500,11 @@ public class PlaneInventory : MonoBehaviour {
         info.SetDefaultStat((int)((long)(stat["Hp"])),
                             (int)((long)(stat["Sp"])),
                             (int)((long)(stat["MissileMinimum"])),
-                            (long)(stat["WorkmanshipBonus"]),
+                            System.Convert.ToSingle(stat["WorkmanshipBonus"]),
                             (int)((long)(stat["MissileFullCount"])),
-                            (long)(stat["ImportBonus"]),
-                            (long)(stat["SkillCoolTimeBonus"]),
-                            (long)(stat["ExpBonus"]));
+                            System.Convert.ToSingle(stat["ImportBonus"]),
+                            System.Convert.ToSingle(stat["SkillCoolTimeBonus"]),
+                            System.Convert.ToSingle(stat["ExpBonus"]));
 
         int max = (int)info.gearGrade;
         List<PlaneStat> upgradeStat = new List<PlaneStat>();
@@ -514,11 +515,11 @@ public class PlaneInventory : MonoBehaviour {
             upgradeStat.Add(new PlaneStat((int)((long)(updateData["Hp"])),
                                            (int)((long)(updateData["Sp"])),
                                            (int)((long)(updateData["MissileMinimum"])),
-                                           (float)((long)(updateData["WorkmanshipBonus"])),
+                                           System.Convert.ToSingle(updateData["WorkmanshipBonus"]),
                                            (int)((long)(updateData["MissileFullCount"])),
-                                           (float)((long)(updateData["ImportBonus"])),
-                                           (float)((long)(updateData["SkillCoolTimeBonus"])),
-                                           (float)((long)(updateData["ExpBonus"]))));
+                                           System.Convert.ToSingle(updateData["ImportBonus"]),
+                                           System.Convert.ToSingle(updateData["SkillCoolTimeBonus"]),
+                                           System.Convert.ToSingle(updateData["ExpBonus"])));
         }
         info.SetUpgradeStat(upgradeStat);
         return info;
