@@ -85,14 +85,14 @@ public class PlaneModel : MonoBehaviour {
     public void SetCobraEffect(bool play)
     {
         // Acts only on a change of state. While braking the booster modeling is hidden, and it is
-        // shown again afterwards. _boosterEffects is used here without a null check, unlike in the
-        // other booster methods.
+        // shown again afterwards. _boosterEffects is null-checked here, as in the other booster methods.
         if (_cobraEffect != null && _cobraEffect.enableEmission != play)
         {
             // 코브라 이펙트
             _cobraEffect.enableEmission = play;
             // Booster Effect
-            _boosterEffects.OnBoosterBreak(play);
+            if (_boosterEffects != null)
+                _boosterEffects.OnBoosterBreak(play);
 
             if (_boosterModeling == null)
                 return;
