@@ -40,7 +40,7 @@ public class PlasmaGatlingGunSkill : Skill {
 		if(_isSkill) {
 			player.sp -= _consumeSp;
 			_isSkill = false;
-			_currentCoolTime = player.planeInfo.totalSkillCoolTimeBonus;
+			_currentCoolTime = player.planeInfo != null ? player.planeInfo.totalSkillCoolTimeBonus : 0f;
 			_currentSkillContinueTime = 0f;
 			// The marker is instantiated on first use only, then parented here and reused.
 			if(_attackPoint == null) {
