@@ -71,9 +71,9 @@ public class PlasmaShieldSkill : Skill {
 			if(cols.Length > 0) {
 				for(int i=0; i<cols.Length; i++) {
 					Bullet missile = cols[i].GetComponent<Bullet>();
-					// A missile aimed at this player is stopped, and so is any missile whose type
-					// is not Energy. Energy missiles aimed elsewhere pass through.
-					if(missile._target == player.thisTrans || missile.skillType != SkillType.Energy) {
+					// Only a missile aimed at this player is stopped, whatever its type. Missiles
+					// aimed elsewhere, and stopped ones, pass through.
+					if(missile._target == player.thisTrans) {
 						missile._target = null;
 						StartCoroutine(missile.Boom());
 						
