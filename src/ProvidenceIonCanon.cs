@@ -48,6 +48,7 @@ public class ProvidenceIonCanon : MonoBehaviour
         _distance = 0f;
 
         float maxDistance = 500f;
+        _target = target;
         if (target != null)
         {
             _target = target;
