@@ -141,9 +141,9 @@ public class Scenario175: Scenario{
 		_playStepFunction();
 	}
 	void Step1(){
-		// Equality, not "less than", so a frame with two kills misses the trigger and stalls the
-		// wave.
-		if(_playFighterManager.lifeEnemyCount==_enemyNextKillCount){
+		// "Less than or equal", so a frame with two kills still fires; each firing sets the target
+		// one below the live count.
+		if(_playFighterManager.lifeEnemyCount<=_enemyNextKillCount){
 			if(_playFighterManager.lifeEnemyCount==0){
 				// Cleared before the second wave is spawned, then set to Step2 once spawning is
 				// done.
@@ -192,7 +192,7 @@ public class Scenario175: Scenario{
 			else{
 				// Assumes enemys[0] is a still-held enemy after the kill; the list order is left
 				// to PlayFighterManager.
-				--_enemyNextKillCount;
+				_enemyNextKillCount=_playFighterManager.lifeEnemyCount-1;
 				var e=_playFighterManager.enemys[0];
 				e.SetIntervalPreservation(false,null);
 				e.EnableLauncher(true);
@@ -204,7 +204,7 @@ public class Scenario175: Scenario{
 	/// Final wave: clearing it wins the mission, and each kill before that frees one held enemy.
 	/// </summary>
 	void Step2(){
-		if(_playFighterManager.lifeEnemyCount==_enemyNextKillCount){
+		if(_playFighterManager.lifeEnemyCount<=_enemyNextKillCount){
 			if(_playFighterManager.lifeEnemyCount==0){
 				_successResult=true;
 				SetResultScenario();
@@ -213,7 +213,7 @@ public class Scenario175: Scenario{
 				StepFinish(2.0f);
 			}
 			else{
-				--_enemyNextKillCount;
+				_enemyNextKillCount=_playFighterManager.lifeEnemyCount-1;
 				var e=_playFighterManager.enemys[0];
 				e.SetIntervalPreservation(false,null);
 				e.EnableLauncher(true);
