@@ -129,8 +129,8 @@ public class Scenario178: Scenario{
 		_playStepFunction();
 	}
 	void Step1(){
-		// Kill reactions fire only on an exact count match, one freed enemy per kill.
-		if(_playFighterManager.lifeEnemyCount==_enemyNextKillCount){
+		// Kill reactions fire once the count reaches or drops below the expected value, one freed enemy per reaction.
+		if(_playFighterManager.lifeEnemyCount<=_enemyNextKillCount){
 			if(_playFighterManager.lifeEnemyCount==0){
 				// Cleared first so the frame that spawns the second wave does no further step
 				// work.
@@ -177,7 +177,7 @@ public class Scenario178: Scenario{
 				_playStepFunction=Step2;
 			}
 			else{
-				--_enemyNextKillCount;
+				_enemyNextKillCount=_playFighterManager.lifeEnemyCount-1;
 				// Frees whichever enemy PlayFighterManager lists first, assumed to be a held one.
 				var e=_playFighterManager.enemys[0];
 				e.SetIntervalPreservation(false,null);
@@ -190,14 +190,14 @@ public class Scenario178: Scenario{
 	/// Victory only when the second wave is fully cleared; this mission has no timer.
 	/// </summary>
 	void Step2(){
-		if(_playFighterManager.lifeEnemyCount==_enemyNextKillCount){
+		if(_playFighterManager.lifeEnemyCount<=_enemyNextKillCount){
 			if(_playFighterManager.lifeEnemyCount==0){
 				_successResult=true;
 				SetResultScenario();
 				StepFinish(2.0f);
 			}
 			else{
-				--_enemyNextKillCount;
+				_enemyNextKillCount=_playFighterManager.lifeEnemyCount-1;
 				var e=_playFighterManager.enemys[0];
 				e.SetIntervalPreservation(false,null);
 				e.EnableLauncher(true);
