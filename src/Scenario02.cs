@@ -66,7 +66,7 @@ public class Scenario22 : Scenario
                     SetLevelOfDifficultyEnemys(_playFighterManager, false, MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.Continue, FighterState.NonControl, FighterState.Control));
 
                     // Kill threshold: with two enemies alive this is 1, so Step1 reacts as soon as
-                    // one of them is gone. Each time it is reached, it is lowered by one.
+                    // one of them is gone. Each release sets it one below the live count.
                     _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                     _player.EnableLauncher(true);
                     _playStepFunction = new EventCall(Step1);
@@ -121,20 +121,19 @@ public class Scenario22 : Scenario
     //----------------------------------------------------------------------------------------------------------------------------
     private void Step1()
     {
-        // lifeEnemyCount is compared for equality, so this fires once per kill. If two enemies
-        // fall in the same frame, the count skips past the threshold and this branch is not
-        // reached again.
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        // lifeEnemyCount is compared against the threshold, so this fires once per kill. If two
+        // enemies fall in the same frame, the count is still at or below the threshold.
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
-            // The threshold hits 0 only after the last wave enemy is gone. The step then ends, and
-            // Step2's spawn comes from the next dialogue entry.
-            if (_enemyNextKillCount == 0)
+            // No wave enemy is left. The step then ends, and Step2's spawn comes from the next
+            // dialogue entry.
+            if (_playFighterManager.lifeEnemyCount == 0)
             {
                 StepFinish(1f);
                 return;
             }
 
-            _enemyNextKillCount--;
+            _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
             // Assumes the manager has already dropped the dead plane, so index 0 is the held-back
             // enemy that Step1's setup kept in escort mode. It is released to attack freely.
             Fighter ai = _playFighterManager.enemys[0];
@@ -290,7 +289,7 @@ public class Scenario220 : Scenario
             return;
         }
 
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             // The wave is wiped out, so a new one is spawned. CreateEnemy resets
             // _enemyNextKillCount to 2, so the threshold is not lowered here.
@@ -300,7 +299,7 @@ public class Scenario220 : Scenario
                 return;
             }
 
-            _enemyNextKillCount--;
+            _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
             // Promotes the next held-back escort to attack. This relies on the dead plane having
             // already left the enemys list.
             Fighter ai = _playFighterManager.enemys[0];
@@ -436,7 +435,7 @@ public class Scenario221 : Scenario
     //----------------------------------------------------------------------------------------------------------------------------
     private void Step1()
     {
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             // When the first wave is cleared, the boss is added before CreateEnemy. That way
             // CreateEnemy's threshold counts four planes and comes out at 3.
@@ -461,7 +460,7 @@ public class Scenario221 : Scenario
                 return;
             }
 
-            _enemyNextKillCount--;
+            _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
             // Since the boss was added first, it may be at index 0 once a kill is removed from the
             // list. Its Control state and launcher are already set, so promoting it again changes
             // nothing.
@@ -477,7 +476,7 @@ public class Scenario221 : Scenario
     //----------------------------------------------------------------------------------------------------------------------------
     private void Step2()
     {
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -487,7 +486,7 @@ public class Scenario221 : Scenario
                 return;
             }
 
-            _enemyNextKillCount--;
+            _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
             Fighter ai = _playFighterManager.enemys[0];
             ai.state = FighterState.Control;
             ai.SetIntervalPreservation(false, null);
@@ -649,7 +648,7 @@ public class Scenario222 : Scenario
             return;
         }
 
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -661,7 +660,7 @@ public class Scenario222 : Scenario
                 return;
             }
 
-            _enemyNextKillCount--;
+            _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
             // This is always true here, since zero returned above.
             if (_playFighterManager.lifeEnemyCount > 0)
@@ -880,7 +879,7 @@ public class Scenario223 : Scenario
     //----------------------------------------------------------------------------------------------------------------------------
     private void Step1()
     {
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -892,7 +891,7 @@ public class Scenario223 : Scenario
                 return;
             }
 
-            _enemyNextKillCount--;
+            _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
             
             Fighter ai = _playFighterManager.enemys[0];
             ai._isPlayDataCalculator = true;
