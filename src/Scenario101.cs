@@ -133,9 +133,9 @@ public class Scenario101 : Scenario
 
     void Step1()
     {
-        // Does nothing until exactly one more enemy has died. If two die in the same frame, the
-        // counts never match again and no further enemy is released.
-        if (_playFighterManager.lifeEnemyCount != _enemyNextKillCount)
+        // Does nothing until at least one more enemy has died. If several die in the same frame,
+        // the next living enemy is still released.
+        if (_playFighterManager.lifeEnemyCount > _enemyNextKillCount)
             return;
 
         if(_playFighterManager.lifeEnemyCount == 0)
@@ -146,7 +146,7 @@ public class Scenario101 : Scenario
         }
         else
         {
-            _enemyNextKillCount--;
+            _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
             // Assumes enemys[0] is the next living enemy once a dead one is removed; that enemy is
             // released from formation and armed.
