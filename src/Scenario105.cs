@@ -118,6 +118,7 @@ public class Scenario105 : Scenario
 			
 			//生成したので初期化する.
 			plane2.Init(false);
+			plane2.EnableLauncher(false);
 			
 
 			//プレイ中の敵機に登録.
@@ -143,6 +144,7 @@ public class Scenario105 : Scenario
 			
 			//生成したので初期化する.
 			plane3.Init(false);
+			plane3.EnableLauncher(false);
 			
 			//プレイ中の敵機に登録.
 			_playFighterManager.AddEnemy(plane3, new FighterPlayInfo(plane3, string.Empty, 0));
@@ -167,6 +169,7 @@ public class Scenario105 : Scenario
 			
 			//生成したので初期化する.
 			plane4.Init(false);
+			plane4.EnableLauncher(false);
 			
 			//プレイ中の敵機に登録.
 			_playFighterManager.AddEnemy(plane4, new FighterPlayInfo(plane4, string.Empty, 0));
@@ -191,6 +194,7 @@ public class Scenario105 : Scenario
 			
 			//生成したので初期化する.
 			plane5.Init(false);
+			plane5.EnableLauncher(false);
 			
 			//プレイ中の敵機に登録.
 			_playFighterManager.AddEnemy(plane5, new FighterPlayInfo(plane5, string.Empty, 0));
