@@ -216,7 +216,7 @@ public class Scenario107 : Scenario
 	void Step1()
 	{
 		//敵の撃墜数が違っていたら処理の必要ないので即抜ける.
-		if (_playFighterManager.lifeEnemyCount != _enemyNextKillCount) return;
+		if (_playFighterManager.lifeEnemyCount > _enemyNextKillCount) return;
 		
 		//プレイヤー以外敵がいないので勝ちとして処理終了.
 		if (_playFighterManager.lifeEnemyCount == 0)
@@ -229,7 +229,7 @@ public class Scenario107 : Scenario
 			return;
 		}
 		
-		_enemyNextKillCount--;
+		_enemyNextKillCount = _playFighterManager.lifeEnemyCount-1;
 		
 		// Depends on the list losing killed enemies, so index 0 is the next one still alive.
 		Fighter enemy = _playFighterManager.enemys[0];
