@@ -126,9 +126,9 @@ public class Scenario128 : Scenario
 
     private void Step1()
     {
-        // Counts down one kill at a time: 4 enemies make the target 3, 2, 1, 0, and reaching 0 is
+        // Counts down the kills: 4 enemies make the target 3, 2, 1, 0, and reaching 0 is
         // success.
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if(_playFighterManager.lifeEnemyCount == 0)
             {
@@ -139,7 +139,7 @@ public class Scenario128 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 // Assumes killed enemies leave the list so enemys[0] is a holding survivor; it is
                 // released to attack.
                 Fighter enemy = _playFighterManager.enemys[0];
