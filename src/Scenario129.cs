@@ -162,7 +162,7 @@ public class Scenario129 : Scenario
 
     private void Step1()
     {
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if(_playFighterManager.lifeEnemyCount == 0)
             {
@@ -173,7 +173,7 @@ public class Scenario129 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 // Relies on enemys[0] being a surviving enemy after each kill, as in Scenario128.
                 Fighter enemy = _playFighterManager.enemys[0];
                 enemy.SetIntervalPreservation(false, null);
