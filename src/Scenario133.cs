@@ -106,7 +106,7 @@ public class Scenario133 : Scenario
     /// </summary>
     private void Step1()
     {
-        if (this._playFighterManager.lifeEnemyCount == this._enemyNextKillCount)
+        if (this._playFighterManager.lifeEnemyCount <= this._enemyNextKillCount)
         {
             if (this._playFighterManager.lifeEnemyCount == 0)
             {
@@ -116,7 +116,7 @@ public class Scenario133 : Scenario
             }
             else
             {
-                this._enemyNextKillCount--;
+                this._enemyNextKillCount = this._playFighterManager.lifeEnemyCount - 1;
                 // Relies on enemys keeping the next living held plane at index 0.
                 DuelX.Fighter fighter = this._playFighterManager.enemys[0];
                 fighter.SetIntervalPreservation(false, null);
