@@ -111,9 +111,9 @@ public class Scenario134 : Scenario
 	
 	void Step1()
 	{
-		// Lowering the threshold by one each kill means exactly one enemy is released per kill;
-		// reaching zero live enemies is the win.
-		if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		// Resetting the threshold to one below the live count releases one enemy each time the
+		// count drops; reaching zero live enemies is the win.
+		if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			if(_playFighterManager.lifeEnemyCount == 0)
 			{
@@ -123,7 +123,7 @@ public class Scenario134 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				
 				// Assumes the killed enemy has already left the list, so index 0 is the next
 				// held-back one.
