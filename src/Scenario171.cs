@@ -132,9 +132,10 @@ public class Scenario171 : Scenario
 
 	private void Step1()
 	{
-		// Waits until only the ship is alive. Then it either spawns the next single enemy or moves
+		// Waits until only the ship is alive, or none once it is gone. Then it either spawns the next single enemy or moves
 		// on.
-		if (_playFighterManager.lifeEnemyCount == 1)
+		int baseCount = _specialShip != null ? 1 : 0;
+		if (_playFighterManager.lifeEnemyCount == baseCount)
 		{
 			// _killCount starts at 5, so five enemies are spawned one after another, counting
 			// 5,4,3,2,1, before this branch is reached.
@@ -143,16 +144,16 @@ public class Scenario171 : Scenario
 				// Difficulty may add enemies. If more than the ship is alive, the last one added
 				// is released.
 				SetLevelOfDifficultyEnemys(_playFighterManager);
-				if (_playFighterManager.lifeEnemyCount > 1)
+				if (_playFighterManager.lifeEnemyCount > baseCount)
 				{
 					DuelX.Fighter normalEnemy = _playFighterManager.enemys[_playFighterManager.enemys.Count - 1];
 					normalEnemy.SetIntervalPreservation(false, null);
 					normalEnemy.EnableLauncher(true);
 					normalEnemy._isPlayDataCalculator = true;
 				}
-				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
+				_enemyNextKillCount = Mathf.Max(_playFighterManager.lifeEnemyCount - 1, 0);
 				// Nothing besides the ship is alive, so the ship itself is released to fight.
-				if (_enemyNextKillCount == 0)
+				if (_enemyNextKillCount == 0 && _specialShip != null)
 				{
 					_specialShip.SetIntervalPreservation(false, null);
 					_specialShip.EnableLauncher(true);
@@ -173,7 +174,7 @@ public class Scenario171 : Scenario
 	{
 		// The ship fires one homing missile every 3 seconds, and the timer resets after each shot.
 		_attackTime -= Time.deltaTime;
-		if (_attackTime <= 0f)
+		if (_attackTime <= 0f && _specialShip != null)
 		{
 			_specialShip.FireEventMissile("NormalMissile", 1, 0f, SkillType.Induction);
 			_attackTime = 3f;

@@ -25,6 +25,8 @@ namespace UnityEngine
 			return value;
 		}
 
+		public static int Max(int a, int b) { return a > b ? a : b; }
+
 		public static float Cos(float f) { return (float)Math.Cos(f); }
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 
