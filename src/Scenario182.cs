@@ -112,9 +112,9 @@ public class Scenario182 : Scenario
 
 	private void Step1()
 	{
-		// Equality rather than less-than: if two enemies die in one frame the count skips past the
-		// target and no further release happens.
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		// Less-or-equal: if two enemies die in one frame the count may skip past the target, and
+		// the release still happens.
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			if (_playFighterManager.lifeEnemyCount == 0)
 			{
@@ -157,7 +157,7 @@ public class Scenario182 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
 				// Index 0 is taken as the next held enemy; this relies on the manager removing
 				// dead enemies from the list.
@@ -172,7 +172,7 @@ public class Scenario182 : Scenario
 	private void Step2()
 	{
 		// Reaching zero here means both waves are cleared, which is the win.
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			if (_playFighterManager.lifeEnemyCount == 0)
 			{
@@ -183,7 +183,7 @@ public class Scenario182 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
 				DuelX.Fighter enePlane = _playFighterManager.enemys[0];
 				enePlane.SetIntervalPreservation(false);
