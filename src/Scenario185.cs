@@ -72,7 +72,7 @@ public class Scenario185 : Scenario
 
 			SetLevelOfDifficultyEnemys(_playFighterManager, false, FighterState.Control);
 
-			// Four live gives 3; each kill must lower the count to exactly this value.
+			// Four live gives 3; a kill that lowers the count to this value or below releases the next enemy.
 			_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
 			_player.EnableLauncher(true);
@@ -100,7 +100,7 @@ public class Scenario185 : Scenario
 
 	private void Step1()
 	{
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			if (_playFighterManager.lifeEnemyCount == 0)
 			{
@@ -143,7 +143,7 @@ public class Scenario185 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
 				// Takes list head as the next held enemy; relies on dead enemies having been
 				// removed.
@@ -157,7 +157,7 @@ public class Scenario185 : Scenario
 
 	private void Step2()
 	{
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			// Zero here means both waves are down, which counts as success.
 			if (_playFighterManager.lifeEnemyCount == 0)
@@ -168,7 +168,7 @@ public class Scenario185 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
 				DuelX.Fighter enePlane = _playFighterManager.enemys[0];
 				enePlane.SetIntervalPreservation(false);
