@@ -79,7 +79,7 @@ public class Scenario19 : Scenario {
 			SetLevelOfDifficultyEnemys (_playFighterManager, false, FighterState.Control);
 
 			// Threshold of 2 for three enemies. Each kill that reaches it releases the next enemy
-			// and lowers it by one.
+			// and resets it one below the live count.
 			_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
 			// _playStepFunction stays null until Direction finishes, so Update skips kill checks
@@ -122,15 +122,15 @@ public class Scenario19 : Scenario {
 	}
 
 	private void Step1 () {
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
-			// This tests the threshold rather than the live count. Both are 0 on this branch
-			// because of the equality check above.
-			if (_enemyNextKillCount == 0) {
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
+			// This tests the live count, which may fall below the threshold when several
+			// enemies are destroyed in the same frame.
+			if (_playFighterManager.lifeEnemyCount == 0) {
 				_successResult = true;
 				SetResultScenario ();
 				StepFinish (2f);
 			} else {
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				Fighter enemy = _playFighterManager.enemys [0];
 				enemy.SetIntervalPreservation (false, null);
 				enemy.EnableLauncher (true);
