@@ -94,8 +94,8 @@ public class Scenario192 : Scenario {
 		cam.SetTarget(_player);
 		
 		List<Fighter> enemys = _playFighterManager.enemys;
-		// The loop stops one short, so the last enemy in the list never fires.
-		for(int i=0; i<enemys.Count-1; ++i) {
+		// Every enemy in the list gets its launcher enabled.
+		for(int i=0; i<enemys.Count; ++i) {
 			enemys[i].EnableLauncher(true);
 		}
 		
@@ -136,9 +136,10 @@ public class Scenario192 : Scenario {
 			enemys[i].hp = 1;
 		}
 		
-		// The turret object is placed 100 below and 500 ahead of the first enemy, so the list must
-		// not be empty here.
-		trans.position = new Vector3(0f, -100f, enemys[0].thisTrans.position.z + 500f);
+		// The turret object is placed 100 below and 500 ahead of the first live enemy, or of the
+		// player when no enemy is left.
+		Fighter firstEnemy = enemys.FirstOrDefault(e => e != null);
+		trans.position = new Vector3(0f, -100f, (firstEnemy != null ? firstEnemy : _player).thisTrans.position.z + 500f);
 		Turret[] turrets = _directionObj.GetComponentsInChildren<Turret>();
 		
 		StartCoroutine(Calculator.ShakeChildTrans(_directionCam, 4f, 0.1f, 0.05f));
