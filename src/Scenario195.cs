@@ -120,9 +120,9 @@ public class Scenario195 : Scenario
 
     private void Step1()
     {
-        // Reacts only when the live count equals the target exactly. A double kill within one
-        // frame would miss the match.
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        // Reacts once the live count reaches or drops below the target, so a double kill within
+        // one frame is still caught.
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -182,7 +182,7 @@ public class Scenario195 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 // The first remaining enemy is taken to be the next plane waiting, and it is
                 // released to attack.
                 Fighter enemy = _playFighterManager.enemys[0];
@@ -198,7 +198,7 @@ public class Scenario195 : Scenario
     /// </summary>
     private void Step2()
     {
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -209,7 +209,7 @@ public class Scenario195 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 Fighter enemy = _playFighterManager.enemys[0];
                 enemy.SetIntervalPreservation(false, null);
                 enemy.EnableLauncher(true);
