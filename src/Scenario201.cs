@@ -161,7 +161,7 @@ public class Scenario201 : Scenario {
     private void Step1()
     {
         //	적이 다 죽으면 끝
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -259,7 +259,7 @@ public class Scenario201 : Scenario {
             else
             {     
                 //	다음 공격 지정
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 
                 Fighter fighter = _playFighterManager.enemys[0];
                 fighter.SetIntervalPreservation(false, null);
@@ -278,7 +278,7 @@ public class Scenario201 : Scenario {
     private void Step2()
     {
         //	적이 다 죽으면 끝
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -289,7 +289,7 @@ public class Scenario201 : Scenario {
             else
             {     
                 //	다음 공격 지정
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 
                 Fighter fighter = _playFighterManager.enemys[0];
                 fighter.SetIntervalPreservation(false, null);
