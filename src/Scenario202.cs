@@ -125,9 +125,9 @@ public class Scenario202 : Scenario
 	
 	void Step1 ()
 	{
-		// Equality catches exactly one kill since the last check. After the final kill both values
-		// are 0, which ends the wave.
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		// Reaching or passing the threshold also catches several kills in one frame. After the final
+		// kill the alive count is 0, which ends the wave.
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			if (_playFighterManager.lifeEnemyCount == 0)
 			{
@@ -198,8 +198,8 @@ public class Scenario202 : Scenario
 			}
 			else
 			{
-				// Move the threshold down one, so the next kill releases the next waiting enemy.
-				--_enemyNextKillCount;
+				// Reset the threshold one below the alive count, so the next kill releases the next waiting enemy.
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				
 				Fighter fighter;
 				// Index 0 is taken to be the next waiting enemy to release.
@@ -214,7 +214,7 @@ public class Scenario202 : Scenario
 	
 	void Step2 ()
 	{
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			// With the second wave cleared, the scenario succeeds.
 			if (_playFighterManager.lifeEnemyCount == 0)
@@ -225,7 +225,7 @@ public class Scenario202 : Scenario
 			}
 			else
 			{
-				--_enemyNextKillCount;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				
 				Fighter fighter;
 				fighter = _playFighterManager.enemys [0];
