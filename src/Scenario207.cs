@@ -174,7 +174,7 @@ public class Scenario207 : Scenario
             return;
         }
         
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if(_playFighterManager.lifeEnemyCount == 0)
             {
@@ -225,7 +225,7 @@ public class Scenario207 : Scenario
             }
             else
             {
-                _enemyNextKillCount --;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 
                 DuelX.Fighter ai = _playFighterManager.enemys[0];
                 ai.SetIntervalPreservation(false, null);
@@ -257,7 +257,7 @@ public class Scenario207 : Scenario
         }
         
         // Success is decided only when the second wave's live count reaches zero.
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if(_playFighterManager.lifeEnemyCount == 0)
             {
@@ -271,7 +271,7 @@ public class Scenario207 : Scenario
             }
             else
             {
-                _enemyNextKillCount --;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 
                 DuelX.Fighter ai = _playFighterManager.enemys[0];
                 ai.SetIntervalPreservation(false, null);
