@@ -3,7 +3,7 @@ using DuelX;
 
 /// <summary>
 /// Kill mission in two waves, where enemies are released one at a time: each time a kill drops
-/// lifeEnemyCount to _enemyNextKillCount, the target moves down by one and the next enemy is let
+/// lifeEnemyCount to or below _enemyNextKillCount, the target is reset one below the live count and the next enemy is let
 /// loose.
 /// </summary>
 public class Scenario209 : Scenario
@@ -93,9 +93,9 @@ public class Scenario209 : Scenario
 	
 	private void Step1()
 	{
-		// The check runs every frame, but it only matches once per kill, because the target is
-		// decremented right away.
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) 
+		// The check runs every frame, and it matches once per kill, because the target is
+		// reset one below the live count right away; several kills in one frame match together.
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) 
 		{
 			if (_playFighterManager.lifeEnemyCount == 0) {
 				// Clearing the step first stops Update from running Step1 again while the second
@@ -145,7 +145,7 @@ public class Scenario209 : Scenario
 				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				_playStepFunction = Step2;
 			}else{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				// The enemy at index 0 of the list is taken to be the next one held back, so
 				// release order follows the list order.
 				Fighter enemy = _playFighterManager.enemys[0];
@@ -159,7 +159,7 @@ public class Scenario209 : Scenario
 
 	private void Step2()
 	{
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) 
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) 
 		{
 			// The mission is only won once the second wave is empty; the first wave reaching zero
 			// starts Step2 instead.
@@ -169,7 +169,7 @@ public class Scenario209 : Scenario
 				StepFinish(2f);
 				return;
 			}else{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				Fighter enemy = _playFighterManager.enemys[0];
 				enemy.SetIntervalPreservation(false);
 				enemy.EnableLauncher(true);
