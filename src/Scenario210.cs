@@ -130,7 +130,7 @@ public class Scenario210 : Scenario
 					GameObject.Destroy (_groundEnemy.gameObject);
 			}
 		}
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) 
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) 
 		{
 			if (_playFighterManager.lifeEnemyCount == 0){
 				// To win, both conditions must hold: killCount has reached _totalEnemy and the
@@ -144,7 +144,7 @@ public class Scenario210 : Scenario
 					CreateEnemy();
 				}
 			}else{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				Fighter enemy = _playFighterManager.enemys[0];
 				enemy.state = FighterState.Control;
 				enemy.SetIntervalPreservation(false);
