@@ -154,15 +154,15 @@ public class Scenario211 : Scenario {
 			}
 		}
 
-		// One kill since the last check: either the mission is won or the next waiting enemy is
+		// At least one kill since the last check: either the mission is won or the next waiting enemy is
 		// released.
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
 			if (_playFighterManager.lifeEnemyCount == 0) {
 				_successResult = true;
 				SetResultScenario();
 				StepFinish(0);
 			} else {
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				// This assumes the killed plane is removed from enemys, so the next waiting plane
 				// ends up at index 0.
 				DuelX.Fighter waitEnemy = _playFighterManager.enemys[0];
