@@ -105,8 +105,8 @@ public class Scenario212 : Scenario {
 			_playStepFunction = Step2;
 		}
 		
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
-			_enemyNextKillCount--;
+		if (_playFighterManager.lifeEnemyCount > 0 && _playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
+			_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 			// This assumes the next waiting plane is at enemys[0] after a kill.
 			DuelX.Fighter waitEnemy = _playFighterManager.enemys[0];
 			waitEnemy.SetIntervalPreservation(false);
@@ -147,8 +147,8 @@ public class Scenario212 : Scenario {
 			StepFinish(2);
 		}
 		
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
-			_enemyNextKillCount--;
+		if (_playFighterManager.lifeEnemyCount > 0 && _playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
+			_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 			DuelX.Fighter waitEnemy = _playFighterManager.enemys[0];
 			waitEnemy.SetIntervalPreservation(false);
 			waitEnemy.state = FighterState.Control;
