@@ -103,8 +103,8 @@ public class Scenario218 : Scenario
 
     private void Step1()
     {
-        // Only one kill per frame is recognised; simultaneous kills skip the expected count.
-        if (this._playFighterManager.lifeEnemyCount == this._enemyNextKillCount) // 次のタイミングで敵を倒した場合呼ばれる
+        // Several kills in one frame take the live count below the expected count, which still matches.
+        if (this._playFighterManager.lifeEnemyCount <= this._enemyNextKillCount) // 次のタイミングで敵を倒した場合呼ばれる
         {
             if (this._playFighterManager.lifeEnemyCount == 0) // 全ての敵が討伐されたら増援
             {
@@ -167,7 +167,7 @@ public class Scenario218 : Scenario
             {
                 // Activates the next enemy at the front of the list, which must still exist
                 // because the live count is above zero here.
-                this._enemyNextKillCount--;
+                this._enemyNextKillCount = this._playFighterManager.lifeEnemyCount - 1;
                 DuelX.Fighter enemy = this._playFighterManager.enemys[0];
                 enemy.SetIntervalPreservation(false, null);
                 enemy.EnableLauncher(true);
@@ -178,7 +178,7 @@ public class Scenario218 : Scenario
 
     private void Step2()
     {
-        if (this._playFighterManager.lifeEnemyCount == this._enemyNextKillCount) // 次のタイミングで敵を倒した場合呼ばれる
+        if (this._playFighterManager.lifeEnemyCount <= this._enemyNextKillCount) // 次のタイミングで敵を倒した場合呼ばれる
         {
             if (this._playFighterManager.lifeEnemyCount == 0) // 全ての敵が討伐されたら勝利
             {
@@ -188,7 +188,7 @@ public class Scenario218 : Scenario
             }
             else // まだ敵がいる場合
             {
-                this._enemyNextKillCount--;
+                this._enemyNextKillCount = this._playFighterManager.lifeEnemyCount - 1;
                 DuelX.Fighter enemy = this._playFighterManager.enemys[0];
                 enemy.SetIntervalPreservation(false, null);
                 enemy.EnableLauncher(true);
