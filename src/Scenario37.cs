@@ -158,9 +158,9 @@ if (_playFighterManager.player == null)
 
     void Step1()
     {
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
-            if (_enemyNextKillCount == 0)
+            if (_playFighterManager.lifeEnemyCount == 0)
             {
                 _successResult = true;
                 SetResultScenario();
@@ -168,7 +168,7 @@ if (_playFighterManager.player == null)
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 Fighter ai = _playFighterManager.enemys[0];
                 ai.SetIntervalPreservation(false, null);
                 // When the threshold has just become 0, the one remaining enemy gets its hold
