@@ -121,16 +121,16 @@ public class Scenario38 : Scenario
 
     private void Step1()
     {
-        // Equality fires once per kill, because the threshold is lowered straight after; if two
-        // enemies die in one frame the count skips past it and the check no longer matches.
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
-            if (_enemyNextKillCount == 0) {
+        // Fires once the live count reaches or passes the threshold, which is then reset one below
+        // the live count, so several kills in one frame are handled together.
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
+            if (_playFighterManager.lifeEnemyCount == 0) {
                 _successResult = true;
                 SetResultScenario();
                 StepFinish(2);
             }
             else {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 // enemys[0] is taken as the next survivor to arm and release from formation.
                 var enemy = _playFighterManager.enemys[0];
                 enemy.EnableLauncher(true);
