@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// Duel with an ace: a 5-second free flight, an intro on the ace, then the fight ends once its hp
-/// hits exactly 5.
+/// drops to 5 or below.
 /// </summary>
 public class Scenario39 : Scenario
 {
@@ -99,8 +99,8 @@ public class Scenario39 : Scenario
 
     private void Step2()
     {
-        // Exact match: damage that skips past 5 in one hit never ends this step.
-        if (_enemy.hp == 5) {
+        // Any hp at or below 5 ends this step, even when one hit skips past 5.
+        if (_enemy.hp <= 5) {
             // Control is taken from the ace and its booster is forced on so it flies off during
             // the last 5 seconds.
             _enemy.state = FighterState.NonControl;
