@@ -114,16 +114,16 @@ public class Scenario40 : Scenario
 
     private void Step1()
     {
-        // Each kill, seen as the live count equal to the threshold, lowers it by one; several
-        // kills in one frame skip the match.
-        if (_playFighterManager.lifeEnemyCount == _nextEnemyKillCount) {
-            if (_nextEnemyKillCount == 0) {
+        // Each kill, seen as the live count at or below the threshold, resets it to one below
+        // the live count; several kills in one frame are handled together.
+        if (_playFighterManager.lifeEnemyCount <= _nextEnemyKillCount) {
+            if (_playFighterManager.lifeEnemyCount == 0) {
                 _successResult = true;
                 SetResultScenario();
                 StepFinish(2);
             }
             else {
-                _nextEnemyKillCount--;
+                _nextEnemyKillCount = _playFighterManager.lifeEnemyCount - 1;
                 // The first listed survivor is released from formation and armed as the new
                 // attacker.
                 var enemy = _playFighterManager.enemys[0];
