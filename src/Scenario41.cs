@@ -84,7 +84,7 @@ public class Scenario41 : global::Scenario
                     _shipPosition.z = _shipDistance;
                     _specialShip.position = _shipPosition;
 
-                    // 4 planes gives a threshold of 3, lowered per kill until 0 means success.
+                    // 4 planes gives a threshold of 3, reset one below the live count per kill; none left means success.
                     _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
                     _player.EnableLauncher(true);
@@ -114,14 +114,14 @@ public class Scenario41 : global::Scenario
 
     private void Step1()
     {
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
             if (_playFighterManager.lifeEnemyCount == 0) {
                 _successResult = true;
                 SetResultScenario();
                 StepFinish(2);
             }
             else {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 var enemy = _playFighterManager.enemys[0];
                 enemy.SetIntervalPreservation(false, null);
                 enemy.EnableLauncher(true);
