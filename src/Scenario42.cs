@@ -10,7 +10,7 @@ public class Scenario42 : Scenario {
 	DuelX.Fighter _player;
 	/// <summary>
 	/// The live enemy count at which the next waiting enemy is released; one below the count at
-	/// spawn, lowered by one each release.
+	/// spawn, reset one below the live count each release.
 	/// </summary>
 	int _enemyNextKillCount;
 
@@ -92,15 +92,15 @@ public class Scenario42 : Scenario {
 	}
 	//-------------------------------
 	void Step1(){
-		// Fires once per kill because the threshold moves down right after a release; with 3
+		// Fires once per kill because the threshold is reset below the live count right after a release; with 3
 		// enemies it releases at 2 and 1 and finishes at 0.
-		if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount){
+		if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount){
 			if(_playFighterManager.lifeEnemyCount == 0){
 				_successResult = true;
 				SetResultScenario();
 				StepFinish(2f);
 			}else{
-				--_enemyNextKillCount;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				// Releases whichever enemy sits at index 0 of the list, on the assumption that the
 				// plane shot down has left the list.
 				DuelX.Fighter enemy = _playFighterManager.enemys[0];
