@@ -82,8 +82,7 @@ public class Scenario44 : Scenario {
 				enemy.EnableLauncher(false);
 				_playFighterManager.AddEnemy(enemy, actorInfo);
 
-				// Step1 stays the active step during the intro, but with one enemy alive and a
-				// threshold of -1 it cannot fire.
+				// Step1 ended with StepFinish, so no step runs during the intro.
 				StartCoroutine(Direction());
 			}
 			break;
@@ -105,13 +104,13 @@ public class Scenario44 : Scenario {
 	}
 	//-------------------------------
 	void Step1(){
-		if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount){
+		if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount){
 			if(_playFighterManager.lifeEnemyCount == 0){
 				// Clearing the wave only starts Step2; the result is set after the ace is shot
 				// down.
 				StepFinish(1f);
 			}else{
-				--_enemyNextKillCount;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				DuelX.Fighter enemy = _playFighterManager.enemys[0];
 				enemy.SetIntervalPreservation(false,null);
 				enemy.EnableLauncher(true);
