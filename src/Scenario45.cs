@@ -91,15 +91,15 @@ public class Scenario45 : Scenario {
 	}
 	//-------------------------------
 	void Step1(){
-		// The threshold drops by one after each release, so each kill releases exactly one waiting
-		// plane until none are left.
-		if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount){
+		// The threshold is reset to one below the live count after each release, so each kill
+		// releases the next waiting plane until none are left.
+		if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount){
 			if(_playFighterManager.lifeEnemyCount == 0){
 				_successResult = true;
 				SetResultScenario();
 				StepFinish(2f);
 			}else{
-				--_enemyNextKillCount;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				// Index 0 is taken as the next plane to release; this relies on dead planes being
 				// removed from enemys.
 				DuelX.Fighter enemy = _playFighterManager.enemys[0];
