@@ -93,15 +93,14 @@ public class Scenario46 : Scenario {
 	}
 	//-------------------------------
 	void Step1(){
-		// Equality instead of <= means a jump of two kills in one frame skips a release and is
-		// never matched again.
-		if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount){
+		// Using <= means a jump of two kills in one frame still triggers the release or the win.
+		if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount){
 			if(_playFighterManager.lifeEnemyCount == 0){
 				_successResult = true;
 				SetResultScenario();
 				StepFinish(2f);
 			}else{
-				--_enemyNextKillCount;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				// Releases the plane at index 0, taken to be the longest-waiting enemy still
 				// alive.
 				DuelX.Fighter enemy = _playFighterManager.enemys[0];
