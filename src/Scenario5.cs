@@ -59,7 +59,7 @@ public class Scenario5 : Scenario {
                     Fighter firstFront = planeManager.CreateAIPlane(planeInfo,
                     new Vector3(Random.Range(0, 2) != 0 ? Content.CenterSquare.x : -Content.CenterSquare.x,
                     Random.Range(0, 2) != 0 ? Content.CenterSquare.y : -Content.CenterSquare.y,
-                    _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)),
+                    _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-1)),
                     true, null);
                     firstFront.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.HitToMove, FighterState.NoControlAttack, FighterState.Control);
                     firstFront.SetIntervalPreservation(true, _player);
@@ -130,7 +130,7 @@ public class Scenario5 : Scenario {
 
         if (_remainTime > 0)
         {
-            if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+            if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
             {
                 if (_playFighterManager.lifeEnemyCount == 0)
                 {
@@ -138,7 +138,7 @@ public class Scenario5 : Scenario {
                 }
                 else
                 {
-                    _enemyNextKillCount--;
+                    _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                     Fighter enemy = _playFighterManager.enemys[0];
                     enemy.SetIntervalPreservation(false, null);
                     enemy.EnableLauncher(true);
