@@ -131,10 +131,9 @@ public class Scenario55 : Scenario
     // Step1 정찰유닛 4대 파괴
     private void Step1()
     {
-        // This fires once per kill, because _enemyNextKillCount is then lowered by one. If two
-        // enemies die in the same frame, the count skips past this value and the check never
-        // matches again.
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        // This fires once per kill, because _enemyNextKillCount is then set to one below the
+        // living count. If several enemies die in the same frame, it still fires once.
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -144,7 +143,7 @@ public class Scenario55 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 // Assumes the manager drops dead planes from enemys, so index 0 is the next living
                 // plane still being held.
                 var ai = _playFighterManager.enemys[0];
