@@ -116,9 +116,9 @@ public class Scenario6 : Scenario
   //--- ステップ1----------
   void Step1()
   {
-    // Only acts on the frame the living count reaches the threshold. Each kill lowers the
-    // threshold by one, so each kill is handled once.
-    if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+    // Only acts on the frame the living count reaches or drops below the threshold. Each time the
+    // threshold is reset to one below the living count, so each loss is handled once.
+    if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
     {
       if (_playFighterManager.lifeEnemyCount == 0)
       {
@@ -128,7 +128,7 @@ public class Scenario6 : Scenario
       }
       else
       {
-        _enemyNextKillCount--;
+        _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
         // The next enemy is taken from index 0, so this relies on destroyed enemies being removed
         // from the list before this check.
         Fighter enemy = _playFighterManager.enemys[0];
