@@ -101,8 +101,8 @@ public class Scenario60 : Scenario
       _playFighterManager.AddEnemy(enemy4, new FighterPlayInfo(enemy4, string.Empty, 0));
 
       SetLevelOfDifficultyEnemys(_playFighterManager, false, FighterState.Control);
-      // With four enemies the threshold starts at 4 - 1 = 3, and it drops by one on each handled
-      // kill until it reaches zero.
+      // With four enemies the threshold starts at 4 - 1 = 3, and each handled kill resets it to one
+      // below the living count.
       _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
       _player.EnableLauncher(true);
@@ -132,9 +132,9 @@ public class Scenario60 : Scenario
   //--- ステップ1----------
   void Step1()
   {
-    // Reacts to each kill exactly once, because the threshold is lowered only when the count
-    // reaches it.
-    if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+    // Reacts once per drop in the count, because the threshold is reset below the count each
+    // time the count reaches or passes it.
+    if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
     {
       if (_playFighterManager.lifeEnemyCount == 0)
       {
@@ -145,7 +145,7 @@ public class Scenario60 : Scenario
       }
       else
       {
-        _enemyNextKillCount--;
+        _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
         // Index 0 is assumed to be the next surviving enemy once the destroyed one has left the
         // list.
         Fighter enemy = _playFighterManager.enemys[0];
