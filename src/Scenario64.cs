@@ -12,7 +12,7 @@ public class Scenario64 : Scenario
     private DuelX.Fighter _player = null;      // 自機
     /// <summary>
     /// Enemy count at which the next enemy is released; it starts one below the spawned count and
-    /// is lowered by one after each release.
+    /// is reset to one below the live count after each release.
     /// </summary>
     private int _enemyNextKillCount = 0;
 
@@ -121,9 +121,9 @@ public class Scenario64 : Scenario
     // 目的
     private void Step1()
     {
-        // The step acts once when the live count falls to the threshold; a zero count means every
-        // enemy is down.
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        // The step acts once when the live count falls to or below the threshold; a zero count
+        // means every enemy is down.
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if(_playFighterManager.lifeEnemyCount == 0)
             {
@@ -135,7 +135,7 @@ public class Scenario64 : Scenario
             {
                 // Lowering the threshold first keeps this branch from running again until one more
                 // enemy is killed.
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 // enemys[0] is assumed to be the next enemy still waiting; the count check
                 // guarantees at least one is alive here.
                 DuelX.Fighter enemy1 = _playFighterManager.enemys[0];    // 自機に引き寄せる
