@@ -144,7 +144,7 @@ public class Scenario65 : Scenario
     {
         // The kill-release logic matches the four-enemy mission; the threshold walks down from 4
         // to 0.
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if(_playFighterManager.lifeEnemyCount == 0)
             {
@@ -154,7 +154,7 @@ public class Scenario65 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 // The first enemy still in the list stops keeping its interval and opens fire.
                 DuelX.Fighter enemy1 = _playFighterManager.enemys[0];    // 自機に引き寄せる
                 enemy1.SetIntervalPreservation(false, null);
