@@ -131,8 +131,9 @@ public class Scenario68 : Scenario
 
 	private void Step1()
 	{
-		// The equality test fires once per threshold, because the threshold then drops by one.
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		// The test fires once per threshold, because the threshold is then set one below the live
+		// count.
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			// The last kill ends the mission with success and releases no one.
 			if (_playFighterManager.lifeEnemyCount == 0)
@@ -143,7 +144,7 @@ public class Scenario68 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				// The first entry of enemys is taken as the next fighter to release from escort
 				// duty and arm.
 				DuelX.Fighter fighter = _playFighterManager.enemys[0];
