@@ -113,7 +113,7 @@ public class Scenario69 : Scenario
 	{
 		// Each match releases one escort, then lowers the threshold so the next kill triggers the
 		// next release.
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			// Zero live enemies is the success condition.
 			if (_playFighterManager.lifeEnemyCount == 0)
@@ -124,7 +124,7 @@ public class Scenario69 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				// Takes the first listed enemy as the next one to free and arm.
 				DuelX.Fighter fighter = _playFighterManager.enemys[0];
 				fighter.SetIntervalPreservation(false, null);
