@@ -266,10 +266,10 @@ public class Scenario71 : Scenario
 	
 	void Step1()
 	{
-		// Fires once each time the live-enemy count drops to the awaited value. The count is
+		// Fires each time the live-enemy count drops to or below the awaited value. The count is
 		// seeded at spawn total minus one, so the first kill triggers it. Example: 4 spawned gives
 		// 3; after one kill, 3 equals 3.
-		if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			// Reaching zero here ends only this stage, with no result set, so the next dialogue
 			// entry can start Step2 or Step3.
@@ -279,11 +279,10 @@ public class Scenario71 : Scenario
 			}
 			else
 			{
-				// Lowering the target before releasing the next waiting enemy makes the next kill
-				// trigger this branch again (3, then 2, 1, 0). If two enemies fall in the same
-				// frame the count skips past the target and equality never matches again, so the
-				// wave stalls.
-				_enemyNextKillCount--;
+				// Setting the target one below the live count before releasing the next waiting
+				// enemy makes the next kill trigger this branch again (3, then 2, 1, 0). If two
+				// enemies fall in the same frame, one waiting enemy is released.
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				// Takes whichever fighter is first in the enemy list, so the one released depends
 				// on the list order after removals, not on spawn order. This assumes that with
 				// lifeEnemyCount above zero the list still holds at least one entry.
@@ -298,7 +297,7 @@ public class Scenario71 : Scenario
 	
 	void Step3()
 	{
-		if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			if(_playFighterManager.lifeEnemyCount == 0)
 			{
@@ -308,7 +307,7 @@ public class Scenario71 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				Fighter fighterState = _playFighterManager.enemys[0];
 				fighterState.SetIntervalPreservation(false, null);
 				fighterState.EnableLauncher(true);
@@ -778,7 +777,7 @@ public class Scenario75 : Scenario
 	
 	void Step1()
 	{
-		if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			if(_playFighterManager.lifeEnemyCount == 0)
 			{
@@ -788,7 +787,7 @@ public class Scenario75 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				Fighter fighterState = _playFighterManager.enemys[0];
 				fighterState.SetIntervalPreservation(false, null);
 				fighterState.EnableLauncher(true);
