@@ -152,9 +152,9 @@ public class Scenario77 : Scenario
 
     void Step1()
     {
-        // This is true once per kill, because the threshold is lowered by one each time it is hit,
-        // so one kill moves the mission on one stage.
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        // This is true once the living count reaches the threshold, which is then set one below
+        // the living count, so one or more kills move the mission on one stage.
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if(_playFighterManager.lifeEnemyCount == 0)//클리어시 0
             {
@@ -164,7 +164,7 @@ public class Scenario77 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 // This relies on index 0 being the next enemy left alive after each kill.
                 DuelX.Fighter target = _playFighterManager.enemys[0];
                 target.SetIntervalPreservation(false, null);
