@@ -155,9 +155,9 @@ public class Scenario78 : Scenario
 
     void Step1()
     {
-        // This is true once per kill; the threshold then drops by one, so a single frame cannot
-        // advance two stages.
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        // This is true once the live count reaches the threshold; the threshold is then set one
+        // below the live count, so a single frame cannot advance two stages.
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if(_playFighterManager.lifeEnemyCount == 0)//클리어시 0
             {
@@ -167,7 +167,7 @@ public class Scenario78 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 DuelX.Fighter target = _playFighterManager.enemys[0];
                 target.SetIntervalPreservation(false, null);
                 // A positive threshold means more than one enemy is still alive, so the front
