@@ -177,8 +177,8 @@ public class Scenario82 : Scenario
 
     void Step1()
     {
-        // Fires once per kill because the threshold drops right after each match.
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        // Fires once per drop in the count because the threshold is reset below it after each match.
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             // Success only when all enemies are gone; indexing the list below would fail on an
             // empty list.
@@ -191,7 +191,7 @@ public class Scenario82 : Scenario
             }
 
             // Lowering the threshold before releasing ensures the next release needs another kill.
-            --_enemyNextKillCount;
+            _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
             // Relies on destroyed enemies leaving the list, so the head is always a live plane.
             DuelX.Fighter fighter = _playFighterManager.enemys[0];
             fighter.SetIntervalPreservation(false, null);
