@@ -162,7 +162,10 @@ public class Scenario84 : Scenario
     public override void FinishArrange()
     {
         PlayGUI.playGUI.ShowTimeUI(false);
-        UnityEngine.Object.Destroy(_dark.gameObject);
+        if (_dark != null)
+        {
+            UnityEngine.Object.Destroy(_dark.gameObject);
+        }
 
         // The ground attacker exists only if Step1 of the dialogue ran, so it is checked before
         // being destroyed.
