@@ -156,8 +156,9 @@ public class Scenario85 : Scenario
 
     private void Step1()
     {
-        // Reacts once per kill. The count then goes 3, 2, 1, 0 for four enemies.
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        // Reacts when the live count reaches or drops below the expected value, which may skip
+        // steps if several enemies fall in the same frame.
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -167,7 +168,7 @@ public class Scenario85 : Scenario
             }
             else
             {
-                _enemyNextKillCount -= 1;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 // The next enemy is read from index 0, which relies on destroyed enemies having
                 // been removed from the list.
                 Fighter nextKillEnemy = _playFighterManager.enemys[0];
