@@ -197,8 +197,8 @@ public class Scenario90 : Scenario
 	void Step1()
 	{
 		// Each kill that reaches the target either wins, when no enemies are left, or releases the
-		// next enemy at index 0 and lowers the target by one.
-		if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		// next enemy at index 0 and sets the target one below the live count.
+		if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			if(_playFighterManager.lifeEnemyCount == 0)
 			{
@@ -208,7 +208,7 @@ public class Scenario90 : Scenario
 			}
 				else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				Fighter enemyFighter = _playFighterManager.enemys[0];
 				enemyFighter.SetIntervalPreservation(false, null);
 				enemyFighter.EnableLauncher(true);
