@@ -278,9 +278,9 @@ public class Scenario93 : Scenario
 
     private void Step1()
     {
-        // Each time one kill brings the live count to the target, the target drops by one and
-        // enemys[0] is released from formation and allowed to fire.
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        // Each time kills bring the live count to or below the target, the target is set one below
+        // the live count and enemys[0] is released from formation and allowed to fire.
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             //敵の総数が0かどうか
             if (_playFighterManager.lifeEnemyCount == 0)
@@ -291,7 +291,7 @@ public class Scenario93 : Scenario
             }
             else
             {
-                _enemyNextKillCount -= 1;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
                 Fighter enemy = _playFighterManager.enemys[0];
 
