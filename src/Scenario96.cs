@@ -118,18 +118,18 @@ public class Scenario96 : Scenario
 		}
     
 		/// <summary>
-		/// Equality keeps each release to one frame; if two enemies die in the same frame the count
-		/// skips the target and no further release or win fires.
+		/// Fires once the count reaches or passes the target, so several deaths in one frame still
+		/// lead to a release or the win.
 		/// </summary>
 		void Step1 ()
 		{
-				if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
+				if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
 						if (_playFighterManager.lifeEnemyCount == 0) {
 								_successResult = true;
 								SetResultScenario ();
 								StepFinish (2);                
 						} else {
-								_enemyNextKillCount--;
+								_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 
 								Fighter enemyFighter = _playFighterManager.enemys [0];
                 
