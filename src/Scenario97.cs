@@ -104,9 +104,9 @@ public class Scenario97 : Scenario
 
 		void Step1 ()
 		{
-				// Exact match to 5 HP; a hit that takes the ace from above 5 to below 5 never
-				// triggers the escape.
-				if (_enemy.hp == 5) {
+				// Escape triggers once the ace is at or below 5 HP, including a hit that takes
+				// it from above 5 straight to below 5.
+				if (_enemy.hp <= 5) {
 						_enemy.state = FighterState.NonControl;
 						_enemy._boosterToSpeed = 100;
 						_enemy._boostbutton = 1;
