@@ -151,9 +151,9 @@ public class Scenario99 : Scenario
 	
 	void Step1()
 	{
-		// Fires once per kill, because the target then drops by one; two kills in one frame skip
-		// past it and no further enemy is released.
-		if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		// Fires when the living count reaches or passes the target, so kills in the same frame
+		// still release the next enemy.
+		if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			if(_playFighterManager.lifeEnemyCount == 0)
 			{
@@ -163,7 +163,7 @@ public class Scenario99 : Scenario
 			}
 			else
 			{
-				--_enemyNextKillCount;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
 				// After a kill, enemys[0] is taken to be the next waiting fighter; it stops
 				// keeping station and opens fire.
