@@ -93,13 +93,13 @@ public class ShopSystem : MonoBehaviour
                 {
                     if (json.ContainsKey("ShopLock"))
                     {
-                        _isLock = ((json["ShopLock"].ToString() == "0") ? false : true);
+                        _isLock = ((json["ShopLock"].ToString() == "0") ? true : false);
                     }
                     else
                     {
                         _isLock = true;
                         // A missing server key is seeded with "0", which the remote reading treats
-                        // as unlocked, while the local flag is set to locked.
+                        // as locked, matching the local flag.
                         JSONNetworkSystem.Instance.DataSet("ShopLock", "0", json["GAMEID"].ToString());
                     }
 
@@ -198,9 +198,9 @@ public class ShopSystem : MonoBehaviour
             List<int> isBuyLocal = new List<int>() { 0, 0, 0, 0, 0, 0 };
             for (int i = 0; i < isBuyLocal.Count; ++i)
             {
-                // Buy states are also written inverted locally, which InitLocalAndCloudData does
-                // not undo when it reads them back.
-                isBuyLocal[i] = _isBuyStates[i] ? 0 : 1;
+                // Buy states are written locally as 1 for bought, as InitLocalAndCloudData reads
+                // them back.
+                isBuyLocal[i] = _isBuyStates[i] ? 1 : 0;
             }
             shopJson.Add("ShopPlaneIsBuy", isBuyLocal);
             profileJson.Add("Shop", shopJson);
@@ -380,8 +380,8 @@ public class ShopSystem : MonoBehaviour
         JSONNetworkSystem.Instance.DataSet("ShopLastRfrsTime", _lastRefreshTime.ToString("yyyy-MM-dd HH:mm:ss"), json["GAMEID"].ToString());
 
         _isLock = true;
-        // The server gets "0" while the local flag is locked, which fits the inverted server
-        // encoding.
+        // The server gets "0" while the local flag is locked, the same encoding as the local
+        // save.
         JSONNetworkSystem.Instance.DataSet("ShopLock", "0", json["GAMEID"].ToString());
 
         _refreshCount = 0;
@@ -426,7 +426,7 @@ public class ShopSystem : MonoBehaviour
         List<int> isBuyLocal = new List<int>() { 0, 0, 0, 0, 0, 0 };
         for (int i = 0; i < isBuyLocal.Count; ++i)
         {
-            isBuyLocal[i] = _isBuyStates[i] ? 0 : 1;
+            isBuyLocal[i] = _isBuyStates[i] ? 1 : 0;
         }
         shopJson.Add("ShopPlaneIsBuy", isBuyLocal);
         profileJson.Add("Shop", shopJson);
@@ -470,7 +470,7 @@ public class ShopSystem : MonoBehaviour
 
         if((bool)json["RET"])
         {
-            _isLock = ((((Dictionary<string, object>)json["AppDataPrivate"])["ShopLock"].ToString() == "0") ? false : true);
+            _isLock = ((((Dictionary<string, object>)json["AppDataPrivate"])["ShopLock"].ToString() == "0") ? true : false);
         }
         else
         {
