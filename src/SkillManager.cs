@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Holds the skill table keyed by SkillKind and builds skill objects from it; reached through the
@@ -73,8 +74,8 @@ public class SkillManager : MonoBehaviour
 			// EffectTime is scaled by 0.001, so a sheet value of 1500 becomes 1.5; cooldown is
 			// stored as given. Any non-numeric cell throws from Parse.
 			_skills.Add((SkillKind)i, new SkillInfo(StringToSkillType((string)row["SkillType"]),
-				int.Parse((string)row["RequiredSP"]), float.Parse((string)row["SkillCooltime"]), 
-				float.Parse((string)row["EffectTime"]) * 0.001f, int.Parse((string)row["AttackCount"]), 
+				int.Parse((string)row["RequiredSP"]), float.Parse((string)row["SkillCooltime"], CultureInfo.InvariantCulture), 
+				float.Parse((string)row["EffectTime"], CultureInfo.InvariantCulture) * 0.001f, int.Parse((string)row["AttackCount"]), 
 				int.Parse((string)row["RequiredLevel"])));
 		}
 	}
