@@ -127,9 +127,9 @@ public class SpinDivisionMissile : Bullet
     ShowTargetPointGUI(distance);
     HitCheck(distance, false);
 
-    // Here _startDir is added outside the product, so the one-unit margin falls on the same side
+    // Here a fixed one-unit margin is added after the product, so the margin falls past the target
     // for both directions.
-    if (_startDir * _target.position.z + _startDir < _startDir * _thisTrans.position.z)
+    if (_startDir * _target.position.z + 1.0f < _startDir * _thisTrans.position.z)
     {
       _state = MissileState.TargetLost;
       HideTargetPointGUI();
@@ -218,6 +218,7 @@ public class SpinDivisionMissile : Bullet
   /// </summary>
   public override void InitReversal(Vector3 position, Fighter player, Fighter target)
   {
+    _spinAxis.position = position;
     _thisTrans.position = position;
     _targetPlayer = target;
     if (target == null)
