@@ -108,10 +108,14 @@ public class TurnAroundSkill : Skill
             player.phaseState = PhaseState.Null;
         }
 
-        // The cooldown runs alongside the active effect, so it can be ready again while the
-        // duration is still running.
+        // The cooldown runs alongside the active effect, but the skill is only ready again once
+        // the duration is over and the plane has turned back.
         _currentCoolTime += deltaTime;
         if (_currentCoolTime >= _coolTime)
+        {
+            _currentCoolTime = _coolTime;
+        }
+        if (_currentCoolTime >= _coolTime && _currentSkillContinueTime >= _skillContinueTime && player.thisTrans.rotation == Quaternion.identity)
         {
             _currentCoolTime = _coolTime;
             _isSkill = true;
