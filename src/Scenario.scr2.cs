@@ -99,13 +99,13 @@ public class Scenario176: Scenario{
 			StepFinish(1.0f);
 			return;	
 		}
-		if(_playFighterManager.lifeEnemyCount==_enemyNextKillCount){
+		if(_playFighterManager.lifeEnemyCount<=_enemyNextKillCount){
 			if(_playFighterManager.lifeEnemyCount==0){
 				// Clearing a wave only respawns another pair; the mission can only be won on time.
 				CreateEnemy();
 			}
 			else{
-				--_enemyNextKillCount;
+				_enemyNextKillCount=_playFighterManager.lifeEnemyCount-1;
 				var e=_playFighterManager.enemys[0];
 				// Held enemies are spawned NonControl, so freeing one also has to give it Control.
 				e.state=FighterState.Control;

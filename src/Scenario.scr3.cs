@@ -92,12 +92,12 @@ public class Scenario177: Scenario{
 		}
 		// The timer check runs first, so a kill in the frame that reaches zero still counts as a
 		// timed win.
-		if(_playFighterManager.lifeEnemyCount==_enemyNextKillCount){
+		if(_playFighterManager.lifeEnemyCount<=_enemyNextKillCount){
 			if(_playFighterManager.lifeEnemyCount==0){
 				CreateEnemy();
 			}
 			else{
-				--_enemyNextKillCount;
+				_enemyNextKillCount=_playFighterManager.lifeEnemyCount-1;
 				var e=_playFighterManager.enemys[0];
 				e.state=FighterState.Control;
 				e.SetIntervalPreservation(false,null);

@@ -108,9 +108,9 @@ public class Scenario102 : Scenario
 
     void Step1()
     {
-        // Reacts only when the live count equals the expected value, which means exactly one kill
-        // since the last release.
-        if (_playFighterManager.lifeEnemyCount != _enemyNextKillCount)
+        // Reacts once the live count reaches or drops below the expected value, which means at
+        // least one kill since the last release.
+        if (_playFighterManager.lifeEnemyCount > _enemyNextKillCount)
             return;
 
         if (_playFighterManager.lifeEnemyCount == 0)
@@ -121,7 +121,7 @@ public class Scenario102 : Scenario
         }
         else
         {
-            _enemyNextKillCount--;
+            _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
             // Relies on the manager keeping the living enemies in order at the front of enemys, so
             // index 0 is the next enemy to release.

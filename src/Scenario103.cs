@@ -178,7 +178,7 @@ public class Scenario103 : Scenario
 
     void Step1()
     {
-        if (_playFighterManager.lifeEnemyCount != _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount > _enemyNextKillCount)
             return;
 
         if (_playFighterManager.lifeEnemyCount == 0)
@@ -189,8 +189,9 @@ public class Scenario103 : Scenario
         }
         else
         {
-            // Moves the threshold down by one so the next single kill triggers the next release.
-            _enemyNextKillCount--;
+            // Sets the threshold one below the live count so the next kill triggers the next
+            // release.
+            _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
             Fighter aiFighter = _playFighterManager.enemys[0];
             aiFighter.SetIntervalPreservation(false, null);

@@ -264,7 +264,7 @@ public class Scenario104 : Scenario
 	void Step1()
 	{
 		//敵の撃墜数が違っていたら処理の必要ないので即抜ける.
-		if (_playFighterManager.lifeEnemyCount != _enemyNextKillCount) return;
+		if (_playFighterManager.lifeEnemyCount > _enemyNextKillCount) return;
 		
 		//プレイヤー以外敵がいないので勝ちとして処理終了.
 		if (_playFighterManager.lifeEnemyCount == 0)
@@ -277,7 +277,7 @@ public class Scenario104 : Scenario
 			return;
 		}
 		
-		_enemyNextKillCount--;
+		_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 		
 		// Index 0 is read after a kill, so it depends on the fighter manager removing dead enemies
 		// from the front of the list.

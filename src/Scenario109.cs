@@ -173,7 +173,7 @@ public class Scenario109 : Scenario {
 		}
 
 		// 敵機が倒されたら行う。
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
 			// 敵機を全部倒したら。
 			if (_playFighterManager.lifeEnemyCount == 0) {
 				_successResult = true;
@@ -181,7 +181,7 @@ public class Scenario109 : Scenario {
 				StepFinish(2f);
 			// 敵機を倒したが、また敵を倒さなくてはならない。
 			} else {
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
 				// 出現させる。
 				DuelX.Fighter tmpFighter = _playFighterManager.enemys[0];

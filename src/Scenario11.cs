@@ -88,7 +88,7 @@ public class Scenario11 : Scenario {
 
 	private void Step1() {
 		// 敵機が倒されたら行う。
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
 			// 敵機を全部倒したら。
 			if (_playFighterManager.lifeEnemyCount == 0) {
 				_successResult = true;
@@ -96,7 +96,7 @@ public class Scenario11 : Scenario {
 				StepFinish(1f);
 			// 敵機を倒したが、また敵を倒さなくてはならない。
 			} else {
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
 				// 出現させる。
 				DuelX.Fighter tmpFighter = _playFighterManager.enemys[0];

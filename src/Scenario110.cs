@@ -232,7 +232,7 @@ public class Scenario110 : Scenario
 		}
 
 		// 次の敵が生成されるように
-		if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			// Runs before the clear check, so a count of 0 shows no warning. With five fighters
 			// the warning appears after kills leaving 3 and 1.
@@ -247,7 +247,7 @@ public class Scenario110 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount -= 1;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 			
 				// リスポーンさせる
 				DuelX.Fighter playFighterData =  _playFighterManager.enemys[0];

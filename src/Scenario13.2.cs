@@ -63,9 +63,9 @@ public class Scenario139 : Scenario
                 // and the first release would fire before any kill.
                 _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 _player.EnableLauncher(true);
-                // Step1 only acts when the live enemy count equals _enemyNextKillCount, which
-                // starts one below the count just spawned. With 4 enemies the target is 3, so the
-                // first kill releases a waiting enemy.
+                // Step1 only acts when the live enemy count is at or below _enemyNextKillCount,
+                // which starts one below the count just spawned. With 4 enemies the target is 3,
+                // so the first kill releases a waiting enemy.
                 this._playStepFunction = Step1;
                 break;
         }
@@ -91,10 +91,10 @@ public class Scenario139 : Scenario
 
     void Step1()
     {
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             // The count reaches 0 only after the last held enemy has been released and shot down.
-            // The win is therefore checked inside the equality branch.
+            // The win is therefore checked inside this branch.
             if (this._playFighterManager.lifeEnemyCount == 0)
             {
                 this._successResult = true;
@@ -103,9 +103,9 @@ public class Scenario139 : Scenario
             }
             else
             {
-                // The target is lowered before the release so that the next single kill triggers
-                // the next release. Each kill releases at most one held enemy.
-                _enemyNextKillCount--;
+                // The target is set one below the live count before the release so that the next
+                // kill triggers the next release. Each check that passes releases one held enemy.
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 // The enemy at index 0 is released. Once the launcher enemy is gone this is
                 // assumed to be a held one, so removal order in the enemy list decides who attacks
                 // next.
@@ -198,12 +198,11 @@ public class Scenario14 : Scenario
 
     void Step1()
     {
-        if (_playFighterManager.lifeEnemyCount == _nextEnemyKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _nextEnemyKillCount)
         {
-            // This tests the target rather than the live count. Since the target equals the count
-            // in this branch, both mean the first enemy is dead. StepFinish(1) moves on to the
+            // A live count of 0 means the first enemy is dead. StepFinish(1) moves on to the
             // "Step2" dialogue instead of ending the mission.
-            if (_nextEnemyKillCount == 0)
+            if (_playFighterManager.lifeEnemyCount == 0)
             {
                 // _playStepFunction is left as Step1 here. The live count stays at 0 and the
                 // target stays at 0, so StepFinish(1) is called again on each frame until the next
@@ -212,7 +211,7 @@ public class Scenario14 : Scenario
             }
             else
             {
-                _nextEnemyKillCount--;
+                _nextEnemyKillCount = _playFighterManager.lifeEnemyCount - 1;
 
                 var fighter = _playFighterManager.enemys[0];
                 fighter.SetIntervalPreservation(false, null);
@@ -348,7 +347,7 @@ public class Scenario140 : Scenario
 
     void Step1()
     {
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (this._playFighterManager.lifeEnemyCount == 0)
             {
@@ -358,7 +357,7 @@ public class Scenario140 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 var fighter = _playFighterManager.enemys[0];
                 // The state must be set to Control here, because held enemies in this mission
                 // spawn as NonControl. Without it a released enemy would not fight.
@@ -454,7 +453,7 @@ public class Scenario141 : Scenario
 
     void Step1_1()
     {
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (this._playFighterManager.lifeEnemyCount == 0)
             {
@@ -464,7 +463,7 @@ public class Scenario141 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 var fighter = _playFighterManager.enemys[0];
                 fighter.SetIntervalPreservation(false, null);
                 fighter.EnableLauncher(true);
@@ -562,7 +561,7 @@ public class Scenario142 : Scenario
 
     void Step1_1()
     {
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (this._playFighterManager.lifeEnemyCount == 0)
             {
@@ -572,7 +571,7 @@ public class Scenario142 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 var fighter = _playFighterManager.enemys[0];
                 fighter.SetIntervalPreservation(false, null);
                 fighter.EnableLauncher(true);
@@ -665,7 +664,7 @@ public class Scenario143 : Scenario
 
     void Step1_1()
     {
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (this._playFighterManager.lifeEnemyCount == 0)
             {
@@ -675,7 +674,7 @@ public class Scenario143 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 var fighter = _playFighterManager.enemys[0];
                 fighter.SetIntervalPreservation(false, null);
                 fighter.EnableLauncher(true);

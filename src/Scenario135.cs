@@ -138,8 +138,9 @@ public class Scenario135 : Scenario
 	
 	void Step1()
 	{
-		// One enemy is released per kill by lowering the threshold; zero live enemies is the win.
-		if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		// One enemy is released per check that passes, and the threshold is reset one below the
+		// live count; zero live enemies is the win.
+		if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			if(_playFighterManager.lifeEnemyCount == 0)
 			{
@@ -149,7 +150,7 @@ public class Scenario135 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				
 				// Index 0 is taken as the next waiting enemy once the dead one is removed.
 				var enemy = _playFighterManager.enemys[0];

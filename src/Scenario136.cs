@@ -118,9 +118,9 @@ public class Scenario136 : Scenario
 	
 	void Step1()
 	{
-		// Each matching kill lowers the threshold by one, so exactly one enemy is released per
-		// kill.
-		if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		// Each check that passes resets the threshold one below the live count and releases one
+		// enemy, so kills in the same frame do not stall the releases.
+		if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			if(_playFighterManager.lifeEnemyCount == 0)
 			{
@@ -130,7 +130,7 @@ public class Scenario136 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				
 				// Relies on the dead enemy being gone from the list so index 0 is still waiting.
 				var enemy = _playFighterManager.enemys[0];

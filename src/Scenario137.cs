@@ -121,7 +121,7 @@ public class Scenario137 : Scenario
 	{
 		// One release per kill; at zero live enemies the closing sequence starts instead of an
 		// immediate win.
-		if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			if(_playFighterManager.lifeEnemyCount == 0)
 			{
@@ -141,7 +141,7 @@ public class Scenario137 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				
 				var enemy = _playFighterManager.enemys[0];
 				enemy.SetIntervalPreservation(false, null);

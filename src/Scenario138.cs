@@ -81,7 +81,7 @@ public class Scenario138 : Scenario
 			return;
 		}
 		
-		if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			if(_playFighterManager.lifeEnemyCount == 0)
 			{
@@ -92,7 +92,7 @@ public class Scenario138 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				
 				var enemy = _playFighterManager.enemys[0];
 				enemy.SetIntervalPreservation(false, null);

@@ -155,9 +155,9 @@ public class Scenario144 : Scenario
             StepFinish(0.0f);
         }
 
-        // While one enemy remains, either spawn another fighter or, once the count is spent,
-        // switch to the finish phase.
-        if (_playFighterManager.lifeEnemyCount == 1)
+        // While at most one enemy remains, either spawn another fighter or, once the count is
+        // spent, switch to the finish phase.
+        if (_playFighterManager.lifeEnemyCount <= 1)
         {
             if (_killCount == 0)
             {
@@ -201,7 +201,7 @@ public class Scenario144 : Scenario
             return;
         }
 
-        if (_playFighterManager.lifeEnemyCount == 1)
+        if (_playFighterManager.lifeEnemyCount <= 1)
         {
             if (_killCount == 0)
             {
@@ -252,7 +252,7 @@ public class Scenario144 : Scenario
             return;
         }
         //次のキル数チェック
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -262,7 +262,7 @@ public class Scenario144 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 List<Fighter> enemys = _playFighterManager.enemys;
                 Fighter enemy = enemys[enemys.Count - 1];
                 enemy.SetIntervalPreservation(false, null);

@@ -123,7 +123,7 @@ public class Scenario147 : Scenario
             return;
         }
 
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             // When every enemy is down a fresh pair is spawned, so the fight continues until the
             // timer ends it.
@@ -133,7 +133,7 @@ public class Scenario147 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 // The front enemy, the first one created, is woken; a second enemy holding
                 // distance is woken after the next loss.
                 Fighter enemy = _playFighterManager.enemys[0];

@@ -263,7 +263,7 @@ public class Scenario148 : Scenario
         }
 
         // 次回敌机召唤条件确认
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             // 场上存活敌军数为0
             if (_playFighterManager.lifeEnemyCount == 0)
@@ -277,7 +277,7 @@ public class Scenario148 : Scenario
             // 还有存活的敌军
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 // The first listed enemy is assumed to be the next one held back. Its hold is
                 // lifted and its launcher is enabled.
                 Fighter enemyFighter = _playFighterManager.enemys[0];

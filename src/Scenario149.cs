@@ -113,7 +113,7 @@ public class Scenario149 : Scenario
         }
 
         // 次回敌机召唤条件确认
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             // The quota is decremented before the checks below, so the sixth trip enters the
             // switch to Step1_1.
@@ -139,7 +139,7 @@ public class Scenario149 : Scenario
             // 还有存活的敌军
             else if (_playFighterManager.lifeEnemyCount > 0)
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 Fighter enemyFighter1 = _playFighterManager.enemys[0];
                 enemyFighter1.SetIntervalPreservation(false, null);
                 enemyFighter1.EnableLauncher(true);
@@ -190,12 +190,12 @@ public class Scenario149 : Scenario
         }
 
         // 次回敌机召唤条件确认
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             // 还有存活的敌军
             if (_playFighterManager.lifeEnemyCount > 0)
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 Fighter enemyFighter1 = _playFighterManager.enemys[0];
                 enemyFighter1.SetIntervalPreservation(false, null);
                 enemyFighter1.EnableLauncher(true);

@@ -113,7 +113,7 @@ public class Scenario15 : Scenario
     void Step1()
     {
         // 次回敌机召唤条件确认
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             // 场上存活敌军数为0
             if (_playFighterManager.lifeEnemyCount == 0)
@@ -129,7 +129,7 @@ public class Scenario15 : Scenario
             // 还有存活的敌军
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 List<Fighter> enemyFighterList = _playFighterManager.enemys;
                 // Releasing enemys[0] assumes that dead enemies are removed from the list.
                 Fighter enemyFighter = enemyFighterList[0];

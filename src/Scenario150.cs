@@ -99,10 +99,10 @@ public class Scenario150 : Scenario
         }
 
         // 次回敌机召唤条件确认
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             // 场上存活敌军数为0
-            if (_enemyNextKillCount == 0)
+            if (_playFighterManager.lifeEnemyCount == 0)
             {
                 // CreateEnemy resets the threshold to the new live count minus one.
                 CreateEnemy();
@@ -110,7 +110,7 @@ public class Scenario150 : Scenario
             // 还有存活的敌军
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 Fighter enemyFighter = _playFighterManager.enemys[0];
                 enemyFighter.SetIntervalPreservation(false, null);
                 enemyFighter.EnableLauncher(true);

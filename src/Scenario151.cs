@@ -113,7 +113,7 @@ public class Scenario151 : Scenario
     void Step1_1()
     {
         // 次回敌机召唤条件确认
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             // 场上存活敌军数为0
             if (_playFighterManager.lifeEnemyCount == 0)
@@ -125,7 +125,7 @@ public class Scenario151 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 Fighter enemyFighter1 = _playFighterManager.enemys[0];
                 enemyFighter1.SetIntervalPreservation(false, null);
                 enemyFighter1.EnableLauncher(true);

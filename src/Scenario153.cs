@@ -99,13 +99,13 @@ public class Scenario153 :Scenario
         }
 
         //적을 다 터치했을때
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             // Reaching a count of 0 only stops releases. This mission never respawns, so it ends
             // on the timer or on the player's death.
-            if(_playFighterManager.lifeEnemyCount != 0)
+            if(_playFighterManager.lifeEnemyCount > 0)
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                     
                 DuelX.Fighter fighter = _playFighterManager.enemys[0];
                 fighter.SetIntervalPreservation(false, null);
@@ -130,9 +130,8 @@ public class Scenario153 :Scenario
     /// </summary>
     IEnumerator CreateEnemy()
     {
-        // Held one above the live count during the wait so Step1's equality check cannot fire
-        // before the enemy exists.
-        _enemyNextKillCount = _playFighterManager.lifeEnemyCount + 1;
+        // Held at -1 during the wait so Step1's check cannot fire before the enemy exists.
+        _enemyNextKillCount = -1;
 
         yield return new WaitForSeconds(10f);
 

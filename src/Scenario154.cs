@@ -77,10 +77,10 @@ public class Scenario154 :Scenario
         }
 
         //적을 다 터치했을때
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
-            // Respawns on a live count of 0, not on a target of 0. Both give the same result here
-            // because the check only passes when the count equals the target.
+            // Respawns on a live count of 0, not on a target of 0. The target can still be above 0
+            // when two enemies fall in the same frame.
             if(_playFighterManager.lifeEnemyCount == 0)
             {
                 //적들을 다시 소환한다.
@@ -90,7 +90,7 @@ public class Scenario154 :Scenario
             {
                 // With 2 spawned, the target goes from 1 to 0. The next kill then empties the
                 // field and triggers a respawn.
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
                 // Releases whichever fighter is first in the list and gives it control, which a
                 // NonControl escort from CreateEnemy needs.

@@ -98,7 +98,7 @@ public class Scenario156 :Scenario
     void Step1()
     {
         //적을 다 터치했을때
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             // A count of 0 means the first wave is cleared. The second wave repeats the first
             // layout, with only its lead fighter flagged for _isPlayDataCalculator.
@@ -136,9 +136,9 @@ public class Scenario156 :Scenario
             }
             else
             {
-                // Lowered before releasing, so the following kill releases the next escort: 2 → 1
-                // → 0.
-                _enemyNextKillCount--;
+                // Set one below the live count before releasing, so the following kill releases
+                // the next escort.
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
                 DuelX.Fighter fighter = _playFighterManager.enemys[0];
                 fighter.SetIntervalPreservation(false, null);
@@ -155,7 +155,7 @@ public class Scenario156 :Scenario
     void Step1_1()
     {
         //적을 다 터치했을때
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if(_playFighterManager.lifeEnemyCount == 0)
             {
@@ -167,7 +167,7 @@ public class Scenario156 :Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
                 DuelX.Fighter fighter = _playFighterManager.enemys[0];
                 fighter.SetIntervalPreservation(false, null);

@@ -88,8 +88,9 @@ public class Scenario158 : Scenario
 
     void Step1()
     {
-        // The threshold drops by one after each kill, so every kill is handled exactly once.
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        // The threshold is reset one below the live count after each release, so kills in the
+        // same frame are handled together.
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             // First wave cleared: spawn the second wave with the same layout and hand over to
             // Step1_1.
@@ -124,7 +125,7 @@ public class Scenario158 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 // The first remaining enemy is the one released to attack; the others keep
                 // holding.
                 Fighter enemy = _playFighterManager.enemys[0];
@@ -139,7 +140,7 @@ public class Scenario158 : Scenario
     {
         // Same release-one-per-kill rule as Step1, but clearing this wave ends the mission with
         // success.
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -149,7 +150,7 @@ public class Scenario158 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 Fighter enemy = _playFighterManager.enemys[0];
                 enemy.SetIntervalPreservation(false);
                 enemy.EnableLauncher(true);

@@ -104,7 +104,7 @@ public class Scenario159 : Scenario
     void Step1()
     {
         //다 잡았을때 
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             // Field cleared: the ace spawns and the step function is cleared first, so Update does
             // nothing until Direction sets Step2.
@@ -128,7 +128,7 @@ public class Scenario159 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 Fighter enemy = _playFighterManager.enemys[0];
                 enemy.SetIntervalPreservation(false);
                 enemy.EnableLauncher(true);

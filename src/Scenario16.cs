@@ -154,7 +154,7 @@ public class Scenario16 : Scenario
     void Step1()
     {
         //다 잡았을때 
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             // This step reports no result; StepFinish moves the dialogue on to Step2.
             if (_playFighterManager.lifeEnemyCount == 0)
@@ -163,7 +163,7 @@ public class Scenario16 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 Fighter enemy = _playFighterManager.enemys[0];
                 enemy.SetIntervalPreservation(false);
                 enemy.EnableLauncher(true);

@@ -102,7 +102,7 @@ public class Scenario160 : Scenario
     //=============================================================
     void Step1_1()
     {
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             // Success is reported only when the last wave enemy is dead. Losing the player is
             // handled earlier, in Update.
@@ -114,9 +114,9 @@ public class Scenario160 : Scenario
             }
             else
             {
-                // Lower the target first, so the enemy activated here is counted against the new
-                // value.
-                _enemyNextKillCount--;
+                // Set the target one below the live count first, so the enemy activated here is
+                // counted against the new value.
+                _enemyNextKillCount = (_playFighterManager.lifeEnemyCount - 1);
                 Fighter enemy = _playFighterManager.enemys[0] as Fighter;
                 enemy.SetIntervalPreservation(false, null);
                 enemy.EnableLauncher(true);

@@ -118,7 +118,7 @@ public class Scenario161 : Scenario
     {
         // The special ship stays in the enemy list, so a live count of 1 means only it remains,
         // not that nothing is left.
-        if (_playFighterManager.lifeEnemyCount == 1)
+        if (_playFighterManager.lifeEnemyCount <= 1)
         {
             if (_killCount == 0)
             {
@@ -155,16 +155,15 @@ public class Scenario161 : Scenario
 
     void Step1_2()
     {
-        // The mission ends once the next-kill target has counted down to 0. The live count is not
-        // checked again at that point.
-        if (_enemyNextKillCount == 0)
+        // The mission ends once at most the special ship is left alive.
+        if (_playFighterManager.lifeEnemyCount <= 1)
         {
             this._playStepFunction = null;
             StartCoroutine(LastDirection());
         }
-        else if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        else if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
-            _enemyNextKillCount--;
+            _enemyNextKillCount = (_playFighterManager.lifeEnemyCount - 1);
 
             List<Fighter> enemys = _playFighterManager.enemys;
             int count = enemys.Count;
