@@ -95,7 +95,7 @@ public class Scenario162 : Scenario
                 // The difficulty adjustment runs after all six are added, so the next-kill target
                 // counts whatever it leaves alive.
                 SetLevelOfDifficultyEnemys(this._playFighterManager, false, FighterState.Control);
-                // With six enemies alive this is 5. Each kill then lowers it by one, down to 0.
+                // Six enemies alive gives 5; each release sets it to the live count minus one.
                 _enemyNextKillCount = (_playFighterManager.lifeEnemyCount - 1);
                 _player.EnableLauncher(true);
                 this._playStepFunction = Step1;
@@ -126,9 +126,9 @@ public class Scenario162 : Scenario
     //=============================================================
     void Step1()
     {
-        // This triggers once per kill, when the live count reaches the target. A live count of 0
-        // is the win.
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        // This triggers when the live count falls to or below the target. A live count of 0 is
+        // the win.
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -138,7 +138,7 @@ public class Scenario162 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
                 // Index 0 is the next enemy released. The fighter just killed is no longer counted
                 // among the live enemies.

@@ -121,17 +121,17 @@ public class Scenario163 : Scenario
             SetResultScenario();
             this.StepFinish(1f);
         }
-        else if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        else if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             // When all enemies are gone, a fresh wave of three is spawned. Kills never end the
             // mission; only the clock does.
-            if (_enemyNextKillCount == 0)
+            if (_playFighterManager.lifeEnemyCount == 0)
             {
                 CreateEnemy();
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 Fighter enemy = _playFighterManager.enemys[0] as Fighter;
                 enemy.SetIntervalPreservation(false, null);
                 enemy.EnableLauncher(true);

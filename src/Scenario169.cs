@@ -123,8 +123,8 @@ public class Scenario169 : Scenario
 	/// </summary>
 	private void Step1()
 	{
-		// Acts only when the living count equals the threshold exactly.
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		// Acts once the living count falls to or below the threshold.
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			// The first wave is gone, so the second wave of three is spawned and Step2 takes over.
 			if (_playFighterManager.lifeEnemyCount == 0)
@@ -163,8 +163,8 @@ public class Scenario169 : Scenario
 			}
 			else
 			{
-				// Lowers the threshold by one and releases the first enemy in the list to attack.
-				_enemyNextKillCount--;
+				// Resets the threshold from the living count and releases the first enemy.
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				DuelX.Fighter normalEnemy = _playFighterManager.enemys[0];
 				normalEnemy.SetIntervalPreservation(false, null);
 				normalEnemy.EnableLauncher(true);
@@ -179,7 +179,7 @@ public class Scenario169 : Scenario
 	/// </summary>
 	private void Step2()
 	{
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			// The last enemy of the second wave is down, so the mission succeeds.
 			if (_playFighterManager.lifeEnemyCount == 0)
@@ -190,7 +190,7 @@ public class Scenario169 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				DuelX.Fighter normalEnemy = _playFighterManager.enemys[0];
 				normalEnemy.SetIntervalPreservation(false, null);
 				normalEnemy.EnableLauncher(true);

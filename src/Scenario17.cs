@@ -170,11 +170,10 @@ public class Scenario17 : Scenario
 	/// </summary>
 	private void Step1()
 	{
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
-			// Tests the threshold rather than the living count. It is reached after the threshold
-			// has been stepped down to zero.
-			if (_enemyNextKillCount == 0)
+			// No enemy is left alive, the special ship included.
+			if (_playFighterManager.lifeEnemyCount == 0)
 			{
 				_successResult = true;
 				SetResultScenario();
@@ -182,7 +181,7 @@ public class Scenario17 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				DuelX.Fighter normalEnemy = _playFighterManager.enemys[0];
 				normalEnemy.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.NonControl, FighterState.NoControlAttack, FighterState.Control);
 				normalEnemy.SetIntervalPreservation(false, null);

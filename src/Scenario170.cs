@@ -122,8 +122,8 @@ public class Scenario170 : Scenario
 	/// </summary>
 	private void Step1()
 	{
-		// Acts only when the living count equals the threshold exactly.
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		// Acts once the living count falls to or below the threshold.
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			// The first wave is cleared, so three more enemies are spawned and Step2 takes over.
 			if (_playFighterManager.lifeEnemyCount == 0)
@@ -161,8 +161,8 @@ public class Scenario170 : Scenario
 			}
 			else
 			{
-				// Lowers the threshold by one and releases the first enemy in the list to attack.
-				_enemyNextKillCount--;
+				// Resets the threshold from the living count and releases the first enemy.
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				DuelX.Fighter normalEnemy = _playFighterManager.enemys[0];
 				normalEnemy.SetIntervalPreservation(false, null);
 				normalEnemy.EnableLauncher(true);
@@ -177,7 +177,7 @@ public class Scenario170 : Scenario
 	/// </summary>
 	private void Step2()
 	{
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			// The second wave is gone, so the mission succeeds.
 			if (_playFighterManager.lifeEnemyCount == 0)
@@ -188,7 +188,7 @@ public class Scenario170 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				DuelX.Fighter normalEnemy = _playFighterManager.enemys[0];
 				normalEnemy.SetIntervalPreservation(false, null);
 				normalEnemy.EnableLauncher(true);

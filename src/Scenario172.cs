@@ -78,13 +78,13 @@ public class Scenario172 : Scenario {
 		
 		// Fires once per kill; with 2 alive the target is 1, so the first kill activates the
 		// survivor and lowers the target to 0.
-		if( _playFighterManager.lifeEnemyCount == _enemyNextKillCount ) {
+		if( _playFighterManager.lifeEnemyCount <= _enemyNextKillCount ) {
 			if(_playFighterManager.lifeEnemyCount == 0) {
 				// Both enemies are gone, so a fresh pair is spawned; CreateEnemy also resets the
 				// target count.
 				CreateEnemy();
 			}else{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				// Assumes the surviving enemy sits at index 0 once the other one is removed.
 				DuelX.Fighter enemy = _playFighterManager.enemys[0];
 				enemy.state = FighterState.Control;

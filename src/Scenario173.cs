@@ -96,8 +96,8 @@ public class Scenario173 : Scenario {
 			
 			SetLevelOfDifficultyEnemys(_playFighterManager);
 			
-			// With four enemies alive the target is 3; every kill lowers it by one until the count
-			// reaches 0.
+			// With four enemies alive the target is 3; each release sets it one below the living
+			// count until the count reaches 0.
 			_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 			
 			// Step1 per-frame logic is not installed here; Update idles until Direction finishes
@@ -155,7 +155,7 @@ public class Scenario173 : Scenario {
 	
 	private void Step1 ()
 	{
-		if( _playFighterManager.lifeEnemyCount == _enemyNextKillCount ) {
+		if( _playFighterManager.lifeEnemyCount <= _enemyNextKillCount ) {
 			if(_playFighterManager.lifeEnemyCount == 0) {
 				// Cleared while the second wave spawns, then replaced with Step2 below.
 				_playStepFunction = null;
@@ -194,7 +194,7 @@ public class Scenario173 : Scenario {
 				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				_playStepFunction = new EventCall(Step2);
 			}else{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				// The remaining enemy at index 0 is activated to take over the fight after each
 				// kill.
 				DuelX.Fighter enemy = _playFighterManager.enemys[0];
@@ -207,14 +207,14 @@ public class Scenario173 : Scenario {
 	
 	private void Step2()
 	{
-		if( _playFighterManager.lifeEnemyCount == _enemyNextKillCount ) {
+		if( _playFighterManager.lifeEnemyCount <= _enemyNextKillCount ) {
 			if(_playFighterManager.lifeEnemyCount == 0) {
 				// Second wave cleared: mission succeeds.
 				_successResult = true;
 				SetResultScenario();
 				StepFinish(2.0f);
 			}else{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				DuelX.Fighter enemy = _playFighterManager.enemys[0];
 				enemy.SetIntervalPreservation(false, null);
 				enemy.EnableLauncher(true);

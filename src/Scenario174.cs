@@ -79,7 +79,7 @@ public class Scenario174 : Scenario {
 			SetLevelOfDifficultyEnemys(_playFighterManager);
 			
 			// Four enemies alive gives a target of 3; each kill that reaches it arms the next
-			// enemy and lowers it by one.
+			// enemy and sets it one below the living count.
 			_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 			
 			
@@ -103,7 +103,7 @@ public class Scenario174 : Scenario {
 	
 	private void Step1 ()
 	{
-		if( _playFighterManager.lifeEnemyCount == _enemyNextKillCount ) {
+		if( _playFighterManager.lifeEnemyCount <= _enemyNextKillCount ) {
 			if(_playFighterManager.lifeEnemyCount == 0) {
 				// Cleared while the second wave spawns so no frame runs Step1 halfway through,
 				// then set to Step2.
@@ -143,7 +143,7 @@ public class Scenario174 : Scenario {
 				
 				_playStepFunction = new EventCall(Step2);
 			}else{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				// Assumes the surviving enemy moves to index 0 after the dead one is removed.
 				DuelX.Fighter enemy = _playFighterManager.enemys[0];
 				enemy.SetIntervalPreservation(false, null);
@@ -155,14 +155,14 @@ public class Scenario174 : Scenario {
 	
 	private void Step2()
 	{
-		if( _playFighterManager.lifeEnemyCount == _enemyNextKillCount ) {
+		if( _playFighterManager.lifeEnemyCount <= _enemyNextKillCount ) {
 			if(_playFighterManager.lifeEnemyCount == 0) {
 				// All second-wave enemies destroyed while the player is alive: success.
 				_successResult = true;
 				SetResultScenario();
 				StepFinish(2.0f);
 			}else{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				DuelX.Fighter enemy = _playFighterManager.enemys[0];
 				enemy.SetIntervalPreservation(false, null);
 				enemy.EnableLauncher(true);

@@ -96,15 +96,14 @@ public class Scenario18 : Scenario {
     }
 
     void Step1(){
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount){
-            // This tests the target instead of the living count; both equal zero at the same
-            // moment because of the equality check above.
-            if(_enemyNextKillCount == 0){
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount){
+            // Both aces are down.
+            if(_playFighterManager.lifeEnemyCount == 0){
                 _successResult = true;
                 SetResultScenario();
                 StepFinish(2f);
             }else{
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
                 var plane = _playFighterManager.enemys[0];
                 plane.SetIntervalPreservation(false, null);

@@ -109,9 +109,8 @@ public class Scenario181 : Scenario {
     }
 
     void Step1(){
-        // This equality check handles each kill exactly once, and assumes at most one enemy dies
-        // per frame.
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount){
+        // This check also holds when several enemies die in the same frame.
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount){
             if(_playFighterManager.lifeEnemyCount == 0){
                 // The step is cleared while the second wave spawns, and Step2 is set only once its
                 // target is ready.
@@ -162,7 +161,7 @@ public class Scenario181 : Scenario {
 
                 _playStepFunction = new EventCall(Step2);
             }else{
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
                 // enemys[0] is taken to be the next held plane, which depends on living enemies
                 // keeping their spawn order.
@@ -177,14 +176,14 @@ public class Scenario181 : Scenario {
 
 
     void Step2(){
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount){
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount){
             // Clearing the second wave is the only way this mission reports success.
             if(_playFighterManager.lifeEnemyCount == 0){
                 _successResult = true;
                 SetResultScenario();
                 StepFinish(2f);
             }else{
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
                 DuelX.Fighter plane = _playFighterManager.enemys[0];
                 plane.SetIntervalPreservation(false, null);

@@ -164,7 +164,7 @@ public class Scenario183 : Scenario
 			return;
 		}
 
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			if (_playFighterManager.lifeEnemyCount == 0)
 			{
@@ -173,7 +173,7 @@ public class Scenario183 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
 				DuelX.Fighter enePlane = _playFighterManager.enemys[0];
 				// Held enemies from CreateEnemy start as NonControl, so control is handed over

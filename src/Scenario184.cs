@@ -148,7 +148,7 @@ public class Scenario184 : Scenario
 			return;
 		}
 
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			if (_playFighterManager.lifeEnemyCount == 0)
 			{
@@ -156,7 +156,7 @@ public class Scenario184 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
 				DuelX.Fighter enePlane = _playFighterManager.enemys[0];
 				enePlane.state = FighterState.Control;

@@ -113,13 +113,13 @@ public class Scenario186 : Scenario
 	}
 
 	/// <summary>
-	/// Runs every frame; it acts only when the live count falls to the target, which is one kill.
+	/// Runs every frame; it acts only when the live count falls to or below the target.
 	/// </summary>
 	private void Step1()
 	{
-		// If two enemies die in the same frame, the count drops past the target, this test never
-		// matches, and the wave stalls.
-		if (_playFighterManager.lifeEnemyCount != _enemyNextKillCount)
+		// If two enemies die in the same frame, the count drops below the target and still
+		// passes this test.
+		if (_playFighterManager.lifeEnemyCount > _enemyNextKillCount)
 		{
 			return;
 		}
@@ -157,7 +157,7 @@ public class Scenario186 : Scenario
 		}
 		else
 		{
-			_enemyNextKillCount--;
+			_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 			// Assumes the kill has been taken out of enemys, so index 0 is a surviving waiting
 			// plane that becomes the new attacker.
 			DuelX.Fighter fighter4 = _playFighterManager.enemys[0];
@@ -169,7 +169,7 @@ public class Scenario186 : Scenario
 
 	private void Step2()
 	{
-		if (_playFighterManager.lifeEnemyCount != _enemyNextKillCount)
+		if (_playFighterManager.lifeEnemyCount > _enemyNextKillCount)
 		{
 			return;
 		}
@@ -181,7 +181,7 @@ public class Scenario186 : Scenario
 			StepFinish(2f);
 			return;
 		}
-		_enemyNextKillCount--;
+		_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 		DuelX.Fighter fighter = _playFighterManager.enemys[0];
 		fighter.SetIntervalPreservation(false);
 		fighter.EnableLauncher(true);

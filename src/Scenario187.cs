@@ -67,8 +67,8 @@ public class Scenario187 : Scenario
 			fighter4.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter4, new FighterPlayInfo(fighter4, string.Empty, 0));
 			SetLevelOfDifficultyEnemys(_playFighterManager, false);
-			// Four enemies, so the first target is 3; each kill lowers the target by one until
-			// zero starts the second wave.
+			// Four enemies, so the first target is 3; each kill sets it one below the live count
+			// until zero starts the second wave.
 			_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 			_player.EnableLauncher(true);
 			_playStepFunction = Step1;
@@ -98,9 +98,9 @@ public class Scenario187 : Scenario
 
 	private void Step1()
 	{
-		// Matches only on exact equality; a double kill in one frame skips the target and stalls
-		// the step.
-		if (_playFighterManager.lifeEnemyCount != _enemyNextKillCount)
+		// Passes once the count is at or below the target, so a double kill in one frame also
+		// passes.
+		if (_playFighterManager.lifeEnemyCount > _enemyNextKillCount)
 		{
 			return;
 		}
@@ -136,7 +136,7 @@ public class Scenario187 : Scenario
 		}
 		else
 		{
-			_enemyNextKillCount--;
+			_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 			// Assumes the dead plane has left enemys, so index 0 is a plane still waiting.
 			DuelX.Fighter fighter4 = _playFighterManager.enemys[0];
 			fighter4.SetIntervalPreservation(false);
@@ -147,7 +147,7 @@ public class Scenario187 : Scenario
 
 	private void Step2()
 	{
-		if (_playFighterManager.lifeEnemyCount != _enemyNextKillCount)
+		if (_playFighterManager.lifeEnemyCount > _enemyNextKillCount)
 		{
 			return;
 		}
@@ -159,7 +159,7 @@ public class Scenario187 : Scenario
 			StepFinish(2f);
 			return;
 		}
-		_enemyNextKillCount--;
+		_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 		DuelX.Fighter fighter = _playFighterManager.enemys[0];
 		fighter.SetIntervalPreservation(false);
 		fighter.EnableLauncher(true);

@@ -92,9 +92,9 @@ public class Scenario188 : Scenario
 
 	private void Step1()
 	{
-		// An exact match is required; two kills in one frame overshoot the target and the step
-		// stalls.
-		if (_playFighterManager.lifeEnemyCount != _enemyNextKillCount)
+		// The count only has to reach the target; two kills in one frame overshoot it and still
+		// pass.
+		if (_playFighterManager.lifeEnemyCount > _enemyNextKillCount)
 		{
 			return;
 		}
@@ -131,7 +131,7 @@ public class Scenario188 : Scenario
 		}
 		else
 		{
-			_enemyNextKillCount--;
+			_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 			// Index 0 must be a live waiting plane; this relies on destroyed enemies leaving
 			// enemys.
 			DuelX.Fighter fighter4 = _playFighterManager.enemys[0];
@@ -143,7 +143,7 @@ public class Scenario188 : Scenario
 
 	private void Step2()
 	{
-		if (_playFighterManager.lifeEnemyCount != _enemyNextKillCount)
+		if (_playFighterManager.lifeEnemyCount > _enemyNextKillCount)
 		{
 			return;
 		}
@@ -155,7 +155,7 @@ public class Scenario188 : Scenario
 			StepFinish(2f);
 			return;
 		}
-		_enemyNextKillCount--;
+		_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 		DuelX.Fighter fighter = _playFighterManager.enemys[0];
 		fighter.SetIntervalPreservation(false);
 		fighter.EnableLauncher(true);

@@ -178,15 +178,15 @@ public class Scenario189 : Scenario {
 			StartCoroutine (_groundEnemy.SkyMineFire (6));
 		}
 
-		// Equality only matches on the exact frame the count reaches the threshold. If two kills
-		// land in the same frame, the count skips past it and no later release fires.
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
+		// Matches once the count reaches or passes the threshold, so two kills landing in the same
+		// frame still release the next enemy.
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
 			if (_playFighterManager.lifeEnemyCount == 0) {
 				_successResult = true;
 				SetResultScenario ();
 				StepFinish (2f);
 			} else {
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				// This assumes the manager removes destroyed enemies from enemys, so index 0 is a
 				// surviving, still-held enemy.
 				Fighter enemy = _playFighterManager.enemys [0];
@@ -221,13 +221,13 @@ public class Scenario189 : Scenario {
 			StartCoroutine (_groundEnemy.SkyMineFire (6));
 		}
 
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
 			if (_playFighterManager.lifeEnemyCount == 0) {
 				_successResult = true;
 				SetResultScenario ();
 				StepFinish (2f);
 			} else {
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				Fighter enemy = _playFighterManager.enemys [0];
 				enemy.SetIntervalPreservation (false, null);
 				enemy.EnableLauncher (true);

@@ -162,7 +162,7 @@ public class Scenario190 : Scenario {
 			return;
 		}
 
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
 			if (_playFighterManager.lifeEnemyCount == 0) {
 				// Cleared so that Update does not run Step1 again while the second wave is built.
 				// Step2 is assigned at the end of this block.
@@ -246,7 +246,7 @@ public class Scenario190 : Scenario {
 
 				_playStepFunction = new EventCall (Step2);
 			} else {
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				Fighter enemy = _playFighterManager.enemys [0];
 				enemy.SetIntervalPreservation (false, null);
 				enemy.EnableLauncher (true);
@@ -262,7 +262,7 @@ public class Scenario190 : Scenario {
 		}
 		PlayGUI.playGUI.SetTimeLabel(_remainTime);
 
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
 			if (_playFighterManager.lifeEnemyCount == 0) {
 				// The first joystick flag is turned off for the boss phase. The same setting is
 				// used in Scenario189.
@@ -287,7 +287,7 @@ public class Scenario190 : Scenario {
 				_remainTime = 60f;
 				_playStepFunction = new EventCall (Step3);
 			} else {
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				Fighter enemy = _playFighterManager.enemys [0];
 				enemy.SetIntervalPreservation (false, null);
 				enemy.EnableLauncher (true);

@@ -89,9 +89,9 @@ public class Scenario191 : Scenario {
 	}
 	
 	void Step1() {
-		// The count is compared for equality, so each kill is handled exactly once before the
-		// target is lowered again.
-		if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
+		// The count is compared against the target, so kills in the same frame are handled once
+		// before the target is set below the live count again.
+		if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
 			if(_playFighterManager.lifeEnemyCount == 0) {
 				// Clearing the step first keeps Update from running Step1 while the second wave is
 				// spawned in this frame.
@@ -136,7 +136,7 @@ public class Scenario191 : Scenario {
 				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				_playStepFunction = Step2;
 			} else {
-				--_enemyNextKillCount;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				// The next attacker is taken from the front of the enemy list, which assumes dead
 				// enemies have left the list.
 				Fighter attackEnemy = _playFighterManager.enemys[0];
@@ -149,13 +149,13 @@ public class Scenario191 : Scenario {
 	}
 	
 	void Step2() {
-		if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
+		if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
 			if(_playFighterManager.lifeEnemyCount == 0) {
 				_successResult = true;
 				SetResultScenario();
 				StepFinish(2f);
 			} else {
-				--_enemyNextKillCount;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				Fighter attackEnemy = _playFighterManager.enemys[0];
 				attackEnemy.SetIntervalPreservation(false, null);
 				attackEnemy.EnableLauncher(true);

@@ -107,11 +107,11 @@ public class Scenario193 : Scenario {
 			StartCoroutine(_groundAttacker.SkyMineFire(3));
 		}
 		
-		if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
+		if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
 			// Killing every enemy does not end the mission; the player must still outlast the
 			// clock.
 			if(_playFighterManager.lifeEnemyCount != 0) {
-				--_enemyNextKillCount;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				Fighter attackEnemy = _playFighterManager.enemys[0];
 				attackEnemy.SetIntervalPreservation(false, null);
 				attackEnemy.EnableLauncher(true);

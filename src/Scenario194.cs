@@ -12,7 +12,7 @@ public class Scenario194 : Scenario
 
     /// <summary>
     /// The live-enemy count that means one more enemy has been destroyed. When lifeEnemyCount falls
-    /// to this value, the next enemy is released and the target drops by one.
+    /// to or below this value, the next enemy is released and the target is set one below it.
     /// </summary>
     private int _enemyNextKillCount;
 
@@ -154,9 +154,8 @@ public class Scenario194 : Scenario
 
     private void Step1()
     {
-        // Checks for exactly one new kill. Two kills between frames would skip the target, and the
-        // check would never match again.
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        // Checks for a new kill. Two kills between frames skip past the target and still match.
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -229,7 +228,7 @@ public class Scenario194 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 // This assumes enemys[0] is the next plane still waiting. Releasing it makes it
                 // attack, which keeps the attacks to one at a time.
                 Fighter enemy = _playFighterManager.enemys[0];
@@ -245,7 +244,7 @@ public class Scenario194 : Scenario
     /// </summary>
     private void Step2()
     {
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -256,7 +255,7 @@ public class Scenario194 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 Fighter enemy = _playFighterManager.enemys[0];
                 enemy.SetIntervalPreservation(false, null);
                 enemy.EnableLauncher(true);

@@ -93,7 +93,7 @@ public class Scenario196 : Scenario
             return;
         }
 
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -102,7 +102,7 @@ public class Scenario196 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 Fighter enemy = _playFighterManager.enemys[0];
                 // The waiting plane was created NonControl, so releasing it also switches it to
                 // Control.

@@ -112,8 +112,8 @@ public class Scenario197 : Scenario
 
     private void Step1()
     {
-        // Triggers only on an exact match with the target, one kill at a time.
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        // Triggers once the count reaches or passes the target.
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -162,7 +162,7 @@ public class Scenario197 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 // The first remaining enemy is assumed to be the next plane waiting, and it is
                 // released to attack.
                 Fighter enemy = _playFighterManager.enemys[0];
@@ -176,7 +176,7 @@ public class Scenario197 : Scenario
     private void Step2()
     {
         // Destroying the last plane of the second wave wins the mission.
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -187,7 +187,7 @@ public class Scenario197 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 Fighter enemy = _playFighterManager.enemys[0];
                 enemy.SetIntervalPreservation(false, null);
                 enemy.EnableLauncher(true);

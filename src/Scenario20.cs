@@ -232,7 +232,7 @@ public class Scenario20 : Scenario {
 		PlayGUI.playGUI.SetTimeLabel(_remainTime);     
 	    
         //	적이 다 죽으면 끝
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -243,7 +243,7 @@ public class Scenario20 : Scenario {
             else
             {     
                 //	다음 공격 지정
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 
                 // The next enemy in the list stops holding its distance and turns on the player.
                 Fighter behaviour = _playFighterManager.enemys[0];

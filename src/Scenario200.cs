@@ -112,7 +112,7 @@ public class Scenario200 : Scenario {
 		}
 
 		//	몹이 1마리 인경우에
-	    if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+	    if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 	    {
 	    	//	다음 단계 몹을 생성한다
 	    	if (_playFighterManager.lifeEnemyCount == 0)
@@ -124,7 +124,7 @@ public class Scenario200 : Scenario {
             else
             {     
                 //	다음 공격 지정
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 
                 // Once the leader dies, enemys[0] is taken to be the remaining wingman, which is
                 // released to attack.

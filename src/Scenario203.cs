@@ -152,9 +152,9 @@ public class Scenario203 : Scenario
 		// The count check stops at 0: clearing every enemy does not end this scenario, and the
 		// countdown keeps running.
 		if (_playFighterManager.lifeEnemyCount > 0 &&
-			_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+			_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
-			--_enemyNextKillCount;
+			_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 			
 			Fighter fighter;
 			fighter = _playFighterManager.enemys [0];

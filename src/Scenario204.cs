@@ -119,8 +119,8 @@ public class Scenario204 : Scenario
 	
 	void Step1 ()
 	{
-		// Equal only right after one kill. At 0 alive, the first wave is cleared.
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		// Passes right after a kill, even two in one frame. At 0 alive, the first wave is cleared.
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			if (_playFighterManager.lifeEnemyCount == 0)
 			{
@@ -180,8 +180,8 @@ public class Scenario204 : Scenario
 			}
 			else
 			{
-				// Lower the threshold so each later kill releases one more enemy.
-				--_enemyNextKillCount;
+				// Set the threshold below the live count so each later kill releases one more.
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				
 				Fighter fighter;
 				// Enemy index 0 is the one released.
@@ -195,7 +195,7 @@ public class Scenario204 : Scenario
 	
 	void Step2 ()
 	{
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			// Clearing the second wave completes the scenario successfully.
 			if (_playFighterManager.lifeEnemyCount == 0)
@@ -206,7 +206,7 @@ public class Scenario204 : Scenario
 			}
 			else
 			{
-				--_enemyNextKillCount;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				
 				Fighter fighter;
 				fighter = _playFighterManager.enemys [0];

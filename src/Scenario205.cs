@@ -142,7 +142,7 @@ public class Scenario205 : Scenario
     {
         // Nothing happens until one more enemy has been destroyed, which keeps each release to one
         // plane per kill.
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if(_playFighterManager.lifeEnemyCount == 0)
             {
@@ -210,8 +210,8 @@ public class Scenario205 : Scenario
             }
             else
             {
-                // Lowering the target first means the next kill is what triggers the next release.
-                _enemyNextKillCount --;
+                // Setting the target below the live count makes the next kill trigger a release.
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 
                 // Assumes the list front is the next enemy still alive; the released plane drops
                 // its hold and starts firing.
@@ -225,7 +225,7 @@ public class Scenario205 : Scenario
     
     void Step2()
     {
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if(_playFighterManager.lifeEnemyCount == 0)
             {
@@ -241,7 +241,7 @@ public class Scenario205 : Scenario
             }
             else
             {
-                _enemyNextKillCount --;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 
                 DuelX.Fighter ai = _playFighterManager.enemys[0];
                 // Unlike Step1, this step also forces the released plane into control before it

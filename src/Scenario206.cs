@@ -176,7 +176,7 @@ public class Scenario206 : Scenario
     
     void Step1()
     {
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if(_playFighterManager.lifeEnemyCount == 0)
             {
@@ -236,7 +236,7 @@ public class Scenario206 : Scenario
             }
             else
             {
-                _enemyNextKillCount --;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 
                 DuelX.Fighter ai = _playFighterManager.enemys[0];
                 ai.SetIntervalPreservation(false, null);
@@ -250,7 +250,7 @@ public class Scenario206 : Scenario
     {
         // Step2 is only reached when no choice popup is pending; the choice branches finish the
         // scenario on their own.
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if(_playFighterManager.lifeEnemyCount == 0)
             {
@@ -264,7 +264,7 @@ public class Scenario206 : Scenario
             }
             else
             {
-                _enemyNextKillCount --;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 
                 DuelX.Fighter ai = _playFighterManager.enemys[0];
                 ai.SetIntervalPreservation(false, null);

@@ -108,8 +108,8 @@ public class Scenario213 : Scenario {
 	
 	void Step1() {
 		
-		// Each kill lowers the count target by one. Reaching 0 here means wave one is over.
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
+		// Each release sets the target below the live count. Reaching 0 means wave one is over.
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
 			if (_playFighterManager.lifeEnemyCount == 0) {
 				// Clearing the step first stops Update from re-entering while the next wave is
 				// built. It only runs again once Step2 is assigned.
@@ -183,7 +183,7 @@ public class Scenario213 : Scenario {
 				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				_playStepFunction = Step2;
 			} else {
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				// Unlike the other missions, state is not set here. Waiting planes were already
 				// created in Control state.
 				DuelX.Fighter waitEnemy = _playFighterManager.enemys[0];
@@ -198,13 +198,13 @@ public class Scenario213 : Scenario {
 	/// Win check for wave two. No difficulty enemies are added for this wave.
 	/// </summary>
 	void Step2() {
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
 			if (_playFighterManager.lifeEnemyCount == 0) {
 				_successResult = true;
 				SetResultScenario();
 				StepFinish(2);
 			} else {
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				DuelX.Fighter waitEnemy = _playFighterManager.enemys[0];
 				waitEnemy.SetIntervalPreservation(false);
 				waitEnemy.EnableLauncher(true);

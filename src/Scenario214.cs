@@ -159,7 +159,7 @@ public class Scenario214 : Scenario
 	private void Step1()
 	{
 		//	敵のlifeEnemyCountを確認して一つ減っていたら、次の敵を生成する
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			if (_playFighterManager.lifeEnemyCount == 0)
 			{
@@ -268,7 +268,7 @@ public class Scenario214 : Scenario
 			{
 				// Keeping the threshold one below the count makes the next single kill the trigger
 				// again; e.g. 3 live, threshold 2, then 2 live, threshold 1.
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
 				// Index 0 is taken as the next enemy to activate: its interval hold is released
 				// and it starts firing.
@@ -282,7 +282,7 @@ public class Scenario214 : Scenario
 
 	private void Step2()
 	{
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			// The success path leaves the step function set, so it is called again each frame
 			// until the mission ends.
@@ -294,7 +294,7 @@ public class Scenario214 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
 				Fighter enemy01 = _playFighterManager.enemys[0];
 				enemy01.SetIntervalPreservation(false, null);

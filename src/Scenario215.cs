@@ -96,7 +96,7 @@ public class Scenario215 : Scenario
 		}
 
 		//	敵のlifeEnemyCountを確認して一つ減っていたら、次の敵を生成する
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			if (_playFighterManager.lifeEnemyCount == 0)
 			{
@@ -106,7 +106,7 @@ public class Scenario215 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
 				Fighter enemy01 = _playFighterManager.enemys[0];
 				// Enemies held in NonControl are switched to Control here when they become the
