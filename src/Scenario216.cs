@@ -11,7 +11,7 @@ public class Scenario216 : Scenario
 	private DuelX.Fighter		_player;
 
 	/// <summary>
-	/// Always one below the live-enemy count, so a drop of one marks a kill and triggers the next
+	/// Set one below the live-enemy count, so any drop marks a kill and triggers the next
 	/// activation.
 	/// </summary>
 	private int					_enemyNextKillCount;
@@ -149,7 +149,7 @@ public class Scenario216 : Scenario
 	private void Step1()
 	{
 		//	敵のlifeEnemyCountを確認して一つ減っていたら、次の敵を生成する
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			if (_playFighterManager.lifeEnemyCount == 0)
 			{
@@ -254,7 +254,7 @@ public class Scenario216 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
 				// Enemy at index 0 is taken as the next to activate: its interval hold is released
 				// and its launcher enabled.
@@ -268,7 +268,7 @@ public class Scenario216 : Scenario
 
 	private void Step2()
 	{
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			// All of wave two destroyed; the step function stays set, so this repeats each frame
 			// until the finish takes effect.
@@ -280,7 +280,7 @@ public class Scenario216 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
 				Fighter enemy01 = _playFighterManager.enemys[0];
 				enemy01.SetIntervalPreservation(false, null);

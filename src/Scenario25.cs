@@ -131,15 +131,13 @@ public class Scenario25 : Scenario
 
     void Step1()
     {
-        // Equality, not less-than, so two kills in one frame would skip the target and the step
-        // would never end.
-        if (_playFighterManager.lifeEnemyCount == _nextAIKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _nextAIKillCount)
         {
-            if (_nextAIKillCount == 0)
+            if (_playFighterManager.lifeEnemyCount == 0)
                 StepFinish(1);
             else
             {
-                _nextAIKillCount -= 1;
+                _nextAIKillCount = _playFighterManager.lifeEnemyCount - 1;
                 // Assumes the killed plane has already been removed from enemys, so index 0 is a
                 // remaining enemy.
                 Fighter enemy = _playFighterManager.enemys[0];

@@ -115,11 +115,9 @@ public class Scenario26 : Scenario
 
     void Step1()
     {
-        // Exact equality: two kills in the same frame would skip the target and leave the mission
-        // stuck.
-        if (_playFighterManager.lifeEnemyCount == _nextAiKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _nextAiKillCount)
         {
-            if (_nextAiKillCount == 0)
+            if (_playFighterManager.lifeEnemyCount == 0)
             {
                 _successResult = true;
                 SetResultScenario();
@@ -128,7 +126,7 @@ public class Scenario26 : Scenario
             }
             else
             {
-                _nextAiKillCount -= 1;
+                _nextAiKillCount = _playFighterManager.lifeEnemyCount - 1;
                 // Releases whichever enemy now sits at index 0, which relies on the killed plane
                 // having already been removed from enemys.
                 Fighter ai = PlayFighterManager.instance.enemys[0];

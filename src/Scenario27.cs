@@ -142,13 +142,13 @@ public class Scenario27 : Scenario
 
     void Step1()
     {
-        if (_playFighterManager.lifeEnemyCount == _nextAiKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _nextAiKillCount)
         {
-            if (_nextAiKillCount == 0)
+            if (_playFighterManager.lifeEnemyCount == 0)
                 StepFinish(1);
             else
             {
-                _nextAiKillCount -= 1;
+                _nextAiKillCount = _playFighterManager.lifeEnemyCount - 1;
                 Fighter ai = _playFighterManager.enemys[0];
                 ai.SetIntervalPreservation(false);
                 ai.EnableLauncher(true);

@@ -112,25 +112,25 @@ public class Scenario29 : Scenario
 	}
 
 	/// <summary>
-	/// Each kill that reaches the target frees the next enemies[0]. When the target hits 0, the
+	/// Each kill that reaches the target frees the next enemies[0]. When no enemy is left, the
 	/// mission succeeds.
 	/// </summary>
 	private void Step1()
 	{
-		if (_playFighterManager.lifeEnemyCount != _nextAiKillCount)
+		if (_playFighterManager.lifeEnemyCount > _nextAiKillCount)
 		{
 			return;
 		}
 		// _playStepFunction is left set after success, so Update keeps calling this until
 		// StepFinish completes.
-		if (_nextAiKillCount == 0)
+		if (_playFighterManager.lifeEnemyCount == 0)
 		{
 			_successResult = true;
 			SetResultScenario();
 			StepFinish(2f);
 			return;
 		}
-		_nextAiKillCount--;
+		_nextAiKillCount = _playFighterManager.lifeEnemyCount - 1;
 		DuelX.Fighter fighter = _playFighterManager.enemys[0];
 		fighter.SetIntervalPreservation(false, null);
 		fighter.EnableLauncher(true);

@@ -109,18 +109,18 @@ public class Scenario30 : Scenario
 
 	private void Step1()
 	{
-		if (_playFighterManager.lifeEnemyCount != _nextAiKillCount)
+		if (_playFighterManager.lifeEnemyCount > _nextAiKillCount)
 		{
 			return;
 		}
-		if (_nextAiKillCount == 0)
+		if (_playFighterManager.lifeEnemyCount == 0)
 		{
 			// Ends the step without setting a result. The next dialogue step brings in the actor
 			// plane.
 			StepFinish(1f);
 			return;
 		}
-		_nextAiKillCount--;
+		_nextAiKillCount = _playFighterManager.lifeEnemyCount - 1;
 		DuelX.Fighter fighter = _playFighterManager.enemys[0];
 		fighter.SetIntervalPreservation(false, null);
 		fighter.EnableLauncher(true);

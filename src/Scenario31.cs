@@ -90,20 +90,20 @@ public class Scenario31 : Scenario
 
 	private void Step1()
 	{
-		if (_playFighterManager.lifeEnemyCount != _nextAiKillCount)
+		if (_playFighterManager.lifeEnemyCount > _nextAiKillCount)
 		{
 			return;
 		}
 		// _playStepFunction stays set after success, so Update keeps calling this until StepFinish
 		// completes.
-		if (_nextAiKillCount == 0)
+		if (_playFighterManager.lifeEnemyCount == 0)
 		{
 			_successResult = true;
 			SetResultScenario();
 			StepFinish(2f);
 			return;
 		}
-		_nextAiKillCount--;
+		_nextAiKillCount = _playFighterManager.lifeEnemyCount - 1;
 		DuelX.Fighter fighter = _playFighterManager.enemys[0];
 		fighter.SetIntervalPreservation(false, null);
 		fighter.EnableLauncher(true);

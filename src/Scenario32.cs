@@ -129,18 +129,18 @@ public class Scenario32 : Scenario
 
 	private void Step1()
 	{
-		// Step1 only acts on the exact count, so two kills in one frame skip a level and leave the
-		// next waiting fighter held back.
-		if (_playFighterManager.lifeEnemyCount == _nextAiKillCount)
+		// Step1 acts once the count is at or below the threshold, so two kills in one frame still
+		// release the next waiting fighter.
+		if (_playFighterManager.lifeEnemyCount <= _nextAiKillCount)
 		{
 			// Last enemy of the wave is down; finishing the step advances the dialogue to the next
 			// wave.
-			if (_nextAiKillCount == 0)
+			if (_playFighterManager.lifeEnemyCount == 0)
 			{
 				StepFinish(1f);
 				return;
 			}
-			_nextAiKillCount--;
+			_nextAiKillCount = _playFighterManager.lifeEnemyCount - 1;
 			// Survivors are assumed to shift to the front of enemys, so index 0 is the next held
 			// fighter to release.
 			DuelX.Fighter fighter = _playFighterManager.enemys[0];

@@ -81,16 +81,16 @@ public class Scenario33 : Scenario
 			SetResultScenario();
 			StepFinish(2f);
 		}
-		else if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		else if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			// Wave cleared: a fresh wave is spawned, and CreateEnemy recomputes the kill
 			// threshold.
-			if (_enemyNextKillCount == 0)
+			if (_playFighterManager.lifeEnemyCount == 0)
 			{
 				CreateEnemy();
 				return;
 			}
-			_enemyNextKillCount--;
+			_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 			// Index 0 is taken as the next held fighter once the front one has died.
 			DuelX.Fighter fighter = _playFighterManager.enemys[0];
 			fighter.SetIntervalPreservation(false);

@@ -150,9 +150,9 @@ public class Scenario34 : Scenario
 			return;
 		}
 		DuelX.PlayGUI.playGUI.SetTimeLabel(_remainTime);
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
-			if (_enemyNextKillCount == 0)
+			if (_playFighterManager.lifeEnemyCount == 0)
 			{
 				// DirectionSuccess clears _playStepFunction at once, so this branch cannot start a
 				// second coroutine.
@@ -160,7 +160,7 @@ public class Scenario34 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				DuelX.Fighter fighter = _playFighterManager.enemys[0];
 				fighter.SetIntervalPreservation(false);
 				fighter.EnableLauncher(true);

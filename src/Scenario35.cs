@@ -177,20 +177,19 @@ public class Scenario35 : Scenario
         {
             PlayGUI.playGUI.SetTimeLabel(_remainTime);
         }
-        // Nothing happens until the live count drops to the threshold. Then the threshold steps
-        // down one and the next enemy at index 0 is released, which assumes the list has already
-        // lost the dead fighter.
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        // Nothing happens until the live count drops to or below the threshold. Then the
+        // threshold is set one below the live count and the next enemy at index 0 is released,
+        // which assumes the list has already lost the dead fighter.
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
-            // When the threshold reaches 0 it stays there, and the success cinematic starts once
-            // the last enemy dies.
-            if (_enemyNextKillCount == 0)
+            // The success cinematic starts once the last enemy dies.
+            if (_playFighterManager.lifeEnemyCount == 0)
             {
                 StartCoroutine(DirectionSuccess());
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 Fighter ai = _playFighterManager.enemys[0];
                 ai.SetIntervalPreservation(false, null);
                 ai.EnableLauncher(true);

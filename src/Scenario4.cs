@@ -117,16 +117,14 @@ public class Scenario4 : global::Scenario
     private int _enemyNextKillCount;
 	private void Step1 ()
     {
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
-            // Success tests the live count itself, which equals the threshold here, so it matches
-            // a check on the threshold.
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
             if (_playFighterManager.lifeEnemyCount == 0) {
                 _successResult = true;
                 SetResultScenario();
                 StepFinish(2);
             }
             else {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 var enemy = _playFighterManager.enemys[0];
                 // State is refreshed from the mission level before releasing the survivor.
                 enemy.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.HitToMove, FighterState.NoControlAttack, FighterState.Control);

@@ -84,7 +84,7 @@ public class Scenario43 : Scenario {
 				// The player cannot fire during the intro; Direction turns the launcher back on.
 				_player.EnableLauncher(false);
 				// _playStepFunction still points to Step1 while the intro runs; with only the ace
-				// alive, lifeEnemyCount is 1 and so never equals the threshold of -1 left by the
+				// alive, lifeEnemyCount is 1 and so stays above the threshold of 0 left by the
 				// earlier steps.
 				StartCoroutine(Direction());
 			}
@@ -107,13 +107,13 @@ public class Scenario43 : Scenario {
 	}
 	//-------------------------------
 	void Step1(){
-		if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount){
+		if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount){
 			if(_playFighterManager.lifeEnemyCount == 0){
 				// No result is set here; clearing the wave only moves the scenario to Step2 and
 				// the ace.
 				StepFinish(1f);
 			}else{
-				--_enemyNextKillCount;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				DuelX.Fighter enemy = _playFighterManager.enemys[0];
 				enemy.SetIntervalPreservation(false,null);
 				enemy.EnableLauncher(true);

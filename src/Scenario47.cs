@@ -117,11 +117,12 @@ public class Scenario47 : Scenario
 	}
     /// <summary>
     /// Each time the live count reaches the target, the next surviving enemy is freed to attack and
-    /// the target drops by one; at zero the wave ends with StepFinish(1) and no result.
+    /// the target is set one below the live count; at zero the wave ends with StepFinish(1) and no
+    /// result.
     /// </summary>
     void Step1()
     {
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -129,7 +130,7 @@ public class Scenario47 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 // Relies on the remaining live enemy sitting at index 0.
                 Fighter enemy = _playFighterManager.enemys[0];
                 enemy.SetIntervalPreservation(false, null);

@@ -156,10 +156,9 @@ public class Scenario48 : Scenario
     /// </summary>
     void Step1()
     {
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
-            // This checks the target, not the live count; the two are equal inside this branch.
-            if (_enemyNextKillCount == 0)
+            if (_playFighterManager.lifeEnemyCount == 0)
             {
                 _successResult = true;
                 SetResultScenario();
@@ -167,7 +166,7 @@ public class Scenario48 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 Fighter enemy = _playFighterManager.enemys[0];
                 enemy.SetIntervalPreservation(false, null);
                 if (_enemyNextKillCount > 0)

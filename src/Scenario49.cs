@@ -110,12 +110,12 @@ public class Scenario49 : Scenario
         _playStepFunction();
 	}
     /// <summary>
-    /// Every kill lowers the target by one and frees enemys[0], which relies on freed or dead
-    /// escorts leaving index 0.
+    /// Every kill sets the target one below the live count and frees enemys[0], which relies on
+    /// freed or dead escorts leaving index 0.
     /// </summary>
     void Step1()
     {
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -125,7 +125,7 @@ public class Scenario49 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 Fighter enemy = _playFighterManager.enemys[0];
                 enemy.SetIntervalPreservation(false, null);
                 enemy.EnableLauncher(true);

@@ -95,8 +95,8 @@ public class Scenario56 : Scenario
 
                 SetLevelOfDifficultyEnemys(_playFighterManager, false,FighterState.Control);
 
-                // Four bombers give 3. Each time the live count matches this value, the next held
-                // bomber is released.
+                // Four bombers give 3. Each time the live count drops to or below this value, the
+                // next held bomber is released.
                 _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;   // 현재 살아 있는 적개수에서 1을 뺀 값이 desireKillCount 이다.
                 _player.EnableLauncher(true);                    // 발사체계 발동시키기(?)
                 _playStepFunction = Step1;
@@ -132,7 +132,7 @@ public class Scenario56 : Scenario
             SetResultScenario();
             StepFinish(2f);
         }
-        else if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        else if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -142,7 +142,7 @@ public class Scenario56 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 // enemys[0] is taken as the next living held bomber once the dead one has left the
                 // list.
                 var ai = _playFighterManager.enemys[0];

@@ -123,7 +123,7 @@ public class Scenario57 : Scenario
     // Step1 기본 전투기 4대 파괴
     private void Step1()
     {
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             // Clearing the wave does not set a result. It only finishes the step, so the scenario
             // moves on to the "Step2" dialogue.
@@ -133,7 +133,7 @@ public class Scenario57 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 var ai = _playFighterManager.enemys[0];
                 ai.SetIntervalPreservation(false, null);
                 ai.EnableLauncher(true);

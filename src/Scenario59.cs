@@ -99,7 +99,7 @@ public class Scenario59 : Scenario
     // Step1 기본유닛 3대 파괴!
     private void Step1()
     {        
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -109,7 +109,7 @@ public class Scenario59 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 // The next held plane is assumed to be at index 0 once the dead plane has been
                 // removed from enemys.
                 var ai = _playFighterManager.enemys[0];

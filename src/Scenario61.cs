@@ -159,11 +159,11 @@ public class Scenario61 : Scenario
         StartCoroutine(_groundEnemy.SkyMineFire(3));
       }
 
-      // The threshold is lowered even after the last kill. Once it passes below zero the count can
-      // no longer match it, so nothing more is released.
-      if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+      // The threshold is reset even after the last kill. Once it is below zero the count can no
+      // longer reach it, so nothing more is released.
+      if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
       {
-        _enemyNextKillCount--;
+        _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
         // Guards the index-0 read against an empty enemy list when the last plane has just died.
         if(_playFighterManager.lifeEnemyCount > 0)
         {

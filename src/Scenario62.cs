@@ -147,7 +147,7 @@ public class Scenario62 : Scenario
   {
     // The threshold moves only after a kill has been handled, so one kill never releases two
     // enemies.
-    if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+    if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
     {
       if (_playFighterManager.lifeEnemyCount == 0)
       {
@@ -158,7 +158,7 @@ public class Scenario62 : Scenario
       }
       else
       {
-        _enemyNextKillCount--;
+        _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
         // The enemy released next is whichever one sits first in the list after the destroyed
         // plane has been removed.
         Fighter enemy = _playFighterManager.enemys[0];

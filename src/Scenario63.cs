@@ -136,7 +136,7 @@ public class Scenario63 : Scenario
   void Step1()
   {
     // Each kill is handled on the frame the living count reaches the threshold.
-    if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+    if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
     {
       if (_playFighterManager.lifeEnemyCount == 0)
       {
@@ -147,7 +147,7 @@ public class Scenario63 : Scenario
       }
       else
       {
-        _enemyNextKillCount--;
+        _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
         // The enemy at index 0 must be the next surviving one, which holds once destroyed enemies
         // are removed from the list.
         Fighter enemy = _playFighterManager.enemys[0];

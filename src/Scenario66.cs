@@ -127,7 +127,7 @@ public class Scenario66 : Scenario
     private void Step1()
     {
         // The stronger enemy takes its turn whenever its position in enemys comes first.
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if(_playFighterManager.lifeEnemyCount == 0)
             {
@@ -137,7 +137,7 @@ public class Scenario66 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 DuelX.Fighter enemy1 = _playFighterManager.enemys[0];    // 自機に引き寄せる
                 enemy1.SetIntervalPreservation(false, null);
                 enemy1.EnableLauncher(true);

@@ -139,7 +139,7 @@ public class Scenario70 : Scenario
 	private void Step2()
 	{
 		// Fires once per threshold value, because the threshold drops right after.
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			// All enemies destroyed means success.
 			if (_playFighterManager.lifeEnemyCount == 0)
@@ -150,7 +150,7 @@ public class Scenario70 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				DuelX.Fighter fighter = _playFighterManager.enemys[0];
 				fighter.SetIntervalPreservation(false, null);
 				fighter.EnableLauncher(true);

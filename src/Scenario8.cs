@@ -110,9 +110,9 @@ public class Scenario8 : Scenario
 
     void Step1()
     {
-        // A kill lowers the living count to the threshold; the threshold then drops by one, so
-        // each kill is handled once.
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        // A kill lowers the living count to or below the threshold; the threshold is then set one
+        // below the living count, so each kill is handled once.
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if(_playFighterManager.lifeEnemyCount == 0)//클리어시 0
             {
@@ -122,7 +122,7 @@ public class Scenario8 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 // Index 0 is the enemy now at the front of the list; it leaves formation and gets
                 // its launcher.
                 DuelX.Fighter target = _playFighterManager.enemys[0];

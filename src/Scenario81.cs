@@ -182,8 +182,9 @@ public class Scenario81 : Scenario
 
     void Step1()
     {
-        // Matches only once per kill, because the threshold is lowered right after a match.
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        // Matches only once per kill, because the threshold is set below the live count right
+        // after a match.
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             // With zero left the mission succeeds, and there is no head enemy to release.
             if (_playFighterManager.lifeEnemyCount == 0)
@@ -196,7 +197,7 @@ public class Scenario81 : Scenario
            
             // With the count at 3 the threshold goes to 2, so the next release waits for one more
             // kill.
-            --_enemyNextKillCount;
+            _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
             // Assumes the manager removes destroyed enemies, so index 0 is a surviving plane.
             DuelX.Fighter fighter = _playFighterManager.enemys[0];
             // Releasing the distance hold lets this enemy close in and attack as well as fire.

@@ -86,8 +86,8 @@ public class Scenario86 : Scenario
                     // Applied only to the Step1 wave. The Step2 ships are created later and are
                     // not passed through it.
                     SetLevelOfDifficultyEnemys(_playFighterManager, false, FighterState.Control);
-                    // Kill threshold. With 4 enemies it starts at 3 and drops by one after each
-                    // kill.
+                    // Kill threshold. With 4 enemies it starts at 3 and is set one below the live
+                    // count after each kill.
                     _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                     // The player cannot fire until the intro in Direction re-enables the launcher.
                     _player.EnableLauncher(false);
@@ -172,7 +172,7 @@ public class Scenario86 : Scenario
 
     private void Step1()
     {
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             // When the last Step1 enemy falls, this only schedules the step finish. The result is
             // set in Step2.
@@ -182,7 +182,7 @@ public class Scenario86 : Scenario
             }
             else
             {
-                _enemyNextKillCount -= 1;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 // Relies on destroyed enemies being removed, so that index 0 is the next living
                 // enemy.
                 Fighter nextKillEnemy = _playFighterManager.enemys[0];

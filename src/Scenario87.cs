@@ -184,7 +184,7 @@ public class Scenario87 : Scenario
 
     private void Step1()
     {
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -194,7 +194,7 @@ public class Scenario87 : Scenario
             }
             else
             {
-                _enemyNextKillCount -= 1;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 Fighter nextKillEnemy = _playFighterManager.enemys[0];
                 nextKillEnemy.SetIntervalPreservation(false, null);
                 nextKillEnemy.EnableLauncher(true);

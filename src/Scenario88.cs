@@ -136,7 +136,7 @@ public class Scenario88 : Scenario
     {
         // Triggers once per kill. When the live count reaches 0 the mission succeeds, and
         // otherwise the next enemy at index 0 is released.
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -146,7 +146,7 @@ public class Scenario88 : Scenario
             }
             else
             {
-                _enemyNextKillCount -= 1;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 Fighter nextKillEnemy = _playFighterManager.enemys[0];
                 nextKillEnemy.SetIntervalPreservation(false, null);
                 nextKillEnemy.EnableLauncher(true);

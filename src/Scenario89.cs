@@ -240,9 +240,9 @@ public class Scenario89 : Scenario
 			return;
 		}
 		
-		// Each kill lowers the live count to the stored target. For example, four enemies give
-		// targets 3, 2, 1 and 0.
-		if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		// Each kill lowers the live count to or below the stored target. For example, four enemies
+		// give targets 3, 2, 1 and 0.
+		if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			if(_playFighterManager.lifeEnemyCount == 0)
 			{
@@ -252,7 +252,7 @@ public class Scenario89 : Scenario
 			}
 				else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				// The next enemy is taken from index 0, released from interval keeping and armed,
 				// so only one new attacker joins per kill.
 				Fighter enemyFighter = _playFighterManager.enemys[0];

@@ -143,7 +143,7 @@ public class Scenario91 : Scenario
 	{
 		// There is no timer in this mission, so only the kill count and the player's survival
 		// decide it.
-		if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			if(_playFighterManager.lifeEnemyCount == 0)
 			{
@@ -153,7 +153,7 @@ public class Scenario91 : Scenario
 			}
 				else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				Fighter enemyFighter = _playFighterManager.enemys[0];
 				enemyFighter.SetIntervalPreservation(false, null);
 				enemyFighter.EnableLauncher(true);

@@ -206,7 +206,7 @@ public class Scenario92 : Scenario
 
     private void Step1()
     {
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             //奇数ならば危険を知らせる
             if (_playFighterManager.lifeEnemyCount % 2 == 1)
@@ -223,7 +223,7 @@ public class Scenario92 : Scenario
             }
             else
             {
-                _enemyNextKillCount -= 1;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
                 Fighter enemy = _playFighterManager.enemys[0];
 

@@ -215,7 +215,7 @@ public class Scenario94 : Scenario
     {
         // Unlike Scenario93, the last enemy is not switched to Control; it only loses formation
         // and gains its launcher.
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             //敵の総数が0かどうか
             if (_playFighterManager.lifeEnemyCount == 0)
@@ -226,7 +226,7 @@ public class Scenario94 : Scenario
             }
             else
             {
-                _enemyNextKillCount -= 1;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
                 Fighter enemy = _playFighterManager.enemys[0];
 
