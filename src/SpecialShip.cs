@@ -243,9 +243,8 @@ public class SpecialShip : DuelX.AIFighter
 				playInfo.AddHitCount();
 			}
 
-			// The kill counts only at exactly 0 HP; damage that drops HP below 0 skips the kill
-			// and the explosion.
-			if(_hp == 0)
+			// The kill and the explosion come once HP reaches 0 or below.
+			if(_hp <= 0)
 			{
 				if(playInfo != null)
 				{
@@ -259,7 +258,7 @@ public class SpecialShip : DuelX.AIFighter
 				OnExploder();
 			}
 		}
-		else if(_hp == 0)
+		else if(_hp <= 0)
 		{
 			PoolingSystem.Instance.InstantiateAPS("SpecialShipExplosion", thisTrans.position + Vector3.forward * _currentSpeed * Time.deltaTime, Quaternion.identity);
 			PoolingSystem.Instance.InstantiateAPS("SpecialShipExplosion", thisTrans.position + Random.insideUnitSphere * 10 + Vector3.forward * _currentSpeed * Time.deltaTime, Quaternion.identity);

@@ -162,7 +162,7 @@ namespace DuelX
             else if (fighter == player.target)
             {
                 // A dead target gets no pop-up, and its name is cleared at once.
-                if (fighter.hp == 0)
+                if (fighter.hp <= 0)
                     _enemyID.text = string.Empty;
                 else
                     StartCoroutine("StartEnemyHpEffect", fighter.hp);
