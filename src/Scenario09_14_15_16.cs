@@ -75,13 +75,13 @@ public class Scenario165 : Scenario {
         }
 
         //적기 리젠 체크
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
             // With nobody left the wave is refilled; _enemyNextKillCount is left as is, so the
             // check keeps firing each frame until CreateEnemy resets it after its delay.
             if (_playFighterManager.lifeEnemyCount == 0) {
                 StartCoroutine(CreateEnemy());
             } else {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
                 //마지막 1기 남았을 때. 즉시 조종가능하게 바꿔주는 작업
                 Fighter fighter = _playFighterManager.enemys[0];
@@ -173,7 +173,7 @@ public class Scenario166 : Scenario {
 
     void Step1() {
          //적기 리젠 체크
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
             // When every spawn has been used up, the difficulty pass runs on whatever is left and
             // control moves to Step1_1, which ends the mission once the count reaches zero.
             if (_killCount == 0) {
@@ -196,7 +196,7 @@ public class Scenario166 : Scenario {
 
     void Step1_1() {
         //적기 리젠 체크
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
             // Winning here calls StepFinish(2), the same code the defeat path uses, while the
             // timed missions win with 1.
             if (_playFighterManager.lifeEnemyCount == 0) {
@@ -206,7 +206,7 @@ public class Scenario166 : Scenario {
                 //시나리오 종료.
                 StepFinish(2);
             } else {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 //마지막 1기 남았을 때. 즉시 조종가능하게 바꿔주는 작업
                 Fighter fighter = _playFighterManager.enemys[0];
                 fighter.SetIntervalPreservation(false);
@@ -347,15 +347,15 @@ public class Scenario167 : Scenario {
         }
 
         //적기 리젠 체크
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
             //마지막 적기 처리까지 끝나서 진짜 다 사냥한 경우
-            if (_enemyNextKillCount == 0) {
+            if (_playFighterManager.lifeEnemyCount == 0) {
                 _successResult = true;
                 SetResultScenario();
                 StepFinish(1);
             } else {
                 //마지막 1기 남았을 때. 즉시 조종가능하게 바꿔주는 작업
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 Fighter fighter = _playFighterManager.enemys[0];
                 fighter.SetIntervalPreservation(false);
                 fighter.EnableLauncher(true); //25.10.3
@@ -463,12 +463,12 @@ public class Scenario168 : Scenario {
         }
 
         //적기 리젠 체크
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
             // Each refill calls CreateEnemy, which brings one active and one waiting enemy.
             if (_playFighterManager.lifeEnemyCount == 0) {
                 CreateEnemy();
             } else {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
                 //마지막 1기 남았을 때. 즉시 조종가능하게 바꿔주는 작업
                 Fighter fighter = _playFighterManager.enemys[0];

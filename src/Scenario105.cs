@@ -266,7 +266,7 @@ public class Scenario105 : Scenario
 	void Step1()
 	{
 		//敵の撃墜数が違っていたら処理の必要ないので即抜ける.
-		if (_playFighterManager.lifeEnemyCount != _enemyNextKillCount) return;
+		if (_playFighterManager.lifeEnemyCount > _enemyNextKillCount) return;
 		
 		//プレイヤー以外敵がいないので勝ちとして処理終了.
 		if (_playFighterManager.lifeEnemyCount == 0)
@@ -279,7 +279,7 @@ public class Scenario105 : Scenario
 			return;
 		}
 		
-		_enemyNextKillCount--;
+		_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 		
 		// Assumes dead enemies drop out of the list, so index 0 is the next survivor.
 		Fighter enemy = _playFighterManager.enemys[0];

@@ -109,7 +109,7 @@ public class Scenario12 : Scenario
     {
         // Each kill releases the next enemy, enemys[0], which is assumed to be one that is still
         // held back.
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -119,7 +119,7 @@ public class Scenario12 : Scenario
             }
             else
             {
-                _enemyNextKillCount -= 1;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 var fighter = _playFighterManager.enemys[0];
                 fighter.SetIntervalPreservation(false, null);
                 fighter.EnableLauncher(true);

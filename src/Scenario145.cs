@@ -126,9 +126,9 @@ public class Scenario145 : Scenario
 
     private void Step1()
     {
-        // When the alive count falls to the target, either finish on zero or wake the next holder
-        // and lower the target by one.
-        if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        // When the alive count falls to or below the target, either finish on zero or wake the next
+        // holder and set the target one below the alive count.
+        if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -138,7 +138,7 @@ public class Scenario145 : Scenario
             }
             else
             {
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 // Woken in list order from the front, unlike the missions that take the newest
                 // entry.
                 Fighter enemy = _playFighterManager.enemys[0];

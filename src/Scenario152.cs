@@ -92,20 +92,20 @@ public class Scenario152 :Scenario
         }
 
         //적을 다 터치했을때
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
         {
-            // The target reached 0, so the whole wave is dead. CreateEnemys spawns a new wave and
+            // No enemy is left, so the whole wave is dead. CreateEnemys spawns a new wave and
             // resets the target itself.
-            if(_enemyNextKillCount == 0)
+            if(_playFighterManager.lifeEnemyCount == 0)
             {
                 //적들을 다시 소환한다.
                 CreateEnemys();
             }
             else
             {
-                // Lower the target first, so the next kill releases the following escort. With 3
-                // spawned, the targets go 2, 1, then 0 for the respawn.
-                _enemyNextKillCount--;
+                // Set the target one below the live count first, so the next kill releases the
+                // following escort. With 3 spawned, the targets go 2, 1, then 0 for the respawn.
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
                 // The escort released is whichever fighter is first in the manager's list at this
                 // moment.

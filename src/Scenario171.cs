@@ -180,7 +180,7 @@ public class Scenario171 : Scenario
 			_attackTime = 3f;
 		}
 
-		if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount)
+		if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount)
 		{
 			if (_playFighterManager.lifeEnemyCount == 0)
 			{
@@ -190,7 +190,7 @@ public class Scenario171 : Scenario
 			}
 			else
 			{
-				_enemyNextKillCount--;
+				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				// Releases the last enemy in the list, unlike the first-in-list choice in the
 				// other scenarios.
 				DuelX.Fighter normalEnemy = _playFighterManager.enemys[_playFighterManager.enemys.Count - 1];

@@ -118,10 +118,9 @@ public class Scenario179 : Scenario {
     }
 
     void Step1(){
-        // This compares for equality, so each kill is handled once. It relies on no more than one
-        // enemy dying between frames; if the count skips past the target, the check never matches
-        // again.
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount){
+        // This fires once the count is at or below the target, so it still matches when more than
+        // one enemy dies between frames.
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount){
             if(_playFighterManager.lifeEnemyCount == 0){
                 // The step is cleared before spawning the second wave, so nothing runs in between;
                 // Step2 is set only once the new wave and its target are ready.
@@ -172,9 +171,9 @@ public class Scenario179 : Scenario {
 
                 _playStepFunction = new EventCall(Step2);
             }else{
-                // The target moves one lower, so the next kill releases the next held plane in
-                // turn.
-                _enemyNextKillCount--;
+                // The target is set one below the living count, so the next kill releases the next
+                // held plane in turn.
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
                 // This takes enemys[0] as the next plane to release, which assumes killed planes
                 // are dropped from the list and the living ones keep their spawn order.
@@ -189,14 +188,14 @@ public class Scenario179 : Scenario {
 
 
     void Step2(){
-        if(_playFighterManager.lifeEnemyCount == _enemyNextKillCount){
+        if(_playFighterManager.lifeEnemyCount <= _enemyNextKillCount){
             if(_playFighterManager.lifeEnemyCount == 0){
                 // Success is reported only when the second wave is fully gone.
                 _successResult = true;
                 SetResultScenario();
                 StepFinish(2f);
             }else{
-                _enemyNextKillCount--;
+                _enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 
                 DuelX.Fighter plane = _playFighterManager.enemys[0];
                 plane.SetIntervalPreservation(false, null);

@@ -128,8 +128,7 @@ public class Scenario28 : Scenario
 		{
 			_successResult = false;
 			SetResultScenario();
-			// _playStepFunction is not cleared on this path, so this branch keeps firing every
-			// frame until StepFinish takes effect.
+			// StepFinish clears _playStepFunction (keeping it for a continue), so this runs once.
 			StepFinish(2f);
 		}
 		else
@@ -169,17 +168,18 @@ public class Scenario28 : Scenario
 	/// </summary>
 	private void Step1()
 	{
-		if (_playFighterManager.lifeEnemyCount != _nextAiKillCount)
+		if (_playFighterManager.lifeEnemyCount > _nextAiKillCount)
 		{
 			return;
 		}
-		if (_nextAiKillCount == 1)
+		if (_playFighterManager.lifeEnemyCount <= 1)
 		{
 			StepFinish(2f);
 			return;
 		}
-		// Lowers the target before releasing the next escort, so this branch runs once per kill.
-		_nextAiKillCount--;
+		// Sets the target one below the live count before releasing the next escort, so this
+		// branch runs again only after the next kill.
+		_nextAiKillCount = _playFighterManager.lifeEnemyCount - 1;
 		DuelX.Fighter fighter = _playFighterManager.enemys[0];
 		fighter.SetIntervalPreservation(false, null);
 		fighter.EnableLauncher(true);

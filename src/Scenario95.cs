@@ -13,7 +13,7 @@ public class Scenario95 : Scenario
 		Fighter _player;
 		/// <summary>
 		/// Live-enemy count that means one more enemy has gone down; the step functions compare
-		/// against it every frame and lower it after each kill.
+		/// against it every frame and set it one below the live count after each kill.
 		/// </summary>
 		int _enemyNextKillCount;
 	
@@ -187,16 +187,16 @@ public class Scenario95 : Scenario
 		}
     
 		/// <summary>
-		/// Fires at most once per kill: the equality only holds on the frame the count reaches the
-		/// target, and the target is lowered at once.
+		/// Fires once the count reaches or passes the target, and the target is then set one below
+		/// the live count, so several kills in one frame release one enemy.
 		/// </summary>
 		void Step1 ()
 		{
-				if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
+				if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
 						if (_playFighterManager.lifeEnemyCount == 0) {
 								StepFinish (2);                
 						} else {
-								_enemyNextKillCount--;
+								_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 
 								// Releases whichever enemy is first in the list, assuming list
 								// order follows spawn order after removals.
@@ -240,13 +240,13 @@ public class Scenario95 : Scenario
     
 		void Step2 ()
 		{
-				if (_playFighterManager.lifeEnemyCount == _enemyNextKillCount) {
+				if (_playFighterManager.lifeEnemyCount <= _enemyNextKillCount) {
 						if (_playFighterManager.lifeEnemyCount == 0) {
 								_successResult = true;
 								SetResultScenario ();
 								StepFinish (2);                
 						} else {
-								_enemyNextKillCount--;
+								_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
                 
 								Fighter enemyFighter = _playFighterManager.enemys [0];
                 
