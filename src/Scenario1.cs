@@ -64,7 +64,7 @@ public class Scenario1 : Scenario {
 	void Step1()
 	{
 		// Each kill releases the next enemy in the list. When none are left alive, the step ends.
-		if(_playFighterManager.lifeEnemyCount == _nextEnemyCount)
+		if(_playFighterManager.lifeEnemyCount <= _nextEnemyCount)
 		{
 			if(_playFighterManager.lifeEnemyCount == 0)
 			{
@@ -72,7 +72,7 @@ public class Scenario1 : Scenario {
 			}
 			else
 			{
-				_nextEnemyCount -= 1;
+				_nextEnemyCount = _playFighterManager.lifeEnemyCount - 1;
 				Fighter fighter = _playFighterManager.enemys[0];
 				fighter.SetIntervalPreservation(false, null);
 				fighter.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.Continue, FighterState.HitToMove, FighterState.Control);

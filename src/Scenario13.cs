@@ -64,7 +64,7 @@ public class Scenario13 : Scenario
                     this.SetLevelOfDifficultyEnemys(_playFighterManager, false, FighterState.Control);
                     
                     // Kill threshold: with 2 enemies alive this is 1, so Step1 reacts after the
-                    // first kill. Each reaction lowers it by one.
+                    // first kill. Each reaction sets it one below the live count.
                     this._enemyNextKillCount = this._playFighterManager.lifeEnemyCount - 1;
                     this._player.EnableLauncher(true);
                     // Update only drives Step1 from here on, so all spawning above must be done
@@ -141,7 +141,7 @@ public class Scenario13 : Scenario
     /// </summary>
     private void Step1()
     {
-        if (this._playFighterManager.lifeEnemyCount == this._enemyNextKillCount)
+        if (this._playFighterManager.lifeEnemyCount <= this._enemyNextKillCount)
         {
             if (this._playFighterManager.lifeEnemyCount == 0)
             {
@@ -149,7 +149,7 @@ public class Scenario13 : Scenario
             }
             else
             {
-                this._enemyNextKillCount--;
+                this._enemyNextKillCount = this._playFighterManager.lifeEnemyCount - 1;
                 // Index 0 is taken as the next plane to release, which relies on the manager
                 // keeping living enemies first.
                 DuelX.Fighter fighter = this._playFighterManager.enemys[0];
@@ -226,7 +226,7 @@ public class Scenario13 : Scenario
     
     private void Step2()
     {
-        if (this._playFighterManager.lifeEnemyCount == this._enemyNextKillCount)
+        if (this._playFighterManager.lifeEnemyCount <= this._enemyNextKillCount)
         {
             if (this._playFighterManager.lifeEnemyCount == 0)
             {
@@ -236,7 +236,7 @@ public class Scenario13 : Scenario
             }
             else
             {
-                this._enemyNextKillCount--;
+                this._enemyNextKillCount = this._playFighterManager.lifeEnemyCount - 1;
                 DuelX.Fighter fighter = this._playFighterManager.enemys[0];
                 fighter.SetIntervalPreservation(false, null);
                 

@@ -72,8 +72,8 @@ public class Scenario130 : Scenario
             
             this.SetLevelOfDifficultyEnemys(_playFighterManager, false, FighterState.Control);
             
-            // With 4 enemies alive the threshold is 3. It is checked each frame and lowered by one
-            // after every kill.
+            // With 4 enemies alive the threshold is 3. It is checked each frame and set one below
+            // the live count after every kill.
             this._enemyNextKillCount = this._playFighterManager.lifeEnemyCount - 1;
             this._player.EnableLauncher(true);
             this._playStepFunction = new EventCall(this.Step1);
@@ -107,7 +107,7 @@ public class Scenario130 : Scenario
     /// </summary>
     private void Step1()
     {
-        if (this._playFighterManager.lifeEnemyCount == this._enemyNextKillCount)
+        if (this._playFighterManager.lifeEnemyCount <= this._enemyNextKillCount)
         {
             if (this._playFighterManager.lifeEnemyCount == 0)
             {
@@ -117,7 +117,7 @@ public class Scenario130 : Scenario
             }
             else
             {
-                this._enemyNextKillCount--;
+                this._enemyNextKillCount = this._playFighterManager.lifeEnemyCount - 1;
                 // The next enemy is taken from index 0, which relies on the manager removing the
                 // dead from enemys.
                 DuelX.Fighter fighter = this._playFighterManager.enemys[0];

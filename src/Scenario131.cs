@@ -73,8 +73,8 @@ public class Scenario131 : Scenario
             
             this.SetLevelOfDifficultyEnemys(_playFighterManager, false, FighterState.Control);
             
-            // Four alive gives a threshold of 3. It is lowered by one after each kill until the
-            // win at 0.
+            // Four alive gives a threshold of 3. It is set one below the live count after each
+            // kill until the win at 0.
             this._enemyNextKillCount = this._playFighterManager.lifeEnemyCount - 1;
             this._player.EnableLauncher(true);
             this._playStepFunction = new EventCall(this.Step1);
@@ -108,7 +108,7 @@ public class Scenario131 : Scenario
     /// </summary>
     private void Step1()
     {
-        if (this._playFighterManager.lifeEnemyCount == this._enemyNextKillCount)
+        if (this._playFighterManager.lifeEnemyCount <= this._enemyNextKillCount)
         {
             if (this._playFighterManager.lifeEnemyCount == 0)
             {
@@ -118,7 +118,7 @@ public class Scenario131 : Scenario
             }
             else
             {
-                this._enemyNextKillCount--;
+                this._enemyNextKillCount = this._playFighterManager.lifeEnemyCount - 1;
                 // Index 0 must be a living, still-held plane for this release to work.
                 DuelX.Fighter fighter = this._playFighterManager.enemys[0];
                 fighter.SetIntervalPreservation(false, null);

@@ -157,7 +157,7 @@ public class Scenario132 : Scenario
         #endregion //残り時間の設定
         
         
-        if (this._playFighterManager.lifeEnemyCount == this._enemyNextKillCount)
+        if (this._playFighterManager.lifeEnemyCount <= this._enemyNextKillCount)
         {
             if (this._playFighterManager.lifeEnemyCount == 0)
             {
@@ -167,7 +167,7 @@ public class Scenario132 : Scenario
             }
             else
             {
-                this._enemyNextKillCount--;
+                this._enemyNextKillCount = this._playFighterManager.lifeEnemyCount - 1;
                 DuelX.Fighter fighter = this._playFighterManager.enemys[0];
                 fighter.SetIntervalPreservation(false, null);
                 fighter.EnableLauncher(true);

@@ -48,8 +48,8 @@ public class Scenario2 : Scenario {
 		        CreateEnemy(1);
 		        
 		        SetLevelOfDifficultyEnemys(_playFighterManager, false, FighterState.Control);
-		        // Step1 waits until the live count equals this value, then lowers it by one for
-		        // each kill.
+		        // Step1 waits until the live count reaches this value, then sets it one below the
+		        // live count.
 		        _nextEnemyCount = _playFighterManager.lifeEnemyCount;
 		        _playFighterManager.player.EnableLauncher(true);
 	            
@@ -88,7 +88,7 @@ public class Scenario2 : Scenario {
     private void Step1()
     {
         //	적이 다 죽으면 끝
-        if (_playFighterManager.lifeEnemyCount == _nextEnemyCount)
+        if (_playFighterManager.lifeEnemyCount <= _nextEnemyCount)
         {
             if (_playFighterManager.lifeEnemyCount == 0)
             {
@@ -97,7 +97,7 @@ public class Scenario2 : Scenario {
             else
             {     
                 //	다음 공격 지정
-                _nextEnemyCount--;
+                _nextEnemyCount = _playFighterManager.lifeEnemyCount - 1;
                 
                 DuelX.Fighter behaviour = _playFighterManager.enemys[0];
                 behaviour.SetIntervalPreservation(false, null);

@@ -146,7 +146,7 @@ public class Scenario217 : Scenario
 
         // Only one kill is handled per frame: if two enemies die at once the live count skips past
         // the expected value and this branch is not reached again.
-        if (this._playFighterManager.lifeEnemyCount == this._enemyNextKillCount) // 次のタイミングで敵を倒した場合呼ばれる
+        if (this._playFighterManager.lifeEnemyCount <= this._enemyNextKillCount) // 次のタイミングで敵を倒した場合呼ばれる
         {
             if (this._playFighterManager.lifeEnemyCount == 0) // 全ての敵が討伐されたら勝利
             {
@@ -158,7 +158,7 @@ public class Scenario217 : Scenario
             {
                 // After each kill the first remaining enemy in the list is freed from keeping its
                 // distance and allowed to fire, so enemies engage one at a time.
-                this._enemyNextKillCount--;
+                this._enemyNextKillCount = this._playFighterManager.lifeEnemyCount - 1;
                 DuelX.Fighter enemy = this._playFighterManager.enemys[0];
                 enemy.SetIntervalPreservation(false, null);
                 enemy.EnableLauncher(true);

@@ -165,7 +165,7 @@ public class Scenario219 : Scenario
 
     private void Step1()
     {
-        if (this._playFighterManager.lifeEnemyCount == this._enemyNextKillCount) // 次のタイミングで敵を倒した場合呼ばれる
+        if (this._playFighterManager.lifeEnemyCount <= this._enemyNextKillCount) // 次のタイミングで敵を倒した場合呼ばれる
         {
             if (this._playFighterManager.lifeEnemyCount == 0) // 全ての敵が討伐されたら次のステップへ
             {
@@ -177,7 +177,7 @@ public class Scenario219 : Scenario
             }
             else // まだ敵がいる場合
             {
-                this._enemyNextKillCount--;
+                this._enemyNextKillCount = this._playFighterManager.lifeEnemyCount - 1;
                 List<DuelX.Fighter> enemyList = this._playFighterManager.enemys;
                 DuelX.Fighter enemy = enemyList[0];
                 enemy.state = FighterState.Control;
@@ -253,7 +253,7 @@ public class Scenario219 : Scenario
 
     private void Step3()
     {
-        if (this._playFighterManager.lifeEnemyCount == this._enemyNextKillCount) // 次のタイミングで敵を倒した場合呼ばれる
+        if (this._playFighterManager.lifeEnemyCount <= this._enemyNextKillCount) // 次のタイミングで敵を倒した場合呼ばれる
         {
             // The mission is won with one ace still alive, so the last one is never fought.
             if (this._playFighterManager.lifeEnemyCount == 1) // 残り1機になったら勝利
@@ -265,7 +265,7 @@ public class Scenario219 : Scenario
             }
             else
             {
-                this._enemyNextKillCount--;
+                this._enemyNextKillCount = this._playFighterManager.lifeEnemyCount - 1;
                 List<DuelX.Fighter> enemyList = this._playFighterManager.enemys;
                 DuelX.Fighter enemy = enemyList[enemyList.Count - 1];
                 enemy.state = FighterState.Control;

@@ -135,7 +135,7 @@ namespace DuelX
                 return;
             }
 
-            if (this._playFighterManager.lifeEnemyCount == this._enemyNextKillCount)
+            if (this._playFighterManager.lifeEnemyCount <= this._enemyNextKillCount)
             {
                 if (this._playFighterManager.lifeEnemyCount == 0)
                 {
@@ -147,7 +147,7 @@ namespace DuelX
                 else
                 {
                     // 次の敵を有効化する
-                    this._enemyNextKillCount--;
+                    this._enemyNextKillCount = this._playFighterManager.lifeEnemyCount - 1;
                     // The front of the enemy list after the removal is the one released.
                     DuelX.Fighter ai = this._playFighterManager.enemys[0];
                     ai.SetIntervalPreservation(false, null);

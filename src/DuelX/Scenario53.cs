@@ -204,9 +204,9 @@ namespace DuelX
         /// </summary>
         private void Step1()
         {
-            if (this._playFighterManager.lifeEnemyCount == this._enemyNextKillCount)
+            if (this._playFighterManager.lifeEnemyCount <= this._enemyNextKillCount)
             {
-                this._enemyNextKillCount--;
+                this._enemyNextKillCount = this._playFighterManager.lifeEnemyCount - 1;
                 DuelX.Fighter ai = this._playFighterManager.enemys[0];
                 ai.SetIntervalPreservation(false, null);
                 // Threshold runs 3 then 2 then 1, so the first two releases arm their guard and
