@@ -144,6 +144,35 @@ public class MissionPlayTests
 		Assert.Equal(1, Data("17")._successCount);
 	}
 
+	/// <summary>
+	/// Mission 45 releases its held enemies one per kill: two shot down in one frame, each past its
+	/// last HP, still release the next, and the mission is won.
+	/// </summary>
+	[Fact]
+	public void TwoEnemiesDownInOneFrameStillLeaveTheMissionToBeWon()
+	{
+		StartMission("45");
+		TestGame.Send("_skipButton", "OnClick");
+		EngineHost.Run(6);
+		PlayFighterManager fighters = PlayFighterManager.instance;
+		Assert.Equal(4, fighters.lifeEnemyCount);
+		Fighter first = fighters.enemys[1], second = fighters.enemys[2];
+		first.Damage(fighters.player, 1000);
+		second.Damage(fighters.player, 1000);
+		for (int i = 0; i < 20 && ScenarioManager.instance.isPlay; i++)
+		{
+			EngineHost.Run(1);
+			if (DialogueGUI.instance.isOpenDialogue)
+				TestGame.Send("_skipButton", "OnClick");
+			else if (fighters.enemys.Count > 0)
+				fighters.enemys[0].Damage(fighters.player, 1000);
+		}
+
+		Assert.False(ScenarioManager.instance.isPlay);
+		Assert.True(ScenarioManager.instance.currentMission.successResult);
+		Assert.Equal(4, fighters.playerPlayInfo.killCount);
+	}
+
 	/// <summary>Mission 109 flies over the G-Arc: a player who neither steers nor fires does not last.</summary>
 	[Fact]
 	public void TheGArcMissionIsLostByAPlayerWhoNeitherSteersNorFires()
@@ -255,6 +284,17 @@ public class MissionPlayTests
 		Assert.True(ScenarioManager.instance.currentMission.successResult);
 		Assert.Equal(0f, ScenarioManager.instance.currentMission.remainTime);
 		Assert.Equal(1, Data("84")._successCount);
+	}
+
+	/// <summary>The tunnel mission is left from the pause menu during its opening line, before its darkness is made.</summary>
+	[Fact]
+	public void TheTunnelMissionIsLeftFromThePauseMenuDuringItsOpeningLine()
+	{
+		StartMission("84");
+		TestGame.Back();
+		TestGame.Send("ExitButton", "OnClick");
+		EngineHost.Run(1);
+		Assert.Equal(GameState.ScenarioMap, StateBase.gameState);
 	}
 
 	[Fact]

@@ -376,6 +376,15 @@ public class ProgressOptionsTests
 		Assert.False(fuel.ConsumePlayCount(11));
 		fuel.AddPlayCount(5);
 		Assert.Equal(15, Profile.instance.FuelCount);
+
+		// A Hero mission's 3 from a full tank starts the countdown, which the pause menu's stopped
+		// time holds.
+		Assert.True(fuel.ConsumePlayCount(5));
+		Assert.True(fuel.ConsumePlayCount(3));
+		Time.timeScale = 0f;
+		EngineHost.Run(10);
+		Time.timeScale = 1f;
+		Assert.InRange(fuel.addFuelNextTime, 589, 591);
 	}
 
 	[Fact]
