@@ -5,7 +5,7 @@ using DuelX;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 12-17: the hangar, the gear list, gear detail, upgrade, mixing and the collection.</summary>
+/// <summary>The hangar, the gear list, gear detail, upgrade, mixing and the collection.</summary>
 public class HangarTests
 {
 	/// <summary>A guest past the first tutorial goes from the map back to Main and into the hangar.</summary>

@@ -6,7 +6,7 @@ using DuelX;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 7-11: the main menu, from the first run on.</summary>
+/// <summary>The main menu, from the first run on.</summary>
 public class MainMenuTests
 {
 	/// <summary>What a reward can add to: gold, jewels, fuel, the reward items and the planes.</summary>

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 33, 34 and 36: missions played from their start to their end with the player's controls,
+/// Missions played from their start to their end with the player's controls,
 /// and the hit and damage rules the fights rest on. Mission 1 is reached from the map as a new
 /// player reaches it; the others start through ScenarioManager.PlayMission, as the play-ready
 /// screen's start button does.

@@ -4,8 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The mission map, difficulty, the ready screen, the result and the continue offer (jobs 30, 31,
-/// 32, 35 and 37). Missions are won with the game's debug hook (GameManager.MissionClear).
+/// The mission map, difficulty, the ready screen, the result and the continue offer. Missions are won with the game's debug hook (GameManager.MissionClear).
 /// </summary>
 public class MissionScreenTests
 {

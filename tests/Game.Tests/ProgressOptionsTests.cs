@@ -5,7 +5,7 @@ using DuelX;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 39-45: player level, tutorials, options, cloud save, fuel, debug hooks and the back key.</summary>
+/// <summary>Player level, tutorials, options, cloud save, fuel, debug hooks and the back key.</summary>
 public class ProgressOptionsTests
 {
 	/// <summary>Chooses a mission's node on the scenario map (named step-number), then goes to its ready screen.</summary>
@@ -314,7 +314,7 @@ public class ProgressOptionsTests
 	[Fact]
 	public void FacebookButtonLogsOutASignedInPlayer()
 	{
-		// The offline link is AccountTests' (job 4): here the player is signed in to Facebook.
+		// The offline link is AccountTests': here the player is signed in to Facebook.
 		TestGame.StartPastFirstTutorial();
 		TestGame.Send("StateMainGUI", "OptionButton");
 		TestGame.FacebookLogin();

@@ -6,7 +6,7 @@ using Facebook.Unity;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 23-29: ranking, friends, PVP and league, with no server reachable.</summary>
+/// <summary>Ranking, friends, PVP and league, with no server reachable.</summary>
 public class RankingPvpTests
 {
 	/// <summary>The message box is up with the code's offline answer.</summary>

@@ -6,7 +6,7 @@ using Prime31;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 18-22: the plane shop, the exchange, items before a mission, the offers after one, the gamble.</summary>
+/// <summary>The plane shop, the exchange, items before a mission, the offers after one, the gamble.</summary>
 public class ShopTests
 {
 	static int Gold { get { return MoneySystem.instance.GetMoney(MoneyKind.Gold); } }
