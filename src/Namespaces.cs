@@ -19,11 +19,11 @@ namespace DuelX.SimpleMath { }
 // Logo.cs, DuelX/Shop.cs, DuelX/ScenarioMap.cs
 namespace P2 { }
 
-// Logo.cs, Scenario7.2.cs
+// Logo.cs, Scenario71_75.cs
 namespace P2T { }
 
 // DuelX/AroundPointMissile.cs
 namespace TypeExtension { }
 
-// Scenario02.cs
+// Scenario22_220_223.cs
 namespace ManagerExtension { }
