@@ -60,12 +60,12 @@ public class GearListView : MonoBehaviour , IPopup{
 			// later calls reuse the same object, so its fields persist between openings.
 			if(_gearListView == null)
 			{
-				GameObject prefab = Instantiate(Resources.Load<GameObject>("Prefab/GUI/GearListView")) as GameObject;
-				_gearListView = prefab.GetComponent<GearListView>();
-				prefab.transform.parent = StateMainGUI.instance.transform.parent;
-				prefab.transform.localPosition = Vector3.zero;
-				prefab.transform.localScale = Vector3.one;
-				prefab.transform.localRotation= Quaternion.identity;		
+				GameObject listObj = Instantiate(Resources.Load<GameObject>("Prefab/GUI/GearListView"));
+				_gearListView = listObj.GetComponent<GearListView>();
+				listObj.transform.parent = StateMainGUI.instance.transform.parent;
+				listObj.transform.localPosition = Vector3.zero;
+				listObj.transform.localScale = Vector3.one;
+				listObj.transform.localRotation= Quaternion.identity;		
 			}
 			
 			return _gearListView;
@@ -190,7 +190,7 @@ public class GearListView : MonoBehaviour , IPopup{
 		
 		for (int i = startIndex; i <= lastIndex; i++) 
 		{
-			GameObject obj = Instantiate(_cellPrefab)as GameObject;
+			GameObject obj = Instantiate(_cellPrefab);
 			Transform cellTrans = obj.transform;
 			cellTrans.parent = table.transform;
 			cellTrans.localScale = Vector3.one;

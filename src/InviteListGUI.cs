@@ -19,17 +19,17 @@ public class InviteListGUI : MonoBehaviour {
 		if(profileList.Count > 0)
 		{
 			InviteManager invMgr = InviteManager.instance;
-			GameObject obj = Resources.Load<GameObject>("Prefab/GUI/InviteCell");
+			GameObject cellPrefab = Resources.Load<GameObject>("Prefab/GUI/InviteCell");
 			// Only friends not yet invited get a cell; walking backwards keeps the y offsets
 			// distinct before the grid reorders them.
 			for(int i = profileList.Count-1; i>=0; i--)
 			{
 				if(!invMgr.CheckIsInviteID(profileList[i].id))
 				{
-					GameObject obj2 = Instantiate(obj)as GameObject;
-					obj2.GetComponent<InviteCell>().SetInviteCell(profileList[i]);
+					GameObject cellObj = Instantiate(cellPrefab);
+					cellObj.GetComponent<InviteCell>().SetInviteCell(profileList[i]);
 					
-					Transform cellTrans = obj2.transform;
+					Transform cellTrans = cellObj.transform;
 					cellTrans.parent = _grid.transform;
 					cellTrans.localScale = Vector3.one;
 					cellTrans.localPosition = Vector3.up*i;

@@ -256,11 +256,11 @@ public class JSONNetworkSystem : MonoBehaviour
 	/// <summary>
 	/// Data 
 	/// </summary>
-	public void DataSet(string key, string tier, string guid, bool isPublic = false, EventRequestResult callback = null) {
+	public void DataSet(string key, string value, string guid, bool isPublic = false, EventRequestResult callback = null) {
 		Dictionary<string, object> json = new Dictionary<string, object> ();
 		PublicParameter (json, Command.DATA_SET, guid);
 		json ["KEY"] = key;
-		json ["VALUE"] = tier.ToString();
+		json ["VALUE"] = value;
 		json ["PUBLIC"] = isPublic;
 		StartCoroutine (Request (Command.DATA_SET, json, callback));
 	}

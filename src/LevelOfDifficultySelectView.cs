@@ -19,7 +19,7 @@ public class LevelOfDifficultySelectView : MonoBehaviour
 
 	public static LevelOfDifficultySelectView InstantiateGUI(Transform parent)
 	{
-		GameObject obj = Instantiate(Resources.Load<GameObject>("Prefab/GUI/LevelOfDifficultySelectView")) as GameObject;
+		GameObject obj = Instantiate(Resources.Load<GameObject>("Prefab/GUI/LevelOfDifficultySelectView"));
 		Transform trans = obj.transform;
 		trans.parent = parent;
 		trans.localPosition = Vector3.zero;

@@ -60,7 +60,7 @@ public class PageScrollGUI : MonoBehaviour {
 
 	void CreatePageButton(GameObject prefab, int page)
 	{
-		var cell = (GameObject)Instantiate(prefab);
+		var cell = Instantiate(prefab);
 		
 		var cellTransform = cell.transform;
 		cellTransform.parent = _grid.transform;
