@@ -33,19 +33,18 @@ public class FuelSystem : MonoBehaviour
 		_fuelCount = Profile.instance.FuelCount;
 		_totalConsumeFuel = Profile.instance.FuelTotalConsumeCount;
 
-		if(_fuelCount < 10)
+		if(_fuelCount < Content.FuelMaxCount)
 		{
 			System.DateTime nowTime = System.DateTime.UtcNow;
 			System.DateTime lastTime = System.Convert.ToDateTime(Profile.instance.lastGetPlayCountTime);
 
-			System.TimeSpan elapsedSecond =  nowTime - lastTime;
-			double elapsedSecondTime = elapsedSecond.TotalSeconds;
+			double elapsedSecondTime = (nowTime - lastTime).TotalSeconds;
 			// Whole ten-minute periods elapsed, truncated toward zero: 1500 s gives 2 units with
 			// 300 s left over.
-			int countDelayTime = (int)((double)elapsedSecondTime / (double)_addCountDelaySecond);
+			int countDelayTime = (int)(elapsedSecondTime / (double)_addCountDelaySecond);
 			
 			AddTimePlayCount(countDelayTime);
-			if(_fuelCount < 10)
+			if(_fuelCount < Content.FuelMaxCount)
 			{
 				// The saved time moves forward by whole periods only, so the partial period keeps
 				// counting across saves.
@@ -77,26 +76,25 @@ public class FuelSystem : MonoBehaviour
 		}
 		else
 		{
-			_fuelCount = 10;
+			_fuelCount = Content.FuelMaxCount;
 			// A missing server value is treated as a full tank and written back to the server.
 			JSONNetworkSystem.Instance.DataSet("FuelCount", "10", json["GAMEID"].ToString());
 		}
 		Profile.instance.FuelCount = _fuelCount;
 		if(json.ContainsKey("LastPlayCountTime"))
 		{
-			if(_fuelCount < 10)
+			if(_fuelCount < Content.FuelMaxCount)
 			{
 				// Elapsed time is measured against the server-supplied STIME rather than the
 				// device clock.
 				System.DateTime nowTime = Calculator.STimeStringToDateTime(json["STIME"].ToString());
 				_lastPlayCountTime = System.Convert.ToDateTime(json["LastPlayCountTime"].ToString());
 
-				System.TimeSpan elapsedSecond =  nowTime - _lastPlayCountTime;
-				double elapsedSecondTime = elapsedSecond.TotalSeconds;
-				int countDelayTime = (int)((double)elapsedSecondTime / (double)_addCountDelaySecond);
+				double elapsedSecondTime = (nowTime - _lastPlayCountTime).TotalSeconds;
+				int countDelayTime = (int)(elapsedSecondTime / (double)_addCountDelaySecond);
 				
 				AddTimePlayCount(countDelayTime);
-				if(_fuelCount < 10)
+				if(_fuelCount < Content.FuelMaxCount)
 				{
 					// The server is written only when at least one unit was granted; otherwise its
 					// stored time is still correct.
@@ -145,18 +143,18 @@ public class FuelSystem : MonoBehaviour
 		if(addCount == 0)
 			return;
 
-		if(_fuelCount < 10)
+		if(_fuelCount < Content.FuelMaxCount)
 		{
 			//추가될 수량 조절
 			int addCountValue = addCount;
 
 			int resultCount = _fuelCount + addCount;
-			if(resultCount > 10)
+			if(resultCount > Content.FuelMaxCount)
 			{
 				// When the sum would pass 10 the grant is clamped, so fuel regained over time
 				// never exceeds 10.
-				addCountValue = addCount - (resultCount - 10);
-				_fuelCount = 10;
+				addCountValue = addCount - (resultCount - Content.FuelMaxCount);
+				_fuelCount = Content.FuelMaxCount;
 			}
 			else
 			{
@@ -188,7 +186,7 @@ public class FuelSystem : MonoBehaviour
 			EventFunction.playEnableCountUpdate(_fuelCount);
 
 		//가득 찬 갯수일경우 사용시간 제거
-		if(_fuelCount >= 10)
+		if(_fuelCount >= Content.FuelMaxCount)
 		{
 			Profile.instance.lastGetPlayCountTime = System.DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss");
 			_addNextTime = 0;
@@ -206,7 +204,7 @@ public class FuelSystem : MonoBehaviour
 		_fuelCount -= consumePlayCount;
 
 		//처음 10개에서 감소가 될 경우
-		if(_fuelCount < 10 && _fuelCount + consumePlayCount >= 10)
+		if(_fuelCount < Content.FuelMaxCount && _fuelCount + consumePlayCount >= Content.FuelMaxCount)
 		{
 			Profile.instance.lastGetPlayCountTime = System.DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss");
 			StartCoroutine(GetPlayEnableCount(_addCountDelaySecond));
@@ -228,7 +226,7 @@ public class FuelSystem : MonoBehaviour
 	private IEnumerator GetPlayEnableCount(float delayTime)
 	{ 
 		_addNextTime = (int)delayTime;
-		while(_addNextTime > 0 && _fuelCount < 10)
+		while(_addNextTime > 0 && _fuelCount < Content.FuelMaxCount)
 		{
 			// Each tick waits one real second, independent of timeScale.
 			float tickEndTime = Time.realtimeSinceStartup + 1f;
@@ -240,12 +238,12 @@ public class FuelSystem : MonoBehaviour
 				setAddFuelNextTime(_addNextTime);
 		}
 
-		if(_fuelCount < 10)
+		if(_fuelCount < Content.FuelMaxCount)
 		{
 			AddTimePlayCount(1);
 		
 			//아직 진입이 덜되었다면 다시시작
-			if(_fuelCount < 10)
+			if(_fuelCount < Content.FuelMaxCount)
 			{
 				StartCoroutine(GetPlayEnableCount(_addCountDelaySecond));
 
@@ -290,17 +288,16 @@ public class FuelSystem : MonoBehaviour
 			if(DuelX.StateBase.gameState == GameState.Account)
 				return;
 
-			if(_fuelCount < 10)
+			if(_fuelCount < Content.FuelMaxCount)
 			{
 				System.DateTime nowTime = System.DateTime.UtcNow;
 				System.DateTime lastTime = System.Convert.ToDateTime(Profile.instance.lastGetPlayCountTime);
 
-				System.TimeSpan elapsedSecond =  nowTime - lastTime;
-				double elapsedSecondTime = elapsedSecond.TotalSeconds;
-				int countDelayTime = (int)((double)elapsedSecondTime / (double)_addCountDelaySecond);
+				double elapsedSecondTime = (nowTime - lastTime).TotalSeconds;
+				int countDelayTime = (int)(elapsedSecondTime / (double)_addCountDelaySecond);
 				
 				AddTimePlayCount(countDelayTime);
-				if(_fuelCount < 10)
+				if(_fuelCount < Content.FuelMaxCount)
 				{
 					lastTime = lastTime.AddSeconds(countDelayTime * _addCountDelaySecond);
 					Profile.instance.lastGetPlayCountTime = lastTime.ToString("yyyy-MM-dd HH:mm:ss");

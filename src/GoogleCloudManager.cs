@@ -41,8 +41,7 @@ public class GoogleCloudManager
             return;
         }
 
-        string s = FromBytes(cloudData);
-        MergeWith(s);
+        MergeWith(FromBytes(cloudData));
 
         if (loadDataCallback != null) loadDataCallback(loadString);
     }
@@ -134,13 +133,11 @@ public class GoogleCloudManager
 
     private byte[] ToBytes()
     {
-        byte[] bytes = Encoding.UTF8.GetBytes(saveString);
-        return bytes;
+        return Encoding.UTF8.GetBytes(saveString);
     }
 
     private string FromBytes(byte[] bytes)
     {
-        string s = Encoding.UTF8.GetString(bytes);
-        return s;
+        return Encoding.UTF8.GetString(bytes);
     }
 }

@@ -181,7 +181,7 @@ public class ItemManager : MonoBehaviour
 			return false;
 		}
 
-		if (_selectItems.Count < 3 && _itemsInfo[itemKind].itemCount > 0) 
+		if (_selectItems.Count < Content.SelectItemMaxCount && _itemsInfo[itemKind].itemCount > 0) 
 		{
 			_selectItems.Add (itemKind);
 			return true;

@@ -53,12 +53,12 @@ public class PermissionTest : MonoBehaviour {
                 {
                     _msgBox.PlayMessageBox(TextLanguage.GetText("PmsLabel"), Color.white, () =>
                     {
-                        permissionCheck.RequestPermissions(requestPermissions, 1);
+                        permissionCheck.RequestPermissions(requestPermissions, MULTIPLE_PERMISSION);
                     }, 0.0f, 40);
                 }
                 else
                 {
-                    permissionCheck.RequestPermissions(requestPermissions, 1);
+                    permissionCheck.RequestPermissions(requestPermissions, MULTIPLE_PERMISSION);
                 }
             }
             else if(requestPermissions != null && requestPermissions.Length <= 0)
