@@ -130,13 +130,13 @@ public class PlaneListScrollView : MonoBehaviour {
 			
 			// Bundle under the camera, e.g. x 2500 with size 1000 gives 2. Division by zero if
 			// _bundleSortDirSize is 0.
-			int count = (int)campos.x / _bundleSortDirSize;
+			int bundleIndex = (int)campos.x / _bundleSortDirSize;
 			
 			// Only one step is shifted per frame, so a jump of several bundles rebuilds only the
 			// bundle next to the new index.
-			if(count > _currentBundleIndex)
+			if(bundleIndex > _currentBundleIndex)
 			{
-				_currentBundleIndex = count;
+				_currentBundleIndex = bundleIndex;
 				
 				if(_beforeBundle) Destroy(_beforeBundle.gameObject);
 				
@@ -146,9 +146,9 @@ public class PlaneListScrollView : MonoBehaviour {
 				
 				_nextBundle = CreateIndexToBundle(_currentBundleIndex+1);
 			}
-			else if(count < _currentBundleIndex)
+			else if(bundleIndex < _currentBundleIndex)
 			{
-				_currentBundleIndex = count;
+				_currentBundleIndex = bundleIndex;
 				
 				if(_nextBundle) Destroy(_nextBundle.gameObject);
 				
@@ -163,10 +163,10 @@ public class PlaneListScrollView : MonoBehaviour {
 		else
 		{
 			// Scrolling down moves y negative, so the sign is flipped before dividing.
-			int count = -(int)_camTrans.localPosition.y / _bundleSortDirSize;
-			if(count > _currentBundleIndex)
+			int bundleIndex = -(int)_camTrans.localPosition.y / _bundleSortDirSize;
+			if(bundleIndex > _currentBundleIndex)
 			{
-				_currentBundleIndex = count;
+				_currentBundleIndex = bundleIndex;
 				
 				if(_beforeBundle) Destroy(_beforeBundle.gameObject);
 				
@@ -177,9 +177,9 @@ public class PlaneListScrollView : MonoBehaviour {
 				
 				_nextBundle = CreateIndexToBundle(_currentBundleIndex+1);
 			}
-			else if(count < _currentBundleIndex)
+			else if(bundleIndex < _currentBundleIndex)
 			{
-				_currentBundleIndex = count;
+				_currentBundleIndex = bundleIndex;
 				
 
 				if(_nextBundle) Destroy(_nextBundle.gameObject);

@@ -81,12 +81,12 @@ public class PlaneManager : MonoBehaviour {
 	/// </summary>
 	public DuelX.PlayerFighter CreatePlayerPlane(PlaneInfo planeInfo, Vector3 position, bool setCam = false) {
 		GameObject go = Instantiate(Resources.Load<GameObject>("Prefab/Player"), position, Quaternion.identity) as GameObject;
-		DuelX.PlayerFighter chrState = go.GetComponent<DuelX.PlayerFighter>() as DuelX.PlayerFighter;
-		chrState.state = FighterState.NonControl;
-		chrState.EnableLauncher(false);
-		chrState.planeInfo = planeInfo;
-		if(setCam) chrState.SetCameraTarget();
-		return chrState;
+		DuelX.PlayerFighter fighter = go.GetComponent<DuelX.PlayerFighter>();
+		fighter.state = FighterState.NonControl;
+		fighter.EnableLauncher(false);
+		fighter.planeInfo = planeInfo;
+		if(setCam) fighter.SetCameraTarget();
+		return fighter;
 	}
 
 	public DuelX.AIFighter CreateAIPlane(PlaneInfo planeInfo, Vector3 position, bool isMissionLevel = true, string[] missileKinds=null) {
@@ -96,22 +96,22 @@ public class PlaneManager : MonoBehaviour {
 			ins.SetCurrentMissionLevelEnemyPlaneInfo (planeInfo);
 		}
 		GameObject go = Instantiate (Resources.Load<GameObject> ("Prefab/AI"), position, Quaternion.identity) as GameObject;
-		DuelX.AIFighter chrState = go.GetComponent<DuelX.AIFighter> () as DuelX.AIFighter;
-		chrState.state = FighterState.NonControl;
-		chrState.planeInfo = planeInfo;
+		DuelX.AIFighter fighter = go.GetComponent<DuelX.AIFighter> ();
+		fighter.state = FighterState.NonControl;
+		fighter.planeInfo = planeInfo;
 	
 		// Speed depends on the current scenario step, so ScenarioManager must already have a
 		// current scenario.
-		ins.SetAIMoveSpeed (chrState, ScenarioManager.instance.currentScenarioInfo.scenarioStep);
+		ins.SetAIMoveSpeed (fighter, ScenarioManager.instance.currentScenarioInfo.scenarioStep);
 
 		// With no missile kinds given, the prefab's launcher setup is kept.
 		if (missileKinds == null) {
 		} else { 
-			chrState.SetLauncherMissileKind (missileKinds);
+			fighter.SetLauncherMissileKind (missileKinds);
 		}
 
 
-		return chrState;
+		return fighter;
 	}
 
 	public DuelX.AIFighter CreateAIAcePlane(ActorPlayerInfo actorInfo, Vector3 position, bool isMissionLevel = true, string[] missileKinds=null)
@@ -124,25 +124,25 @@ public class PlaneManager : MonoBehaviour {
 			MissionLevelSystem.instance.SetCurrentMissionLevelEnemyPlaneInfo (actorInfo.planeInfo);
 		}
 		GameObject go = Instantiate (Resources.Load<GameObject> ("Prefab/AI"), position, Quaternion.identity) as GameObject;
-		DuelX.AIFighter chrState = go.GetComponent<DuelX.AIFighter> () as DuelX.AIFighter;
-		chrState.state = FighterState.NonControl;
+		DuelX.AIFighter fighter = go.GetComponent<DuelX.AIFighter> ();
+		fighter.state = FighterState.NonControl;
 
-		chrState.planeInfo = actorInfo.planeInfo;
+		fighter.planeInfo = actorInfo.planeInfo;
 
 
 		// Ace fighters default to normal missiles; special ships below default to rocket and
 		// normal missiles.
 		if (missileKinds == null) {
-			chrState.SetLauncherMissileKind (new string[]{BulletKind.NormalMissile.ToString()});
+			fighter.SetLauncherMissileKind (new string[]{BulletKind.NormalMissile.ToString()});
 		} else { 
-			chrState.SetLauncherMissileKind (missileKinds);
+			fighter.SetLauncherMissileKind (missileKinds);
 		}
 
-		AIMoveArea.SetMoveAI (chrState, actorInfo.moveArea, actorInfo.moveRange);
+		AIMoveArea.SetMoveAI (fighter, actorInfo.moveArea, actorInfo.moveRange);
 
-		AITypeControl.SetAITendency (chrState, actorInfo.aiPatern, actorInfo.favoriSkill,actorInfo.defencePhaseTime,actorInfo.markPhaseTime);
+		AITypeControl.SetAITendency (fighter, actorInfo.aiPatern, actorInfo.favoriSkill,actorInfo.defencePhaseTime,actorInfo.markPhaseTime);
 
-		return chrState;
+		return fighter;
 	}
 
 	public DuelX.AIFighter CreateAISpecialShip(PlaneInfo planeInfo, Vector3 position, bool isMissionLevel = true, string[] missileKinds=null) {
@@ -153,16 +153,16 @@ public class PlaneManager : MonoBehaviour {
 		}
 
 		GameObject go = Instantiate (Resources.Load<GameObject> ("Prefab/SpecialShip"), position, Quaternion.identity) as GameObject;
-		DuelX.AIFighter chrState = go.GetComponent<DuelX.AIFighter> () as DuelX.AIFighter;
-		chrState.state = FighterState.NonControl;
-		chrState.planeInfo = planeInfo;
+		DuelX.AIFighter fighter = go.GetComponent<DuelX.AIFighter> ();
+		fighter.state = FighterState.NonControl;
+		fighter.planeInfo = planeInfo;
 		if (missileKinds == null) {
-			chrState.SetLauncherMissileKind (new string[]{ BulletKind.RocketMissile.ToString (), BulletKind.NormalMissile.ToString () });
+			fighter.SetLauncherMissileKind (new string[]{ BulletKind.RocketMissile.ToString (), BulletKind.NormalMissile.ToString () });
 		} else { 
-			chrState.SetLauncherMissileKind (missileKinds);
+			fighter.SetLauncherMissileKind (missileKinds);
 		}
 
-		return chrState;
+		return fighter;
 	}
 
 
@@ -174,8 +174,8 @@ public class PlaneManager : MonoBehaviour {
 	public DuelX.Fighter CreateAIEmptyFighterPrefabObj(DuelX.Fighter empty, GameObject planeModel, Vector3 position
 	                                                  ,List<Skill> skills=null)
 	{
-		Transform parent = planeModel.transform;
-		parent.parent = empty.thisTrans;
+		Transform modelTrans = planeModel.transform;
+		modelTrans.parent = empty.thisTrans;
 
 
 		empty._planeModel = planeModel.GetComponent<PlaneModel>(); 

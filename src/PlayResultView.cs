@@ -128,8 +128,7 @@ public class PlayResultView : MonoBehaviour, IPopup
                     rewPlaneInfo.SetGearClass((GearClass)(int.Parse((string)reward["GearClass"])));
                 }
 
-                PlaneInventory planeInven = PlaneInventory.instance;
-                planeInven.AddPlane(rewPlaneInfo);
+                inven.AddPlane(rewPlaneInfo);
 
                 PlaneManager.instance.PlaneKindToPrefabInstance(rewPlaneInfo.planeKind, SetModel);
 
@@ -374,8 +373,7 @@ public class PlayResultView : MonoBehaviour, IPopup
                         rewPlaneInfo.SetGearClass((GearClass)(int.Parse((string)reward["GearClass"])));
                     }
 
-                    PlaneInventory planeInven = PlaneInventory.instance;
-                    planeInven.AddPlane(rewPlaneInfo);
+                    inven.AddPlane(rewPlaneInfo);
 
                     PlaneManager.instance.PlaneKindToPrefabInstance(rewPlaneInfo.planeKind, SetModel);
 

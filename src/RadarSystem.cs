@@ -25,11 +25,11 @@ public class RadarSystem : MonoBehaviour
             // Puts the marker 15% of the way from the player toward the target.
             radarPosition = Vector3.Lerp(_playerfigher.thisTrans.position, _playerfigher._attackTarget.thisTrans.position, 0.15f);
 			
-            Transform thisTrans = _radarobject.transform;
-            thisTrans.position = radarPosition;
+            Transform radarTrans = _radarobject.transform;
+            radarTrans.position = radarPosition;
             // The scale is clamped to the range 1 to 3 from the squared distance, so any offset of
             // about 1.73 units or more gives full size.
-            thisTrans.localScale = Vector3.one * Mathf.Clamp((thisTrans.position - _playerfigher.thisTrans.position).sqrMagnitude, 1.0f, 3.0f);
+            radarTrans.localScale = Vector3.one * Mathf.Clamp((radarTrans.position - _playerfigher.thisTrans.position).sqrMagnitude, 1.0f, 3.0f);
 
             // LookAt is called on a GameObject here, so it relies on an extension method.
             _radarobject.LookAt(_playerfigher._attackTarget.thisTrans.position);

@@ -38,7 +38,7 @@ public class Scenario122 : Scenario
     private void Step1_ArrowInit()
     {
         MessageBox.instance.YesNoPopup(TextLanguage.GetText("PlayCountErrorMessage"), TextLanguage.GetText("Identify"), TextLanguage.GetText("AddFuel"), null, null, NGUIText.Alignment.Left, 25, "icon_exclamation");
-        (MessageBox.instance._yesNoPopup._yesBtn.GetComponent<BoxCollider>() as BoxCollider).enabled = false;
+        MessageBox.instance._yesNoPopup._yesBtn.GetComponent<BoxCollider>().enabled = false;
         
         TutorialGUI.instance.ShowBtnArrow(MessageBox.instance._yesNoPopup._noBtn.transform);
         _playStepFunction = Step1;
@@ -94,7 +94,7 @@ public class Scenario122 : Scenario
         // later popups work.
         if(MessageBox.instance._yesNoPopup.gameObject.activeSelf == false)
         {
-            (MessageBox.instance._yesNoPopup._yesBtn.GetComponent<BoxCollider>() as BoxCollider).enabled = true;
+            MessageBox.instance._yesNoPopup._yesBtn.GetComponent<BoxCollider>().enabled = true;
             
             TutorialGUI.instance.HideAll();
             StepFinish(0f);
@@ -115,7 +115,7 @@ public class Scenario122 : Scenario
             
             TutorialGUI.instance.ShowBtnArrow(MessageBox.instance._yesNoPopup._noBtn.transform);
             
-            (MessageBox.instance._yesNoPopup._yesBtn.GetComponent<BoxCollider>() as BoxCollider).enabled = false;
+            MessageBox.instance._yesNoPopup._yesBtn.GetComponent<BoxCollider>().enabled = false;
             
             for(int i = 0; i < ex_Widget.Length; ++i)
             {
@@ -133,7 +133,7 @@ public class Scenario122 : Scenario
     {
         if(MessageBox.instance._yesNoPopup.gameObject.activeSelf == false)
         {
-            (MessageBox.instance._yesNoPopup._yesBtn.GetComponent<BoxCollider>() as BoxCollider).enabled = true;
+            MessageBox.instance._yesNoPopup._yesBtn.GetComponent<BoxCollider>().enabled = true;
             
             TutorialGUI.instance.HideAll();
             // Closes the shop so the scenario ends back on the main screen.

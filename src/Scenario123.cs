@@ -137,7 +137,7 @@ public class Scenario123 : Scenario
             
             TutorialGUI.instance.ShowBtnArrow(MessageBox.instance._yesNoPopup._noBtn.transform);
             
-            (MessageBox.instance._yesNoPopup._yesBtn.GetComponent<BoxCollider>() as BoxCollider).enabled = false;
+            MessageBox.instance._yesNoPopup._yesBtn.GetComponent<BoxCollider>().enabled = false;
             
             StepFinish(0f);
             // Assigned after StepFinish so polling moves on to the popup close.
@@ -149,7 +149,7 @@ public class Scenario123 : Scenario
     {
         if(MessageBox.instance._yesNoPopup.gameObject.activeSelf == false)
         {
-            (MessageBox.instance._yesNoPopup._yesBtn.GetComponent<BoxCollider>() as BoxCollider).enabled = true;
+            MessageBox.instance._yesNoPopup._yesBtn.GetComponent<BoxCollider>().enabled = true;
             
             TutorialGUI.instance.HideAll();
             // The 3.5 second delay leaves time for the draw result to show before the Step4

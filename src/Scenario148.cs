@@ -295,7 +295,7 @@ public class Scenario148 : Scenario
     {
         PlaneManager planeManager = PlaneManager.instance;  // 取得飞机管理器
 
-        PlaneInfo firstEnemyInfo = new PlaneInfo(planeManager.GetPlaneInfo((int)GetPlaneKind()));   // 根据飞机编号取得对应的飞机数据
+        PlaneInfo firstEnemyInfo = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));   // 根据飞机编号取得对应的飞机数据
         // The enemy spawns at a random corner of CenterSquare, one plane gap ahead of the player.
         // It attacks at once.
         Fighter firstEnemyFighter = planeManager.CreateAIPlane(
@@ -309,7 +309,7 @@ public class Scenario148 : Scenario
         firstEnemyFighter._isPlayDataCalculator = true;
         _playFighterManager.AddEnemy(firstEnemyFighter, new FighterPlayInfo(firstEnemyFighter, string.Empty, 0));
 
-        PlaneInfo enemyInfo = new PlaneInfo(planeManager.GetPlaneInfo((int)GetPlaneKind()));   // 根据飞机编号取得对应的飞机数据
+        PlaneInfo enemyInfo = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));   // 根据飞机编号取得对应的飞机数据
         Fighter enemyFighter = planeManager.CreateAIPlane(
               enemyInfo
             , new Vector3(Random.Range(0, 2) != 0 ? Content.CenterSquare.x : -Content.CenterSquare.x, Random.Range(0, 2) != 0 ? Content.CenterSquare.y : -Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2))

@@ -224,7 +224,7 @@ public class Scenario149 : Scenario
     {
         PlaneManager planeManager = PlaneManager.instance;  // 取得飞机管理器
 
-        PlaneInfo firstEnemyInfo = new PlaneInfo(planeManager.GetPlaneInfo((int)GetPlaneKind()));   // 根据飞机编号取得对应的飞机数据
+        PlaneInfo firstEnemyInfo = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));   // 根据飞机编号取得对应的飞机数据
 
         Fighter firstEnemyFighter = planeManager.CreateAIPlane(
               firstEnemyInfo
@@ -237,7 +237,7 @@ public class Scenario149 : Scenario
         _playFighterManager.AddEnemy(firstEnemyFighter, new FighterPlayInfo(firstEnemyFighter, string.Empty, 0));
         firstEnemyFighter._isPlayDataCalculator = true;
 
-        PlaneInfo enemyInfo = new PlaneInfo(planeManager.GetPlaneInfo((int)GetPlaneKind()));   // 根据飞机编号取得对应的飞机数据
+        PlaneInfo enemyInfo = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));   // 根据飞机编号取得对应的飞机数据
 
         Fighter enemyFighter = planeManager.CreateAIPlane(
               enemyInfo

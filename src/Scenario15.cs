@@ -40,7 +40,7 @@ public class Scenario15 : Scenario
                 PlaneManager planeManager = PlaneManager.instance;  // 取得飞机管理器
 
                 Fighter firstEnemyFightter = planeManager.CreateAIPlane(
-                      new PlaneInfo(planeManager.GetPlaneInfo((int)GetPlaneKind()))
+                      new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()))
                     , new Vector3(Random.Range(0, 2) != 0 ? Content.CenterSquare.x : -Content.CenterSquare.x, Random.Range(0, 2) != 0 ? Content.CenterSquare.y : -Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1))
                     , true
                     , null);
@@ -53,7 +53,7 @@ public class Scenario15 : Scenario
                 firstEnemyFightter.SetTarget(_player);
                 _playFighterManager.AddEnemy(firstEnemyFightter, new FighterPlayInfo(firstEnemyFightter, string.Empty, 0));
                 Fighter secondEnemyFightter = planeManager.CreateAIPlane(
-                      new PlaneInfo(planeManager.GetPlaneInfo((int)GetPlaneKind()))
+                      new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()))
                     , new Vector3(Random.Range(0, 2) != 0 ? Content.CenterSquare.x : -Content.CenterSquare.x, Random.Range(0, 2) != 0 ? Content.CenterSquare.y : -Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2))
                     , true
                     , null);
@@ -67,7 +67,7 @@ public class Scenario15 : Scenario
                 _playFighterManager.AddEnemy(secondEnemyFightter, new FighterPlayInfo(secondEnemyFightter, string.Empty, 0));
 
                 Fighter thirdEnemyFightter = planeManager.CreateAIPlane(
-                      new PlaneInfo(planeManager.GetPlaneInfo((int)GetPlaneKind()))
+                      new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()))
                     , new Vector3(Random.Range(0, 2) != 0 ? Content.CenterSquare.x : -Content.CenterSquare.x, Random.Range(0, 2) != 0 ? Content.CenterSquare.y : -Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(3))
                     , true
                     , null);

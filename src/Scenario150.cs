@@ -132,7 +132,7 @@ public class Scenario150 : Scenario
     {
         PlaneManager planeManager = PlaneManager.instance;  // 取得飞机管理器
 
-        PlaneInfo firstEnemyInfo = new PlaneInfo(planeManager.GetPlaneInfo((int)GetPlaneKind()));   // 根据飞机编号取得对应的飞机数据
+        PlaneInfo firstEnemyInfo = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));   // 根据飞机编号取得对应的飞机数据
 
         Fighter firstEnemyFighter = planeManager.CreateAIPlane(
               firstEnemyInfo
@@ -145,7 +145,7 @@ public class Scenario150 : Scenario
         _playFighterManager.AddEnemy(firstEnemyFighter, new FighterPlayInfo(firstEnemyFighter, string.Empty, 0));
         firstEnemyFighter._isPlayDataCalculator = true;
 
-        PlaneInfo secondEnemyInfo = new PlaneInfo(planeManager.GetPlaneInfo((int)GetPlaneKind()));   // 根据飞机编号取得对应的飞机数据
+        PlaneInfo secondEnemyInfo = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));   // 根据飞机编号取得对应的飞机数据
 
         Fighter secondEnemyFighter = planeManager.CreateAIPlane(
               secondEnemyInfo
@@ -161,7 +161,7 @@ public class Scenario150 : Scenario
         _playFighterManager.AddEnemy(secondEnemyFighter, new FighterPlayInfo(secondEnemyFighter, string.Empty, 0));
         secondEnemyFighter._isPlayDataCalculator = false;
 
-        PlaneInfo thirdEnemyInfo = new PlaneInfo(planeManager.GetPlaneInfo((int)GetPlaneKind()));   // 根据飞机编号取得对应的飞机数据
+        PlaneInfo thirdEnemyInfo = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));   // 根据飞机编号取得对应的飞机数据
         Fighter thirdEnemyFighter = planeManager.CreateAIPlane(
               thirdEnemyInfo
             , new Vector3(Random.Range(0, 2) != 0 ? 25 : -25, Random.Range(0, 2) != 0 ? Content.CenterSquare.y : -Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-1))

@@ -141,7 +141,7 @@ public class Scenario151 : Scenario
     {
         PlaneManager planeManager = PlaneManager.instance;  // 取得飞机管理器
 
-        PlaneInfo firstEnemyInfo = new PlaneInfo(planeManager.GetPlaneInfo((int)GetPlaneKind()));   // 根据飞机编号取得对应的飞机数据
+        PlaneInfo firstEnemyInfo = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));   // 根据飞机编号取得对应的飞机数据
         Fighter firstEnemyFighter = planeManager.CreateAIPlane(
               firstEnemyInfo
             , new Vector3(Random.Range(0, 2) != 0 ? 25 : -25, Random.Range(0, 2) != 0 ? Content.CenterSquare.y : -Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1))

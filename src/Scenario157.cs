@@ -72,9 +72,8 @@ public class Scenario157 : Scenario
 
     void Step1()
     {
-        float delay = Time.deltaTime;
 
-        _remainTime -= delay;
+        _remainTime -= Time.deltaTime;
 
         if (_remainTime < 0f)
             _remainTime = 0f;
@@ -142,9 +141,8 @@ public class Scenario157 : Scenario
     //////////////////////////////////////////////////////////////////////////////
     void Step1_1()
     {
-        float delay = Time.deltaTime;
 
-        _remainTime -= delay;
+        _remainTime -= Time.deltaTime;
 
         if (_remainTime < 0f)
             _remainTime = 0f;

@@ -60,28 +60,28 @@ public class Scenario169 : Scenario
 			normalEnemy.state = FighterState.Control;
 			normalEnemy.Init();
 			normalEnemy.EnableLauncher(true);
-			_playFighterManager.AddEnemy((DuelX.Fighter)normalEnemy, new FighterPlayInfo((DuelX.Fighter)normalEnemy, string.Empty, 0));
+			_playFighterManager.AddEnemy(normalEnemy, new FighterPlayInfo(normalEnemy, string.Empty, 0));
 			PlaneInfo planeInfo2 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
 			normalEnemy = instance.CreateAIPlane(planeInfo2, new Vector3(Random.Range(0, 2) != 0 ? Content.CenterSquare.x : -Content.CenterSquare.x, Random.Range(0, 2) != 0 ? Content.CenterSquare.y : -Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true);
 			normalEnemy.state = FighterState.Control;
 			normalEnemy.SetIntervalPreservation(true, _player);
 			normalEnemy.Init();
 			normalEnemy.EnableLauncher(false);
-			_playFighterManager.AddEnemy((DuelX.Fighter)normalEnemy, new FighterPlayInfo((DuelX.Fighter)normalEnemy, string.Empty, 0));
+			_playFighterManager.AddEnemy(normalEnemy, new FighterPlayInfo(normalEnemy, string.Empty, 0));
 			PlaneInfo planeInfo3 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
 			normalEnemy = instance.CreateAIPlane(planeInfo3, new Vector3(Random.Range(0, 2) != 0 ? Content.CenterSquare.x : -Content.CenterSquare.x, Random.Range(0, 2) != 0 ? Content.CenterSquare.y : -Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true);
 			normalEnemy.state = FighterState.Control;
 			normalEnemy.SetIntervalPreservation(true, _player);
 			normalEnemy.Init();
 			normalEnemy.EnableLauncher(false);
-			_playFighterManager.AddEnemy((DuelX.Fighter)normalEnemy, new FighterPlayInfo((DuelX.Fighter)normalEnemy, string.Empty, 0));
+			_playFighterManager.AddEnemy(normalEnemy, new FighterPlayInfo(normalEnemy, string.Empty, 0));
 			PlaneInfo planeInfo4 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
 			normalEnemy = instance.CreateAIPlane(planeInfo4, new Vector3(Random.Range(0, 2) != 0 ? Content.CenterSquare.x : -Content.CenterSquare.x, Random.Range(0, 2) != 0 ? Content.CenterSquare.y : -Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(3)), true);
 			normalEnemy.state = FighterState.Control;
 			normalEnemy.SetIntervalPreservation(true, _player);
 			normalEnemy.Init();
 			normalEnemy.EnableLauncher(false);
-			_playFighterManager.AddEnemy((DuelX.Fighter)normalEnemy, new FighterPlayInfo((DuelX.Fighter)normalEnemy, string.Empty, 0));
+			_playFighterManager.AddEnemy(normalEnemy, new FighterPlayInfo(normalEnemy, string.Empty, 0));
 			// Difficulty is applied after all four enemies are added. The kill threshold below is
 			// read after it.
 			SetLevelOfDifficultyEnemys(_playFighterManager);
@@ -142,21 +142,21 @@ public class Scenario169 : Scenario
 				normalEnemy.Init();
 				normalEnemy.EnableLauncher(true);
 				normalEnemy._isPlayDataCalculator = true;
-				_playFighterManager.AddEnemy((DuelX.Fighter)normalEnemy, new FighterPlayInfo((DuelX.Fighter)normalEnemy, string.Empty, 0));
+				_playFighterManager.AddEnemy(normalEnemy, new FighterPlayInfo(normalEnemy, string.Empty, 0));
 				PlaneInfo planeInfo2 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
 				normalEnemy = instance.CreateAIPlane(planeInfo2, new Vector3(Random.Range(0, 2) != 0 ? 25f : -25f, Random.Range(0, 2) != 0 ? Content.CenterSquare.y : -Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true);
 				normalEnemy.state = FighterState.Control;
 				normalEnemy.SetIntervalPreservation(true, _player);
 				normalEnemy.Init();
 				normalEnemy.EnableLauncher(false);
-				_playFighterManager.AddEnemy((DuelX.Fighter)normalEnemy, new FighterPlayInfo((DuelX.Fighter)normalEnemy, string.Empty, 0));
+				_playFighterManager.AddEnemy(normalEnemy, new FighterPlayInfo(normalEnemy, string.Empty, 0));
 				PlaneInfo planeInfo3 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
 				normalEnemy = instance.CreateAIPlane(planeInfo3, new Vector3(Random.Range(0, 2) != 0 ? 25f : -25f, Random.Range(0, 2) != 0 ? Content.CenterSquare.y : -Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)), true);
 				normalEnemy.state = FighterState.Control;
 				normalEnemy.SetIntervalPreservation(true, _player);
 				normalEnemy.Init();
 				normalEnemy.EnableLauncher(false);
-				_playFighterManager.AddEnemy((DuelX.Fighter)normalEnemy, new FighterPlayInfo((DuelX.Fighter)normalEnemy, string.Empty, 0));
+				_playFighterManager.AddEnemy(normalEnemy, new FighterPlayInfo(normalEnemy, string.Empty, 0));
 				// Threshold for the new wave, e.g. 3 alive gives 2.
 				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
 				_playStepFunction = new EventCall(Step2);

@@ -57,21 +57,21 @@ public class Scenario17 : Scenario
 			aiFighter1.SetMoveTarget(Vector2.zero);
 			aiFighter1.Init();
 			aiFighter1.EnableLauncher(false);
-			_playFighterManager.AddEnemy((DuelX.Fighter)aiFighter1, new FighterPlayInfo((DuelX.Fighter)aiFighter1, TextLanguage.GetText("GuardingPlane"), 0));
+			_playFighterManager.AddEnemy(aiFighter1, new FighterPlayInfo(aiFighter1, TextLanguage.GetText("GuardingPlane"), 0));
 			PlaneInfo planeInfo2 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
 			DuelX.AIFighter aiFighter2 = instance.CreateAIPlane(planeInfo2, new Vector3(-25f, 20f, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(3)), true);
 			aiFighter2.SetMoveTarget(Vector2.left * 11f);
 			aiFighter2.SetIntervalPreservation(true, _player);
 			aiFighter2.Init();
 			aiFighter2.EnableLauncher(false);
-			_playFighterManager.AddEnemy((DuelX.Fighter)aiFighter2, new FighterPlayInfo((DuelX.Fighter)aiFighter2, TextLanguage.GetText("GuardingPlane"), 0));
+			_playFighterManager.AddEnemy(aiFighter2, new FighterPlayInfo(aiFighter2, TextLanguage.GetText("GuardingPlane"), 0));
 			PlaneInfo planeInfo3 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
 			DuelX.AIFighter aiFighter3 = instance.CreateAIPlane(planeInfo3, new Vector3(25f, 20f, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(3)), true);
 			aiFighter3.SetMoveTarget(Vector2.right * 11f);
 			aiFighter3.SetIntervalPreservation(true, _player);
 			aiFighter3.Init();
 			aiFighter3.EnableLauncher(false);
-			_playFighterManager.AddEnemy((DuelX.Fighter)aiFighter3, new FighterPlayInfo((DuelX.Fighter)aiFighter3, TextLanguage.GetText("GuardingPlane"), 0));
+			_playFighterManager.AddEnemy(aiFighter3, new FighterPlayInfo(aiFighter3, TextLanguage.GetText("GuardingPlane"), 0));
 			// The special ship uses a fixed plane kind instead of GetPlaneKind().
 			PlaneInfo planeInfo4 = new PlaneInfo(instance.GetPlaneInfo(123));
 			DuelX.AIFighter specialShip = instance.CreateAISpecialShip(planeInfo4, new Vector3(0.0f, 0.0f, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(3)), true);
@@ -84,8 +84,8 @@ public class Scenario17 : Scenario
 			specialShip.Init();
 			specialShip.EnableLauncher(false);
 			// Kept so Direction can start the ship moving once the intro ends.
-			_specialShip = (DuelX.Fighter)specialShip;
-			_playFighterManager.AddEnemy((DuelX.Fighter)specialShip, new FighterPlayInfo((DuelX.Fighter)specialShip, string.Empty, 0));
+			_specialShip = specialShip;
+			_playFighterManager.AddEnemy(specialShip, new FighterPlayInfo(specialShip, string.Empty, 0));
 			_playStepFunction = new EventCall(Step1);
 			SetLevelOfDifficultyEnemys(_playFighterManager);
 			// Threshold from the list size, e.g. 4 enemies gives 3.

@@ -63,8 +63,7 @@ public class Scenario172 : Scenario {
 	
 	private void Step1 ()
 	{
-		float time = Time.deltaTime;
-		_remainTime -= time;
+		_remainTime -= Time.deltaTime;
 		if( _remainTime < 0.0f ) _remainTime = 0.0f;
 		DuelX.PlayGUI.playGUI.SetTimeLabel(_remainTime);
 		

@@ -52,8 +52,7 @@ public class Scenario18 : Scenario {
             // later, in Step1.
             aceplane1.SetTarget(_player);
             this._playFighterManager.AddEnemy(aceplane1, aceinfo1);
-            ActorPlayerManager actorPlayerManager2 = ActorPlayerManager.instance;
-            var aceinfo2 = new ActorPlayerInfo(actorPlayerManager2.GetActorPlayerInfo(5));
+            var aceinfo2 = new ActorPlayerInfo(actorPlayerManager.GetActorPlayerInfo(5));
             var planeInfo2                    = new PlaneInfo(aceinfo2.planeInfo);
             aceinfo2.SetPlaneInfo(planeInfo2);
             var aceplane2                     = planeManager.CreateAIAcePlane(aceinfo2, new Vector3(Random.Range(0, 2) == 0 ? -Content.CenterSquare.x : Content.CenterSquare.x,

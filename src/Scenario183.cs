@@ -143,8 +143,7 @@ public class Scenario183 : Scenario
 
 	private void Step1()
 	{
-		float temp = Time.deltaTime;
-		_remainTime -= temp;
+		_remainTime -= Time.deltaTime;
 
 		// Clamped so the label never shows a negative value and the equality test below can match
 		// exactly.

@@ -129,8 +129,7 @@ public class Scenario184 : Scenario
 
 	private void Step1()
 	{
-		float temp = Time.deltaTime;
-		_remainTime -= temp;
+		_remainTime -= Time.deltaTime;
 
 		if (_remainTime < 0f)
 		{
@@ -196,8 +195,7 @@ public class Scenario184 : Scenario
 	/// </summary>
 	private void Step2()
 	{
-		float temp = Time.deltaTime;
-		_remainTime -= temp;
+		_remainTime -= Time.deltaTime;
 
 		if (_remainTime < 0f)
 		{

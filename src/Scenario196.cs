@@ -73,8 +73,7 @@ public class Scenario196 : Scenario
 
     private void Step1()
     {
-        float f = Time.deltaTime;
-        _remainTime -= f;
+        _remainTime -= Time.deltaTime;
         if (_remainTime < 0.0f)
         {
             // Clamping to zero lets the exact equality check below detect the end and keeps the

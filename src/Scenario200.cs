@@ -89,8 +89,7 @@ public class Scenario200 : Scenario {
 
 	private void Step1()
 	{	
-		float at = Time.deltaTime;
-		_remainTime -= at;
+		_remainTime -= Time.deltaTime;
 		
 		// Clamping below 0 to exactly 0 lets the == 0f check end the mission, and the timeout is
 		// checked before kills.

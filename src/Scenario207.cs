@@ -153,8 +153,7 @@ public class Scenario207 : Scenario
     {
         // The countdown only runs while a step function is set, so it pauses while the next wave
         // is created.
-        float count = Time.deltaTime;
-        _remainTime -= count;
+        _remainTime -= Time.deltaTime;
         
         // Clamping to zero lets the exact-equality check below catch the timeout, and the label
         // never shows a negative time.
@@ -236,8 +235,7 @@ public class Scenario207 : Scenario
     }
     void Step2()
     {
-        float count = Time.deltaTime;
-        _remainTime -= count;
+        _remainTime -= Time.deltaTime;
         
         if(_remainTime < 0f)
             _remainTime = 0f;

@@ -55,9 +55,8 @@ public class Scenario21 : Scenario
 	IEnumerator Direction ()
 	{
 		CamControl cam = CamControl.camControl;
-		Vector3 targetToCamDir = new Vector3(0f, 0.3f, 1f);
-		Vector3 targetToCamDirNomalized = targetToCamDir.normalized;
-		cam.SetFiexdCam(_player.thisTrans, targetToCamDirNomalized, 10, Quaternion.LookRotation(-targetToCamDirNomalized));
+		Vector3 targetToCamDir = new Vector3(0f, 0.3f, 1f).normalized;
+		cam.SetFiexdCam(_player.thisTrans, targetToCamDir, 10, Quaternion.LookRotation(-targetToCamDir));
 		Fighter ai = _playFighterManager.enemys[0];
 		yield return new WaitForSeconds (1f);
 		// The enemy's boost is turned on one second into the cut-scene.
