@@ -31,8 +31,8 @@ public class EventScenario107 : Scenario
                 introTransform.localScale = Vector3.one * (currentScreenScale / AspectRatio);
                 introTransform.localRotation = Quaternion.identity;
                 introTransform.localPosition = Vector3.zero;
-                IntroMoviePanel ed = introTransform.FindChild("Clipping").GetComponent<IntroMoviePanel>();
-                ed.closeCallback = () =>
+                IntroMoviePanel introMoviePanel = introTransform.FindChild("Clipping").GetComponent<IntroMoviePanel>();
+                introMoviePanel.closeCallback = () =>
                 {
                     StepFinish();
                 };

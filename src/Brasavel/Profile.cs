@@ -306,17 +306,16 @@ namespace Brasavel
             PlayerPrefsElite.SetInt(deleteName + "FuelCount", 0, 0);
             PlayerPrefsElite.SetString(deleteName + "LastPlayCountTime", string.Empty, 0);
 
-            string runningPrefix = deleteName;
-            PlayerPrefsElite.SetString(runningPrefix + "SceanrioData", string.Empty, 0);
-            PlayerPrefsElite.SetString(runningPrefix + "ItemList", string.Empty, 0);
-            PlayerPrefsElite.SetString(runningPrefix + "Money", string.Empty, 0);
-            PlayerPrefsElite.SetString(runningPrefix + "Shop", string.Empty, 0);
-            PlayerPrefsElite.SetString(runningPrefix + "Gamble", string.Empty, 0);
-            PlayerPrefsElite.SetString(runningPrefix + "cltGaIds", string.Empty, 0);
-            PlayerPrefsElite.SetString(runningPrefix + "PlaneList", string.Empty, 0);
-            PlayerPrefsElite.SetInt(runningPrefix + "CrtGearID", 0, 0);
-            PlayerPrefsElite.SetString(runningPrefix + "SceanrioData", string.Empty, 0);
-            PlayerPrefsElite.SetInt(runningPrefix + "CloudSave", 0, 0);
+            PlayerPrefsElite.SetString(deleteName + "SceanrioData", string.Empty, 0);
+            PlayerPrefsElite.SetString(deleteName + "ItemList", string.Empty, 0);
+            PlayerPrefsElite.SetString(deleteName + "Money", string.Empty, 0);
+            PlayerPrefsElite.SetString(deleteName + "Shop", string.Empty, 0);
+            PlayerPrefsElite.SetString(deleteName + "Gamble", string.Empty, 0);
+            PlayerPrefsElite.SetString(deleteName + "cltGaIds", string.Empty, 0);
+            PlayerPrefsElite.SetString(deleteName + "PlaneList", string.Empty, 0);
+            PlayerPrefsElite.SetInt(deleteName + "CrtGearID", 0, 0);
+            PlayerPrefsElite.SetString(deleteName + "SceanrioData", string.Empty, 0);
+            PlayerPrefsElite.SetInt(deleteName + "CloudSave", 0, 0);
 
             // The decrement must come last, because every earlier step in this method relies on
             // the old count.

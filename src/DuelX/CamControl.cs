@@ -174,10 +174,10 @@ namespace DuelX
             _thisTrans.rotation = Quaternion.LookRotation(_target.position - _thisTrans.position);
 
             Vector2 camPosVector2 = new Vector2(_thisTrans.position.x, _thisTrans.position.y);
-            Vector2 play2 = new Vector2(_target.position.x, _target.position.y);
+            Vector2 targetPosVector2 = new Vector2(_target.position.x, _target.position.y);
             // Camera X/Y drifts toward 30% of the target's X/Y, keeping it near the axis: target
             // at (10, 0) pulls the camera toward (3, 0).
-            camPosVector2 = Vector2.Lerp(camPosVector2, play2 * 0.3f, _camTranslateXYSpeed * deltaTime);
+            camPosVector2 = Vector2.Lerp(camPosVector2, targetPosVector2 * 0.3f, _camTranslateXYSpeed * deltaTime);
 
             // Z trails the target by the current distance; at speed 10 and a 0.02 step it closes
             // 20% of the gap per step.
@@ -224,8 +224,8 @@ namespace DuelX
                 _camRotateSpeed * (1 - Vector3.Dot(_thisTrans.forward, toTargetDir)) * _camRotateSpeed * 20f * deltaTime);
 
             Vector2 camPosVector2 = new Vector2(_thisTrans.position.x, _thisTrans.position.y);
-            Vector2 play2 = new Vector2(_target.position.x, _target.position.y);
-            camPosVector2 = Vector2.Lerp(camPosVector2, play2 * 0.3f, _camTranslateXYSpeed * deltaTime);
+            Vector2 targetPosVector2 = new Vector2(_target.position.x, _target.position.y);
+            camPosVector2 = Vector2.Lerp(camPosVector2, targetPosVector2 * 0.3f, _camTranslateXYSpeed * deltaTime);
             float zPosition = Mathf.Lerp(_thisTrans.position.z, _target.position.z - _currentTargetToCamDistance, _currentCamSpeed * deltaTime);
 
             _thisTrans.position = new Vector3(camPosVector2.x, camPosVector2.y, zPosition);

@@ -19,7 +19,7 @@ namespace DuelX
         Fighter _player;
 
         int _currentMissileCount;
-        int _minMissileMinCount;
+        int _missileMinCount;
 
         float _reloadTime = 3.0f; // 미사일 재장전시간
         float _currentReloadTime;
@@ -46,7 +46,7 @@ namespace DuelX
         void Update()
         {
             // Reloads one missile every 3 s while below the cap. From empty it jumps straight to
-            // _minMissileMinCount.
+            // _missileMinCount.
             if(_currentMissileCount < _missileMaxCount)
             {
                 _currentReloadTime += Time.deltaTime;
@@ -58,7 +58,7 @@ namespace DuelX
                     if (_currentMissileCount == 0)
                     {
                         // If the minimum is 0, an empty launcher never reloads.
-                        _currentMissileCount = _minMissileMinCount;
+                        _currentMissileCount = _missileMinCount;
                     }
                     else
                     {
@@ -149,7 +149,7 @@ namespace DuelX
         public void Init(Fighter player)
         {
             _player = player;
-            _minMissileMinCount = player.planeInfo.totalMissileMinimum;
+            _missileMinCount = player.planeInfo.totalMissileMinimum;
             _missileMaxCount = player.planeInfo.totalMissileFullCount;
 
             // Starts full and notifies the UI straight away.

@@ -85,9 +85,9 @@ namespace DuelX
 				introMovieTrans.localScale = Vector3.one*(ratio/defaultRatio);
 				introMovieTrans.localRotation = Quaternion.identity;
 				introMovieTrans.localPosition = Vector3.zero;
-				IntroMoviePanel intorMoiePenel = introMovieTrans.FindChild("Clipping").GetComponent<IntroMoviePanel>();
-				intorMoiePenel._isFirstIntro = true;
-				intorMoiePenel.closeCallback = () => {
+				IntroMoviePanel introMoviePanel = introMovieTrans.FindChild("Clipping").GetComponent<IntroMoviePanel>();
+				introMoviePanel._isFirstIntro = true;
+				introMoviePanel.closeCallback = () => {
 					ScenarioManager.instance.PlayMission("113");
 				};
 			} else {

@@ -171,17 +171,17 @@ namespace DuelX
 
             _rankerInfoRoot.SetActive(true);
 
-            var cell = Resources.Load<GameObject>("Prefab/GUI/RankingCell");
+            var cellPrefab = Resources.Load<GameObject>("Prefab/GUI/RankingCell");
             Transform parent = _grid.transform;
 
             string localID = Brasavel.Profile.instance.localID;
 
-            RankingCell rankingCell_ = null;
+            RankingCell cellToSelect = null;
 
             for (int i = 0; i < list.Count; i++)
             {
-                var g = Instantiate(cell, parent) as GameObject;
-                Transform t = g.transform;
+                var cellObj = Instantiate(cellPrefab, parent) as GameObject;
+                Transform t = cellObj.transform;
                 // This is a provisional offset only. _grid.Reposition() below sets the final
                 // layout once all rows exist.
                 t.localPosition = Vector3.up * -i;
@@ -190,7 +190,7 @@ namespace DuelX
 
                 if (list[i] != null)
                 {
-                    RankingCell rankingCell = g.GetComponent<RankingCell>();
+                    RankingCell rankingCell = cellObj.GetComponent<RankingCell>();
 
                     // The pilot's own row is highlighted and becomes the first selection. The
                     // continue skips the i == 0 fallback, so the own row wins even when it appears
@@ -198,7 +198,7 @@ namespace DuelX
                     if (myRanking == list[i].rank)
                     {
                         rankingCell.SetRankingCell(list[i], true);
-                        rankingCell_ = rankingCell;
+                        cellToSelect = rankingCell;
                         continue;
                     }
 
@@ -206,14 +206,14 @@ namespace DuelX
 
                     // Fallback selection is the top row, used only until the own row is found.
                     if (i == 0)
-                        rankingCell_ = rankingCell;
+                        cellToSelect = rankingCell;
                 }
                 else
-                    g.GetComponent<RankingCell>().SetRankingCell(null);
+                    cellObj.GetComponent<RankingCell>().SetRankingCell(null);
             }
 
-            if (rankingCell_ != null)
-                SetSelectCellGearModel(rankingCell_);
+            if (cellToSelect != null)
+                SetSelectCellGearModel(cellToSelect);
 
             // Runs after every row has been instantiated. ResetPosition then scrolls the list back
             // to its start.

@@ -58,14 +58,14 @@ namespace DuelX
             // updates.
             EventFunction.playScoreUpdate += SetPlayScore;
 
-            var temp = ScenarioManager.instance;
+            var scenarioMgr = ScenarioManager.instance;
             // Only Mission scenarios have a success title and description. Every other kind clears
             // both labels so old text does not carry over.
-            if(temp.currentMission.scenarioKind == ScenarioKind.Mission){
+            if(scenarioMgr.currentMission.scenarioKind == ScenarioKind.Mission){
                 _missionText.text = TextLanguage.GetText("MissionTitle");
                 // The description key is built from the mission ID. For example, ID 12 gives
                 // "snro12_Success".
-                _missionDescText.text = TextLanguage.GetText(string.Format("snro{0}_Success", temp.currentMissionID));                
+                _missionDescText.text = TextLanguage.GetText(string.Format("snro{0}_Success", scenarioMgr.currentMissionID));                
             }
             else{
                 _missionText.text = string.Empty;

@@ -461,20 +461,20 @@ namespace DuelX
 			float checkDistance;
 			if( ObstacleSensor(targetDir, _currentSpeed, out checkDistance) )
 			{
-				bool[] collisions = new bool[12];
+				bool[] openDirections = new bool[12];
 				int greatDistancePlaneCount = 0;
 				float greatDistanceAngle = 0;
 
 				int openCount = 0;
 				float meanOpenAngle = 0;//모든 평면에서 장애물이 없는 부분의 평균 각도
-				for(int i=0;i<collisions.Length;++i)
+				for(int i=0;i<openDirections.Length;++i)
 				{
 					float currentAngle = i * 30;
 					// Every probe uses the hit distance of the forward check as its length.
 					float probeDistance;
-					collisions[i] = !ObstacleSensor(Quaternion.AngleAxis(currentAngle, Vector3.forward) * Vector3.up * _moveArea, checkDistance, out probeDistance );
+					openDirections[i] = !ObstacleSensor(Quaternion.AngleAxis(currentAngle, Vector3.forward) * Vector3.up * _moveArea, checkDistance, out probeDistance );
 
-					if(collisions[i])
+					if(openDirections[i])
 					{
 						openCount++;
 						meanOpenAngle += currentAngle;
@@ -483,7 +483,7 @@ namespace DuelX
 						{
 							for(int j=0;j<i;++j)
 							{
-								if(collisions[j])
+								if(openDirections[j])
 								{
 									openCount++;
 									meanOpenAngle += j * 30 + 360;

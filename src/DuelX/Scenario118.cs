@@ -124,12 +124,12 @@ namespace DuelX
             {
                 DialogueGUI.instance.CloseDialogue();
                 TutorialGUI.instance.HideAll();
-                var texts = Joystick.joystick._skills[_rollingSkillIndex].GetComponentsInChildren<UISprite>();
-                for(int i = 0; i < texts.Length; i++)
+                var skillSprites = Joystick.joystick._skills[_rollingSkillIndex].GetComponentsInChildren<UISprite>();
+                for(int i = 0; i < skillSprites.Length; i++)
                 {
-                    if(texts[i].depth >= 200)
+                    if(skillSprites[i].depth >= 200)
                     {
-                        texts[i].depth -= 200;
+                        skillSprites[i].depth -= 200;
                     }
                 }
                 Joystick.joystick._moveCenterTrans.GetComponent<UISprite>().depth -= 200;

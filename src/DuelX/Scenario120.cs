@@ -111,12 +111,12 @@ namespace DuelX
             {
                 DialogueGUI.instance.CloseDialogue();
                 TutorialGUI.instance.HideAll();
-                var texts = Joystick.joystick._skills[_turnAroundSkillIndex].GetComponentsInChildren<UISprite>();
-                for (int i = 0; i < texts.Length; i++)
+                var skillSprites = Joystick.joystick._skills[_turnAroundSkillIndex].GetComponentsInChildren<UISprite>();
+                for (int i = 0; i < skillSprites.Length; i++)
                 {
-                    if (texts[i].depth >= 200)
+                    if (skillSprites[i].depth >= 200)
                     {
-                        texts[i].depth -= 200;
+                        skillSprites[i].depth -= 200;
                     }
                 }
                 _playStepFunction = Step1_Next1;
