@@ -44,8 +44,7 @@ public class AIMoveArea : AIMove {
                     _moveTargetPoint = monsterPoint + dirVector * _moveRange;
                 }
             } else {
-                Vector2 V2 = _moveTargetPoint - monsterPoint;
-                dirVector = V2.normalized;
+                dirVector = (_moveTargetPoint - monsterPoint).normalized;
             }
         } else {
             if(dirVector.sqrMagnitude <= 0.5f) {

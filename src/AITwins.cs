@@ -49,7 +49,7 @@ public class AITwins : AITendency {
         _AI._playTime = playTime;
         _AI._player = player;
         _AI.stateUpdate = _AI.ControlUpdate;
-        _AI._targetPoint = aifighter.thisTrans.position + (Vector3)Random.insideUnitSphere * Random.Range(0, 10); //처음 이동할 타겟포인트
+        _AI._targetPoint = aifighter.thisTrans.position + Random.insideUnitSphere * Random.Range(0, 10); //처음 이동할 타겟포인트
         aifighter.aiTendency = _AI;
         return aifighter;
     }
@@ -81,7 +81,7 @@ public class AITwins : AITendency {
         // A new point is chosen within 10 units of the player and clamped to the plus or minus 25
         // field.
         if (dirVector.sqrMagnitude <= 1f) {
-            _targetPoint = _player.thisTrans.position + (Vector3)Random.insideUnitSphere * Random.Range(0, 10); //런덤범위
+            _targetPoint = _player.thisTrans.position + Random.insideUnitSphere * Random.Range(0, 10); //런덤범위
             _targetPoint.x = Mathf.Clamp(_targetPoint.x, -25, 25);
             _targetPoint.y = Mathf.Clamp(_targetPoint.y, -25, 25);
 

@@ -31,8 +31,8 @@ public class BossFighter : DuelX.Fighter
 	/// </summary>
 	public void OnDisable()
 	{
-		PlayFighterManager.instance.player.horizontalMaxDistance = 25;
-		PlayFighterManager.instance.player.verticalMaxDistance = 25;
+		PlayFighterManager.instance.player.horizontalMaxDistance = Content.HorizontalMaxDistance;
+		PlayFighterManager.instance.player.verticalMaxDistance = Content.VerticalMaxDistance;
 	}
 	
 	protected override void ControlUpdate (float deltaTime)

@@ -110,7 +110,7 @@ public class EventScenario176 : Scenario
 		camToTargetDir = new Vector3(-0.4f, 0.2f, -1f);
 		cam.SetFixedTargetMove(camToTargetDir, 50, 0.5f);
 
-		_horus.SetMoveTarget((Vector3)new Vector3(15, -15, 0));
+		_horus.SetMoveTarget(new Vector3(15, -15, 0));
 
 		yield return new WaitForSeconds(4);
 		

@@ -59,7 +59,7 @@ public class EventScenario223 : Scenario
 			trans.localPosition = Vector3.zero;
 
 		player.Init(true);
-		player.SetMoveTarget((Vector3)Vector3.down * 15);
+		player.SetMoveTarget(Vector3.down * 15);
 		
 		CamControl cam = CamControl.camControl;
 		cam.Init();
@@ -75,7 +75,7 @@ public class EventScenario223 : Scenario
 
 		yield return new WaitForSeconds(2);
 
-		doctorOs.SetMoveTarget((Vector3)Vector3.down * 25);
+		doctorOs.SetMoveTarget(Vector3.down * 25);
 
 		yield return new WaitForSeconds(1);
 

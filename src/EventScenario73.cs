@@ -153,8 +153,7 @@ public class EventScenario73 : Scenario
         yield return new WaitForSeconds(3f);
         // Keeps the camera's current direction from the lead enemy, so switching to follow it
         // causes no jump.
-        Vector3 camDir = (cam._thisTrans.position - enemys[0].thisTrans.position);
-        Vector3 targetToCamDir = camDir.normalized;
+        Vector3 targetToCamDir = (cam._thisTrans.position - enemys[0].thisTrans.position).normalized;
         cam.SetTarget(enemys[0]);
         cam.camMode = CamMode.FixedTarget;
         cam.SetFixedTargetMove(targetToCamDir, 15f, 1);

@@ -126,8 +126,8 @@ namespace DuelX
 			this._breakA = 0.9f / (_forwardSpeed - _breakToSpeed);
 			this._breakB = 1 - _forwardSpeed * _breakA;
 			this._phase = new Phase(PhaseState.Null);
-			this._horizontalMaxDistance = 25;
-			this._verticalMaxDistance = 25;
+			this._horizontalMaxDistance = Content.HorizontalMaxDistance;
+			this._verticalMaxDistance = Content.VerticalMaxDistance;
 			
 			if(_outLineRenderer)
 			{

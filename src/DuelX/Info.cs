@@ -114,8 +114,7 @@ namespace DuelX
 
         public void ViewButton()
         {
-            var state = !_infoGUIAll.activeSelf;
-            _infoGUIAll.SetActive(state);
+            _infoGUIAll.SetActive(!_infoGUIAll.activeSelf);
         }
 
         public void ShowPlaneListView()

@@ -304,8 +304,7 @@ namespace DuelX
         }
         public void ViewButton()
         {
-            bool panel = (_readyGUI.activeSelf == false);
-            _readyGUI.SetActive(panel);
+            _readyGUI.SetActive(!_readyGUI.activeSelf);
         }
 
         public void ShowDetailGearInfo()

@@ -257,7 +257,7 @@ namespace DuelX
                     if (myRanking == list[i].rank)
                     {
                         rankingCell.SetRankingCell(list[i], true, true);
-                        tempCell = rankingCell as RankingCell;
+                        tempCell = rankingCell;
                     }
                     else
                     {
@@ -266,7 +266,7 @@ namespace DuelX
                         // Only takes row 0 when it is non-null. If row 0 is null and the player is
                         // absent, tempCell stays null.
                         if (i == 0)
-                            tempCell = rankingCell as RankingCell;
+                            tempCell = rankingCell;
 
                     }
 
