@@ -57,7 +57,7 @@ public class AccountListGUI : MonoBehaviour
 	    {
             for (int i = 0; i < profilesCount; i++)
             {
-                GameObject obj = Instantiate(_accountCellPrefab) as GameObject;
+                GameObject obj = Instantiate(_accountCellPrefab);
                 AccountListCell cell = obj.GetComponent<AccountListCell>();
                 _accountCells.Add(cell);
                 cell.SetAccountCell("Profile" + i, this);

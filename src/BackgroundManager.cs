@@ -159,7 +159,7 @@ public class BackgroundManager : MonoBehaviour {
     void SetBackground(GameObject prefab, BackgroundKind backgroundKind) {
         GameObject instance;
         if (prefab == null) {
-            instance = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/BackgroundMap/" + BackgroundKind.Map1));
+            instance = Instantiate(Resources.Load<GameObject>("Prefab/BackgroundMap/" + BackgroundKind.Map1));
             this._backgroundKind = BackgroundKind.Map1;
 
             var tr = instance.transform;
@@ -167,7 +167,7 @@ public class BackgroundManager : MonoBehaviour {
             tr.localPosition = Vector3.zero;
         }
         else {
-            instance = (GameObject)Instantiate(prefab);
+            instance = Instantiate(prefab);
             this._backgroundKind = backgroundKind;
 
             var tr = instance.transform;

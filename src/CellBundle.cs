@@ -37,7 +37,7 @@ public class CellBundle : MonoBehaviour
 
         for (int i = 0; i < cellCount; i++)
         {
-            GameObject obj = Instantiate(cellPrefab) as GameObject;
+            GameObject obj = Instantiate(cellPrefab);
 
             Transform t = obj.transform;
             t.parent = bundleTransform;

@@ -19,7 +19,7 @@ public class CollectionViewGUI : MonoBehaviour, IPopup
             // It is destroyed on Close, so the next access creates a new one.
             if(_gearListView == null)
             {
-                GameObject obj = Instantiate(Resources.Load<GameObject>("Prefab/GUI/CollectionViewGUI")) as GameObject;
+                GameObject obj = Instantiate(Resources.Load<GameObject>("Prefab/GUI/CollectionViewGUI"));
                 
                 _gearListView = obj.GetComponent<CollectionViewGUI>();
                 obj.transform.parent = StateMainGUI.instance.transform.parent;
@@ -194,7 +194,7 @@ public class CollectionViewGUI : MonoBehaviour, IPopup
         int cellIndex = 0;
         for (int i = startIndex; i <= lastIndex; i++)
         {
-            GameObject obj = Instantiate(_cellPrefab) as GameObject;
+            GameObject obj = Instantiate(_cellPrefab);
 
             Transform cellTrans = obj.transform;
             cellTrans.parent = table.transform;

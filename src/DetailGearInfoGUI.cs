@@ -88,7 +88,7 @@ public class DetailGearInfoGUI : MonoBehaviour, IPopup
 	
 	public static void SetDetailGearInfoGUI(PlaneInfo planeInfo, Transform guiRoot, bool isMixResult, EventCall closeCallback)
 	{
-		Transform DetailGearInfoGUITransForm = (Instantiate(Resources.Load<GameObject>("Prefab/GUI/DetailGearInfo"))as GameObject).transform;
+		Transform DetailGearInfoGUITransForm = Instantiate(Resources.Load<GameObject>("Prefab/GUI/DetailGearInfo")).transform;
 		DetailGearInfoGUITransForm.parent = guiRoot;
 		DetailGearInfoGUITransForm.localPosition = Vector3.zero;
 		DetailGearInfoGUITransForm.localScale = Vector3.one;

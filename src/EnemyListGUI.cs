@@ -27,7 +27,7 @@ public class EnemyListGUI : MonoBehaviour
 			}
 			shown.Add(templateID);
 
-			GameObject cell = (GameObject)Instantiate(_cellPrefab);
+			GameObject cell = Instantiate(_cellPrefab);
 			Transform cellTrans = cell.transform;
 			cellTrans.parent = _grid.transform;
 			cellTrans.localPosition = Vector3.zero;

@@ -21,7 +21,7 @@ public class EventScenario107 : Scenario
         {
             case "Step1":
                 // The movie step ends through the panel's close callback and not by polling.
-                GameObject intro = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Prefab/DirectionObject/IntroMovie"));
+                GameObject intro = GameObject.Instantiate(Resources.Load<GameObject>("Prefab/DirectionObject/IntroMovie"));
                 Transform introTransform = intro.transform;
                 introTransform.parent = StateBase.currentState.transform;
                 // 실제 화면 크기에 대해서 적용되도록 수정.

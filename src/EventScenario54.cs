@@ -81,7 +81,7 @@ public class EventScenario54 : Scenario
 
             specialShip = ai;
 
-            GameObject smokeObj = Instantiate(Resources.Load<GameObject>("Prefab/Particle/Smoke")) as GameObject;
+            GameObject smokeObj = Instantiate(Resources.Load<GameObject>("Prefab/Particle/Smoke"));
             Transform smokeTrans = smokeObj.transform;
             smokeTrans.parent = specialShip.thisTrans;
             smokeTrans.localPosition = Vector3.zero;

@@ -44,7 +44,7 @@ public class EventScenario67 : Scenario
             backgroundMgr._mapObjBlock.GetComponentInChildren<Camera>().gameObject.SetActive(false);
             backgroundMgr._mapObjBlock.transform.FindChild("WarEffect").gameObject.SetActive(false);
 
-            _directionObj = Instantiate(Resources.Load<GameObject>("Prefab/DirectionObject/Providence")) as GameObject;
+            _directionObj = Instantiate(Resources.Load<GameObject>("Prefab/DirectionObject/Providence"));
             MessageBox.instance.PlayMessageBox(TextLanguage.GetText("snro67-e1"), Color.white);
             _playStepFunction = Step1;
             break;
@@ -93,7 +93,7 @@ public class EventScenario67 : Scenario
 
         // The background swap and model spawn wait 6 seconds so the first shot can finish playing
         // first.
-        SetModel(Instantiate(Resources.Load<GameObject>("Prefab/Plane/" + "BCUHorus2")) as GameObject);
+        SetModel(Instantiate(Resources.Load<GameObject>("Prefab/Plane/" + "BCUHorus2")));
     }
 
     IEnumerator SoundEffect1()

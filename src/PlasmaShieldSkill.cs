@@ -79,7 +79,7 @@ public class PlasmaShieldSkill : Skill {
 						
 						// One effect per stopped missile, parented to the player, facing the
 						// missile and placed where it was.
-						GameObject obj = (GameObject)Instantiate(_shieldPrefab);
+						GameObject obj = Instantiate(_shieldPrefab);
 						Transform trans = obj.transform;
 						Transform target = cols[i].transform;
 						trans.parent = player.thisTrans;

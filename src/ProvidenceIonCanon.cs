@@ -186,7 +186,7 @@ public class ProvidenceIonCanon : MonoBehaviour
     /// </summary>
     private IEnumerator TargetExplosionEffect(float time)
     {
-        GameObject obj = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/Particle/Large_Explosive_Wave"));
+        GameObject obj = Instantiate(Resources.Load<GameObject>("Prefab/Particle/Large_Explosive_Wave"));
         obj.transform.position = _target.position;
         Destroy(obj, 5f);
         while (time > 0)

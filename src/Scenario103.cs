@@ -22,7 +22,7 @@ public class Scenario103 : Scenario
         _player = _playFighterManager.player;
         // Created at start and destroyed in FinishArrange; the effect object belongs to this
         // scenario.
-        GameObject go = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Particle/WarEffectDirection"));
+        GameObject go = GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Particle/WarEffectDirection"));
         _explosionEffect = go.transform;
         Joystick.joystick.SetJoysticCondition(true, true, false, true);
     }

@@ -45,7 +45,7 @@ public class Scenario104 : Scenario
 		// FinishArrange destroys it, so the order of the two is fixed.
 		GameObject prefab = (GameObject)Resources.Load("Prefab/Particle/WarEffectDirection");
 		
-		GameObject obj = (GameObject)Object.Instantiate(prefab);
+		GameObject obj = Object.Instantiate(prefab);
 		
 		_explosionEffect = obj.transform;
 

@@ -30,7 +30,7 @@ public class Scenario108 : Scenario {
 		_playFighterManager.playerPlayInfo._playerName = TextLanguage.GetText("Morpheus");
 		_player.planeInfo = tmpPlaneInfo;
 
-		GameObject effect = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Prefab/Particle/WarEffectDirection"));
+		GameObject effect = Object.Instantiate(Resources.Load<GameObject>("Prefab/Particle/WarEffectDirection"));
 		_explosionEffect = effect.transform;
 
 		DuelX.PlayGUI.playGUI.InitPlayerInfoGUI(_playFighterManager.playerPlayInfo);

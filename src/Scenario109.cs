@@ -35,12 +35,12 @@ public class Scenario109 : Scenario {
 
 		Joystick.joystick.Init();
 
-		GameObject effect = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Prefab/Particle/WarEffectDirection"));
+		GameObject effect = Object.Instantiate(Resources.Load<GameObject>("Prefab/Particle/WarEffectDirection"));
 		_explosionEffect = effect.transform;
 
 		BackgroundManager tmpBG = BackgroundManager.instance;
 		tmpBG.SetObstacle(ObstacleKind.GArc);
-		_garc = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Prefab/BackgroundMap/GArcBackground"));
+		_garc = Object.Instantiate(Resources.Load<GameObject>("Prefab/BackgroundMap/GArcBackground"));
 		_garc.GetComponent<GArcBackground>().SetBackground(tmpBG._mapObjBlock);
 		// Static field, so the GArc background targets whichever player was set last; it is set
 		// before any enemy spawns.

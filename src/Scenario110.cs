@@ -71,7 +71,7 @@ public class Scenario110 : Scenario
 		_groundEnemy = GroundAttaker.Create(_player, 20.0f);
 		
 		// 爆発エフェクトを生成して保持
-		GameObject effect = Instantiate( Resources.Load<GameObject>("Prefab/Particle/WarEffectDirection") ) as GameObject;
+		GameObject effect = Instantiate( Resources.Load<GameObject>("Prefab/Particle/WarEffectDirection") );
 		_explosionEffect = effect.transform;
 		
 		// 背景を障害物の背景に変更する
@@ -79,7 +79,7 @@ public class Scenario110 : Scenario
 		bgMg.SetObstacle(ObstacleKind.GArc);
 		
 		// Gウィンチにはコンポーネントでプレイヤー機の位置を伝える
-		_garc = Instantiate( Resources.Load<GameObject>("Prefab/BackgroundMap/GArcBackground") ) as GameObject;
+		_garc = Instantiate( Resources.Load<GameObject>("Prefab/BackgroundMap/GArcBackground") );
 		_garc.GetComponent<GArcBackground>().SetBackground(bgMg._mapObjBlock);
 		// Static field, so it points at this player until another scenario sets it.
 		GArcBackground._attackTarget = _player;

@@ -54,7 +54,7 @@ public class Scenario111 : Scenario
 		Joystick.joystick.Init();
 		
 		// 爆発エフェクトを生成して保持
-		GameObject effect = Instantiate( Resources.Load<GameObject>("Prefab/Particle/WarEffectDirection") ) as GameObject;
+		GameObject effect = Instantiate( Resources.Load<GameObject>("Prefab/Particle/WarEffectDirection") );
 		_explosionEffect = effect.transform;
 		
 		// 背景を障害物の背景に変更する
@@ -62,7 +62,7 @@ public class Scenario111 : Scenario
 		bgMg.SetObstacle(ObstacleKind.GArc);
 		
 		// Gウィンチにはコンポーネントでプレイヤー機の位置を伝える
-		_garc = Instantiate( Resources.Load<GameObject>("Prefab/BackgroundMap/GArcBackground") ) as GameObject;
+		_garc = Instantiate( Resources.Load<GameObject>("Prefab/BackgroundMap/GArcBackground") );
 		_garc.GetComponent<GArcBackground>().SetBackground(bgMg._mapObjBlock);
 		GArcBackground._attackTarget = _player;
 		
@@ -208,7 +208,7 @@ public class Scenario111 : Scenario
 			
 		ai._isPlayDataCalculator = false;	// プレイヤーのデータを取らないようにfalse
 			
-		GameObject obj = Instantiate(Resources.Load<GameObject>("Prefab/Particle/WarExplosionEffect")) as GameObject;
+		GameObject obj = Instantiate(Resources.Load<GameObject>("Prefab/Particle/WarExplosionEffect"));
 		Transform trans = obj.transform;
 		// The explosion is parented to the plane, so destroying the plane also removes the effect.
 		trans.parent = ai.thisTrans;	// AI機の子に;

@@ -171,7 +171,7 @@ public class Scenario148 : Scenario
     IEnumerator TargetExplosionEffect(Transform target, float time)
     {
         //显示爆炸效果
-        GameObject obj = Instantiate(Resources.Load<GameObject>("Prefab/Particle/Large_Explosive_Wave")) as GameObject;
+        GameObject obj = Instantiate(Resources.Load<GameObject>("Prefab/Particle/Large_Explosive_Wave"));
         // Parenting to the target makes the shockwave follow the ship as it moves.
         obj.transform.parent = target;
         obj.transform.localPosition = Vector3.zero;

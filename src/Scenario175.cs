@@ -97,8 +97,8 @@ public class Scenario175: Scenario{
 			e4.EnableLauncher(false);
 			_playFighterManager.AddEnemy(e4,new FighterPlayInfo(e4,"",0));
 			
-			var obj=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/SpecialShip")) as GameObject;
-			var effect=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Plane/BCUHorus2")) as GameObject;
+			var obj=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/SpecialShip"));
+			var effect=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Plane/BCUHorus2"));
 			// The ship is placed at x=15 at the same depth gap as the second and third enemies.
 			_horus= planeManager.CreateAIEmptyFighterPrefabObj(
 				obj.GetComponent<Fighter>(),effect,

@@ -39,8 +39,8 @@ public class Scenario176: Scenario{
 			SetLevelOfDifficultyEnemys(_playFighterManager,false,FighterState.Control);
 			_enemyNextKillCount=_playFighterManager.lifeEnemyCount-1;
 			
-			var obj=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/SpecialShip")) as GameObject;
-			var effect=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Plane/BCUHorus2")) as GameObject;
+			var obj=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/SpecialShip"));
+			var effect=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Plane/BCUHorus2"));
 			_horus= PlaneManager.instance.CreateAIEmptyFighterPrefabObj(
 				obj.GetComponent<Fighter>(),effect,
 				new Vector3(15,0,_player.thisTrans.position.z+Calculator.GetPlaneGapDistance(2))

@@ -35,8 +35,8 @@ public class Scenario177: Scenario{
 			SetLevelOfDifficultyEnemys(_playFighterManager,false,FighterState.Control);
 			_enemyNextKillCount=_playFighterManager.lifeEnemyCount-1;
 			
-			var obj=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/SpecialShip")) as GameObject;
-			var effect=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Plane/BCUHorus2")) as GameObject;
+			var obj=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/SpecialShip"));
+			var effect=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Plane/BCUHorus2"));
 			_horus= PlaneManager.instance.CreateAIEmptyFighterPrefabObj(
 				obj.GetComponent<Fighter>(),effect,
 				new Vector3(15,-15,_player.thisTrans.position.z+Calculator.GetPlaneGapDistance(2))
@@ -45,13 +45,13 @@ public class Scenario177: Scenario{
 			_horus.state=FighterState.Continue;
 			
 			// Two smoke effects are parented to the ship, so destroying _horus also removes them.
-			var damage=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Particle/Smoke")) as GameObject;
+			var damage=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Particle/Smoke"));
 			var damageTrans=damage.transform;
 			damageTrans.parent=_horus.thisTrans;
 			// Offsets the first smoke 5 units along the ship's local -x, while the second sits at
 			// its origin.
 			damageTrans.localPosition=Vector3.right*(-5);
-			var damage2=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Particle/Smoke")) as GameObject;
+			var damage2=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Particle/Smoke"));
 			var damage2Trans=damage2.transform;
 			damage2Trans.parent=_horus.thisTrans;
 			damage2Trans.localPosition=Vector3.zero;

@@ -85,8 +85,8 @@ public class Scenario178: Scenario{
 			// planes.
 			SetLevelOfDifficultyEnemys(_playFighterManager,false,FighterState.Control);
 			
-			var obj=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/SpecialShip")) as GameObject;
-			var effect=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Plane/BCUHorus2")) as GameObject;
+			var obj=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/SpecialShip"));
+			var effect=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Plane/BCUHorus2"));
 			_horus= PlaneManager.instance.CreateAIEmptyFighterPrefabObj(
 				obj.GetComponent<Fighter>(),effect,
 				new Vector3(15,-15,_player.thisTrans.position.z+Calculator.GetPlaneGapDistance(2))
@@ -94,11 +94,11 @@ public class Scenario178: Scenario{
 			_horus.SetIntervalPreservation(true,_player);
 			_horus.state=FighterState.Continue;
 			
-			var damage=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Particle/Smoke")) as GameObject;
+			var damage=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Particle/Smoke"));
 			var damageTrans=damage.transform;
 			damageTrans.parent=_horus.thisTrans;
 			damageTrans.localPosition=Vector3.right*(-5);
-			var damage2=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Particle/Smoke")) as GameObject;
+			var damage2=GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Particle/Smoke"));
 			var damage2Trans=damage2.transform;
 			damage2Trans.parent=_horus.thisTrans;
 			damage2Trans.localPosition=Vector3.zero;

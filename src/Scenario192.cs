@@ -126,7 +126,7 @@ public class Scenario192 : Scenario {
 		CamControl mainCam = CamControl.camControl;
 		mainCam.gameObject.SetActive(false);
 		
-		_directionObj = Instantiate(Resources.Load("Prefab/DirectionObject/GroundTerretDirection") as GameObject) as GameObject;
+		_directionObj = Instantiate(Resources.Load("Prefab/DirectionObject/GroundTerretDirection") as GameObject);
 		Transform trans = _directionObj.transform;
 		Transform _directionCam = trans.FindChild("Cam/Camera");
 		List<Fighter> enemys = _playFighterManager.enemys;

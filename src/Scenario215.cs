@@ -33,7 +33,7 @@ public class Scenario215 : Scenario
 		//	ジョイスティック操作可能
 		Joystick.joystick.SetJoysticCondition (true, true, true, true);
 
-		_garc	= GameObject.Instantiate (Resources.Load<GameObject> ("Prefab/BackgroundMap/GArcBackground")) as GameObject;
+		_garc	= GameObject.Instantiate (Resources.Load<GameObject> ("Prefab/BackgroundMap/GArcBackground"));
 		_garc.GetComponent<GArcBackground> ().SetBackground (BackgroundManager.instance._mapObjBlock);
 		// The background targets the player cached above, so this must run after _player is set.
 		GArcBackground._attackTarget = _player;

@@ -32,7 +32,7 @@ public class Scenario217 : Scenario
         
         Joystick.joystick.SetJoysticCondition(true , true ,true ,true);  // ジョイスティック設定
         BackgroundManager backgroundManager = BackgroundManager.instance;
-        this._garc = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Prefab/BackgroundMap/GArcBackground"));
+        this._garc = GameObject.Instantiate(Resources.Load<GameObject>("Prefab/BackgroundMap/GArcBackground"));
         this._garc.GetComponent<GArcBackground>().SetBackground(backgroundManager._mapObjBlock);
         GArcBackground._attackTarget = _player;
     }

@@ -88,7 +88,7 @@ public class Scenario35 : Scenario
                 transportPlaneAI.EnableLauncher(false);
                 _specialShip = transportPlaneAI;
 
-                GameObject particle = Instantiate(Resources.Load<GameObject>("Prefab/Particle/Smoke")) as GameObject;
+                GameObject particle = Instantiate(Resources.Load<GameObject>("Prefab/Particle/Smoke"));
                 Transform tr = particle.transform;
                 tr.parent = transportPlaneAI.thisTrans;
                 tr.localPosition = new Vector3(0.8f, 0f, -3f);

@@ -74,7 +74,7 @@ public class Scenario41 : global::Scenario
 
                     // The ship is a loaded prefab, not a fighter, so it never counts toward
                     // lifeEnemyCount.
-                    GameObject specialShip = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Plane/BattleShip"));
+                    GameObject specialShip = GameObject.Instantiate(Resources.Load<GameObject>("Prefab/Plane/BattleShip"));
                     _specialShip = specialShip.transform;
                     // _shipDistance holds the absolute z at spawn, but Step1 adds it to the
                     // player's z each frame as an offset.

@@ -22,7 +22,7 @@ public class Scenario65 : Scenario
         _player = _playFighterManager.player;
 
         // 爆撃
-        GameObject explosionEffectObject = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/Particle/WarEffectDirection"));
+        GameObject explosionEffectObject = Instantiate(Resources.Load<GameObject>("Prefab/Particle/WarEffectDirection"));
         // Only the transform is kept, because each frame it is repositioned and it is destroyed
         // through its gameObject.
         _explosionEffect = explosionEffectObject.transform;

@@ -21,7 +21,7 @@ public class Scenario67 : Scenario
         _player = _playFighterManager.player;
 
         // 爆撃
-        GameObject explosionEffectObject = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/Particle/WarEffectDirection"));
+        GameObject explosionEffectObject = Instantiate(Resources.Load<GameObject>("Prefab/Particle/WarEffectDirection"));
         _explosionEffect = explosionEffectObject.transform;
         Joystick.joystick.SetJoysticCondition(true, true, true, true);
 

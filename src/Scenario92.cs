@@ -62,7 +62,7 @@ public class Scenario92 : Scenario
 
         _heightGUI = PlayGUI.playGUI._heightGUI;
 
-        GameObject particle = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/Particle/WarExplosionEffect"));
+        GameObject particle = Instantiate(Resources.Load<GameObject>("Prefab/Particle/WarExplosionEffect"));
 
         _explosionEffect = particle.transform;
 

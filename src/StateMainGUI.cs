@@ -151,7 +151,7 @@ public class StateMainGUI : MonoBehaviour
 		}
 		SoundManager.instance.PlayButtonSound();
 
-		GameObject obj = (GameObject)Instantiate(Resources.Load<GameObject>(path));
+		GameObject obj = Instantiate(Resources.Load<GameObject>(path));
 		Transform objTrans = obj.transform;
 		objTrans.parent = transform.parent;
 		objTrans.localPosition = Vector3.zero;

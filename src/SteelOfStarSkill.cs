@@ -54,12 +54,12 @@ public class SteelOfStarSkill : Skill
             // activations.
             if (_steelOfStar.Count == 0)
             {
-                GameObject go = Instantiate(_gunPrefab) as GameObject;
+                GameObject go = Instantiate(_gunPrefab);
                 SteelOfStar steel = go.GetComponent<SteelOfStar>();
                 steel.Init(transform,_skillContinueTime, _fireDelayTime, new Vector3(-5, 1, 0), player, this);
                 _steelOfStar.Add(steel);
 
-                go = Instantiate(_gunPrefab) as GameObject;
+                go = Instantiate(_gunPrefab);
                 steel = go.GetComponent<SteelOfStar>();
                 steel.Init(transform,_skillContinueTime, _fireDelayTime, new Vector3(5, 1, 0), player, this);
                 _steelOfStar.Add(steel);

@@ -75,7 +75,7 @@ namespace DuelX
 			// Until scenario mission "113" is complete, only the intro movie is shown; the menu
 			// stays inactive and no player plane is set up.
 			if (!ScenarioManager.instance.CheckMissionCompleteState("113")) {
-				GameObject introMovie = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/DirectionObject/IntroMovie"));
+				GameObject introMovie = Instantiate(Resources.Load<GameObject>("Prefab/DirectionObject/IntroMovie"));
 				Transform introMovieTrans = introMovie.transform;
 				introMovieTrans.parent = transform.root;
 				// The movie is scaled by screen aspect relative to 16:9; for example, 2340x1080
@@ -281,7 +281,7 @@ namespace DuelX
 			// "WeekAttendance" key must exist in the stored data.
 			if (rewarded.Count < 7)
 			{
-				GameObject prefabGUI = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/GUI/WeekAttendanceGUI"));
+				GameObject prefabGUI = Instantiate(Resources.Load<GameObject>("Prefab/GUI/WeekAttendanceGUI"));
 				Transform prefabTrans = prefabGUI.transform;
 				prefabTrans.parent = transform;
 				prefabTrans.localPosition = Vector3.zero;
@@ -297,7 +297,7 @@ namespace DuelX
 
 	public void SpecialShopButton()
 	{
-		GameObject specialShopPkg = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/GUI/SpecialPackageGUI"));
+		GameObject specialShopPkg = Instantiate(Resources.Load<GameObject>("Prefab/GUI/SpecialPackageGUI"));
 		Transform cashTrans = specialShopPkg.transform;
 		cashTrans.parent = transform;
 		cashTrans.localPosition = Vector3.zero;
