@@ -166,8 +166,8 @@ public class FuelSystem : MonoBehaviour
 			if(EventFunction.playEnableCountUpdate != null)
 				EventFunction.playEnableCountUpdate(_fuelCount);
 
-			// This writes the current time as the last regen time, which the callers at lines 53
-			// and 284 then replace with the period-aligned time.
+			// This writes the current time as the last regen time, which the load and resume callers
+			// then replace with the period-aligned time.
 			Profile.instance.lastGetPlayCountTime = System.DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss");
 		}
 		else
