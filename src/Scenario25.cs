@@ -47,8 +47,8 @@ public class Scenario25 : Scenario
 
                 //생성
                 PlaneManager manager = PlaneManager.instance;
-                PlaneInfo playerPlaneInformation1 = new PlaneInfo(manager.GetPlaneInfo(GetPlaneKind()));
-                Fighter enemy1 = manager.CreateAIPlane(playerPlaneInformation1, 
+                PlaneInfo enemyPlaneInfo1 = new PlaneInfo(manager.GetPlaneInfo(GetPlaneKind()));
+                Fighter enemy1 = manager.CreateAIPlane(enemyPlaneInfo1, 
                     new Vector3(UnityEngine.Random.Range(0, 2) == 0 ? -Content.CenterSquare.x : Content.CenterSquare.x,
                     UnityEngine.Random.Range(0, 2) == 0 ? -Content.CenterSquare.y : Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)), 
                     true);
@@ -74,8 +74,8 @@ public class Scenario25 : Scenario
 
             case "Step2":
                 manager = PlaneManager.instance;
-                PlaneInfo playerPlaneInformation2 = new PlaneInfo(manager.GetPlaneInfo(GetPlaneKind()));
-                Fighter enemy2 = manager.CreateAIPlane(playerPlaneInformation2,
+                PlaneInfo enemyPlaneInfo2 = new PlaneInfo(manager.GetPlaneInfo(GetPlaneKind()));
+                Fighter enemy2 = manager.CreateAIPlane(enemyPlaneInfo2,
                     new Vector3(UnityEngine.Random.Range(0, 2) == 0 ? -Content.CenterSquare.x : Content.CenterSquare.x,
                     UnityEngine.Random.Range(0, 2) == 0 ? -Content.CenterSquare.y : Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)),
                     true);
@@ -94,8 +94,8 @@ public class Scenario25 : Scenario
 
             case "Step3":
                 manager = PlaneManager.instance;
-                PlaneInfo playerPlaneInformation3 = new PlaneInfo(manager.GetPlaneInfo(GetPlaneKind()));
-                Fighter enemy3 = manager.CreateAIPlane(playerPlaneInformation3,
+                PlaneInfo enemyPlaneInfo3 = new PlaneInfo(manager.GetPlaneInfo(GetPlaneKind()));
+                Fighter enemy3 = manager.CreateAIPlane(enemyPlaneInfo3,
                     new Vector3(UnityEngine.Random.Range(0, 2) == 0 ? -Content.CenterSquare.x : Content.CenterSquare.x,
                     UnityEngine.Random.Range(0, 2) == 0 ? -Content.CenterSquare.y : Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)),
                     true);

@@ -45,8 +45,8 @@ public class Scenario26 : Scenario
 
                 //생성
                 PlaneManager manager = PlaneManager.instance;
-                PlaneInfo playerPlaneInformation1 = new PlaneInfo(manager.GetPlaneInfo(GetPlaneKind()));
-                Fighter enemy1 = manager.CreateAIPlane(playerPlaneInformation1,
+                PlaneInfo enemyPlaneInfo1 = new PlaneInfo(manager.GetPlaneInfo(GetPlaneKind()));
+                Fighter enemy1 = manager.CreateAIPlane(enemyPlaneInfo1,
                     new Vector3(UnityEngine.Random.Range(0, 2) == 0 ? -Content.CenterSquare.x : Content.CenterSquare.x,
                     UnityEngine.Random.Range(0, 2) == 0 ? -Content.CenterSquare.y : Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)),
                     true);
@@ -57,8 +57,8 @@ public class Scenario26 : Scenario
                 _playFighterManager.AddEnemy(enemy1, new FighterPlayInfo(enemy1, string.Empty, 0));
 
 
-                PlaneInfo playerPlaneInformation2 = new PlaneInfo(manager.GetPlaneInfo(GetPlaneKind()));
-                Fighter enemy2 = manager.CreateAIPlane(playerPlaneInformation2,
+                PlaneInfo enemyPlaneInfo2 = new PlaneInfo(manager.GetPlaneInfo(GetPlaneKind()));
+                Fighter enemy2 = manager.CreateAIPlane(enemyPlaneInfo2,
                     new Vector3(UnityEngine.Random.Range(0, 2) == 0 ? -Content.CenterSquare.x : Content.CenterSquare.x,
                     UnityEngine.Random.Range(0, 2) == 0 ? -Content.CenterSquare.y : Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)),
                     true);
@@ -72,8 +72,8 @@ public class Scenario26 : Scenario
 
 
 
-                PlaneInfo playerPlaneInformation3 = new PlaneInfo(manager.GetPlaneInfo(GetPlaneKind()));
-                Fighter enemy3 = manager.CreateAIPlane(playerPlaneInformation3,
+                PlaneInfo enemyPlaneInfo3 = new PlaneInfo(manager.GetPlaneInfo(GetPlaneKind()));
+                Fighter enemy3 = manager.CreateAIPlane(enemyPlaneInfo3,
                     new Vector3(UnityEngine.Random.Range(0, 2) == 0 ? -Content.CenterSquare.x : Content.CenterSquare.x,
                     UnityEngine.Random.Range(0, 2) == 0 ? -Content.CenterSquare.y : Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)),
                     true);

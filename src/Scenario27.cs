@@ -48,8 +48,8 @@ public class Scenario27 : Scenario
 
                 //생성
                 PlaneManager manager = PlaneManager.instance;
-                PlaneInfo playerPlaneInformation1 = new PlaneInfo(manager.GetPlaneInfo(GetPlaneKind()));
-                Fighter enemy1 = manager.CreateAIPlane(playerPlaneInformation1,
+                PlaneInfo enemyPlaneInfo1 = new PlaneInfo(manager.GetPlaneInfo(GetPlaneKind()));
+                Fighter enemy1 = manager.CreateAIPlane(enemyPlaneInfo1,
                     new Vector3(UnityEngine.Random.Range(0, 2) == 0 ? -Content.CenterSquare.x : Content.CenterSquare.x,
                     UnityEngine.Random.Range(0, 2) == 0 ? -Content.CenterSquare.y : Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)),
                     true);
@@ -61,8 +61,8 @@ public class Scenario27 : Scenario
                 _playFighterManager.AddEnemy(enemy1, new FighterPlayInfo(enemy1, string.Empty, 0));
 
 
-                PlaneInfo playerPlaneInformation2 = new PlaneInfo(manager.GetPlaneInfo(GetPlaneKind()));
-                Fighter enemy2 = manager.CreateAIPlane(playerPlaneInformation2,
+                PlaneInfo enemyPlaneInfo2 = new PlaneInfo(manager.GetPlaneInfo(GetPlaneKind()));
+                Fighter enemy2 = manager.CreateAIPlane(enemyPlaneInfo2,
                     new Vector3(UnityEngine.Random.Range(0, 2) == 0 ? -Content.CenterSquare.x : Content.CenterSquare.x,
                     UnityEngine.Random.Range(0, 2) == 0 ? -Content.CenterSquare.y : Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)),
                     true);
@@ -74,8 +74,8 @@ public class Scenario27 : Scenario
 
 
 
-                PlaneInfo playerPlaneInformation3 = new PlaneInfo(manager.GetPlaneInfo(GetPlaneKind()));
-                Fighter enemy3 = manager.CreateAIPlane(playerPlaneInformation3,
+                PlaneInfo enemyPlaneInfo3 = new PlaneInfo(manager.GetPlaneInfo(GetPlaneKind()));
+                Fighter enemy3 = manager.CreateAIPlane(enemyPlaneInfo3,
                     new Vector3(UnityEngine.Random.Range(0, 2) == 0 ? -Content.CenterSquare.x : Content.CenterSquare.x,
                     UnityEngine.Random.Range(0, 2) == 0 ? -Content.CenterSquare.y : Content.CenterSquare.y, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(3)),
                     true);
@@ -102,8 +102,8 @@ public class Scenario27 : Scenario
                 ActorPlayerInfo actorPlayerInformation = new ActorPlayerInfo(ActorPlayerManager.instance.GetActorPlayerInfo(7));
                 // The ace is given its own PlaneInfo, built from the actor's plane info, before
                 // spawning.
-                PlaneInfo playerPlaneInformation = new PlaneInfo(actorPlayerInformation.planeInfo);
-                actorPlayerInformation.SetPlaneInfo(playerPlaneInformation);
+                PlaneInfo acePlaneInfo = new PlaneInfo(actorPlayerInformation.planeInfo);
+                actorPlayerInformation.SetPlaneInfo(acePlaneInfo);
 
                 Fighter enemyAce = manager.CreateAIAcePlane(actorPlayerInformation,
                     new Vector3(UnityEngine.Random.Range(0, 2) == 0 ? -Content.CenterSquare.x : Content.CenterSquare.x,

@@ -41,7 +41,7 @@ public class Scenario28 : Scenario
 		DialogueGUI.instance.CloseDialogue();
 		DialogueInfo dialogueInfo = base._scenario[_scenarioIndex];
 		string dialogue = dialogueInfo._dialogue;
-		PlaneManager instance;
+		PlaneManager planeManager;
 		PlaneInfo planeInfo;
 		DuelX.Fighter fighter;
 		PlaneInfo planeInfo2;
@@ -57,32 +57,32 @@ public class Scenario28 : Scenario
 		case "Step1":
 			DuelX.CamControl.camControl.camMode = CamMode.Normal;
 			_player.state = FighterState.NonControl;
-			instance = PlaneManager.instance;
-			planeInfo = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
+			planeManager = PlaneManager.instance;
+			planeInfo = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
 			// Each spawn corner flips a coin separately for x and y, so the plane lands at one of
 			// the four corners of Content.CenterSquare.
-			fighter = instance.CreateAIPlane(planeInfo, new Vector3(UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)));
+			fighter = planeManager.CreateAIPlane(planeInfo, new Vector3(UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)));
 			fighter.SetMoveTarget(Vector2.right * 4f);
 			fighter.Init(false);
 			fighter.EnableLauncher(false);
 			fighter.SetTarget(_player);
 			_playFighterManager.AddEnemy(fighter, new FighterPlayInfo(fighter, TextLanguage.GetText("GuardingPlane") + "1", 0));
-			planeInfo2 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
-			fighter2 = instance.CreateAIPlane(planeInfo2, new Vector3(UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)));
+			planeInfo2 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
+			fighter2 = planeManager.CreateAIPlane(planeInfo2, new Vector3(UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)));
 			fighter2.SetMoveTarget(Vector2.right * -4f);
 			fighter2.SetIntervalPreservation(true, _player);
 			fighter2.Init(false);
 			fighter2.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter2, new FighterPlayInfo(fighter2, TextLanguage.GetText("GuardingPlane") + "2", 0));
-			planeInfo3 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
-			fighter3 = instance.CreateAIPlane(planeInfo3, new Vector3(UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-1)));
+			planeInfo3 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
+			fighter3 = planeManager.CreateAIPlane(planeInfo3, new Vector3(UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-1)));
 			fighter3.SetMoveTarget(Vector2.right * 4f);
 			fighter3.SetIntervalPreservation(true, _player);
 			fighter3.Init(false);
 			fighter3.EnableLauncher(false);
 			_playFighterManager.AddEnemy(fighter3, new FighterPlayInfo(fighter3, TextLanguage.GetText("GuardingPlane") + "3", 0));
-			planeInfo4 = new PlaneInfo(instance.GetPlaneInfo(GetPlaneKind()));
-			fighter4 = instance.CreateAIPlane(planeInfo4, new Vector3(UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-1)));
+			planeInfo4 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
+			fighter4 = planeManager.CreateAIPlane(planeInfo4, new Vector3(UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-1)));
 			fighter4.SetMoveTarget(Vector2.right * -4f);
 			fighter4.SetIntervalPreservation(true, _player);
 			fighter4.Init(false);
@@ -93,8 +93,8 @@ public class Scenario28 : Scenario
 			SetLevelOfDifficultyEnemys(_playFighterManager, false, FighterState.Control);
 			// Plane kind 125 is fixed here instead of using GetPlaneKind, so the carrier ship
 			// never varies.
-			planeInfo5 = new PlaneInfo(instance.GetPlaneInfo(125));
-			fighter5 = instance.CreateAISpecialShip(planeInfo5, new Vector3(UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)));
+			planeInfo5 = new PlaneInfo(planeManager.GetPlaneInfo(125));
+			fighter5 = planeManager.CreateAISpecialShip(planeInfo5, new Vector3(UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)));
 			fighter5.verticalMaxDistance = 70f;
 			fighter5.horizontalMaxDistance = 100f;
 			fighter5.state = FighterState.NonControl;

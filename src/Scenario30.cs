@@ -31,7 +31,7 @@ public class Scenario30 : Scenario
 	public override void NextPlayStep()
 	{
 		DuelX.Fighter aIFighter3;
-		PlaneManager instance;
+		PlaneManager planeManager;
 		ActorPlayerInfo actorPlayerInfo;
 		PlaneInfo planeInfo;
 		DuelX.Fighter fighter;
@@ -43,9 +43,9 @@ public class Scenario30 : Scenario
 		case "Step1":
 			DuelX.CamControl.camControl.camMode = CamMode.Normal;
 			_player.state = FighterState.Control;
-			PlaneManager instance2 = PlaneManager.instance;
-			PlaneInfo planeInfo2 = new PlaneInfo(instance2.GetPlaneInfo(GetPlaneKind()));
-			aIFighter3 = instance2.CreateAIPlane(planeInfo2, new Vector3(UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)));
+			PlaneManager planeManager2 = PlaneManager.instance;
+			PlaneInfo planeInfo2 = new PlaneInfo(planeManager2.GetPlaneInfo(GetPlaneKind()));
+			aIFighter3 = planeManager2.CreateAIPlane(planeInfo2, new Vector3(UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)));
 			aIFighter3.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.NonControl, FighterState.NoControlAttack, FighterState.Control);
 			aIFighter3.Init(false);
 			// The nearest enemy is armed at spawn. There is no cut-scene for Step1, so combat
@@ -53,8 +53,8 @@ public class Scenario30 : Scenario
 			aIFighter3.EnableLauncher(true);
 			aIFighter3.SetTarget(_player);
 			_playFighterManager.AddEnemy(aIFighter3, new FighterPlayInfo(aIFighter3, string.Empty, 0));
-			PlaneInfo planeInfo4 = new PlaneInfo(instance2.GetPlaneInfo(GetPlaneKind()));
-			DuelX.Fighter fighter2 = instance2.CreateAIPlane(planeInfo4, new Vector3(UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-1)));
+			PlaneInfo planeInfo4 = new PlaneInfo(planeManager2.GetPlaneInfo(GetPlaneKind()));
+			DuelX.Fighter fighter2 = planeManager2.CreateAIPlane(planeInfo4, new Vector3(UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-1)));
 			fighter2.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.NonControl, FighterState.NoControlAttack, FighterState.Control);
 			fighter2.SetIntervalPreservation(true, _player);
 			fighter2.Init(false);
@@ -68,13 +68,13 @@ public class Scenario30 : Scenario
 			_playStepFunction = Step1;
 			break;
 		case "Step2":
-			instance = PlaneManager.instance;
+			planeManager = PlaneManager.instance;
 			// Copies the actor record and its plane info before use, so changes to this plane do
 			// not touch the shared data in the managers.
 			actorPlayerInfo = new ActorPlayerInfo(ActorPlayerManager.instance.GetActorPlayerInfo(8));
 			planeInfo = new PlaneInfo(actorPlayerInfo.planeInfo);
 			actorPlayerInfo.SetPlaneInfo(planeInfo);
-			fighter = instance.CreateAIPlane(planeInfo, new Vector3(UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-1)));
+			fighter = planeManager.CreateAIPlane(planeInfo, new Vector3(UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.x : (0f - Content.CenterSquare.x), UnityEngine.Random.Range(0, 2) != 0 ? Content.CenterSquare.y : (0f - Content.CenterSquare.y), _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-1)));
 			// Both lower difficulty tiers use NoControlAttack, so this plane always attacks.
 			fighter.state = MissionLevelSystem.instance.GetMissionLevelFighterState(FighterState.NoControlAttack, FighterState.NoControlAttack, FighterState.Control);
 			fighter.Init(false);

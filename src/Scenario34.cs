@@ -77,12 +77,12 @@ public class Scenario34 : Scenario
 				fighter4.Init();
 				fighter4.EnableLauncher(false);
 				_specialShip = fighter4;
-				GameObject gameObject = Object.Instantiate(Resources.Load<GameObject>("Prefab/Particle/Smoke"));
-				Transform transform = gameObject.transform;
+				GameObject smoke = Object.Instantiate(Resources.Load<GameObject>("Prefab/Particle/Smoke"));
+				Transform smokeTrans = smoke.transform;
 				// Smoke is parented to the ship so it follows it and is destroyed with it in
 				// FinishArrange.
-				transform.parent = fighter4.thisTrans;
-				transform.localPosition = new Vector3(0.8f, 0f, -3f);
+				smokeTrans.parent = fighter4.thisTrans;
+				smokeTrans.localPosition = new Vector3(0.8f, 0f, -3f);
 				// Taken from enemys.Count rather than lifeEnemyCount; right after spawning both
 				// give the same starting threshold of 2.
 				_enemyNextKillCount = _playFighterManager.enemys.Count - 1;

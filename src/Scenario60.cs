@@ -42,8 +42,8 @@ public class Scenario60 : Scenario
 
       PlaneManager planeManager = PlaneManager.instance;
 
-      var playerPlaneInfo = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
-      var enemy = planeManager.CreateAIPlane(playerPlaneInfo,
+      var enemyPlaneInfo = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
+      var enemy = planeManager.CreateAIPlane(enemyPlaneInfo,
       new Vector3((Random.Range(0, 2) != 0) ?
       Content.CenterSquare.x : -Content.CenterSquare.x,
       (Random.Range(0, 2) != 0) ?
@@ -58,8 +58,8 @@ public class Scenario60 : Scenario
       enemy.EnableLauncher(true);
       _playFighterManager.AddEnemy(enemy, new FighterPlayInfo(enemy, string.Empty, 0));
 
-      var playerPlaneInfo2 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
-      var enemy2 = planeManager.CreateAIPlane(playerPlaneInfo2,
+      var enemyPlaneInfo2 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
+      var enemy2 = planeManager.CreateAIPlane(enemyPlaneInfo2,
       new Vector3((Random.Range(0, 2) != 0) ?
       Content.CenterSquare.x : -Content.CenterSquare.x,
       (Random.Range(0, 2) != 0) ?
@@ -72,8 +72,8 @@ public class Scenario60 : Scenario
       enemy2.EnableLauncher(false);
       _playFighterManager.AddEnemy(enemy2, new FighterPlayInfo(enemy2, string.Empty, 0));
 
-      var playerPlaneInfo3 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
-      var enemy3 = planeManager.CreateAIPlane(playerPlaneInfo3,
+      var enemyPlaneInfo3 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
+      var enemy3 = planeManager.CreateAIPlane(enemyPlaneInfo3,
       new Vector3((Random.Range(0, 2) != 0) ?
       Content.CenterSquare.x : -Content.CenterSquare.x,
       (Random.Range(0, 2) != 0) ?
@@ -86,8 +86,8 @@ public class Scenario60 : Scenario
       enemy3.EnableLauncher(false);
       _playFighterManager.AddEnemy(enemy3, new FighterPlayInfo(enemy3, string.Empty, 0));
 
-      var playerPlaneInfo4 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
-      var enemy4 = planeManager.CreateAIPlane(playerPlaneInfo4,
+      var enemyPlaneInfo4 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
+      var enemy4 = planeManager.CreateAIPlane(enemyPlaneInfo4,
       new Vector3((Random.Range(0, 2) != 0) ?
       Content.CenterSquare.x : -Content.CenterSquare.x,
       (Random.Range(0, 2) != 0) ?

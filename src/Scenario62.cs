@@ -41,8 +41,8 @@ public class Scenario62 : Scenario
       //--------- 敵1---------
       PlaneManager planeManager = PlaneManager.instance;
 
-      var playerPlaneInfo = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
-      var enemy = planeManager.CreateAIPlane(playerPlaneInfo,
+      var enemyPlaneInfo = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
+      var enemy = planeManager.CreateAIPlane(enemyPlaneInfo,
       new Vector3((Random.Range(0, 2) != 0) ?
       Content.CenterSquare.x : -Content.CenterSquare.x,
       (Random.Range(0, 2) != 0) ?
@@ -55,8 +55,8 @@ public class Scenario62 : Scenario
       enemy.SetTarget(_player);
       _playFighterManager.AddEnemy(enemy, new FighterPlayInfo(enemy, string.Empty, 0));
       //--------- 敵2---------
-      var playerPlaneInfo2 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
-      var enemy2 = planeManager.CreateAIPlane(playerPlaneInfo2,
+      var enemyPlaneInfo2 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
+      var enemy2 = planeManager.CreateAIPlane(enemyPlaneInfo2,
       new Vector3((Random.Range(0, 2) != 0) ?
       Content.CenterSquare.x : -Content.CenterSquare.x,
       (Random.Range(0, 2) != 0) ?
@@ -69,8 +69,8 @@ public class Scenario62 : Scenario
       enemy2.EnableLauncher(false);
       _playFighterManager.AddEnemy(enemy2, new FighterPlayInfo(enemy2, string.Empty, 0));
 
-      var playerPlaneInfo3 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
-      var enemy3 = planeManager.CreateAIPlane(playerPlaneInfo3,
+      var enemyPlaneInfo3 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
+      var enemy3 = planeManager.CreateAIPlane(enemyPlaneInfo3,
       new Vector3((Random.Range(0, 2) != 0) ?
       Content.CenterSquare.x : -Content.CenterSquare.x,
       (Random.Range(0, 2) != 0) ?
@@ -83,8 +83,8 @@ public class Scenario62 : Scenario
       enemy3.EnableLauncher(false);
       _playFighterManager.AddEnemy(enemy3, new FighterPlayInfo(enemy3, string.Empty, 0));
 
-      var playerPlaneInfo4 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
-      var enemy4 = planeManager.CreateAIPlane(playerPlaneInfo4,
+      var enemyPlaneInfo4 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
+      var enemy4 = planeManager.CreateAIPlane(enemyPlaneInfo4,
       new Vector3((Random.Range(0, 2) != 0) ?
       Content.CenterSquare.x : -Content.CenterSquare.x,
       (Random.Range(0, 2) != 0) ?
@@ -97,8 +97,8 @@ public class Scenario62 : Scenario
       enemy4.EnableLauncher(false);
       _playFighterManager.AddEnemy(enemy4, new FighterPlayInfo(enemy4, string.Empty, 0));
       //--------- 敵5---------
-      var playerPlaneInfo5 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
-      var enemy5 = planeManager.CreateAIPlane(playerPlaneInfo5,
+      var enemyPlaneInfo5 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
+      var enemy5 = planeManager.CreateAIPlane(enemyPlaneInfo5,
       new Vector3((Random.Range(0, 2) != 0) ?
       Content.CenterSquare.x : -Content.CenterSquare.x,
       (Random.Range(0, 2) != 0) ?

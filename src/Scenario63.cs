@@ -42,8 +42,8 @@ public class Scenario63 : Scenario
       //--------- 敵1---------
       PlaneManager planeManager = PlaneManager.instance;
 
-      var playerPlaneInfo = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
-      var enemy = planeManager.CreateAIPlane(playerPlaneInfo,
+      var enemyPlaneInfo = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
+      var enemy = planeManager.CreateAIPlane(enemyPlaneInfo,
       new Vector3((Random.Range(0, 2) != 0) ?
       Content.CenterSquare.x : -Content.CenterSquare.x,
       (Random.Range(0, 2) != 0) ?
@@ -59,8 +59,8 @@ public class Scenario63 : Scenario
       _playFighterManager.AddEnemy(enemy, new FighterPlayInfo(enemy, string.Format("BCU {0}1",
       TextLanguage.GetText("Reconnaissance")), 0));
       //--------- 敵2---------
-      var playerPlaneInfo2 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
-      var enemy2 = planeManager.CreateAIPlane(playerPlaneInfo2,
+      var enemyPlaneInfo2 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
+      var enemy2 = planeManager.CreateAIPlane(enemyPlaneInfo2,
       new Vector3((Random.Range(0, 2) != 0) ?
       Content.CenterSquare.x : -Content.CenterSquare.x,
       (Random.Range(0, 2) != 0) ?
@@ -74,8 +74,8 @@ public class Scenario63 : Scenario
       _playFighterManager.AddEnemy(enemy2, new FighterPlayInfo(enemy2, string.Format("BCU {0}2",
       TextLanguage.GetText("Reconnaissance")), 0));
 
-      var playerPlaneInfo3 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
-      var enemy3 = planeManager.CreateAIPlane(playerPlaneInfo3,
+      var enemyPlaneInfo3 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
+      var enemy3 = planeManager.CreateAIPlane(enemyPlaneInfo3,
       new Vector3((Random.Range(0, 2) != 0) ?
       Content.CenterSquare.x : -Content.CenterSquare.x,
       (Random.Range(0, 2) != 0) ?
@@ -89,8 +89,8 @@ public class Scenario63 : Scenario
       _playFighterManager.AddEnemy(enemy3, new FighterPlayInfo(enemy3, string.Format("BCU {0}3",
       TextLanguage.GetText("Reconnaissance")), 0));
 
-      var playerPlaneInfo4 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
-      var enemy4 = planeManager.CreateAIPlane(playerPlaneInfo4,
+      var enemyPlaneInfo4 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
+      var enemy4 = planeManager.CreateAIPlane(enemyPlaneInfo4,
       new Vector3((Random.Range(0, 2) != 0) ?
       Content.CenterSquare.x : -Content.CenterSquare.x,
       (Random.Range(0, 2) != 0) ?

@@ -286,11 +286,11 @@ public class Scenario71 : Scenario
 				// Takes whichever fighter is first in the enemy list, so the one released depends
 				// on the list order after removals, not on spawn order. This assumes that with
 				// lifeEnemyCount above zero the list still holds at least one entry.
-				Fighter fighterState = _playFighterManager.enemys[0];
+				Fighter enemy = _playFighterManager.enemys[0];
 				// Clears the distance-keeping hold so the waiting fighter closes in, and arms its
 				// launcher, which was off at spawn.
-				fighterState.SetIntervalPreservation(false, null);
-				fighterState.EnableLauncher(true);
+				enemy.SetIntervalPreservation(false, null);
+				enemy.EnableLauncher(true);
 			}
 		}
 	}
@@ -308,9 +308,9 @@ public class Scenario71 : Scenario
 			else
 			{
 				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
-				Fighter fighterState = _playFighterManager.enemys[0];
-				fighterState.SetIntervalPreservation(false, null);
-				fighterState.EnableLauncher(true);
+				Fighter enemy = _playFighterManager.enemys[0];
+				enemy.SetIntervalPreservation(false, null);
+				enemy.EnableLauncher(true);
 			}
 		}
 	}
@@ -788,9 +788,9 @@ public class Scenario75 : Scenario
 			else
 			{
 				_enemyNextKillCount = _playFighterManager.lifeEnemyCount - 1;
-				Fighter fighterState = _playFighterManager.enemys[0];
-				fighterState.SetIntervalPreservation(false, null);
-				fighterState.EnableLauncher(true);
+				Fighter enemy = _playFighterManager.enemys[0];
+				enemy.SetIntervalPreservation(false, null);
+				enemy.EnableLauncher(true);
 			}
 		}
 	}

@@ -50,10 +50,10 @@ public class Scenario80 : Scenario
         if (info._dialogue == "Step1")
         {
             PlaneManager planeManager = PlaneManager.instance;
-            PlaneInfo enemy_0 = new PlaneInfo(planeManager.GetPlaneInfo(3));
+            PlaneInfo enemyPlaneInfo = new PlaneInfo(planeManager.GetPlaneInfo(3));
             _dark = planeManager.CreateAIPlane
             (
-                enemy_0,
+                enemyPlaneInfo,
                 new Vector3(0, 0, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-1)),
                 true
             );

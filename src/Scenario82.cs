@@ -57,10 +57,10 @@ public class Scenario82 : Scenario
 
             PlaneManager planeManager = PlaneManager.instance;
 
-            PlaneInfo enemy_0 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
+            PlaneInfo enemyPlaneInfo = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
             DuelX.Fighter ai = planeManager.CreateAIPlane
             (
-                enemy_0,
+                enemyPlaneInfo,
                 new Vector3(Random.Range(0, 2) == 0 ? Content.CenterSquare.x : -Content.CenterSquare.x,
                                                     Random.Range(0, 2) == 0 ? Content.CenterSquare.y : -Content.CenterSquare.y,
                                                     _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)),
@@ -75,10 +75,10 @@ public class Scenario82 : Scenario
             _playFighterManager.AddEnemy(ai, new FighterPlayInfo(ai, "", 0));
 
 
-            enemy_0 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
+            enemyPlaneInfo = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
             ai = planeManager.CreateAIPlane
             (
-                enemy_0,
+                enemyPlaneInfo,
                 new Vector3(Random.Range(0, 2) == 0 ? Content.CenterSquare.x : -Content.CenterSquare.x,
                                                     Random.Range(0, 2) == 0 ? Content.CenterSquare.y : -Content.CenterSquare.y,
                                                     _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(1)),
@@ -92,10 +92,10 @@ public class Scenario82 : Scenario
             _playFighterManager.AddEnemy(ai, new FighterPlayInfo(ai, "", 0));
 
 
-            enemy_0 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
+            enemyPlaneInfo = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
             ai = planeManager.CreateAIPlane
             (
-                enemy_0,
+                enemyPlaneInfo,
                 new Vector3(Random.Range(0, 2) == 0 ? Content.CenterSquare.x : -Content.CenterSquare.x,
                                                     Random.Range(0, 2) == 0 ? Content.CenterSquare.y : -Content.CenterSquare.y,
                                                     _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)),
@@ -108,10 +108,10 @@ public class Scenario82 : Scenario
             _playFighterManager.AddEnemy(ai, new FighterPlayInfo(ai, "", 0));
 
 
-            enemy_0 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
+            enemyPlaneInfo = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
             ai = planeManager.CreateAIPlane
             (
-                enemy_0,
+                enemyPlaneInfo,
                 new Vector3(Random.Range(0, 2) == 0 ? Content.CenterSquare.x : -Content.CenterSquare.x,
                                                     Random.Range(0, 2) == 0 ? Content.CenterSquare.y : -Content.CenterSquare.y,
                                                     _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(2)),

@@ -55,10 +55,10 @@ public class Scenario83 : Scenario
 
             PlaneManager planeManager = PlaneManager.instance;
 
-            PlaneInfo enemy_0 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
+            PlaneInfo enemyPlaneInfo = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
             DuelX.Fighter ai = planeManager.CreateAIPlane
             (
-                enemy_0,
+                enemyPlaneInfo,
                 new Vector3(Random.Range(0, 2) == 0 ? Content.CenterSquare.x : -Content.CenterSquare.x,
                                                     Random.Range(0, 2) == 0 ? Content.CenterSquare.y : -Content.CenterSquare.y,
                                                     _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-1)),
@@ -71,10 +71,10 @@ public class Scenario83 : Scenario
             _playFighterManager.AddEnemy(ai, new FighterPlayInfo(ai, "", 0));
 
 
-            enemy_0 = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
+            enemyPlaneInfo = new PlaneInfo(planeManager.GetPlaneInfo(GetPlaneKind()));
             ai = planeManager.CreateAIPlane
             (
-                enemy_0,
+                enemyPlaneInfo,
                 new Vector3(Random.Range(0, 2) == 0 ? Content.CenterSquare.x : -Content.CenterSquare.x,
                                                     Random.Range(0, 2) == 0 ? Content.CenterSquare.y : -Content.CenterSquare.y,
                                                     _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-1)),

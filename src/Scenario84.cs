@@ -63,10 +63,10 @@ public class Scenario84 : Scenario
 
             PlaneManager planeManager = PlaneManager.instance;
 
-            PlaneInfo enemy_0 = new PlaneInfo(planeManager.GetPlaneInfo(3));
+            PlaneInfo enemyPlaneInfo = new PlaneInfo(planeManager.GetPlaneInfo(3));
             _dark = planeManager.CreateAIPlane
             (
-                enemy_0,
+                enemyPlaneInfo,
                 new Vector3(0, 0, _player.thisTrans.position.z + Calculator.GetPlaneGapDistance(-1)),
                 true
             );

@@ -167,9 +167,9 @@ public class Scenario99 : Scenario
 
 				// After a kill, enemys[0] is taken to be the next waiting fighter; it stops
 				// keeping station and opens fire.
-				Fighter player = _playFighterManager.enemys[0];
-				player.SetIntervalPreservation(false, null);
-				player.EnableLauncher(true);
+				Fighter enemy = _playFighterManager.enemys[0];
+				enemy.SetIntervalPreservation(false, null);
+				enemy.EnableLauncher(true);
 			}
 		}
 	}

@@ -8,7 +8,7 @@ public class ScenarioChallenge : Scenario {
 		StateBase.SwitchState(GameState.Play);
 		Joystick.joystick.SetJoysticCondition(true, true, true, true);
 		_playFighterManager = PlayFighterManager.instance;
-		bsl = _playFighterManager.player;
+		_player = _playFighterManager.player;
 	}
 	
 	public override void NextPlayStep() {
@@ -21,8 +21,8 @@ public class ScenarioChallenge : Scenario {
 			case "Step1":
 				CamControl.camControl.camMode = CamMode.Normal;
 				PlayFighterManager.instance.player.state = FighterState.Control;
-				bsl.Init(false);
-				bsl.EnableLauncher(true);
+				_player.Init(false);
+				_player.EnableLauncher(true);
 				_playStepFunction = new EventCall(Step1);
 				break;
 			}
@@ -33,9 +33,9 @@ public class ScenarioChallenge : Scenario {
 	void Update () {
 		if(_playStepFunction != null) {
 			_playStepFunction();
-			// A null launcher means the player's launcher is gone, which this mode treats as
+			// A null _player means the player's fighter is gone, which this mode treats as
 			// success.
-			if(bsl == null) {
+			if(_player == null) {
 				_successResult = true;
 				SetResultScenario();
 				StepFinish(2f);
@@ -52,9 +52,9 @@ public class ScenarioChallenge : Scenario {
 		// a second opponent from spawning while the announcement is open.
 		if(_enemyPlayer == null) {
 			_playStepFunction = null;
-			if(bsl != null) {
-				bsl.EnableLauncher(false);
-				bsl._isPlayDataCalculator = false;
+			if(_player != null) {
+				_player.EnableLauncher(false);
+				_player._isPlayDataCalculator = false;
 			}
 	
 			
@@ -70,10 +70,10 @@ public class ScenarioChallenge : Scenario {
 	}
 	
 	void AIDataAI(ActorPlayerInfo actorInfo) {
-		Vector3 pos = bsl.thisTrans.position;
+		Vector3 pos = _player.thisTrans.position;
 		// The player is moved to z = 0 and the enemy spawns one plane gap ahead of that position.
 		pos.z = 0f;
-		bsl.SetPosition(pos);
+		_player.SetPosition(pos);
 		CamControl.camControl.Init(-10f);
 		BackgroundManager.instance._square.Reset(true);
 		
@@ -104,8 +104,8 @@ public class ScenarioChallenge : Scenario {
 		_enemyPlayer.EnableLauncher(true);
 		_enemyPlayer._isPlayDataCalculator = true;
 		_playStepFunction = new EventCall(Step1);
-		bsl._isPlayDataCalculator = true;
-		bsl.EnableLauncher(true);
+		_player._isPlayDataCalculator = true;
+		_player.EnableLauncher(true);
 		
 	}
 	
@@ -124,5 +124,5 @@ public class ScenarioChallenge : Scenario {
 	
 	PlayFighterManager _playFighterManager;
 	Fighter _enemyPlayer;
-	Fighter bsl;
+	Fighter _player;
 }

@@ -175,8 +175,7 @@ public class ScenarioInfoGUI : MonoBehaviour
 			if( slotId < _rewardSlots.Length )
 			{
 				_rewardSlots[slotId].spriteName = "gem";
-				int gom = int.Parse((string)reward["Jewel"]);
-				_rewardCountLabels[slotId].text = gom.ToString();
+				_rewardCountLabels[slotId].text = int.Parse((string)reward["Jewel"]).ToString();
 			}
 			slotId ++;
 		}

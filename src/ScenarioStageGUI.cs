@@ -279,14 +279,14 @@ public class ScenarioStageGUI : MonoBehaviour, IPopup
 		SoundManager.instance.PlayButtonSound();
 
 		// 시나리오 리스트를 모두 돌아보면서 갯수와 완료 갯수 카운팅 해서 같은 경우에만 넘어가도록 설정
-		ScenarioManager instance = ScenarioManager.instance;
-		List<string> scenarioDataList = ScenarioManager.instance.GetCurrentStepScenarioIDList(ScenarioManager.instance.currentScenarioStep);
-		int scenarioMaxCount = scenarioDataList.Count;
+		ScenarioManager scenarioManager = ScenarioManager.instance;
+		List<string> stepScenarioIDs = ScenarioManager.instance.GetCurrentStepScenarioIDList(ScenarioManager.instance.currentScenarioStep);
+		int scenarioMaxCount = stepScenarioIDs.Count;
 		int scenarioCompleteCount = 0;
 
 		for(int i = 0 ; i < scenarioMaxCount ; ++i)
 		{
-			if(instance.scenarioData[scenarioDataList[i]]._rewardCompletion == true)
+			if(scenarioManager.scenarioData[stepScenarioIDs[i]]._rewardCompletion == true)
 			{
 				scenarioCompleteCount++;
 			}
@@ -295,18 +295,18 @@ public class ScenarioStageGUI : MonoBehaviour, IPopup
 		if(scenarioCompleteCount == scenarioMaxCount)
 		{
 			// 챕터 2의 13단계가 마지막 스테이지
-			if(ScenarioManager.instance.currentChapter == 2 && instance.currentScenarioStep == ScenarioStep.ScenarioStep13)
+			if(ScenarioManager.instance.currentChapter == 2 && scenarioManager.currentScenarioStep == ScenarioStep.ScenarioStep13)
 			{
 				return;
 			}
 
-			instance.currentScenarioStep++;
+			scenarioManager.currentScenarioStep++;
 
 			// 터치한 것으로 셋팅
 			ScenarioMapTouchEvent(1);
 
 			// 스테이지 정보 설정
-			SetStageNodeMap(instance.currentScenarioStep);
+			SetStageNodeMap(scenarioManager.currentScenarioStep);
 		}
 	}
 

@@ -113,7 +113,7 @@ public class SpecialShip : DuelX.AIFighter
 	public override void MoveUpdate ()
 	{
 		Vector3 workPos = thisTrans.position;
-		float moveMove = _currentSpeed;
+		float moveSpeed = _currentSpeed;
 		float currentControlMaxSpeed = controlMaxSpeed;
 
 		//boosterCoolTime
@@ -162,7 +162,7 @@ public class SpecialShip : DuelX.AIFighter
 				controlMaxSpeed = 1f;
 				Retargetting();
 			}
-			moveMove = _boosterToSpeed;
+			moveSpeed = _boosterToSpeed;
 		}
 		else if(_breakOn)
 		{
@@ -174,10 +174,10 @@ public class SpecialShip : DuelX.AIFighter
 				controlMaxSpeed = 1f;
 				Retargetting();
 			}
-			moveMove = _breakToSpeed;
+			moveSpeed = _breakToSpeed;
 			// During braking, steering is scaled linearly with speed and capped at the normal
 			// maximum.
-			currentControlMaxSpeed = _breakA * moveMove + _breakB;
+			currentControlMaxSpeed = _breakA * moveSpeed + _breakB;
 			if(currentControlMaxSpeed > controlMaxSpeed)
 			{
 				currentControlMaxSpeed = controlMaxSpeed;
@@ -185,18 +185,18 @@ public class SpecialShip : DuelX.AIFighter
 		}
 		else if( _currentSpeed < _forwardSpeed)
 		{
-			moveMove = Mathf.Lerp(_currentSpeed, _forwardSpeed, 3 * Time.fixedDeltaTime);
+			moveSpeed = Mathf.Lerp(_currentSpeed, _forwardSpeed, 3 * Time.fixedDeltaTime);
 		}
 		else if( _currentSpeed > _forwardSpeed)
 		{
-			moveMove = Mathf.Lerp(_currentSpeed, _forwardSpeed, 3 * Time.fixedDeltaTime);
+			moveSpeed = Mathf.Lerp(_currentSpeed, _forwardSpeed, 3 * Time.fixedDeltaTime);
 		}
 
-		_currentSpeed = moveMove;
-		moveMove *= Time.fixedDeltaTime;
+		_currentSpeed = moveSpeed;
+		moveSpeed *= Time.fixedDeltaTime;
 		// Steering is in x/y and forward motion in z, then x/y are clamped to the play area.
 		workPos += new Vector3(currentHorizontal * currentControlMaxSpeed, currentVertical * currentControlMaxSpeed, 0) * _speed * Time.fixedDeltaTime;
-		workPos.z += moveMove;
+		workPos.z += moveSpeed;
 		if(_planeModel)
 		{
 			_planeModel.SetBoosterEffect(_currentSpeed, _forwardSpeed, _boosterToSpeed);

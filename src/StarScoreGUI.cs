@@ -6,14 +6,12 @@ public class StarScoreGUI : MonoBehaviour
 
 	public void SetStarScore(int starCount)
 	{
-		int missingScore = starCount;
-		
 		for(int i = 0; i < starCount; i++)
 		{
 			star[i].SetActive(true);
 		}
 		
-		if(missingScore < star.Length)
+		if(starCount < star.Length)
 		{
 			for(int j = starCount; j < star.Length;j++)
 			{
