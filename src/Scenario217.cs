@@ -124,9 +124,7 @@ public class Scenario217 : Scenario
 
     private void Step1()
     {
-        float deltaTime = Time.deltaTime;
-
-        this._remainTime -= deltaTime;
+        this._remainTime -= Time.deltaTime;
 
         // Clamping to zero makes the exact equality test below reliable instead of comparing
         // floats against a negative remainder.

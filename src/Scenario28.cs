@@ -39,8 +39,6 @@ public class Scenario28 : Scenario
 	public override void NextPlayStep()
 	{
 		DialogueGUI.instance.CloseDialogue();
-		DialogueInfo dialogueInfo = base._scenario[_scenarioIndex];
-		string dialogue = dialogueInfo._dialogue;
 		PlaneManager planeManager;
 		PlaneInfo planeInfo;
 		DuelX.Fighter fighter;
@@ -52,7 +50,7 @@ public class Scenario28 : Scenario
 		DuelX.Fighter fighter4;
 		PlaneInfo planeInfo5;
 		DuelX.Fighter fighter5;
-		switch (dialogue)
+		switch (_scenario[_scenarioIndex]._dialogue)
 		{
 		case "Step1":
 			DuelX.CamControl.camControl.camMode = CamMode.Normal;

@@ -34,9 +34,7 @@ public class Scenario29 : Scenario
 		DuelX.Fighter aIFighter2;
 		DuelX.Fighter aIFighter3;
 		DialogueGUI.instance.CloseDialogue();
-		DialogueInfo dialogueInfo = base._scenario[_scenarioIndex];
-		string dialogue = dialogueInfo._dialogue;
-		switch (dialogue)
+		switch (_scenario[_scenarioIndex]._dialogue)
 		{
 		case "Step1":
 			DuelX.CamControl.camControl.camMode = CamMode.Normal;

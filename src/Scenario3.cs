@@ -34,9 +34,7 @@ public class Scenario3 : Scenario
 	public override void NextPlayStep()
 	{
 		DialogueGUI.instance.CloseDialogue();
-		DialogueInfo dialogueInfo = base._scenario[_scenarioIndex];
-		string dialogue = dialogueInfo._dialogue;
-		switch (dialogue)
+		switch (_scenario[_scenarioIndex]._dialogue)
 		{
 		case "Step1":
 			_player = PlayFighterManager.instance.player;
@@ -106,8 +104,7 @@ public class Scenario3 : Scenario
 		// When time is up, being ahead in z decides the result. A tie counts as a loss.
 		if (_remainTime <= 0f)
 		{
-			Vector3 position = _player.thisTrans.position;
-			if (position.z > _enemy.thisTrans.position.z)
+			if (_player.thisTrans.position.z > _enemy.thisTrans.position.z)
 			{
 				_successResult = true;
 			}
@@ -133,8 +130,7 @@ public class Scenario3 : Scenario
 		}
 		else if (_enemyBoosterCount == 0 && !_successResult)
 		{
-			Vector3 position2 = _player.thisTrans.position;
-			if (position2.z > _enemy.thisTrans.position.z)
+			if (_player.thisTrans.position.z > _enemy.thisTrans.position.z)
 			{
 				_successResult = true;
 				SetResultScenario();
@@ -153,7 +149,7 @@ public class Scenario3 : Scenario
 	/// </summary>
 	public override void FinishArrange()
 	{
-		((Behaviour)Joystick.joystick._booster._iconEffect).enabled = false;
+		Joystick.joystick._booster._iconEffect.enabled = false;
 		Joystick.joystick._booster._icon.color = Color.white;
 		DuelX.PlayGUI.playGUI.ShowTimeUI(false);
 	}

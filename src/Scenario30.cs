@@ -36,9 +36,7 @@ public class Scenario30 : Scenario
 		PlaneInfo planeInfo;
 		DuelX.Fighter fighter;
 		DialogueGUI.instance.CloseDialogue();
-		DialogueInfo dialogueInfo = base._scenario[_scenarioIndex];
-		string dialogue = dialogueInfo._dialogue;
-		switch (dialogue)
+		switch (_scenario[_scenarioIndex]._dialogue)
 		{
 		case "Step1":
 			DuelX.CamControl.camControl.camMode = CamMode.Normal;

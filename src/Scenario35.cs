@@ -241,9 +241,8 @@ public class Scenario35 : Scenario
         ai.EnableLauncher(true);
         ai.SetTarget(_specialShip);
         ai.FireEventMissile(BulletKind.RocketMissile.ToString(), 20, 0.5f, SkillType.StraightLine);
-        Vector3 p = _specialShip.thisTrans.position;
         // The attacker boosts only when the transport is more than 15 units ahead of it on z.
-        if (p.z - ai.thisTrans.position.z > 15f)
+        if (_specialShip.thisTrans.position.z - ai.thisTrans.position.z > 15f)
         {
             ai._boostbutton = 1f;
         }

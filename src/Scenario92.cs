@@ -74,10 +74,7 @@ public class Scenario92 : Scenario
     {
         DialogueGUI.instance.CloseDialogue();
 
-        DialogueInfo dialogueInfo = _scenario[_scenarioIndex];
-        string st = dialogueInfo._dialogue;
-
-        switch (st)
+        switch (_scenario[_scenarioIndex]._dialogue)
         {
             case "Step1":
                 {

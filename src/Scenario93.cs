@@ -61,10 +61,7 @@ public class Scenario93 : Scenario
     {
         DialogueGUI.instance.CloseDialogue();
 
-        DialogueInfo dialogueInfo = _scenario[_scenarioIndex];
-        string st = dialogueInfo._dialogue;
-
-        switch (st)
+        switch (_scenario[_scenarioIndex]._dialogue)
         {
             case "Step1":
                 {
@@ -222,9 +219,7 @@ public class Scenario93 : Scenario
 
         List<Fighter> enemys = _playFighterManager.enemys;
 
-        Vector3 vec = new Vector3(1f, 0.2f, 0f);
-
-        Vector3 targetToCamDir = vec.normalized;
+        Vector3 targetToCamDir = new Vector3(1f, 0.2f, 0f).normalized;
 
         // The camera sits 25 units from the battleship, placed along (1, 0.2, 0) normalized, and
         // looks back toward it.

@@ -41,10 +41,7 @@ public class Scenario94 : Scenario
     {
         DialogueGUI.instance.CloseDialogue();
 
-        DialogueInfo dialogueInfo = _scenario[_scenarioIndex];
-        string st = dialogueInfo._dialogue;
-
-        switch (st)
+        switch (_scenario[_scenarioIndex]._dialogue)
         {
             case "Step1":
                 {
@@ -177,9 +174,7 @@ public class Scenario94 : Scenario
 
         List<Fighter> enemys = _playFighterManager.enemys;
 
-        Vector3 vec = new Vector3(0f, 0.4f, 1f);
-
-        Vector3 targetToCamDir = vec.normalized;
+        Vector3 targetToCamDir = new Vector3(0f, 0.4f, 1f).normalized;
 
         cam.SetFiexdCam(_player.transform, targetToCamDir, 10f, Quaternion.LookRotation(-targetToCamDir));
 

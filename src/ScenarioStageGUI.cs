@@ -263,8 +263,7 @@ public class ScenarioStageGUI : MonoBehaviour, IPopup
 		}
 
 		// 이전 스테이지로 변경
-		ScenarioManager instance = ScenarioManager.instance;
-		instance.currentScenarioStep--;
+		ScenarioManager.instance.currentScenarioStep--;
 
 		// 터치한 것으로 셋팅
 		ScenarioMapTouchEvent(1);

@@ -48,8 +48,7 @@ public class ShockWaveSkill : Skill {
 		return _isSkill && player.phaseState <= PhaseState.FightCount;
 	}
 	private void Fire(Fighter player) {
-		int count = _missileCount;
 		// The whole count goes out in this single call.
-		player.FireEventMissile(BulletKind.RocketMissile.ToString(), count, 0f, _skillType);
+		player.FireEventMissile(BulletKind.RocketMissile.ToString(), _missileCount, 0f, _skillType);
 	}
 }

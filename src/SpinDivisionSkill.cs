@@ -75,7 +75,7 @@ public class SpinDivisionSkill : Skill
 
         for (int i = 0; i < outMissile; i++)
         {
-            GameObject go = (GameObject)PoolingSystem.Instance.InstantiateAPS(_missileName);
+            GameObject go = PoolingSystem.Instance.InstantiateAPS(_missileName);
             SpinDivisionMissile missile = go.GetComponentInChildren<SpinDivisionMissile>();
             missile.Init(player.thisTrans.position, player, player.target, skillType);
             // Outer ring spins one way (-1) with no delay; the inner ring below spins the other
@@ -84,7 +84,7 @@ public class SpinDivisionSkill : Skill
         }
         for (int i = 0; i < inMissile; i++)
         {
-            GameObject go = (GameObject)PoolingSystem.Instance.InstantiateAPS(_missileName);
+            GameObject go = PoolingSystem.Instance.InstantiateAPS(_missileName);
             SpinDivisionMissile missile = go.GetComponentInChildren<SpinDivisionMissile>();
             missile.Init(player.thisTrans.position, player, player.target, skillType);
             missile.SetSpinSequence(i, inAngle, 5f, 0.5f, 1);

@@ -113,7 +113,7 @@ public class SteelOfStar : MonoBehaviour
     }
     private void Fire()
     {
-        GameObject go = (GameObject)PoolingSystem.Instance.InstantiateAPS(_missileName);
+        GameObject go = PoolingSystem.Instance.InstantiateAPS(_missileName);
         Bullet missile = go.GetComponent<Bullet>();
         missile.Init(_thisTrans.position, _player, _player.target, _thisSkill.skillType);
     }

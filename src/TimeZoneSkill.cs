@@ -78,10 +78,9 @@ public class TimeZoneSkill : Skill
     IEnumerator TimeZoneOffTime(Fighter player)
     {
         _audioSource.Play();
-        float time = _skillContinueTime;
         // The wait is scaled by the time scale, e.g. 8 seconds at 0.4 gives 3.2 seconds of scaled
         // time.
-        yield return new WaitForSeconds(time * _skillTimeScale);
+        yield return new WaitForSeconds(_skillContinueTime * _skillTimeScale);
         CamControl.camControl.SetTimeZoneSkillEffect(false,1f);
 
         _audioSource.Stop();

@@ -61,8 +61,7 @@ public class TurnAroundSkill : Skill
                 {
                     for (int i = 0; i < list.Count; i++)
                     {
-                        Vector3 targetPosi = list[i].thisTrans.position;
-                        if (targetPosi.z < player.thisTrans.position.z && player.thisTrans.position.z - list[i].thisTrans.position.z <= 30)
+                        if (list[i].thisTrans.position.z < player.thisTrans.position.z && player.thisTrans.position.z - list[i].thisTrans.position.z <= 30)
                         {
                             player.SetTarget(list[i]);
                             return;

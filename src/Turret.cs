@@ -57,8 +57,7 @@ public class Turret : Fighter {
                     // _isFire keeps Fire coroutines from overlapping. Auto fire also needs the z
                     // gap to the target to be within 60 units.
                     if (!_isFire) {
-                        Vector3 pos = _thisTrans.position;
-                        if (Mathf.Abs(pos.z - _attackTarget.thisTrans.position.z) <= 60f) {
+                        if (Mathf.Abs(_thisTrans.position.z - _attackTarget.thisTrans.position.z) <= 60f) {
                             StartCoroutine(Fire(0.4f));
                         }
                     }
