@@ -34,7 +34,7 @@ public class ShopSystem : MonoBehaviour
         TimeSpan deltaTime = DateTime.Now - _lastRefreshTime;
         // Hours plus Days*24 counts whole hours elapsed, minutes dropped; 5 h 59 m counts as 5, so
         // the reset happens only from the sixth full hour.
-        if (deltaTime.Hours + (deltaTime.Days * 24) >= 6)
+        if (deltaTime.Hours + (deltaTime.Days * 24) >= Content.ShopRefreshHoursTime)
         {
             shopData = (MsJson.Deserialize(Profile.instance.ResetTodayShopData()) as Dictionary<string, object>)["Shop"] as Dictionary<string, object>;
             _lastRefreshTime = Convert.ToDateTime(shopData["ShopLastRfrsTime"].ToString());
@@ -79,7 +79,7 @@ public class ShopSystem : MonoBehaviour
             // Elapsed time is measured against server time here, not the device clock as in the
             // local path.
             TimeSpan deltaTime = Calculator.STimeStringToDateTime(json["STIME"].ToString()) - _lastRefreshTime;
-            if (deltaTime.Hours + (deltaTime.Days * 24) >= 6)
+            if (deltaTime.Hours + (deltaTime.Days * 24) >= Content.ShopRefreshHoursTime)
             {
                 InitLocalAndCloudData(MsJson.Deserialize(Profile.instance.ResetTodayShopData()) as Dictionary<string, object>);
             }
@@ -313,7 +313,7 @@ public class ShopSystem : MonoBehaviour
             _lastRefreshTime = Convert.ToDateTime(((Dictionary<string, object>)json["AppDataPrivate"])["ShopLastRfrsTime"].ToString());
             
             TimeSpan deltaTime = Calculator.STimeStringToDateTime(json["STIME"].ToString()) - _lastRefreshTime;
-            if (deltaTime.Hours + (deltaTime.Days * 24) >= 6)
+            if (deltaTime.Hours + (deltaTime.Days * 24) >= Content.ShopRefreshHoursTime)
             {
                 InitLocalAndCloudData(MsJson.Deserialize(Profile.instance.ResetTodayShopData()) as Dictionary<string, object>);
             }
@@ -356,14 +356,14 @@ public class ShopSystem : MonoBehaviour
         // This check uses the device clock, so it can disagree with the server-time checks
         // elsewhere.
         TimeSpan deltaTime = DateTime.Now - _lastRefreshTime;
-        if (deltaTime.Hours + (deltaTime.Days * 24) >= 6)
+        if (deltaTime.Hours + (deltaTime.Days * 24) >= Content.ShopRefreshHoursTime)
         {
             InitLocalAndCloudData(MsJson.Deserialize(Profile.instance.ResetTodayShopData()) as Dictionary<string, object>);
             if(StateBase.gameState == GameState.Shop) ((Shop) StateBase.currentState).SetGearSlot();
         }
 
         // The countdown ends six hours after the last refresh.
-        if (StateBase.gameState == GameState.Shop) ((Shop)StateBase.currentState).SetRefreshTimeAndGUI(_lastRefreshTime.AddHours(6));
+        if (StateBase.gameState == GameState.Shop) ((Shop)StateBase.currentState).SetRefreshTimeAndGUI(_lastRefreshTime.AddHours(Content.ShopRefreshHoursTime));
         if(refreshCallback != null){
             refreshCallback();
             refreshCallback = null;
@@ -375,7 +375,7 @@ public class ShopSystem : MonoBehaviour
         DateTime serverTime = Calculator.STimeStringToDateTime(json["STIME"].ToString());
         // The refresh time snaps down to a six-hour boundary: a server time of 14:37 gives 12:00,
         // so the next reset is at 18:00.
-        _lastRefreshTime = new DateTime(serverTime.Year, serverTime.Month, serverTime.Day, serverTime.Hour / 6 * 6, 0, 0);
+        _lastRefreshTime = new DateTime(serverTime.Year, serverTime.Month, serverTime.Day, serverTime.Hour / Content.ShopRefreshHoursTime * Content.ShopRefreshHoursTime, 0, 0);
 
         JSONNetworkSystem.Instance.DataSet("ShopLastRfrsTime", _lastRefreshTime.ToString("yyyy-MM-dd HH:mm:ss"), json["GAMEID"].ToString());
 
@@ -447,7 +447,7 @@ public class ShopSystem : MonoBehaviour
         yield return null;
         // The deadline is shifted by the device-minus-server offset so that the countdown,
         // computed from DateTime.Now, ends on server time.
-        if (StateBase.gameState == GameState.Shop) ((Shop)StateBase.currentState).SetRefreshTimeAndGUI(_lastRefreshTime.AddHours(6) + (DateTime.Now - Calculator.STimeStringToDateTime(json["STIME"].ToString())));
+        if (StateBase.gameState == GameState.Shop) ((Shop)StateBase.currentState).SetRefreshTimeAndGUI(_lastRefreshTime.AddHours(Content.ShopRefreshHoursTime) + (DateTime.Now - Calculator.STimeStringToDateTime(json["STIME"].ToString())));
 
         yield return null;
         if(refreshCallback != null){
