@@ -177,7 +177,7 @@ public class SpinDivisionMissile : Bullet
   public override void Init(Vector3 position, Fighter player, Fighter target, SkillType skillType)
   {
     base.Init(position, player, target, skillType);
-    UnityEngine.Random.seed = (int)DateTime.Now.Ticks;
+    UnityEngine.Random.seed = (int)DateTime.Now.Ticks + GetInstanceID();
     _spinAxis.position = position;
     _state = MissileState.LaunchState;
     _trailRenderer.time = 1.0f;

@@ -529,8 +529,8 @@ namespace DuelX
             base.Init(position, player, target, skillType);
             
             // The Ticks value is truncated to int, so the seed is the low 32 bits of the current
-            // time.
-            UnityEngine.Random.seed = (int)DateTime.Now.Ticks;
+            // time, offset by the missile's own ID so that missiles of one salvo differ.
+            UnityEngine.Random.seed = (int)DateTime.Now.Ticks + GetInstanceID();
             
             // The state is set before the null check so that a missing target can override it
             // below.

@@ -285,9 +285,9 @@ namespace DuelX
         {
             base.Init( position, player, target, skillType );
 
-            // Seeding from the clock makes aim points differ between missiles spawned in the same
-            // session.
-            UnityEngine.Random.seed = (int)System.DateTime.Now.Ticks;
+            // Seeding from the clock and the missile's own ID makes aim points differ between
+            // missiles, also those of one salvo.
+            UnityEngine.Random.seed = (int)System.DateTime.Now.Ticks + GetInstanceID();
             _state = MissileState.LaunchState;
             _trailRenderer.time = 2f;
 

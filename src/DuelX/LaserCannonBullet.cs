@@ -165,7 +165,7 @@ namespace DuelX
 		{
 			base.Init( position, player, target, skillType );
 			
-			UnityEngine.Random.seed = (int)System.DateTime.Now.Ticks;
+			UnityEngine.Random.seed = (int)System.DateTime.Now.Ticks + GetInstanceID();
 			_state = MissileState.LaunchState;
 			
 			_currentLauncherTime = 0f;

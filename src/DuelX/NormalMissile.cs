@@ -211,7 +211,7 @@ namespace DuelX
       _isHoming = false;
       // Reseeds Unity's global random generator, which affects every other user of
       // UnityEngine.Random.
-      UnityEngine.Random.seed = (int)System.DateTime.Now.Ticks;
+      UnityEngine.Random.seed = (int)System.DateTime.Now.Ticks + GetInstanceID();
       _thisTrans.eulerAngles = Vector3.zero;
       _state = MissileState.LaunchState;
       _trailRenderer.time = 2.0f;

@@ -173,7 +173,7 @@ namespace DuelX
     public override void Init(Vector3 position, Fighter player, Fighter target, SkillType skillType)
     {
       base.Init(position, player, target, skillType);
-      UnityEngine.Random.seed = (int)System.DateTime.Now.Ticks;
+      UnityEngine.Random.seed = (int)System.DateTime.Now.Ticks + GetInstanceID();
       _state = MissileState.LaunchState;
       _trailRenderer.time = 2.0f;
       _currentLauncherTime = 0.0f;

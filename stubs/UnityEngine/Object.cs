@@ -35,6 +35,11 @@ namespace UnityEngine
 			return o is null || o.destroyed;
 		}
 
+		public int GetInstanceID()
+		{
+			return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
+		}
+
 		public static bool operator ==(Object a, Object b)
 		{
 			bool aNull = IsNull(a), bNull = IsNull(b);
