@@ -393,22 +393,22 @@ public abstract class Scenario : MonoBehaviour {
 				}
 				else
 				{
-					// Time scoring (RTT) compares the whole seconds played, checking the slowest
-					// threshold first. Example: with {30, 60, 90} and 70 seconds, 70 < 90 but 70
-					// >= 60 gives 2 stars. Faster than every threshold gives 0.
+					// Time scoring (RTT) compares the whole seconds played with the same ascending
+					// thresholds. Example: with {30, 60, 90} and 70 seconds, 2 stars; slower than
+					// every threshold gives 0.
 					int elapsedSeconds = (int)_playTotalTime.TotalSeconds;
 					
-					if(currentScenarioStarScore[2] <= elapsedSeconds)
+					if(currentScenarioStarScore[0] >= elapsedSeconds)
 					{
-						starScore = 1;
+						starScore = 3;
 					}
-					else if(currentScenarioStarScore[1] <= elapsedSeconds)
+					else if(currentScenarioStarScore[1] >= elapsedSeconds)
 					{
 						starScore = 2;
 					}
-					else if(currentScenarioStarScore[0] <= elapsedSeconds)
+					else if(currentScenarioStarScore[2] >= elapsedSeconds)
 					{
-						starScore = 3;
+						starScore = 1;
 					}
 				}
 			}
