@@ -277,15 +277,12 @@ public class Scenario113 : Scenario
             Joystick.joystick.moveValue = Vector3.zero;
             this._player._speed = 1.0f;
             
-            // This removes the +200 from Step6 setup. With touch control on it is removed a second
-            // time, which leaves the sprites 200 below the depth they had before Step6.
+            // This removes the +200 from Step6 setup.
             Joystick.joystick._moveCenterTrans.GetComponent<UISprite>().depth -= 200;
             Joystick.joystick._moveDragTrans.GetComponent<UISprite>().depth -= 200;
             TutorialGUI.instance._moveBtnAround.gameObject.SetActive(false);
             if (Option.isTouchControl)
             {
-                Joystick.joystick._moveCenterTrans.GetComponent<UISprite>().depth -= 200;
-                Joystick.joystick._moveDragTrans.GetComponent<UISprite>().depth -= 200;
                 TutorialGUI.instance._moveBtnAround.gameObject.SetActive(false);
             }
             else

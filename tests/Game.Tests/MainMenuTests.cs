@@ -103,6 +103,19 @@ public class MainMenuTests
 			TestGame.Send("Joystick", "OnPress", "false");
 		}
 		Assert.Equal(TextLanguage.GetText("snro113-step5-1"), box._talk.text);
+		// Lined up on the enemy that came in, the raised stick goes back to its depth, as after each push.
+		UISprite stick = Joystick.joystick._moveCenterTrans.GetComponent<UISprite>();
+		for (int i = 0; i < 20 && stick.depth != 201; i++)
+		{
+			if (DialogueGUI.instance.isOpenDialogue)
+				TestGame.Tap();
+			EngineHost.Run(1);
+		}
+		TestGame.Send("Joystick", "OnPress", "true");
+		TestGame.Send("Joystick", "OnDrag", "100,0");
+		for (int i = 0; i < 50 && stick.depth == 201; i++)
+			EngineHost.Run(0.1f);
+		Assert.Equal(1, stick.depth);
 
 		TestGame.StartAtMain();
 
