@@ -50,15 +50,16 @@ public class Scenario1 : Scenario {
 	{
 		if(_playStepFunction == null) return;
 		
-		_playStepFunction();
-
-		// This check runs after the step. A lost player ends the scenario as a failure, after a 2
+		// This check runs before the step. A lost player ends the scenario as a failure, after a 2
 		// second delay.
 		if(_playFighterManager.player == null)
 		{
 			SetResultScenario();
 			StepFinish(2f);
+			return;
 		}
+
+		_playStepFunction();
 	}
 	
 	void Step1()

@@ -115,10 +115,6 @@ public class Scenario121 : Scenario
     void Update()
     {
         if (_playStepFunction == null) return;
-        // The step runs before the null check, so a step may still act in the frame the player is
-        // destroyed.
-        _playStepFunction.Invoke();
-        
         // Player gone means the tutorial failed; StepFinish(1) ends it.
         if (_player == null)
         {
@@ -129,6 +125,7 @@ public class Scenario121 : Scenario
             StepFinish(1);
             return;
         }        
+        _playStepFunction.Invoke();
     }
 
     private void Step1()

@@ -80,18 +80,18 @@ public class Scenario18 : Scenario {
 
 
     /// <summary>
-    /// Here the step runs before the player check, so a frame that both kills the last ace and
-    /// loses the player can report success and then failure.
+    /// The player check comes first, so a frame that both kills the last ace and loses the player
+    /// ends the mission as lost.
     /// </summary>
     void Update () {
         if(_playStepFunction == null) return;
-        _playStepFunction();
         if(_playFighterManager.player == null){
             _successResult = false;
             SetResultScenario();
             StepFinish(2f);
             return;
         }
+        _playStepFunction();
     }
 
     void Step1(){

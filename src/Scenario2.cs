@@ -73,16 +73,17 @@ public class Scenario2 : Scenario {
 		if (_playStepFunction == null)
 			return;
 
-	   	//	현재 명령 실행
-		_playStepFunction();
-	   
-	   	// Runs after the step function, so a loss found on the same frame as a win still calls
-	   	// SetResultScenario.
+	   	// Runs before the step function, so a loss found on the same frame as a win ends the
+	   	// mission once, as lost.
 	   	if(_playFighterManager.player == null)
     	{
 			SetResultScenario();
 			StepFinish(2f);
+			return;
 	    }
+
+	   	//	현재 명령 실행
+		_playStepFunction();
 	}
 	
     private void Step1()

@@ -32,14 +32,15 @@ public class ScenarioChallenge : Scenario {
 	
 	void Update () {
 		if(_playStepFunction != null) {
-			_playStepFunction();
 			// A null _player means the player's fighter is gone, which this mode treats as
 			// success.
 			if(_player == null) {
 				_successResult = true;
 				SetResultScenario();
 				StepFinish(2f);
+				return;
 			}
+			_playStepFunction();
 		}
 	}
 	

@@ -49,17 +49,18 @@ public class ScenarioPVP : Scenario
 		if(_playStepFunction == null)
 			return;
 
-		// Runs the step first, so a round that finishes and a player lost in the same frame can
-		// both call StepFinish.
-		_playStepFunction();
-		
+		// The player check comes first, so a round that finishes and a player lost in the same
+		// frame call StepFinish once.
 		if(_player == null) // 패배
 		{
 			// This mode reports success even when the player is destroyed.
 			_successResult = true;
 			SetResultScenario();
 			StepFinish(2);
+			return;
 		}
+
+		_playStepFunction();
 	}
 
 	void ResultPVPList()

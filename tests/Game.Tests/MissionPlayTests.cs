@@ -173,6 +173,33 @@ public class MissionPlayTests
 		Assert.Equal(4, fighters.playerPlayInfo.killCount);
 	}
 
+	/// <summary>
+	/// Mission 18: the last ace and the player fall in one frame. The mission is lost, and the
+	/// continue offer comes before any result is recorded.
+	/// </summary>
+	[Fact]
+	public void TheLastAceAndThePlayerDownInOneFrameLoseMission18()
+	{
+		StartMission("18");
+		TestGame.Send("_skipButton", "OnClick");
+		EngineHost.Run(6);
+		PlayFighterManager fighters = PlayFighterManager.instance;
+		fighters.enemys[0].Damage(fighters.player, 100000);
+		EngineHost.Run(2);
+		Fighter last = fighters.enemys[0];
+		last.Damage(fighters.player, 100000);
+		fighters.player.Damage(last, 100000);
+		EngineHost.Run(5);
+
+		Assert.True(GameObject.Find("_yesNoPopup"));
+		Assert.Equal(0, Data("18")._failCount);
+		FlyToTheEnd(20);
+		Assert.False(ScenarioManager.instance.isPlay);
+		Assert.False(ScenarioManager.instance.currentMission.successResult);
+		Assert.Equal(1, Data("18")._failCount);
+		Assert.Equal(0, Data("18")._successCount);
+	}
+
 	/// <summary>Mission 109 flies over the G-Arc: a player who neither steers nor fires does not last.</summary>
 	[Fact]
 	public void TheGArcMissionIsLostByAPlayerWhoNeitherSteersNorFires()
