@@ -109,6 +109,10 @@ namespace Brasavel
 
                 jsonDict.Add(profileSetName + "NickName", GetProfileNameToNickname(profileSetName));
                 jsonDict.Add(profileSetName + "LocalUID", GetProfileNameToLocalUID(profileSetName));
+                jsonDict.Add(profileSetName + "AccountKind", (int)accountType);
+                jsonDict.Add(profileSetName + "FBUID", facebookID);
+                jsonDict.Add(profileSetName + "CrtGearID", currentPlaneUID);
+                jsonDict.Add(profileSetName + "LastPlayCountTime", lastGetPlayCountTime);
                 // Experience is exported as a string. SetAllDataJson stores it as a string again,
                 // which matches the string format of the "Exp" key.
                 jsonDict.Add(profileSetName + "Exp", experience.ToString());
@@ -157,6 +161,14 @@ namespace Brasavel
 
                 PlayerPrefsElite.SetString(profileSetName + "NickName", json[profileSetName + "NickName"].ToString(), 0);
                 PlayerPrefsElite.SetString(profileSetName + "LocalUID", json[profileSetName + "LocalUID"].ToString(), 0);
+                // A save made before these four were exported keeps this device's values.
+                if (json.ContainsKey(profileSetName + "AccountKind"))
+                {
+                    PlayerPrefsElite.SetInt(profileSetName + "AccountKind", (int)(long)json[profileSetName + "AccountKind"], 0);
+                    PlayerPrefsElite.SetString(profileSetName + "FBUID", json[profileSetName + "FBUID"].ToString(), 0);
+                    PlayerPrefsElite.SetInt(profileSetName + "CrtGearID", (int)(long)json[profileSetName + "CrtGearID"], 0);
+                    PlayerPrefsElite.SetString(profileSetName + "LastPlayCountTime", json[profileSetName + "LastPlayCountTime"].ToString(), 0);
+                }
                 PlayerPrefsElite.SetString(profileSetName + "Exp", json[profileSetName + "Exp"].ToString(), 0);
                 PlayerPrefsElite.SetInt(profileSetName + "FuelCount", (int)(long)json[profileSetName + "FuelCount"], 0);
                 PlayerPrefsElite.SetString(profileSetName + "PlaneList", json[profileSetName + "PlaneList"].ToString(), 0);

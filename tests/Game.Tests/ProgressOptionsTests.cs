@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Brasavel;
 using DuelX;
 using UnityEngine;
@@ -329,6 +330,9 @@ public class ProgressOptionsTests
 	public void CloudSaveAndLoadReplaceTheLocalData()
 	{
 		string dataPath = TestGame.StartPastFirstTutorial();
+		PlaneInventory planes = PlaneInventory.instance;
+		PlaneInfo current = planes.currentPlaneInfo;
+		planes.AddPlane(new PlaneInfo(PlaneManager.instance.GetPlaneInfo(5)));
 		TestGame.Send("StateMainGUI", "CloudButton");
 		const string cloud = "PlatformCloudGUI(Clone)";
 		TestGame.Send(cloud, "SaveButton");
@@ -337,8 +341,10 @@ public class ProgressOptionsTests
 
 		MoneySystem.instance.AddMoney(MoneyKind.Gold, 500);
 		FuelSystem.instance.ConsumePlayCount(3);
+		planes.currentPlaneInfo = planes.planes.Values.Single(plane => plane != current);
 		TestGame.Send(cloud, "LoadButton");
 		EngineHost.Run(2);
+		Assert.Equal(current.planeKind, planes.currentPlaneInfo.planeKind);
 		Assert.Equal(gold, MoneySystem.instance.GetMoney(MoneyKind.Gold));
 		Assert.Equal(10, FuelSystem.instance.fuelCount);
 		Assert.Equal(20, PlayerLevelExpData.instance.totalExp);
