@@ -97,7 +97,7 @@ public class ObstacleManager : MonoBehaviour {
 	
 	// 장애물은 행려 스테이지일때만 업데이트.
 	public void ObstacleUpdate(Transform target) {
-	    // NoObstacle leaves _obstaclePrefabs unchanged by SetObstaclePrefabs, so this early return
+	    // Null leaves _obstaclePrefabs unchanged by SetObstaclePrefabs, so this early return
 	    // keeps it from being used.
 	    if (_obstacleKind == ObstacleKind.Null) {
 			return;
